@@ -1,0 +1,7 @@
+public enum BeliefTreeState
+{
+ /// <summary>
+ /// Unknown is 0, so an unset state reads as Unknown.
+ /// </summary>
+ Unknown,Known
+}

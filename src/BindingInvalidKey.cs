@@ -1,0 +1,4 @@
+using Rewired;
+using UnityEngine;
+
+public delegate void BindingInvalidKey(KeyCode key);

@@ -1,0 +1,4 @@
+using Rewired;
+using UnityEngine;
+
+public delegate bool BindingLearningPass(LearningPassDescriptor pass, InputEntry binding);

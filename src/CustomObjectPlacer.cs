@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CustomObjectPlacer : MonoBehaviour
+{
+    public virtual void updateEditor() { }
+}

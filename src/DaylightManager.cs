@@ -1,0 +1,8 @@
+using UnityEngine;
+using Pathfinding;
+
+/// <summary>
+/// Has no members and defines no behaviour of its own.
+/// </summary>
+internal class DaylightManager : MonoBehaviour {
+}

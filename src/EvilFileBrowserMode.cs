@@ -1,0 +1,9 @@
+/// <summary>
+/// openFile is 0 and is the default mode.
+/// </summary>
+public enum EvilFileBrowserMode
+	{
+		openFile,
+		newFile,
+		selectFolder
+	}

@@ -1,0 +1,10 @@
+public enum LogMode
+{
+	/// <summary>
+	/// info is 0 and is the default.
+	/// </summary>
+	info,
+	debug,
+	warning,
+	error
+}

@@ -1,0 +1,10 @@
+public enum MasterTag
+{
+    /// <summary>
+    /// npc is 0 and is the default.
+    /// </summary>
+    npc,
+    equipment,
+    throwable,
+    doorMechanism
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class NetworkGameUpdater : MonoBehaviour
+{
+    NetworkGame ng;
+
+	void Start ()
+    {
+        ng = GetComponent<NetworkGame>();	
+	}
+
+    void Update()
+    {
+        ng.updateMessageQeueue();
+    }
+}

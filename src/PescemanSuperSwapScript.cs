@@ -1,0 +1,6 @@
+public class PescemanSuperSwapScript : SuperSwapScript {
+    public override void init() {
+        this.newSuperName = "PlayerActionPescemanSuper";
+        this.superCharacterId = "Pesceman";
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives the selected entry as a string.
+/// </summary>
+public delegate void ResourceSelectorDelegate(string selected);

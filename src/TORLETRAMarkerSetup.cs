@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class TORLETRAMarkerSetup : MonoBehaviour {
+
+	public SCMMarkerPanel myMarkerPanel;
+
+
+	// Use this for initialization
+	void Start () {
+		if (myMarkerPanel != null)
+		{
+			myMarkerPanel.updateSelection();
+		}
+
+	}
+
+}

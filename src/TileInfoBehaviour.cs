@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class TileInfoBehaviour : MonoBehaviour {
+    public TileMap3dManager.TileInfo tileInfo;
+}

@@ -1,0 +1,13 @@
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Sets which super action this swap installs and the character id it belongs to.
+/// </summary>
+public class TipicaSuperSwapScript : SuperSwapScript
+{
+	public override void init()
+	{
+		newSuperName = "PlayerActionTipicaSuper";
+		superCharacterId = "Tipica";
+	}
+}

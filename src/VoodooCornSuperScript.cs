@@ -1,0 +1,10 @@
+using System.Runtime.CompilerServices;
+using PathologicalGames;
+using UnityEngine;
+
+/// <summary>
+/// This perk has no behaviour of its own.
+/// </summary>
+public class VoodooCornSuperScript : PerkScript
+{
+}

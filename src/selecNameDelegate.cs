@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// param passes caller data through unchanged.
+/// </summary>
+public delegate void selecNameDelegate(string name, object param);
