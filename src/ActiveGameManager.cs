@@ -1,5 +1,4 @@
 using UnityEngine;
-using RenderHeads.Media.AVProVideo;
 
 /// <summary>
 /// Registers every screen state of the game by name and starts on the intro.

@@ -39,7 +39,7 @@ public class AreaTrap : GenericTrap {
 		// targets.
 		hitFlags = DamageDealer.HitFlags.CannotBeDodged | DamageDealer.HitFlags.CanDamageStunned;
 
-		if(myTrapType == AreaTrapType.OnStay) {
+		if(myTrapType == AreaTrapType.Ticking) {
 			hitFlags |= DamageDealer.HitFlags.NoHitAnimation | DamageDealer.HitFlags.DontWakeStunned;
         }
 		
@@ -95,7 +95,7 @@ public class AreaTrap : GenericTrap {
 
 		checkTriggeringObjects();
 
-		// OnStay and other non-OnEnter types register area damage every frame for every target
+		// Ticking and the other non-OnEnter types register area damage every frame for every target
 		// inside; AreaDamage takes the area name and activationTime, and presumably throttles
 		// repeats.
 		if(myTrapType != AreaTrapType.OnEnter && !disabled) {
@@ -174,7 +174,7 @@ public class AreaTrap : GenericTrap {
 				
 		for(int i=0; i<acquiredTargets.Count; i++) {
 			trapTargets.Add(acquiredTargets[i]);
-			if(myTrapType != AreaTrapType.OnStay && !disabled) {
+			if(myTrapType != AreaTrapType.Ticking && !disabled) {
 				applyTrap(acquiredTargets[i]);
 			}
 		}

@@ -14,7 +14,7 @@ public class BeliefTreePanel : SCMMarkerPanel
         // Built once from slots and cached; slots changed later are not picked up.
         get
         {
-            if (_leaves != null)
+            if (this._leaves != null)
                 return this._leaves;
 
             List<BeliefTreeLeaf> _leaves = new List<BeliefTreeLeaf>();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Rewired;
-using SonyPS4SaveData;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.Networking;
@@ -766,7 +765,7 @@ public abstract class BelsalorGameplay : Gameplay {
 		}
 		
 		if(Minimap.Self != null) {
-			Destroy(Minimap.Self.gameObject);
+			UnityEngine.Object.Destroy(Minimap.Self.gameObject);
 		}
 		
 		GameInterface.destroyAllInterfaces();
@@ -787,7 +786,7 @@ public abstract class BelsalorGameplay : Gameplay {
 		EasingManager.removeEasingGroup("LEBLogics");
 		
 		if(this.ingameMenuGui != null) {
-			Destroy(this.ingameMenuGui.gameObject);
+			UnityEngine.Object.Destroy(this.ingameMenuGui.gameObject);
 		}
 		
 		if(GameGui.Self != null) {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using EvilEngineExtensions;
 
 /// <summary>
 /// Holds the follow, zoom and debug-marker state for the main camera and is reached through S.

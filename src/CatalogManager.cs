@@ -5,7 +5,6 @@ using UnityEngine;
 
 using Random = UnityEngine.Random;
 using System.IO;
-using Talvitor.Managers;
 
 #pragma warning disable 159
 
@@ -196,12 +195,12 @@ public class CatalogManager
       }
       else
       if ( GameOptions.Self.useSystemLanguage &&
-          ( GameOptions.Self.languagesSetup == GameOptions.LanguagesSetup.All || GameOptions.Self.languageSetups[GameOptions.Self.languagesSetup].Contains( str ) )
+          ( GameOptions.Self.languagesSetup == GameOptions.LanguageSetup.All || GameOptions.Self.languageSetups[GameOptions.Self.languagesSetup].Contains( str ) )
         )
       {
         loadCatalog( str );
       }
-      else if( GameOptions.Self.languagesSetup == GameOptions.LanguagesSetup.All )
+      else if( GameOptions.Self.languagesSetup == GameOptions.LanguageSetup.All )
       {
         loadCatalog( "English" );
       }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Die.Zone;
 
 /// <summary>
 /// Area action that applies everything at once in its start step and ends within the same call,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Die.Zone;
 
 /// <summary>
 /// Explosion that hits, plays effects and ends in a single start step, without waiting for an

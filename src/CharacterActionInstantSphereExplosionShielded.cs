@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Die.Zone;
 
 /// <summary>
 /// Instant explosion that grants the caster slamBlocking and ends in the same call.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Die.Zone;
 
 /// <summary>
 /// Area action that fires once the animation reaches its activation point, hitting every receiver

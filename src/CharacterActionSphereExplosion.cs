@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Die.Zone;
 
 /// <summary>
 /// Animated explosion that hits every receiver within radius once the animation reaches its

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Die.Zone;
 
 /// <summary>
 /// Animated explosion that also applies the slamBlocking perk to the caster as soon as the action

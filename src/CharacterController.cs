@@ -5,7 +5,7 @@ using BelnoTec.Pathfind.NavMesh;
 using UnityEngine;
 
 [LogicEngineClass]
-public abstract class CharacterController : GenericController, IPathfindActor
+public abstract partial class CharacterController : GenericController, IPathfindActor
 {
 	public TargetingBehaviour targetingBehaviour;
 
@@ -2517,6 +2517,11 @@ public abstract class CharacterController : GenericController, IPathfindActor
 		{
 			lastLookedDirection = dirVector.normalized;
 		}
+		// onMoved listeners run after the new direction is set, and only for a real input.
+		if (Mathf.Abs(xSpeed) > 0.01f || Mathf.Abs(ySpeed) > 0.01f)
+		{
+			onMovedEvent();
+		}
 	}
 
 	private void setNextDirection(Vector3 nextDirection, bool overrideSpeed)
@@ -4625,7 +4630,7 @@ public abstract class CharacterController : GenericController, IPathfindActor
 		/// Mana is paid when the action finishes, whether it succeeded or not. The
 		/// hasActionBeenPayed flag stops a second charge until the next start.
 		/// </summary>
-		public void finishAction(bool actionFulfilled)
+		public void finishAction(bool actionFulfilled = true)
 		{
 			payActionActivationPrice();
 			if (actionFulfilled)

@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 
 [LogicEngineClass]
-public class CharacterPrefab : MonoBehaviour {
+public partial class CharacterPrefab : MonoBehaviour {
 
 	//----------------- map animator preset vars -----------------
 	[Header("Anim Map")]
@@ -151,6 +151,10 @@ public class CharacterPrefab : MonoBehaviour {
 		poisoneDripCharEffect.updateCharacterEffect();
 		mudDripCharEffect.updateCharacterEffect();
 		iceDripCharEffect.updateCharacterEffect();
+		// Only some prefabs have the star dust effect.
+		if (starDustCharEffect != null && starDustCharEffect.particleSystem != null) {
+			starDustCharEffect.updateCharacterEffect();
+		}
 	}
 
 	public void clearParticleEffects() {
@@ -169,6 +173,9 @@ public class CharacterPrefab : MonoBehaviour {
 		poisoneDripCharEffect.clearEffect();
 		mudDripCharEffect.clearEffect();
 		iceDripCharEffect.clearEffect();
+		if (starDustCharEffect != null && starDustCharEffect.particleSystem != null) {
+			starDustCharEffect.clearEffect();
+		}
 	}
 
 	public bool triggerSpawner() {

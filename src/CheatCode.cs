@@ -1,5 +1,4 @@
 using UnityEngine;
-using EvilEngineExtensions;
 
 public class CheatCode : MonoBehaviour
 {

@@ -203,7 +203,7 @@ public class ControlsMenuGuiRewired : MonoBehaviour
 	/// Loads the prefab and wires up the buttons. The owner must be set before Start runs, because
 	/// Start uses it to decide which page opens first.
 	/// </summary>
-	public static ControlsMenuGuiRewired create(OnClose onClose, bool playing, GamePlayManager.PlayerEntity ownerPlayerEntity = null)
+	public static ControlsMenuGuiRewired create(OnClose onClose, GamePlayManager.PlayerEntity ownerPlayerEntity = null)
 	{
 		ControlsMenuGuiRewired component = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("GuiPrefabs/ControlsMenuRewired"))).GetComponent<ControlsMenuGuiRewired>();
 		component.onClose = onClose;

@@ -6,7 +6,7 @@ public class CursedScript : GenericTickingScript
     protected override void setupDot() {
         tickApplicationMode = TickApplicationMode.Absolute;
         damagePerTick = 1f;
-        element = (int)DamageReceiver.GameElementTypes.Cursed;
+        element = (int)DamageReceiver.GameElementTypes.True;
 
         // The flags let it hit stunned targets without waking them, play no hit animation, never
         // crit and raise no notifications.

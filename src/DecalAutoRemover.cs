@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using LE.Utils;
 
 /// <summary>
 /// Sizes a ground decal and its particles to a radius, then fades it and disables its traps on the

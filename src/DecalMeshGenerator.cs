@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using LE.Utils;
 
 /// <summary>
 /// Builds a local-space mesh from the map tiles under the object, to be drawn as the decal surface.

@@ -25,7 +25,7 @@ public class DefinItalyNotEvilScript : PerkScript
         
         // Negative damage heals the owner. Example: tier 4 with skillPower 10 gives a heal of 20.
         var damage = -Mathf.RoundToInt(target.tier * 0.5f * characterController.skillPower);
-        DamageDealer.dealGenericDamage(characterController.damageReceiver, damage, 0, string.Empty, (int) DamageReceiver.GameElementTypes.Cursed,
+        DamageDealer.dealGenericDamage(characterController.damageReceiver, damage, 0, string.Empty, (int) DamageReceiver.GameElementTypes.True,
             characterController, characterController.connector.gameUnit, DamageDealerTypes.Logic, DamageDealer.HitFlags.None);
     }
     

@@ -35,27 +35,27 @@ public class DropPreset
 
     #region fastCreator
 
-    public static void addToPreset_Resource(DropPreset drop, float coinsMultiplier, float cookiesMultiplier)
+    public void addToPreset_Resource(float coinsMultiplier, float cookiesMultiplier)
     {
         RollData rd = new RollData();
         rd.rollType = DropPreset.RollType.resource;
         rd.coinsDrop = coinsMultiplier;
         rd.cookiesDrop = cookiesMultiplier;
-        drop.rollsArchive.Add(rd);
+        rollsArchive.Add(rd);
     }
 
     /// <summary>
     /// Extra variant: this resource roll runs once per player beyond the first, so with a single
     /// player it never runs.
     /// </summary>
-    public static void addToPresetExtra_Resource(DropPreset drop, float coinsMultiplier, float cookiesMultiplier)
+    public void addToPresetExtra_Resource(float coinsMultiplier, float cookiesMultiplier)
     {
         RollData rd = new RollData();
         rd.rollType = DropPreset.RollType.resource;
         rd.coinsDrop = coinsMultiplier;
         rd.cookiesDrop = cookiesMultiplier;
         rd.extraPlayer = true;
-        drop.rollsArchive.Add(rd);
+        rollsArchive.Add(rd);
     }
 
     /// <summary>
@@ -114,34 +114,34 @@ public class DropPreset
         addPack(drop, pkID, p0Pack, p0Pack, p0Pack, p0Pack, p0Pack, p0Pack, p0Pack);
     }
 
-    public static void addToPreset_Replace(DropPreset drop, string taglist, string rolls, DropCutoffTypes rCutoff)
+    public void addToPreset_Replace(string taglist, string rolls, DropCutoffTypes rCutoff)
     {
-        drop.addToPreset(taglist, rolls, MergeMode.REPLACE, rCutoff);
+        addToPreset(taglist, rolls, MergeMode.REPLACE, rCutoff);
     }
 
-    public static void addToPreset_And(DropPreset drop, string taglist, string rolls, DropCutoffTypes rCutoff)
+    public void addToPreset_And(string taglist, string rolls, DropCutoffTypes rCutoff)
     {
-        drop.addToPreset(taglist, rolls, MergeMode.AND, rCutoff);
+        addToPreset(taglist, rolls, MergeMode.AND, rCutoff);
     }
 
-    public static void addToPreset_Or(DropPreset drop, string taglist, string rolls, DropCutoffTypes rCutoff)
+    public void addToPreset_Or(string taglist, string rolls, DropCutoffTypes rCutoff)
     {
-        drop.addToPreset(taglist, rolls, MergeMode.OR, rCutoff);
+        addToPreset(taglist, rolls, MergeMode.OR, rCutoff);
     }
 
-    public static void addToPresetExtra_Replace(DropPreset drop, string taglist, string rolls, DropCutoffTypes rCutoff)
+    public void addToPresetExtra_Replace(string taglist, string rolls, DropCutoffTypes rCutoff)
     {
-        drop.addToPreset(taglist, rolls, MergeMode.REPLACE, rCutoff, true);
+        addToPreset(taglist, rolls, MergeMode.REPLACE, rCutoff, true);
     }
 
-    public static void addToPresetExtra_And(DropPreset drop, string taglist, string rolls, DropCutoffTypes rCutoff)
+    public void addToPresetExtra_And(string taglist, string rolls, DropCutoffTypes rCutoff)
     {
-        drop.addToPreset(taglist, rolls, MergeMode.AND, rCutoff, true);
+        addToPreset(taglist, rolls, MergeMode.AND, rCutoff, true);
     }
 
-    public static void addToPresetExtra_Or(DropPreset drop, string taglist, string rolls, DropCutoffTypes rCutoff)
+    public void addToPresetExtra_Or(string taglist, string rolls, DropCutoffTypes rCutoff)
     {
-        drop.addToPreset(taglist, rolls, MergeMode.OR, rCutoff, true);
+        addToPreset(taglist, rolls, MergeMode.OR, rCutoff, true);
     }
     #endregion
 

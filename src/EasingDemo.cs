@@ -21,8 +21,8 @@ public class AllEasings : UnityEngine.MonoBehaviour {
         UnityEngine.GUILayout.Label("Easing Time: " + this.easingTime);
         this.loop = UnityEngine.GUILayout.Toggle(this.loop, "loop?");
         foreach (EasingType current in System.Enum.GetValues(typeof(EasingType))) {
-            // None, CustomAnimationCurve and SplinePath get no button.
-            if (current != EasingType.None && current != EasingType.CustomAnimationCurve && current != EasingType.SplinePath) {
+            // Custom, CustomAnimationCurve and SplinePath get no button.
+            if (current != EasingType.Custom && current != EasingType.CustomAnimationCurve && current != EasingType.SplinePath) {
                 // The label is looked up by the enum's integer value, so the order of easingLabels
                 // must match the numbering of EasingType.
                 string text = EasingManager.easingLabels[(int)current];

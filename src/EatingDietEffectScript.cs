@@ -1,4 +1,3 @@
-using RCore.Inspector;
 
 /// <summary>
 /// A script extension that checks if too many diet perks are applied to the character

@@ -1,4 +1,3 @@
-using Com.LuisPedroFonseca.ProCamera2D;
 
 /// <summary>
 /// Gives the enemy counterattack perk to its owner on every full-damage hit.

@@ -1,5 +1,4 @@
 using Rewired;
-using ScriptableObjectArchitecture;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -552,7 +551,7 @@ public class EvilAudioManager : MonoBehaviour {
         if(_mLoopClip != null) {
             loopMusicAudioSource.volume = realMusicVolume;
             loopMusicAudioSource.clip = _mLoopClip;
-            loopMusicAudioSource.PlayScheduled(AudioSettings.dspTime + defaultMusicAudioSource.clip.length);
+            loopMusicAudioSource.PlayScheduled(UnityEngine.AudioSettings.dspTime + defaultMusicAudioSource.clip.length);
         }
     }
 
@@ -865,7 +864,7 @@ public class EvilAudioManager : MonoBehaviour {
     /// Clears any pending end callback, so subscribe to musicEndEvent only after calling this.
     /// Without instant swap a playing track fades out over musicFadeTime before the new one starts.
     /// </summary>
-    public void PlayMusic(string _musicName, bool _forceLoop, bool _instantSwap = false) {
+    public void PlayMusic(string _musicName, bool _forceLoop = true, bool _instantSwap = false) {
 
         MusicClass newMusic = null;
 
@@ -1070,7 +1069,7 @@ public class EvilAudioManager : MonoBehaviour {
     /// </summary>
     /// <param name="_id">The Channel ID of the sound we want to stop</param>
     /// <param name="_immediateStop">If false the clip won't be terminated but will have been queued to stop playing</param>
-    public void StopSFXbyID(int _id, bool _immediateStop) {
+    public void StopSFXbyID(int _id, bool _immediateStop = true) {
         myStopSFX(string.Empty, string.Empty, _id, _immediateStop, -1f);
     }
 

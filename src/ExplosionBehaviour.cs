@@ -129,7 +129,7 @@ public class ExplosionBehaviour : MonoBehaviour
                         {
                             // Knockback is only applied if damage actually landed, pointing away
                             // from the centre on the XZ plane.
-                            dr.characterController.knockForce = (dr.transform.position - transform.position).projectOnPlaneXZ(true) * GameOptions.Self.explosionKnockback;
+                            dr.characterController.knockForce = UtilityMethods.projectOnPlaneXZ(dr.transform.position - transform.position, true) * GameOptions.Self.explosionKnockback;
                         }
                     }
                 }

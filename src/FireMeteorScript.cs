@@ -25,6 +25,6 @@ public class FireMeteorScript : MeteorScript
     /// </summary>
     protected override void fireBullet(CharacterController target)
     {
-        MeteorRainScript.fireOneAimedMeteor(target.myTransform.position, DamageDealer.friendOrFoeTagTranslator(characterController.connector.gameUnit, "OPPOSITE"), meteorBulletName, bulletDamage, 150, "onFire", characterController);
+        MeteorRainScript.fireOneAimedMeteor(target.myTransform.position, DamageDealer.friendOrFoeTagTranslator(characterController.connector.gameUnit, "OPPOSITE"), meteorBulletName, bulletDamage, 150, "onFire", characterController, null);
     }
 }

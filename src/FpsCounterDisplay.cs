@@ -1,5 +1,4 @@
 using UnityEngine;
-using I2.Loc;
 
 public class FpsCounterDisplay : MonoBehaviour {
     private float fpsShownLastTime = 0f;

@@ -5,8 +5,6 @@ using System.IO;
 
 using System;
 
-using ExText = CMD.EvExtendedText;
-using CMD;
 
 #region ------------------ GamePlayManager ------------
 
@@ -441,7 +439,7 @@ public class GamePlayManager : MonoBehaviour
     /// Manage all the rigidbodies of a normal level.
     /// </summary>
     /// <param name="rig">Rigidbody that is going to be managed during the gameplay.</param>
-    public static void registerRigidbody( Rigidbody rig, bool ignorePause ) {
+    public static void registerRigidbody( Rigidbody rig, bool ignorePause = false ) {
         //không được null
         if ( rig == null ) {
             return;

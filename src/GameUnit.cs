@@ -6,6 +6,56 @@ using System;
 
 public class GameUnit : IMessageReceiver
 {
+	/// <summary>Stat groups (RpgStatsMap codes) of an item, as the loot system names them.</summary>
+	public enum StatGroupIndicesEnum
+	{
+		objectStats = RpgStatsMap.Info,
+		level = RpgStatsMap.Fixed,
+		actions = RpgStatsMap.Action
+	}
+
+	/// <summary>Stat groups (RpgStatsMap codes) of equipment and food.</summary>
+	public static class Category
+	{
+		/// <summary>The item's fixed stats, which its wielder's actions read.</summary>
+		public const int Item = RpgStatsMap.Fixed;
+		/// <summary>The eating stats of food.</summary>
+		public const int CompoundItemProperties = RpgStatsMap.Eat;
+	}
+
+	/// <summary>Stats (RpgStatsMap codes) in Category.Item.</summary>
+	public static class Items
+	{
+		/// <summary>"CharacterAction" + it is the class of the item's action.</summary>
+		public const int ItemActionType = RpgStatsMap.action;
+		public const int PerksToApply = RpgStatsMap.PerksToApply;
+		public const int ItemSet = RpgStatsMap.itemSet;
+		public const int Element = RpgStatsMap.element;
+	}
+
+	/// <summary>Stats (RpgStatsMap codes) in Category.CompoundItemProperties.</summary>
+	public static class ItemProperties
+	{
+		public const int CompoundFeedingPoints = RpgStatsMap.feedingPoints;
+		public const int CompoundPerksToApply = RpgStatsMap.onEatPerks;
+	}
+
+	/// <summary>Other stats (RpgStatsMap codes) in Category.Item.</summary>
+	public static class CompoundExtras
+	{
+		/// <summary>The drop preset the unit drops, as LootSystem's Sartorias.Target.lootHash.</summary>
+		public const int LootTableReference = RpgStatsMap.dropLootCategory;
+	}
+
+	/// <summary>
+	/// The stat tiers perks modify: tier-0 stats are computed first, and each tier above is
+	/// computed on top of the one below.
+	/// </summary>
+	public enum BaseEffectValues
+	{
+		NORMAL_PRIORITY = RpgStatsMap.StatsTier0
+	}
+
 	public GameUnit ()
 	{
 	}

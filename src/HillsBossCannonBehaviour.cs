@@ -62,7 +62,7 @@ public class HillsBossCannonBehaviour : MonoBehaviour
 				owner,
 				owner.characterPrefab.bulletFirePoints[0].position + normdir * owner.characterPrefab.sizeMultiplier,
 				normdir,
-				scaledDamage);
+				scaledDamage, 0, string.Empty);
 	}
 
 	private void stopLaserBullet()

@@ -349,13 +349,13 @@ public class IngameMenuGui : MonoBehaviour
             changingState = false;
             controlsGui = null;
             menu.enable();
-        }, ignoreBackActionWhenSelectingInput: true, ownerPlayerEntity);
+        }, ownerPlayerEntity);
         return;
 	}
 
 	public void save_CB(GameObject sender)
 	{
-		SavegameUtility.scheduleSave("In Game Menu Button", forceSave: false);
+		SavegameUtility.scheduleSave("In Game Menu Button");
 	}
 
 	public void toggleVsync_CB(GameObject sender)

@@ -59,7 +59,7 @@ public class KeikoRecipeEnablerScript : PerkScript
 		ExplosionBehaviour explosion = SceneManager.Self.NewAddGamePrefab("StaticObjects/Effects/Explosion", base.transform.position, Quaternion.identity, null).gameObject.GetComponent<ExplosionBehaviour>();
 		List<ObjectController> ignoredControllers = new List<ObjectController>();
 		ignoredControllers.Add(characterController.objectController);
-		explosion.setupExplosionParameters(damage, stun, string.Empty, ExplosionBehaviour.AreaOfEffect.Huge, ExplosionBehaviour.ExplosionType.Magic, 5, characterController, characterController.connector.gameUnit, null, ignoredControllers, false);
+		explosion.setupExplosionParameters(damage, stun, string.Empty, ExplosionBehaviour.AreaOfEffect.Large, ExplosionBehaviour.ExplosionType.Magic, 5, characterController, characterController.connector.gameUnit, null, ignoredControllers, false);
 		callback("Done", null);
 	}
 

@@ -15,7 +15,7 @@ public class LEBDisappear : LEBlock
     public override bool onActivate()
     {
         // note: byTemporaryScript = False because this is based on a path where there's already a script with graph executer.
-        var gameUnit = parentState.parentGraph.myEngine.gameUnit;
+        var gameUnit = ((GameUnitConnector)parentState.parentGraph.myEngine).gameUnit;
         SceneManager.Self.removeGameUnit(gameUnit, false);
 
         return false;

@@ -24,14 +24,14 @@ public class LEBDisappearByVariable : LEBlock
         if (getPropertyBool("DisableIfTrue"))
         {
             // note: byTemporaryScript = False because this is based on a path where there's already a script with graph executer.
-            var gameUnit = parentState.parentGraph.myEngine.gameUnit;
+            var gameUnit = ((GameUnitConnector)parentState.parentGraph.myEngine).gameUnit;
             SceneManager.Self.removeGameUnit(gameUnit, false);
             propagate("OnDisappear");
         } 
         else if (!getPropertyBool("DisableIfFalse"))
         {
             // note: byTemporaryScript = False because this is based on a path where there's already a script with graph executer.
-            var gameUnit = parentState.parentGraph.myEngine.gameUnit;
+            var gameUnit = ((GameUnitConnector)parentState.parentGraph.myEngine).gameUnit;
             SceneManager.Self.removeGameUnit(gameUnit, false);
             propagate("OnDisappear");
         }

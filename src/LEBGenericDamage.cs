@@ -128,7 +128,7 @@ public class LEBGenericDamage : LEBlock
 
     void addSelfToTargets()
     {
-        var targetGameUnit = parentState.parentGraph.myEngine.gameUnit;
+        var targetGameUnit = ((GameUnitConnector)parentState.parentGraph.myEngine).gameUnit;
         var targetDamageReceiver = targetGameUnit.gameObject.GetComponent<DamageReceiver>();
 
         if(targetDamageReceiver != null &&

@@ -28,7 +28,7 @@ public class LEBGenericFlyingGui : LEBlock
 
         if(sourceGameUnit == null)
         {
-            sourceGameUnit = parentState.parentGraph.myEngine.gameUnit;
+            sourceGameUnit = ((GameUnitConnector)parentState.parentGraph.myEngine).gameUnit;
         }
 
         var textType = getPropertyString("Type");

@@ -27,7 +27,7 @@ public class LEBRemovePerk : LEBlock, ISerializable
 
     public override bool onActivate()
     {
-        var targetGameUnit = parentState.parentGraph.myEngine.gameUnit;
+        var targetGameUnit = ((GameUnitConnector)parentState.parentGraph.myEngine).gameUnit;
         var targetDamageReceiver = targetGameUnit.gameObject.GetComponent<DamageReceiver>();
 
         // The perk is removed only when a character is attached. Propagate fires either way.

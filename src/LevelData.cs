@@ -126,7 +126,7 @@ public class LevelConfData
 	/// <summary>
 	/// Dictionary.Add throws if the same id is registered twice.
 	/// </summary>
-	public void registerMeteorSystem(string id, float minDelayBetweenDrops, float maxDelayBetweenDrops, string vectorBulletName, string dropPresetPayload, string hitTags) {
+	public void registerMeteorSystem(string id, float minDelayBetweenDrops, float maxDelayBetweenDrops, string vectorBulletName, string dropPresetPayload, string hitTags = null) {
 		startingMeteorSystems.Add(id, new MeteorRainSystem(minDelayBetweenDrops, maxDelayBetweenDrops, vectorBulletName, dropPresetPayload, hitTags));
 	}
 

@@ -340,6 +340,12 @@ public class LogicEngineMethod : Attribute
         sockets = _sockets;
         returnType = _returnType;
     }
+    /// <summary>
+    /// A method with no output socket.
+    /// </summary>
+    public LogicEngineMethod() : this(null)
+    {
+    }
 }
 
 [AttributeUsage(AttributeTargets.Parameter)]
@@ -863,7 +869,7 @@ public class LEBCallMethod : LEBlock
         _init = false;
     }
 
-    public delegate void MessageCallback(string socket, object value);
+    public delegate void MessageCallback(string socket, object value = null);
 }
 
 [System.Serializable]

@@ -22,7 +22,7 @@ public class LogoGui : MonoBehaviour
   private float startTime;
 
   // crea oggetto 
-  public static LogoGui create(OnComplete onComplete)
+  public static LogoGui create(OnComplete onComplete = null)
   {
     GameObject go = NGUITools.AddChild(GameOptions.Self.GuiRoot, (GameObject)Resources.Load(@"Gui/LogoGui"));
 

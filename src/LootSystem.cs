@@ -788,7 +788,7 @@ public class LootSystem
     public static List<string> rollResource(int currentTier, ResourceType resource, float multiplier = 1f)
     {
         float _maxSize;
-        if (resource == ResourceType.Coin)
+        if (resource == ResourceType.Coins)
             _maxSize = GameOptions.Self.coinDropGlobalMultiplier;
         else
             _maxSize = GameOptions.Self.cookieDropGlobalMultiplier;
@@ -815,7 +815,7 @@ public class LootSystem
 
         string type;
         int sizeHierarchy = 0;
-        if (resource == ResourceType.Coin)
+        if (resource == ResourceType.Coins)
         {
             sizeHierarchy = maxCoinSize;
             type = coinTypeString;

@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Base class for a chance to fire a bullet on a damaging hit. Damage is perTierDamage times the
-/// owner's tier, rounded; for example 15 × 3 gives 45.
+/// owner's tier, rounded; for example 20 (the default init in MeteorScript.cs) × 3 gives 60.
 /// </summary>
-public abstract class MeteorScript : PerkScript {
+public abstract partial class MeteorScript : PerkScript {
 
 	protected float perTierDamage = 15;
 	private int _bulletDamage;
@@ -12,8 +12,6 @@ public abstract class MeteorScript : PerkScript {
 	protected int bulletDamage {
 		get { return _bulletDamage; }
 	}
-
-	protected abstract void init();
 
 	private void Start() {
 		characterController.onHittingTarget += castMeteor;

@@ -2,17 +2,13 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
-/// Retaliation that drops one meteor, with perTierDamage 20, on the target.
+/// The default setup of a meteor perk: perTierDamage 20. Subclasses that set their own values
+/// override it.
 /// </summary>
-public class MeteorScript : GenericRetaliationScript
+public partial class MeteorScript
 {
-	protected override void init()
+	protected virtual void init()
 	{
 		perTierDamage = 20f;
-	}
-
-	protected override void fireBullet(CharacterController target)
-	{
-		MeteorRainScript.fireOneAimedMeteor(target.myTransform.position, DamageDealer.friendOrFoeTagTranslator(characterController.connector.gameUnit, "OPPOSITE"), "MeteorBullet", bulletDamage, 0, string.Empty, characterController, null);
 	}
 }

@@ -80,7 +80,7 @@ public class MinimapGui : GameInterface
 
     // settiamo mappa ed etichetta
     BelsalorGameplay cg = (BelsalorGameplay)GamePlayManager.Self.getGameplay();
-    Level.LevelConfiguration lc = cg.activeLevel.levelConfiguration;
+    LevelConfData lc = cg.activeLevel.levelConfiguration;
 
     levelNameLabel.text = CatalogManager.Self["LVL_" + lc.levelGroup];
 

@@ -172,7 +172,7 @@ public class MultiselectTileWindow : EditorGui.EditorExtension {
 
         GUILayout.Label( "Type" );
         foreach (TileMap3dManager.TileMetadata.Type type in Enum.GetValues( typeof( TileMap3dManager.TileMetadata.Type ) )) {
-            if (type == TileMap3dManager.TileMetadata.Type.none) continue;
+            if (type == TileMap3dManager.TileMetadata.Type.untagged) continue;
 
             if (type == selectedTab)
                 GUI.color = Color.green;

@@ -382,7 +382,7 @@ public class NPCController : CharacterController{
         currentNpcAction = action;
         // The combat item's handler runs as an off-hand action type, and every other action runs
         // as a normal action.
-        currentNpcAction.initAction(this, action == combatItemActionHandler ? Action.ActionType.OffAction : Action.ActionType.NormalAction );
+        currentNpcAction.initAction(this, action == combatItemActionHandler ? Action.ActionType.Offhand : Action.ActionType.Generic );
         currentNpcAction.startAction();
     }
 

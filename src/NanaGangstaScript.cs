@@ -16,19 +16,14 @@ public class NanaGangstaScript : PerkScript
 		createGangstaForSlot(-1);
 		createGangstaForSlot(1);
 		createGangstaForSlot(2);
-		PlayerCircleGang playerCircleGang = (ObjectController as CharacterController).characterPrefab.playerCircleGang;
+		PlayerCircleGang playerCircleGang = characterController.characterPrefab.playerCircleGang;
 		playerCircleGang.onDeath += destroyAllGangstas;
 	}
 
 	private void OnDestroy()
 	{
-		PlayerCircleGang playerCircleGang = (ObjectController as CharacterController).characterPrefab.playerCircleGang;
+		PlayerCircleGang playerCircleGang = characterController.characterPrefab.playerCircleGang;
 		playerCircleGang.onDeath -= destroyAllGangstas;
-		if (playerController != null)
-		{
-			// On removal, the tank size is reset from the active level's settings.
-			playerController.SetTank(BelsalorGameplay.Self.activeLevel.levelConfiguration.tankDepth.x, BelsalorGameplay.Self.activeLevel.levelConfiguration.tankDepth.y, BelsalorGameplay.Self.activeLevel.levelConfiguration.tankWidth);
-		}
 		destroyAllGangstas(null);
 	}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BelnoTec.Ai;
 using System.Collections.Generic;
 using BelnoTec.Pathfind.NavMesh;
 
@@ -59,7 +58,7 @@ public class NpcActionGoto : CharacterController.Action
     bool startPathfind()
     {
         Vector3 currentDirection;
-        Vector3? currentDestiny = controller.target.getTargets(out currentDirection, targetOffsetMul);
+        Vector3? currentDestiny = npcController.target.getTargets(out currentDirection, targetOffsetMul);
 
         // fixer lifts the start and end points by 0.4 so the nearest-key searches run just above
         // the ground.
@@ -98,7 +97,7 @@ public class NpcActionGoto : CharacterController.Action
             if(distanceE > 1)
             {
                 Vector3 target = navMesh.getPos(endKey);
-                controller.target.setTarget(target, false);
+                npcController.target.setTarget(target, false);
             }
 
             // The end point keeps the original destination without the fixer offset, and that is

@@ -55,7 +55,7 @@ public class NPCActionShootBullet : CharacterActionAnimated {
                     // Once filled from the unit's loot data, the local value is reused for every
                     // later bullet in this call.
                     if (onBulletDeathLootTable.IsNullOrEmpty()) {
-                        onBulletDeathLootTable = npcController.connector[GameOptions.GameUnitCompartments.Loot][GameOptions.LootKeys.AdditionalKey].asString;
+                        onBulletDeathLootTable = npcController.connector[RpgStatsMap.Fixed][RpgStatsMap.bulletDropLootPreset].asString;
                     }
                     bullet.onDeathLootTable = onBulletDeathLootTable;
 

@@ -14,7 +14,7 @@ public class NumberPrefixCorrector : MonoBehaviour
     /// becomes "1K"; with 1 extra digit the step widens tenfold, so 1500 stays "1500" and 15000
     /// becomes "15K".
     /// </summary>
-    public static string fixValue(int valueToFix, int additionalDigits)
+    public static string fixValue(int valueToFix, int additionalDigits = 0)
     {
         int gap = 1;
         for (int f = 0; f < additionalDigits; f++)

@@ -278,7 +278,7 @@ public class ObjectController : GenericController
         newUnlockItem.type = (UnlockableItemsManager.Item.Type)Enum.Parse(typeof(UnlockableItemsManager.Item.Type), type);
         newUnlockItem.cost = unlockCost;
 
-        if (newUnlockItem.type == UnlockableItemsManager.Item.Type.Head)
+        if (newUnlockItem.type == UnlockableItemsManager.Item.Type.character)
         {
             newUnlockItem.storeIcon = CharacterPresetManager.Self.getPreset(gameUnit).head;
         }

@@ -16,7 +16,7 @@ public class ObjectStandLockSlot : MonoBehaviour
     public event ObjectStandEvent restocked;
 
     public enum RefillType { SpawnOneItem = 0, SpawnMaxNumberOfItems = 1, SpawnMaxNumberAndRefill = 2 }
-    public enum StandType { Free = 0, Paid = 1 }
+    public enum StandType { Free = 0, Paid = 1, NONE = 2 } // NONE: the slot sells nothing, e.g. a shopkeeper
 
 
     public ObjectStandLockSlot.StandType standType;
@@ -319,7 +319,7 @@ public class ObjectStandLockSlot : MonoBehaviour
             if(isFreeItem)
                 return "[salame] " + CatalogManager.Self["FREEITEM"];
             else
-                return "[salame] " + NumberPrefixCorrector.fixValue((float)requestPrice(requestingGuc));
+                return "[salame] " + NumberPrefixCorrector.fixValue(requestPrice(requestingGuc));
         }
 
         return "[salame] -";

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
-/// Finds the "NaraGhostAI" hero and hides it, its body and its first fire point through one alpha
+/// Finds the "NaraGhostAI" hero and hides it, body and fire points included, through one alpha
 /// nest.
 /// </summary>
 public class OldManYimiyikebegoglewinkScript : PerkScript
@@ -19,9 +19,9 @@ public class OldManYimiyikebegoglewinkScript : PerkScript
 		if (!(heroInteraction == null))
 		{
 			characterController.alphaTweenController.getOrCreateNest("oldManYimiyikebegoglewink", out nest);
+			// The character's alpha controller fades every renderer under it, its body and fire
+			// points included.
 			nest.addControlledBehaviour(heroInteraction.characterController.alphaTweenController);
-			nest.addControlledBehaviour(heroInteraction.characterController.characterPrefab.coreBody.alphaTweenController);
-			nest.addControlledBehaviour(heroInteraction.characterController.characterPrefab.bulletFirePoints[0].alphaTweenController);
 			// forceAlpha(0) makes everything in the nest fully transparent at once.
 			nest.forceAlpha(0f);
 		}

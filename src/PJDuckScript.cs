@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PathologicalGames;
+using DarkTonic.MasterAudio;
 using UnityEngine;
 
 /// <summary>

@@ -2,31 +2,31 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 
 /// <summary>
-/// When hit by a direct source with no dealer name, this force-kills the dealer's "ChampJelly".
+/// When hit by a dealer, this kills the "ChampJelly" that the dealer owns.
 /// </summary>
 public class PJagertoobScript : PerkScript
 {
 	private void Start()
 	{
-		characterController.damageReceiver.onDamageDealt += killChampJelly;
+		characterController.damageReceiver.onDamageBlink += killChampJelly;
 	}
 
-	private void killChampJelly(int damage, int stunnedTime, string element, int kind, string dealerName, CharacterController trueDealer)
+	private void killChampJelly(int damage, CharacterController trueDealer)
 	{
-		// Named damage sources are skipped. Only unnamed hits with a known dealer count.
-		if (!(trueDealer == null) && StringExt.IsNullOrEmpty(dealerName))
+		// Only hits with a known dealer count.
+		if (!(trueDealer == null))
 		{
-			CharacterController characterController = trueDealer.controlledCharacters.FirstOrDefault((CharacterController cc) => cc.characterId == "ChampJelly");
+			CharacterController characterController = trueDealer.ownedNpcChildren.Where((CharacterPrefab cp) => cp != null && cp.characterController != null).Select((CharacterPrefab cp) => cp.characterController).FirstOrDefault((CharacterController cc) => cc.connector.gameUnit.gameUnitName == "ChampJelly");
 			if (characterController != null)
 			{
-				// The kill is tagged with the source "PJagertoob" and this character as killer.
-				characterController.damageReceiver.forceKill(kind, new string[2] { "Source", "PJagertoob" }, this.characterController, dealerName);
+				// This character is credited with the kill.
+				characterController.die(this.characterController);
 			}
 		}
 	}
 
 	private void OnDestroy()
 	{
-		characterController.damageReceiver.onDamageDealt -= killChampJelly;
+		characterController.damageReceiver.onDamageBlink -= killChampJelly;
 	}
 }

@@ -7,6 +7,13 @@ using UnityEngine;
 /// </summary>
 public class Perk
 {
+    /// <summary>Stats (RpgStatsMap codes) that scripts set on a perk, in their tier (GameUnit.BaseEffectValues).</summary>
+    public enum Stats
+    {
+        ManaRegen = RpgStatsMap.manaRegenPerMinute,
+        MaxLifePoints = RpgStatsMap.maxHP
+    }
+
     public RPGUnit perkSourceRpgUnit;
 
     public TorletraStatsContainer perkStats;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 using Rewired;
 
-public class PlayerController : CharacterController {
+public partial class PlayerController : CharacterController {
 	private Vector3 startFramePosition;
         
     public bool infiniteMana = false;
@@ -1675,7 +1675,7 @@ public class PlayerController : CharacterController {
 					BaloonGui.BalloonOpeningType balloonType;
 					
 					//description (in shops)
-					if (infoTargetObjectController.lockSlot != null && infoTargetObjectController.lockSlot.standType != StandType.NONE) {
+					if (infoTargetObjectController.lockSlot != null && infoTargetObjectController.lockSlot.standType != ObjectStandLockSlot.StandType.NONE) {
 						itemName += "\n[FFFFFF]" + itemLevel + "    " + infoTargetObjectController.lockSlot.requestPriceString(connector) + "[-]";
 						balloonType = BaloonGui.BalloonOpeningType.Shop;
 					}
@@ -1711,7 +1711,7 @@ public class PlayerController : CharacterController {
 						shopNpcName = CatalogManager.Self[shopNpcName].ToUpper();
 						shopNpcName = "[FFFFFF]" + shopNpcName + "[-]";
 						
-						if (infoTargetObjectController.lockSlot.standType != StandType.NONE) {
+						if (infoTargetObjectController.lockSlot.standType != ObjectStandLockSlot.StandType.NONE) {
 							shopNpcName += "\n"+infoTargetObjectController.lockSlot.requestPriceString(connector);
 							infoBaloon = BaloonGui.createShopDouble(characterPrefab.flyingNumbers.transform, shopNpcName, this, BaloonGui.BalloonOpeningType.Shop);
 						}
@@ -2272,7 +2272,7 @@ public class PlayerController : CharacterController {
 		// The stun ends when the timer runs out or when button mashing has used up the stun
 		// amount, whichever comes first.
 		if (myCurrentStunTime <= 0 || currentStunAmount <= 0) {
-			unstun();
+			unstun(true);
 			stunFastRecover();
 			stopTime = 0.25f;
 		}
@@ -2660,7 +2660,7 @@ public class PlayerController : CharacterController {
 		gameObject.SetActive(false);
 
 		if (isStunned()) {
-			unstun();
+			unstun(false);
 			stunFastRecover();
 		}
 	}

@@ -44,7 +44,7 @@ public class PlayerControlsHintGui : MonoBehaviour
 
     // The indexer throws if the profile has no Vertical binding for this player.
     InputEntry code = entries["P" + player + "_Vertical"];
-    if (EvilInput.getPlayerDevice(player) == EvilInput.InputDevice.MouseKeyboard)
+    if (EvilInput.getPlayerDevice(player) == LearnDevice.keyboard)
     {
       if (code.key1 != KeyCode.None)
         label.text = convert(code.key1.ToString()) + " " + convert(code.key2.ToString());

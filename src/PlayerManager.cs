@@ -1,7 +1,6 @@
 using UnityEngine;
 using Rewired;
 
-using EvilUi;
 
 public class PlayerManager : MonoBehaviour{
   protected static PlayerManager _playerManagerSelf;

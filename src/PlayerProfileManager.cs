@@ -269,7 +269,7 @@ public class PlayerProfileManager : MonoBehaviour {
 	
 	#region Increment
 	
-	public bool incrementStat (string stat, int delta)
+	public bool incrementStat (string stat, int delta = 1)
 	{
 		
 		if (wrapper == null)

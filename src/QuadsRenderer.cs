@@ -36,7 +36,7 @@ public class QuadsRenderer : MonoBehaviour
         int i = 0;
         foreach(var pos in positions)
         {
-            Vector3 posFilled = pos;
+            Vector3 posFilled = (Vector3)pos;
             vertices[i * 4] = rotation * (new Vector3(0, 0, 0) + posFilled * quadSize) + offset;
             vertices[i * 4 + 1] = rotation * (new Vector3(quadSize, 0, 0) + posFilled * quadSize) + offset;
             vertices[i * 4 + 2] = rotation * (new Vector3(quadSize, quadSize, 0) + posFilled * quadSize) + offset;

@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 
 /// <summary>
-/// A killing blow that is a hit or crit applies "quickCorpoDamageBoost" to the target.
+/// A killing blow applies "quickCorpoDamageBoost" to the target.
 /// </summary>
 public class QuickCorpoScript : PerkScript
 {
@@ -9,13 +9,13 @@ public class QuickCorpoScript : PerkScript
 
 	private void Start()
 	{
-		characterController.onKillingBlow += quickCorpoDamageBoost;
+		characterController.onKilledTarget += quickCorpoDamageBoost;
 	}
 
-	private void quickCorpoDamageBoost(CharacterController target, DamageDealerTypes damageType, ref DamageOutcome outcome, ref DamageDealer.HitFlags hitFlags)
+	private void quickCorpoDamageBoost(CharacterController target, DamageDealer.HitFlags hitFlags)
 	{
 		// Null targets are skipped.
-		if ((outcome == DamageOutcome.Hit || outcome == DamageOutcome.CriticalHit) && target != null)
+		if (target != null)
 		{
 			target.applyPerk("quickCorpoDamageBoost", playerController, true);
 		}
@@ -25,7 +25,7 @@ public class QuickCorpoScript : PerkScript
 	{
 		if (!(characterController == null))
 		{
-			characterController.onKillingBlow -= quickCorpoDamageBoost;
+			characterController.onKilledTarget -= quickCorpoDamageBoost;
 		}
 	}
 }

@@ -1104,12 +1104,12 @@ public class RPGUnit
     /// <param name="rpgUnit">the rpgUnit to deal with</param>
     /// <param name="containerName">name of the container</param>
     /// <param name="containerCapacity">capacity in terms of unit charge to size</param>
-    public static void addInventoryContainer(RPGUnit rpgUnit, string containerName, int containerCapacity, string allowedTags, string deniedTags)
+    public static void addInventoryContainer(RPGUnit rpgUnit, string containerName, int containerCapacity, string allowedTags = "", string deniedTags = "")
     {
         rpgUnit.inventory.addInventoryContainer(containerName, containerCapacity, allowedTags, deniedTags);
     }
 
-    public static void setInventorySlotTags(RPGUnit rpgUnit, string containerName, int _slotPos, string _allowedTags, string _deniedTags)
+    public static void setInventorySlotTags(RPGUnit rpgUnit, string containerName, int _slotPos, string _allowedTags, string _deniedTags = "")
     {
         rpgUnit.inventory.setSlotTags(containerName, _slotPos, _allowedTags, _deniedTags, "false");
     }

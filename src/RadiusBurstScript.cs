@@ -20,12 +20,6 @@ public class RadiusBurstScript : BurstScript
 		// The ring and the damage use the same radius, so what is drawn is what is hit.
 		SceneManager.Self.NewAddGamePrefab("StaticObjects/Effects/ExplosionShockwaveEnergy", characterController.myTransform.position + new Vector3(0f, 0.1f, 0f), Quaternion.Euler(90f, 0f, UnityEngine.Random.Range(0, 360)), null).GetComponent<ExplosionAreaTween>().setRadius(radius);
 		// Hits the opposite side without a hit animation and without waking stunned targets.
-		DamageDealer.dealGenericSphereDamage(characterController, characterController.connector.gameUnit, characterController.myTransform.position, radius, DamageDealer.friendOrFoeTagTranslator(characterController.connector.gameUnit, "OPPOSITE"), true, bulletDamage, 100, string.Empty, 2, DamageDealer.HitFlags.NoHitAnimation | DamageDealer.HitFlags.DontWakeStunned, true);
-	}
-
-	protected override void fireIconEffect(Character icon)
-	{
-		// The icon version shows only the ring and deals no damage.
-		SceneManager.Self.NewAddGamePrefab("StaticObjects/Effects/ExplosionShockwaveEnergy", icon.transform.position + new Vector3(0f, 0.1f, 0f), Quaternion.Euler(90f, 0f, UnityEngine.Random.Range(0, 360)), null).GetComponent<ExplosionAreaTween>().setRadius(radius);
+		DamageDealer.dealGenericSphereDamage(characterController, characterController.connector.gameUnit, characterController.myTransform.position, radius, DamageDealer.friendOrFoeTagTranslator(characterController.connector.gameUnit, "OPPOSITE"), true, bulletDamage, 100, string.Empty, 2, DamageDealer.HitFlags.NoHitAnimation | DamageDealer.HitFlags.DontWakeStunned);
 	}
 }

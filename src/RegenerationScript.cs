@@ -7,6 +7,6 @@ public class RegenerationScript : GenericTickingScript {
 
 	protected override void setupDot() {
 		damagePerTick = -0.02f;
-		element = (int)DamageReceiver.GameElementTypes.Curse;
+		element = (int)DamageReceiver.GameElementTypes.True;
 	}
 }

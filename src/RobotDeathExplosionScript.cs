@@ -11,7 +11,7 @@ public class RobotDeathExplosionScript : OnDeathExplosion {
         GameObject foundBullet = SceneManager.Self.NewAddGamePrefab("StaticObjects/Effects/Explosion", transform.position, Quaternion.identity);
 		ExplosionBehaviour expBehaviour = foundBullet.gameObject.GetComponent<ExplosionBehaviour>();
         expBehaviour.setupExplosionParameters(damage, stun, string.Empty, ExplosionBehaviour.AreaOfEffect.Large, ExplosionBehaviour.ExplosionType.Magic,
-			(int)DamageReceiver.GameElementTypes.Lightning, characterController, characterController.connector.gameUnit,
+			(int)DamageReceiver.GameElementTypes.Energy, characterController, characterController.connector.gameUnit,
 			DamageDealer.friendOrFoeTagTranslator(characterController.connector.gameUnit, "OPPOSITE"), null);
 	}
 }

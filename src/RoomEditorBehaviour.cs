@@ -252,7 +252,7 @@ public class RoomEditorBehaviour : MonoBehaviour, EditorGui.EditorExtension {
 	
 	Rect windowRect = new Rect(0,0,500,300);
 	void OnGUI () {
-		if(!EditorGui.singletonExists || EditorGui.Self.selectedTool != EditorGui.Tool.MarkerTool || EditorGui.Self.selectedSubTool != 0) return;
+		if(!EditorGui.singletonExists || EditorGui.Self.selectedTool != 0 || EditorGui.Self.selectedSubTool != 0) return;
 		
 		if(Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Escape) {
 			selectedDoor = -1;

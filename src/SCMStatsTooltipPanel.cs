@@ -219,7 +219,7 @@ public class SCMStatsTooltipPanel : SCMInventoryMarkerPanel
 	{
 		// The catalog is looked up with the raw stat name for the inspector entry and with
 		// "tooltip_" + name for the description, so both catalog keys must exist.
-		base.guiInventory.inspectorGui.toggleStatInspector(on: true, CatalogManager.Self[statName], SCMStatsTooltipPanel.TORLETRAStatTooltip.extractInfo(statName, base.ownerPlayerController));
+		base.guiInventory.inspectorGui.toggleStatInspector(show: true, CatalogManager.Self[statName], SCMStatsTooltipPanel.TORLETRAStatTooltip.extractInfo(statName, base.ownerPlayerController));
 	}
 
 	/// <summary>

@@ -451,7 +451,7 @@ public class SavegameUtility : MonoBehaviour
                             if (backupOutCome == TorletraProfileSavegame.DeserializeSaveOutcome.Ok)
                             {
                                 Debug.Log("FILECOPY da OUTCOME");
-                                EvilFileSystem.Self.FileCopy(saveBackup, fileName);
+                                EvilFileSystem.Self.FileCopy(saveBackup, fileName, true);
                                 savegameToFill.name = saveName;
                                 return LoadSaveOutcome.CorruptOrMissing_LoadedBackup;
                             }
@@ -474,7 +474,7 @@ public class SavegameUtility : MonoBehaviour
                             if (backupOutCome == TorletraProfileSavegame.DeserializeSaveOutcome.Ok)
                             {
                                 Debug.Log("FILECOPY da MISSING");
-                                EvilFileSystem.Self.FileCopy(saveBackup, fileName);
+                                EvilFileSystem.Self.FileCopy(saveBackup, fileName, true);
                                 savegameToFill.name = saveName;
                                 return LoadSaveOutcome.CorruptOrMissing_LoadedBackup;
                             }
@@ -623,7 +623,7 @@ public class SavegameUtility : MonoBehaviour
         for (int i = 1; i <= 3; i++)
         {
             if (EvilFileSystem.Self.FileExists(demoSavegamesPath + i + ".demo"))
-                EvilFileSystem.Self.FileCopy(demoSavegamesPath + i + ".demo", savegamePath + i + ".savegame");
+                EvilFileSystem.Self.FileCopy(demoSavegamesPath + i + ".demo", savegamePath + i + ".savegame", true);
             else
                 deleteSavegame(i.ToString());
         }
@@ -661,7 +661,7 @@ public class SavegameUtility : MonoBehaviour
         EvilFileSystem.Self.FileDelete(campaign);
 
         if (EvilFileSystem.Self.DirectoryExists(savegamePath + name))
-            EvilFileSystem.Self.DirectoryDelete(savegamePath + name);
+            EvilFileSystem.Self.DirectoryDelete(savegamePath + name, true);
 
         TorletraProfileSavegame.dropCurrentLoadedSavegame();
         UnlockableItemsManager.Self.reset();

@@ -1116,7 +1116,7 @@ public class SceneManager : MonoBehaviour
 		GameUnitConnector gameUnitConn = obj.GetComponent<GameUnitConnector>();
 		if (gameUnitConn != null)
 		{
-			var gued = new GameUnitEditorSavedata(gameUnitConn.gameUnit, includeMaterials: false);
+			var gued = new GameUnitEditorSavedata(gameUnitConn.gameUnit, false);
 			return gued.instantiate(enforceUniqueId, null, null).gameObject;
 		}
 

@@ -100,11 +100,11 @@ public class SelectLevelGui : MonoBehaviour
 		// Moving past either end wraps to the other, so the level row loops.
 		slg.selector.outOfBoundLeft = delegate(UISelectButtonWithKeys selector)
 		{
-            selector.enableSelector(buttons.Length - 1);
+            selector.enableSelector(buttons.Length - 1, 0);
 		};
 		slg.selector.outOfBoundRight = delegate(UISelectButtonWithKeys selector)
 		{
-			selector.enableSelector(0);
+			selector.enableSelector(0, 0);
 		};
 
         // One column per level, so the whole row is a single line of buttons.

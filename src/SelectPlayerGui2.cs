@@ -678,7 +678,7 @@ public class SelectPlayerGui2 : MonoBehaviour {
     /// </summary>
     public static string getCharacterClassName(string charGuName)
     {
-        string[] guClasses = CharacterController.getGuStartingPerks(charGuName);
+        string[] guClasses = CharacterController.getGuStartingPerks(charGuName).ToArray();
         for (int i = 0; i < guClasses.Length; i++)
         {
             switch (guClasses[i])

@@ -3,7 +3,8 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
-/// Gives energy to each controlled character from a 1 to 8 roll that scales with level.
+/// Gives mana (the energy of this game) to each character that the given one owns, from a 1 to 8
+/// roll that scales with tier.
 /// </summary>
 public class SelfDamageConverterScript : PerkScript
 {
@@ -11,17 +12,14 @@ public class SelfDamageConverterScript : PerkScript
 	{
 		// The int Range excludes its top, so the roll is 1 to 8.
 		int num = UnityEngine.Random.Range(1, 9);
-		// A roll of 4 at level 11 gives 4 + 4*0.05*10 = 6.
-		float num2 = (float)num + (float)num * 0.05f * (float)(character.level - 1);
-		for (int i = 0; i < character.controlledCharacters.Count; i++)
+		// A roll of 4 at tier 3 gives 4 + 4*0.05*2 = 4.4, rounded to 4.
+		float num2 = (float)num + (float)num * 0.05f * (float)(character.tier - 1);
+		for (int i = 0; i < character.ownedNpcChildren.Count; i++)
 		{
-			CharacterController characterController = character.controlledCharacters[i];
-			if (!(characterController.energyCore is OcNoEnergy))
-			{
-				// A basic core gets the level-scaled amount. Other cores get double the roll, and
-				// OcNoEnergy cores get none.
-				characterController.modifyEnergyPoints((!(characterController.energyCore is BasicEnergyCore)) ? Mathf.RoundToInt(num * 2) : Mathf.RoundToInt(num2));
-			}
+			CharacterController characterController = character.ownedNpcChildren[i].characterController;
+			// Every character has the one kind of mana, so each gets the tier-scaled amount, up to
+			// its maximum.
+			characterController.manaPoints = Mathf.Min(characterController.maxManaPoints, characterController.manaPoints + Mathf.RoundToInt(num2));
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using PathologicalGames;
 using UnityEngine;
 
 public abstract partial class ShieldScript : PerkScript

@@ -11,8 +11,9 @@ public class SkullKidScript : PerkScript
 		playerController.bulletPierceModifier = 0;
 	}
 
-	private void PlayerContrApplyBulletPerks(DamageDealer am)
+	private void PlayerContrApplyBulletPerks(BulletBehaviour am)
 	{
-		am.pierce = playerController.bulletPierceModifier;
+		// Each pierce lets the bullet pass one more target before it stops.
+		am.numberOfAllowedHits = 1 + playerController.bulletPierceModifier;
 	}
 }

@@ -7,7 +7,6 @@ using System.IO;
 
 using UnityEngine;
 
-using Seagull;
 
 
 /// <summary>

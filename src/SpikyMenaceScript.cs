@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
-/// Each second, applies "initiative" to allies within 3 and turns on the yellow mesh look.
+/// Each second, applies "initiative" to allies within 3, and shows the yellow spiked aura.
 /// </summary>
 public class SpikyMenaceScript : PerkScript
 {
@@ -10,7 +10,7 @@ public class SpikyMenaceScript : PerkScript
 
 	private void Start()
 	{
-		characterController.characterPrefab.mySkiShoMeshHolder.useYellowSomething = true;
+		characterController.characterPrefab.yellowSpikedAura.SetActive(true);
 		lastTick = EvilTimer.gameplayTimer.time;
 	}
 
@@ -19,8 +19,8 @@ public class SpikyMenaceScript : PerkScript
 		if (EvilTimer.gameplayTimer.time > lastTick + 1f)
 		{
 			lastTick = EvilTimer.gameplayTimer.time;
-			// Deals 1 damage, using the core damager's element, with no hit animation.
-			DamageDealer.dealGenericSphereDamage(characterController, characterController.connector.gameUnit, characterController.myTransform.position, 3f, "SAME", true, 1, 0, "initiative", (int)characterController.characterPrefab.coreDamager.element, DamageDealer.HitFlags.NoHitAnimation | DamageDealer.HitFlags.DontWakeStunned);
+			// Deals 1 damage, of the character's own element, with no hit animation.
+			DamageDealer.dealGenericSphereDamage(characterController, characterController.connector.gameUnit, characterController.myTransform.position, 3f, "SAME", true, 1, 0, "initiative", characterController.connector[RpgStatsMap.Fixed][RpgStatsMap.element].asInt, DamageDealer.HitFlags.NoHitAnimation | DamageDealer.HitFlags.DontWakeStunned);
 		}
 	}
 
@@ -28,7 +28,7 @@ public class SpikyMenaceScript : PerkScript
 	{
 		if (!(characterController == null))
 		{
-			characterController.characterPrefab.mySkiShoMeshHolder.useYellowSomething = false;
+			characterController.characterPrefab.yellowSpikedAura.SetActive(false);
 		}
 	}
 }

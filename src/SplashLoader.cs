@@ -26,7 +26,7 @@ public class SplashLoader : MonoBehaviour {
 
         // The Application loads the Scene in the background, let rendering
         // continue until the Scene is loaded.
-        AsyncOperation asyncLoad = SceneManager.LoadSceneAsync ("MAIN", LoadSceneMode.Single);
+        AsyncOperation asyncLoad = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync ("MAIN", LoadSceneMode.Single);
         // Wait until the asynchronous scene fully loads
         while (!asyncLoad.isDone) {
             yield return null;

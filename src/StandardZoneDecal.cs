@@ -13,7 +13,7 @@ public class StandardZoneDecal : MonoBehaviour {
 	public float radius = 0f;
 	public int damage = 0;
 	public string perksToApply = null;
-	public DamageReceiver.GameElementTypes element = DamageReceiver.GameElementTypes.NoElement;
+	public DamageReceiver.GameElementTypes element = DamageReceiver.GameElementTypes.None;
 
 	public string hitTags;
 	

@@ -115,7 +115,7 @@ public class State_LoadMenu : MenuState
         // replaced by the slot number.
         for (int a = 0; a < savegamesLoadOutcomes.Length; a++)
         {
-            if (savegamesLoadOutcomes[a] != SavegameUtility.LoadSaveOutcome.LoadedOK && savegamesLoadOutcomes[a] != SavegameUtility.LoadSaveOutcome.Missing)
+            if (savegamesLoadOutcomes[a] != SavegameUtility.LoadSaveOutcome.Ok && savegamesLoadOutcomes[a] != SavegameUtility.LoadSaveOutcome.Missing)
             {
                 reportErrors = true;
 

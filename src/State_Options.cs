@@ -154,7 +154,7 @@ public class State_Options : MenuState
         {
             switch (GameOptions.Self.languagesSetup)
             {
-            case GameOptions.LanguageSetup.AllDefault:
+            case GameOptions.LanguageSetup.All:
                 currentLanguage++;
                 if (currentLanguage >= CatalogManager.languages.Length)
                 {

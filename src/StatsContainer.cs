@@ -199,7 +199,7 @@ public class Stat
 /// A named set of stats; back links to the group and container are not serialized and are rebuilt
 /// by the deserialization callbacks.
 /// </summary>
-public class StatGroup
+public class StatGroup : IXmlDeserializationCallback
 {
     public string idGroup;
     public XmlSerializableDictionary<string, Stat> stats;

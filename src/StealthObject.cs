@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using EvilCore.Actions;
 /// <summary>
 /// A stealth object. It uses a seemingly "regular" mesh attached to them (only use non-shadow casting etc. settings).
 /// </summary>

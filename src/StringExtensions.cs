@@ -1,6 +1,16 @@
 using UnityEngine;
 
-public static class StringExtensions {
+public static class StringExt {
+	public static bool IsNullOrEmpty(this string value)
+	{
+		return string.IsNullOrEmpty(value);
+	}
+
+	public static string[] newLineSplitter(this string text)
+	{
+		return UtilityMethods.newLineSplitter(text);
+	}
+
 	public static string Left(this string value, int maxLength)
 	{
 		if (string.IsNullOrEmpty(value)) {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Medallion.Collections;
 
 /// <summary>
 /// Subtitles background.

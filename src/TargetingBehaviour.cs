@@ -74,7 +74,7 @@ public class TargetingBehaviour : MonoBehaviour
 		child.onObjectDeactivatedEvent += del;
 	}
 
-	[LogicEngineMethod("isBelow", "isAbove", "isEqual")]
+	[LogicEngineMethod(null, "isBelow", "isAbove", "isEqual")]
     public void checkChildrenNumber(string groupName, int value, LEBCallMethod.MessageCallback callback)
     {
         // An unknown group counts as zero children.
@@ -391,7 +391,7 @@ public class TargetingBehaviour : MonoBehaviour
         return false;
     }
 
-    [LogicEngineMethod("Done")]
+    [LogicEngineMethod(null, "Done")]
     public void clearTargetingSuddenAction(LEBCallMethod.MessageCallback callback)
     {
         suddenTargetLocationReady = null;
@@ -399,7 +399,7 @@ public class TargetingBehaviour : MonoBehaviour
         callback("Done", null);
     }
 
-    [LogicEngineMethod("Found", "NotFound")]
+    [LogicEngineMethod(null, "Found", "NotFound")]
     public void setTargetCharacter([LEStringOptions("MostAggro", "LastTarget", "LessHeat", "MostWounded", "Closest")] string criterium1,
         [LEStringOptions("MostAggro", "LastTarget", "LessHeat", "MostWounded", "Closest")] string criterium2,
         [LEStringOptions("MostAggro", "LastTarget", "LessHeat", "MostWounded", "Closest")] string criterium3,
@@ -601,7 +601,7 @@ public class TargetingBehaviour : MonoBehaviour
         return false;
     }
 
-    [LogicEngineMethod("FirstPull", "AlreadyPulled", "FirstLeash", "AlreadyLeashing")]
+    [LogicEngineMethod(null, "FirstPull", "AlreadyPulled", "FirstLeash", "AlreadyLeashing")]
     public void npcStatusCheck(LEBCallMethod.MessageCallback callback)
     {
         if (hasBeenPulled)
@@ -624,7 +624,7 @@ public class TargetingBehaviour : MonoBehaviour
         wasPulled = hasBeenPulled;
     }
 
-    [LogicEngineMethod("ready", "targeting")]
+    [LogicEngineMethod(null, "ready", "targeting")]
     public void selectLocalizedAreaSpot(bool targetByItem,
         [LEStringOptions("Melee", "Ranged", "Ranged360", "Caster", "CasterClose", "Sniper", "Escaper", "Planted", "BossMelee")]
         string standardArea,
@@ -691,7 +691,7 @@ public class TargetingBehaviour : MonoBehaviour
             callback("ready", null);
     }
 
-    [LogicEngineMethod("close", "far")]
+    [LogicEngineMethod(null, "close", "far")]
     public void checkLeashDistance(LEBCallMethod.MessageCallback callback)
     {
         if (!hasController()) return;
@@ -707,7 +707,7 @@ public class TargetingBehaviour : MonoBehaviour
         }
     }
 
-    [LogicEngineMethod("completed")]
+    [LogicEngineMethod(null, "completed")]
     public void selectLeashSpot(LEBCallMethod.MessageCallback callback)
     {
         if (!hasController()) return;
@@ -745,14 +745,14 @@ public class TargetingBehaviour : MonoBehaviour
 
     private Dictionary<float, LEBCallMethod.MessageCallback> instantHealthChecks = new Dictionary<float, LEBCallMethod.MessageCallback>();
 
-    [LogicEngineMethod("isBelow")]
+    [LogicEngineMethod(null, "isBelow")]
     public void setInstantHealthValueCheck(float value01, LEBCallMethod.MessageCallback callback)
     {
         // Dictionary.Add throws if a check with the same threshold is already pending.
         instantHealthChecks.Add(value01, callback);
     }
 
-    [LogicEngineMethod("isBelow", "isAbove")]
+    [LogicEngineMethod(null, "isBelow", "isAbove")]
     public void checkHealthValue(float value01, LEBCallMethod.MessageCallback callback)
     {
         if (checkHealthValBelowValue(value01))
@@ -772,7 +772,7 @@ public class TargetingBehaviour : MonoBehaviour
         return ((float)myNpcController.healthPoints / (float)myNpcController.maxHealthPoints) < value01;
     }
 
-    [LogicEngineMethod("isBelow", "isAbove")]
+    [LogicEngineMethod(null, "isBelow", "isAbove")]
     public void checkRangeFromTarget(float value, LEBCallMethod.MessageCallback callback)
     {
         if (!hasController()) return;
@@ -794,7 +794,7 @@ public class TargetingBehaviour : MonoBehaviour
             callback("isAbove", null);
     }
 
-    [LogicEngineMethod("onComplete", "OnTimeElapsed")]
+    [LogicEngineMethod(null, "onComplete", "OnTimeElapsed")]
     public void setTargetingWait(float waitTime, bool sumWait, float randomFactor, LEBCallMethod.MessageCallback callback)
     {
         // The wait is randomly scaled by up to plus or minus randomFactor. For example, 5 seconds
@@ -814,7 +814,7 @@ public class TargetingBehaviour : MonoBehaviour
         callback("onComplete", null);
     }
 
-    [LogicEngineMethod("Ready", "StillWaiting")]
+    [LogicEngineMethod(null, "Ready", "StillWaiting")]
     public void checkTargetingWait(LEBCallMethod.MessageCallback callback)
     {
         if (targetingLogicWait > 0)
@@ -823,14 +823,14 @@ public class TargetingBehaviour : MonoBehaviour
             callback("Ready", null);
     }
 
-    [LogicEngineMethod("propagate")]
+    [LogicEngineMethod(null, "propagate")]
     public void clearTarget(LEBCallMethod.MessageCallback callback)
     {
         _clearTarget();
         callback("propagate", null);
     }
 
-    [LogicEngineMethod("propagate")]
+    [LogicEngineMethod(null, "propagate")]
     public void setTargetRandomDirection(bool targetIsLost, LEBCallMethod.MessageCallback callback)
     {
         if (!hasController()) return;

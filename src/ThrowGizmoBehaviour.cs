@@ -203,7 +203,7 @@ public class ThrowGizmoBehaviour : GenericGizmo {
         newCrossMaterial.SetTexture("_ShadowTex", newTex);
         if(crosshairState == CrosshairState.Focused) {
             foreach(GameObject g in crosshairParts) {
-                FlasherUtility.flashToColor(g, myBaseColor, Color.white, flashTime, crosshairFlashCurve, FlasherUtility.FlashingElement.Projector, hardFlash: true);
+                FlasherUtility.flashToColor(g, myBaseColor, Color.white, flashTime, crosshairFlashCurve, FlasherUtility.FlashingElement.Projector, forceOverride: true);
             }
         }
     }

@@ -103,7 +103,7 @@ public class Tile3dBehaviour : MonoBehaviour {
 
     void OnMarker () {
         EditorGui.Self.set2Dmode( false );
-        EditorGui.Self.editorGrid.currentMode = EditorMarkerGrid.gridmode.step;
+        EditorGui.Self.editorGrid.currentMode = 1;
         EditorGui.Self.editorGrid.snapOnGrid = true;
         EditorGui.Self.editorGrid.set2Dmode( false );
         EditorGui.Self.editorGrid.cellWidth = 1f;

@@ -1428,7 +1428,7 @@ public class TileMap3dManager : MonoBehaviour, EditorGui.EditorExtension {
 
 		switch (EditorGui.Self.selectMode)
 		{
-			case EditorGui.EditingSelectMode.NONE:
+			case EditorGui.SelectMode.Normal:
 			if (selectedTiles.Count > 0 && EditorGui.Self.selectedObject != null)
 				EditorGui.Self.deselectGameObject (true);
 			break;
@@ -1609,7 +1609,7 @@ public class TileMap3dManager : MonoBehaviour, EditorGui.EditorExtension {
 	
 	void OnGUI() {
 
-		if (!EditorGui.singletonExists || EditorGui.Self.selectedTool != EditorGui.EditorTools.PLACE || EditorGui.Self.selectedSubTool != 0)
+		if (!EditorGui.singletonExists || EditorGui.Self.selectedTool != 0 || EditorGui.Self.selectedSubTool != 0)
 			return;
 		LEGUIHelper.updateGUI ();
 

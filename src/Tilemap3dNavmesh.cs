@@ -419,7 +419,7 @@ public class Tilemap3dNavmesh : Navmesh
 		}
 	}
 	
-	public override void OnLoadComplete(Navmesh.OnComplete onComplete)
+	public override void OnLoadComplete(Navmesh.OnComplete onComplete = null)
 	{
 		onBakeComplete = onComplete;
 		bakePosition = transform.position;

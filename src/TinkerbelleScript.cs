@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
-/// Kills raise alpha and feed a counter. Reaching killsNeededStank gives "NoloBow" and resets the
+/// Kills raise alpha and feed a counter. Reaching killsNeededStank drops "NoloBow" and resets the
 /// counter.
 /// </summary>
 public class TinkerbelleScript : PerkScript
@@ -17,7 +17,7 @@ public class TinkerbelleScript : PerkScript
 
 	private void Start()
 	{
-		characterController.onCharacterKill += stankKill;
+		characterController.onKilledTarget += stankKill;
 	}
 
 	private void Update()
@@ -30,17 +30,16 @@ public class TinkerbelleScript : PerkScript
 		}
 	}
 
-	public void stankKill(CharacterController target, DamageDealerTypes damageType, DamageOutcome outcome)
+	public void stankKill(CharacterController target, DamageDealer.HitFlags hitFlags)
 	{
-		// Jelly-eating and no-goal levels, and resisted kills, do not count.
-		if (!(target == null) && BelsalorGameplay.Self.activeLevel.levelConfiguration.gameObjective != "GOAL_JELLY_EATING" && BelsalorGameplay.Self.activeLevel.levelConfiguration.gameObjective != "GOAL_NOTHING" && outcome != DamageOutcome.Resisted)
+		if (!(target == null))
 		{
 			if (killsGiva < killsNeededStank)
 			{
 				killsGiva++;
 				if (killsGiva == killsNeededStank)
 				{
-					LootSystem.rollAndAddLoot(characterController, "NoloBow");
+					LootSystem.rollAndDropLoot("NoloBow", characterController.myTransform.position, characterController);
 					killsGiva = 0;
 				}
 			}

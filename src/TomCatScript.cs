@@ -21,7 +21,7 @@ public class TomCatScript : PerkScript
 		{
 			lastTick = EvilTimer.gameplayTimer.time;
 			// The "TomCatHealing" effect is passed with element -3.
-			DamageDealer.dealGenericSphereDamage(characterController, characterController.connector.gameUnit, characterController.myTransform.position, 16f, "SAME", true, 0, 0, "TomCatHealing", -3, DamageDealer.HitFlags.NoHitAnimation | DamageDealer.HitFlags.DontWakeStunned, true);
+			DamageDealer.dealGenericSphereDamage(characterController, characterController.connector.gameUnit, characterController.myTransform.position, 16f, "SAME", true, 0, 0, "TomCatHealing", -3, DamageDealer.HitFlags.NoHitAnimation | DamageDealer.HitFlags.DontWakeStunned);
 		}
 	}
 

@@ -157,7 +157,7 @@ public class TorletraProfileSavegame : ISerializable {
 		}
 		else { // init values if older version
 			initBeliefUnlockStatuses();
-			GlobalVariablesManager.Self.load(null);
+			GlobalVariablesManager.Self.load((byte[])null);
 		}
 
 		if (version >= 11) {

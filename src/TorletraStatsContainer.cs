@@ -182,7 +182,7 @@ public class TorletraStat
 /// A numbered set of stats; each stat points back to it and it points to its container, and those
 /// back links are what enable change events.
 /// </summary>
-public class TorletraStatGroup
+public class TorletraStatGroup : IXmlDeserializationCallback
 {
     public int idGroup;
     public XmlSerializableDictionary<int, TorletraStat> stats;

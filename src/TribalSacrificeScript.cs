@@ -9,7 +9,7 @@ public class TribalSacrificeScript : PerkScript
 {
 	private void Start()
 	{
-		if (characterController.Character.CharacterName == "Banana" || characterController.Character.CharacterName == "DogAnognona")
+		if (characterController.connector.gameUnit.gameUnitName == "Banana" || characterController.connector.gameUnit.gameUnitName == "DogAnognona")
 		{
 			characterController.characterPrefab.takeBananaHatOffPretty();
 		}
@@ -21,7 +21,7 @@ public class TribalSacrificeScript : PerkScript
 		{
 			return;
 		}
-		if (characterController.Character.CharacterName == "Banana" || characterController.Character.CharacterName == "DogAnognona")
+		if (characterController.connector.gameUnit.gameUnitName == "Banana" || characterController.connector.gameUnit.gameUnitName == "DogAnognona")
 		{
 			characterController.characterPrefab.takeBananaHatOff();
 		}

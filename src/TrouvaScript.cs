@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -18,8 +19,8 @@ public partial class TrouvaScript : PerkScript
 		{
 			currentRadius = baseRadius + characterController.jumpPerkBuff;
 		}
-		PlayerController playerController = BelsalorGameplay.Self.playerController;
-		GameUnitList gameUnitList = SceneManager.Self.activeScene["CurrentLevel"].asGameUnitList;
+		PlayerController playerController = BelsalorGameplay.Self.getLeaderPlayerPC();
+		List<GameUnit> gameUnitList = new List<GameUnit>(SceneManager.Self.gameUnits);
 		if (gameUnitList != null)
 		{
 			for (int i = 0; i < gameUnitList.Count; i++)
@@ -28,7 +29,7 @@ public partial class TrouvaScript : PerkScript
 				// The distance uses Vector2, so only X and Y count and height on Z is ignored.
 				if (gameUnit != null && gameUnit.gameObject != null && (bool)gameUnit.gameObject.GetComponent<CharacterController>() && Vector2.Distance(gameUnit.gameObject.transform.position, playerController.myTransform.position) < currentRadius)
 				{
-					LootItem.updateLootDisplay(gameUnit.uniqueSerialNumber, true);
+					LootItem.updateLootDisplay(gameUnit.gameUnitLogicID, true);
 				}
 			}
 		}

@@ -1,7 +1,5 @@
 using DarkTonic.MasterAudio;
-using I2.Loc;
 using Rewired;
-using SonyPS4SaveData;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -472,9 +470,9 @@ public class UtilityMethods {
     /// <summary>
     /// Shrinks the interval to reductionPercentage of its width, either around its middle or
     /// anchored at min. For example (0, 10, 0.5) gives (2.5, 7.5), and with fixedMin it gives (0,
-    /// 5).
+    /// 5). Without a percentage it keeps the middle half.
     /// </summary>
-    public static Vector2 IntervalReductor1D(float min, float max, float reductionPercentage, bool fixedMin = false) {
+    public static Vector2 IntervalReductor1D(float min, float max, float reductionPercentage = 0.5f, bool fixedMin = false) {
         
         float factor = max - min;
         if(factor == 0f) {

@@ -3,8 +3,8 @@ using UnityEngine;
 public enum WaterLava
 {
         /// <summary>
-        /// WATER is 0 and is the default.
+        /// Water is 0 and is the default.
         /// </summary>
-        WATER,
-        LAVA
+        Water,
+        Lava
 }

@@ -34,16 +34,15 @@ public class XalubuhScript : PerkScript
 		// Rolls only while at least one of the two portals is missing.
 		if (UnityEngine.Random.Range(0f, 1f) <= portalChance && (!(pantano != null) || !(antonio != null)))
 		{
-			Vector3 vector = characterController.derivedSeekerDestination - characterController.myTransform.position;
+			Vector3 vector = characterController.dirVector;
 			// Signed angle from up to the move direction. The cross product's Z sign picks the
 			// side.
 			float num = Vector3.Angle(Vector3.up, vector) * Mathf.Sign(Vector3.Cross(Vector3.up, vector).z);
 			if (pantano == null)
 			{
 				Vector3 portalAngleTemp = new Vector3(Mathf.Sin((num - 20f) * ((float)Math.PI / 180f)), Mathf.Cos((num - 20f) * ((float)Math.PI / 180f)), 0f);
-				// Buddies open portals at the player's position, not their own.
-				CharacterController characterController = ((ObjectController as CharacterController).characterType != CharacterController.CharacterType.PlayerBuddy) ? (ObjectController as CharacterController) : (playerController as CharacterController);
-				pantano = PortalManager.Self.newPortal(characterController.myTransform.position + portalAngleTemp * portalDistance, ObjectController.PortalType.Random, "stargate-big-open", null, "Xalubuh");
+				CharacterController characterController = this.characterController;
+				pantano = PortalManager.Self.newPortal(characterController.myTransform.position + portalAngleTemp * portalDistance, PortalPrefab.PortalType.Random, "stargate-big-open", null, "Xalubuh");
 				pantano.portalViolator = this;
 				// The first portal may pair with a null partner. The second, created after it,
 				// links back to it.
@@ -52,8 +51,8 @@ public class XalubuhScript : PerkScript
 			if (antonio == null)
 			{
 				Vector3 portalAngleTemp2 = new Vector3(Mathf.Sin((num + 20f) * ((float)Math.PI / 180f)), Mathf.Cos((num + 20f) * ((float)Math.PI / 180f)), 0f);
-				CharacterController characterController2 = ((ObjectController as CharacterController).characterType != CharacterController.CharacterType.PlayerBuddy) ? (ObjectController as CharacterController) : (playerController as CharacterController);
-				antonio = PortalManager.Self.newPortal(characterController2.myTransform.position + portalAngleTemp2 * portalDistance, ObjectController.PortalType.Random, "stargate-big-open", null, "Xalubuh");
+				CharacterController characterController2 = this.characterController;
+				antonio = PortalManager.Self.newPortal(characterController2.myTransform.position + portalAngleTemp2 * portalDistance, PortalPrefab.PortalType.Random, "stargate-big-open", null, "Xalubuh");
 				antonio.portalViolator = this;
 				antonio.pairedPortal = pantano;
 			}

@@ -12,7 +12,7 @@ public partial class YormaScript : RetaliationScript
 	/// </summary>
 	protected override void init()
 	{
-		var quality = GameOptions.Self.quality;
+		var quality = QualitySettings.GetQualityLevel();
 		effectChance = (float)quality;
 		perLevelDamage = (float)(quality - 1) * 50f;
 	}

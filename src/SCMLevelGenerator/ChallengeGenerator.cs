@@ -141,7 +141,7 @@ namespace SCMLevelGenerator {
 					UnityEngine.Vector3[] directions = null;
                     
 
-                    if (spawnPoint.spawnType == SCMLevelGenerator.GUSpawnMetadata.SpawnType.Single) {
+                    if (spawnPoint.spawnType == GUSpawnMetadata.SpawnType.Single) {
 						sucessfull = RoomSingleSpawnPointBehaviour.getSpanwedObjectID(spawnPoint as GUSingleSpawnMetadata, potentialToSpend, tagSet, createdObjects, out retCost);
 					} else {
 						sucessfull = RoomPackSpawnPointBehaviour.getSpanwedObjectID(spawnPoint as GUPackSpawnMetadata, potentialToSpend, createdObjects, out retCost);
@@ -163,7 +163,7 @@ namespace SCMLevelGenerator {
 					}
 					
 					for (int iCreatedObject = 0; iCreatedObject < createdObjects.Count; iCreatedObject++) {
-						if (spawnPoint.spawnType == SCMLevelGenerator.GUSpawnMetadata.SpawnType.Pack) {
+						if (spawnPoint.spawnType == GUSpawnMetadata.SpawnType.Pack) {
 							// The upper bound is at least minSpawnRadius + 0.5 so the range is
 							// never empty or inverted.
 							float finalSpawnRadius = UnityEngine.Random.Range(GUPackSpawnMetadata.minSpawnRadius, Mathf.Max(GUPackSpawnMetadata.minSpawnRadius + 0.5f, (spawnPoint as GUPackSpawnMetadata).spawnRadius));

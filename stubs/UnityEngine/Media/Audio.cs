@@ -80,8 +80,7 @@ namespace UnityEngine {
         public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
         public AudioMixerGroup outputAudioMixerGroup;
 
-        // The DSP clock that PlayScheduled counts against: the unscaled game time.
-        internal static double dspTime { get { return Time.unscaledTime; } }
+        internal static double dspTime { get { return AudioSettings.dspTime; } }
 
         public AudioClip clip {
             get { return m_Clip; }
@@ -249,5 +248,12 @@ namespace UnityEngine {
 
     public sealed class AudioDistortionFilter : Behaviour {
         public float distortionLevel = 0.5f;
+    }
+}
+
+namespace UnityEngine {
+    public static class AudioSettings {
+        // The DSP clock that PlayScheduled counts against: the unscaled game time.
+        public static double dspTime { get { return Time.unscaledTime; } }
     }
 }

@@ -124,8 +124,9 @@ namespace UnityEngine {
                 Collider c = list[i];
                 PhysicsShape shape;
                 float t;
-                Vector3 point, normal;
-                if (!Accepts(c, layerMask, q) || !c.GetShape(out shape)) continue;
+                Vector3 point, normal, min, max;
+                if (!Accepts(c, layerMask, q) || !c.GetShape(out shape, out min, out max)) continue;
+                if (!RayHitsAabb(origin, dir, min, max, radius, found ? hit.m_Distance : maxDistance)) continue;
                 if (!shape.Cast(origin, dir, radius, found ? hit.m_Distance : maxDistance, out t, out point, out normal)) continue;
                 if (found && t >= hit.m_Distance) continue;
                 found = true;
@@ -146,8 +147,10 @@ namespace UnityEngine {
             for (int i = 0; i < list.Count; i++) {
                 Collider c = list[i];
                 PhysicsShape shape;
+                Vector3 min, max;
                 RaycastHit hit = default(RaycastHit);
-                if (!Accepts(c, layerMask, q) || !c.GetShape(out shape)) continue;
+                if (!Accepts(c, layerMask, q) || !c.GetShape(out shape, out min, out max)) continue;
+                if (!RayHitsAabb(origin, dir, min, max, radius, maxDistance)) continue;
                 if (!shape.Cast(origin, dir, radius, maxDistance, out hit.m_Distance, out hit.m_Point, out hit.m_Normal)) continue;
                 hit.m_Collider = c;
                 hits.Add(hit);
@@ -164,9 +167,8 @@ namespace UnityEngine {
             for (int i = 0; i < list.Count; i++) {
                 Collider c = list[i];
                 PhysicsShape shape;
-                if (!Accepts(c, layerMask, q) || !c.GetShape(out shape)) continue;
                 Vector3 min, max;
-                shape.GetAabb(out min, out max);
+                if (!Accepts(c, layerMask, q) || !c.GetShape(out shape, out min, out max)) continue;
                 if (!AabbOverlap(qmin, qmax, min, max, 0f)) continue;
                 if (PhysicsShape.Overlaps(query, shape)) found.Add(c);
             }
@@ -177,6 +179,24 @@ namespace UnityEngine {
             int n = Mathf.Min(found.Count, results.Length);
             for (int i = 0; i < n; i++) results[i] = found[i];
             return n;
+        }
+
+        // Cheap pre-check: does the ray (or sphere sweep) pass through the box min-max within maxDistance?
+        private static bool RayHitsAabb(Vector3 o, Vector3 d, Vector3 min, Vector3 max, float grow, float maxDistance) {
+            float tmin = 0f, tmax = maxDistance;
+            for (int i = 0; i < 3; i++) {
+                float oi = o[i], di = d[i], lo = min[i] - grow, hi = max[i] + grow;
+                if (Mathf.Abs(di) < 1e-9f) {
+                    if (oi < lo || oi > hi) return false;
+                    continue;
+                }
+                float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
+                if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
+                if (t1 > tmin) tmin = t1;
+                if (t2 < tmax) tmax = t2;
+                if (tmin > tmax) return false;
+            }
+            return true;
         }
 
         internal static bool AabbOverlap(Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax, float margin) {

@@ -2,11 +2,11 @@
 using System;
 
 namespace UnityEngine {
-    // A box (center, rotation, half extents) or a capsule (segment p0-p1 and radius; a sphere when p0 == p1).
+    // A box (center, unit axes, half extents) or a capsule (segment p0-p1 and radius; a sphere when p0 == p1).
     internal struct PhysicsShape {
         public bool isBox;
         public Vector3 center;
-        public Quaternion rotation;
+        public Vector3 ax, ay, az;
         public Vector3 half;
         public Vector3 p0, p1;
         public float radius;
@@ -20,14 +20,33 @@ namespace UnityEngine {
             PhysicsShape s = default(PhysicsShape);
             s.isBox = true;
             s.center = center;
-            s.rotation = rotation;
+            s.ax = rotation * Vector3.right;
+            s.ay = rotation * Vector3.up;
+            s.az = rotation * Vector3.forward;
             s.half = Abs(halfExtents);
             return s;
         }
 
         // A local box (center, size) of a transform, scaled by lossyScale and rotated by the transform.
         public static PhysicsShape FromBox(Transform t, Vector3 localCenter, Vector3 localSize) {
-            return Box(t.TransformPoint(localCenter), Mul(localSize, t.lossyScale) * 0.5f, t.rotation);
+            Vector3 c, scale;
+            Quaternion rot;
+            WorldPose(t, localCenter, out c, out rot, out scale);
+            return Box(c, Mul(localSize, scale) * 0.5f, rot);
+        }
+
+        // One walk up the hierarchy: a local point in world space, the world rotation and the lossy scale.
+        public static void WorldPose(Transform t, Vector3 localPoint, out Vector3 point, out Quaternion rotation, out Vector3 scale) {
+            point = localPoint;
+            rotation = Quaternion.identity;
+            scale = Vector3.one;
+            for (; t != null; t = t.parent) {
+                Vector3 ls = t.localScale;
+                Quaternion lr = t.localRotation;
+                point = t.localPosition + lr * Mul(ls, point);
+                rotation = lr * rotation;
+                scale = Mul(scale, ls);
+            }
         }
 
         public static PhysicsShape Capsule(Vector3 p0, Vector3 p1, float radius) {
@@ -35,18 +54,17 @@ namespace UnityEngine {
             s.p0 = p0;
             s.p1 = p1;
             s.center = (p0 + p1) * 0.5f;
-            s.rotation = Quaternion.identity;
             s.radius = Mathf.Abs(radius);
             return s;
         }
 
-        public Vector3 Axis(int i) {
-            return rotation * (i == 0 ? Vector3.right : i == 1 ? Vector3.up : Vector3.forward);
-        }
+        public Vector3 Axis(int i) { return i == 0 ? ax : i == 1 ? ay : az; }
+        Vector3 ToLocal(Vector3 v) { return new Vector3(Vector3.Dot(v, ax), Vector3.Dot(v, ay), Vector3.Dot(v, az)); }
+        Vector3 FromLocal(Vector3 l) { return ax * l.x + ay * l.y + az * l.z; }
 
         public void GetAabb(out Vector3 min, out Vector3 max) {
             if (isBox) {
-                Vector3 e = Abs(Axis(0)) * half.x + Abs(Axis(1)) * half.y + Abs(Axis(2)) * half.z;
+                Vector3 e = Abs(ax) * half.x + Abs(ay) * half.y + Abs(az) * half.z;
                 min = center - e;
                 max = center + e;
             } else {
@@ -59,11 +77,11 @@ namespace UnityEngine {
         // ---- Closest points ----
 
         public Vector3 ClosestPointOnBox(Vector3 p) {
-            Vector3 local = Quaternion.Inverse(rotation) * (p - center);
+            Vector3 local = ToLocal(p - center);
             local.x = Mathf.Clamp(local.x, -half.x, half.x);
             local.y = Mathf.Clamp(local.y, -half.y, half.y);
             local.z = Mathf.Clamp(local.z, -half.z, half.z);
-            return center + rotation * local;
+            return center + FromLocal(local);
         }
 
         public static Vector3 ClosestPointOnSegment(Vector3 a, Vector3 b, Vector3 p) {
@@ -149,7 +167,7 @@ namespace UnityEngine {
                 return true;
             }
             // The segment reaches inside the box: leave through the nearest face.
-            Vector3 local = Quaternion.Inverse(box.rotation) * (ps - box.center);
+            Vector3 local = box.ToLocal(ps - box.center);
             int axis = 0;
             float best = float.MaxValue;
             for (int i = 0; i < 3; i++) {
@@ -226,7 +244,7 @@ namespace UnityEngine {
                                 e0[j] = e1[j] = sj * half[j];
                                 e0[k] = e1[k] = sk * half[k];
                                 float tc;
-                                if (RayCapsule(origin, dir, center + rotation * e0, center + rotation * e1, sweepRadius, out tc) && tc < best) best = tc;
+                                if (RayCapsule(origin, dir, center + FromLocal(e0), center + FromLocal(e1), sweepRadius, out tc) && tc < best) best = tc;
                             }
                     }
                 }
@@ -252,8 +270,7 @@ namespace UnityEngine {
 
         // Slab test against a box of this orientation with the given half extents; keeps the nearest entry.
         private void RayBox(Vector3 origin, Vector3 dir, Vector3 h, ref float best) {
-            Quaternion inv = Quaternion.Inverse(rotation);
-            Vector3 o = inv * (origin - center), d = inv * dir;
+            Vector3 o = ToLocal(origin - center), d = ToLocal(dir);
             float tmin = float.MinValue, tmax = float.MaxValue;
             for (int i = 0; i < 3; i++) {
                 if (Mathf.Abs(d[i]) < 1e-9f) {
@@ -270,7 +287,7 @@ namespace UnityEngine {
         }
 
         private Vector3 BoxFaceNormal(Vector3 surfacePoint) {
-            Vector3 local = Quaternion.Inverse(rotation) * (surfacePoint - center);
+            Vector3 local = ToLocal(surfacePoint - center);
             int axis = 0;
             float best = float.MaxValue;
             for (int i = 0; i < 3; i++) {

@@ -34,7 +34,8 @@ namespace UnityEngine {
 
         private static List<Pair> s_Pairs = new List<Pair>();
         private static HashSet<Pair> s_PairSet = new HashSet<Pair>(new PairComparer());
-        private static readonly List<Entry> s_Entries = new List<Entry>();
+        private static Entry[] s_Entries = new Entry[64];
+        private static int s_Count;
 
         private static readonly string[] TriggerMessages = { "OnTriggerEnter", "OnTriggerStay", "OnTriggerExit" };
         private static readonly string[] CollisionMessages = { "OnCollisionEnter", "OnCollisionStay", "OnCollisionExit" };
@@ -49,27 +50,27 @@ namespace UnityEngine {
                 if (body != null && body.gameObject.activeInHierarchy) body.Integrate(step, s_Gravity);
 
             // 2. World shapes of every live collider.
-            s_Entries.Clear();
+            s_Count = 0;
             foreach (Collider c in Collider.all.items) {
                 if (!c.IsLive) continue;
-                Entry e = new Entry();
+                if (s_Count == s_Entries.Length) System.Array.Resize(ref s_Entries, s_Count * 2);
+                ref Entry e = ref s_Entries[s_Count];
                 e.collider = c;
-                if (!c.GetShape(out e.shape)) continue;
-                e.shape.GetAabb(out e.min, out e.max);
+                if (!c.GetShape(out e.shape, out e.min, out e.max)) continue;
                 e.body = c.attachedRigidbody;
-                s_Entries.Add(e);
+                s_Count++;
             }
 
             // 3. Push dynamic bodies out of static and kinematic colliders.
-            for (int i = 0; i < s_Entries.Count; i++) {
+            for (int i = 0; i < s_Count; i++) {
                 Rigidbody body = s_Entries[i].body;
                 if (body == null || !body.IsDynamic || body.IsSleeping() || !body.detectCollisions || s_Entries[i].collider.isTrigger) continue;
-                for (int j = 0; j < s_Entries.Count; j++) {
-                    Entry other = s_Entries[j];
+                ref Entry e = ref s_Entries[i];
+                for (int j = 0; j < s_Count; j++) {
+                    ref Entry other = ref s_Entries[j];
+                    if (!AabbOverlap(e.min, e.max, other.min, other.max, 0f)) continue;
                     if (other.collider.isTrigger || ReferenceEquals(other.body, body)) continue;
                     if (other.body != null && (other.body.IsDynamic || !other.body.detectCollisions)) continue;
-                    Entry e = s_Entries[i];
-                    if (!AabbOverlap(e.min, e.max, other.min, other.max, 0f)) continue;
                     Vector3 n, point;
                     float depth;
                     if (!PhysicsShape.Penetration(e.shape, other.shape, out n, out depth, out point) || depth <= 0f) continue;
@@ -81,11 +82,12 @@ namespace UnityEngine {
             // 4. Find the pairs in contact: at least one side has a Rigidbody.
             List<Pair> current = new List<Pair>();
             HashSet<Pair> currentSet = new HashSet<Pair>(new PairComparer());
-            for (int i = 0; i < s_Entries.Count; i++) {
-                Entry e = s_Entries[i];
+            for (int i = 0; i < s_Count; i++) {
+                ref Entry e = ref s_Entries[i];
                 if (e.body == null || !e.body.detectCollisions) continue;
-                for (int j = 0; j < s_Entries.Count; j++) {
-                    Entry other = s_Entries[j];
+                for (int j = 0; j < s_Count; j++) {
+                    ref Entry other = ref s_Entries[j];
+                    if (!AabbOverlap(e.min, e.max, other.min, other.max, defaultContactOffset)) continue;
                     if (j == i || ReferenceEquals(other.body, e.body)) continue;
                     if (other.body != null && (j < i || !other.body.detectCollisions)) continue;
                     bool trigger = e.collider.isTrigger || other.collider.isTrigger;
@@ -118,12 +120,10 @@ namespace UnityEngine {
         }
 
         private static void RefreshShapes(Rigidbody body) {
-            for (int k = 0; k < s_Entries.Count; k++) {
-                if (!ReferenceEquals(s_Entries[k].body, body)) continue;
-                Entry e = s_Entries[k];
-                e.collider.GetShape(out e.shape);
-                e.shape.GetAabb(out e.min, out e.max);
-                s_Entries[k] = e;
+            for (int k = 0; k < s_Count; k++) {
+                ref Entry e = ref s_Entries[k];
+                if (!ReferenceEquals(e.body, body)) continue;
+                e.collider.GetShape(out e.shape, out e.min, out e.max);
             }
         }
 

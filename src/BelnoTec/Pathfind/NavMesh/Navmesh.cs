@@ -535,7 +535,7 @@ namespace BelnoTec.Pathfind.NavMesh
         /// Walks up from obj, returning the first Navmesh found on a direct child of each ancestor;
         /// otherwise the root navmesh.
         /// </summary>
-        public static Navmesh GetRootNavMesh(Transform obj)
+        public static Navmesh GetRootNavMesh(Transform obj = null)
         {
             for (Transform t = obj; t != null; t = t.parent) {
                 foreach (Transform child in t) {
@@ -725,7 +725,7 @@ namespace BelnoTec.Pathfind.NavMesh
             }
             return true;
         }
-        public virtual void OnLoadComplete(OnComplete onComplete)
+        public virtual void OnLoadComplete(OnComplete onComplete = null)
         {
         }
     }

@@ -10,7 +10,7 @@ namespace Custom.Xml.Serialization
 		/// <summary>
 		/// Only the returned root object gets the callback, once all of its members have been read.
 		/// </summary>
-		protected override object Deserialize(XmlSerializationReader reader)
+		public new object Deserialize(XmlReader reader)
 		{
 			object obj = base.Deserialize (reader);
 
