@@ -103,6 +103,7 @@ namespace UnityEngine {
             if (componentType == typeof(Transform))
                 return ownTransform;
             var c = (Component)Activator.CreateInstance(componentType, true);
+            SerializedDefaults.Fill(c, typeof(MonoBehaviour));
             Attach(c);
             if (inScene && activeInHierarchy)
                 CoreRuntime.Activate(c);

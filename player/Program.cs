@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The start: plays the Unity player's part. It sets data/ as the data path, builds the game's first
+/// scenes (Scenes.cs), then runs one frame for each input line read from stdin (see README).
+/// </summary>
+public static class Program {
+    /// <summary>args: an optional folder for the persistent files (PlayerPrefs, SavesDir/).</summary>
+    public static int Main(string[] args) {
+        Player.Boot(Player.FindDataPath(), args.Length > 0 ? args[0] : null);
+        string line;
+        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null) {
+            Player.Run(line);
+        }
+        return 0;
+    }
+}
+
+public static class Player {
+    /// <summary>The data/ folder beside the solution, found upward from the working folder or the program.</summary>
+    public static string FindDataPath() {
+        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory }) {
+            for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent) {
+                if (Directory.Exists(Path.Combine(d.FullName, "data", "Resources"))) {
+                    return Path.Combine(d.FullName, "data");
+                }
+            }
+        }
+        throw new DirectoryNotFoundException("data/ not found");
+    }
+
+    /// <summary>
+    /// Starts the engine on dataPath with its persistent files (PlayerPrefs, SavesDir/) in
+    /// persistentPath, the working folder of the game, and loads the first scene.
+    /// </summary>
+    public static void Boot(string dataPath, string persistentPath = null) {
+        persistentPath = persistentPath ?? Path.Combine(dataPath, "..", "persistent");
+        Directory.CreateDirectory(persistentPath);
+        Directory.SetCurrentDirectory(persistentPath);
+        EngineHost.Init(dataPath, persistentPath);
+        shownState = null;
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.Splash);
+    }
+
+    static string shownState;
+
+    /// <summary>Runs one frame and tells when the game has entered another state.</summary>
+    static void Frame() {
+        EngineHost.RunFrame();
+        if (StateManager.currentStateName != shownState) {
+            shownState = StateManager.currentStateName;
+            Console.WriteLine("[state " + shownState + "]");
+        }
+    }
+
+    /// <summary>Runs one input line: actions and keys pressed in one frame, typed text, waits, show.</summary>
+    public static void Run(string line) {
+        line = line.Trim();
+        if (line.Length == 0) {
+            Frame();
+        } else if (line.StartsWith("wait")) {
+            int n = line.Length > 4 ? int.Parse(line.Substring(4).Trim()) : 1;
+            for (int i = 0; i < n && !EngineHost.QuitRequested; i++) {
+                Frame();
+            }
+        } else if (line == "show") {
+            foreach (string text in UILabel.VisibleTexts()) {
+                Console.WriteLine("| " + text.Replace("\n", " / "));
+            }
+        } else if (line.StartsWith("type ")) {
+            EngineHost.TypeText(line.Substring(5));
+            Frame();
+        } else {
+            foreach (string item in line.Split(',')) {
+                string what = item.Trim();
+                if (what.StartsWith("key ")) {
+                    EngineHost.TapKey((KeyCode)Enum.Parse(typeof(KeyCode), what.Substring(4).Trim(), true));
+                } else if (what.Length > 0) {
+                    Rewired.ReInput.HostPressAction(0, what);
+                }
+            }
+            Frame();
+        }
+    }
+}

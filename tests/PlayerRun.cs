@@ -1,0 +1,29 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>Runs the start program (player) on input lines, in a fresh persistent folder, and returns what it printed.</summary>
+public static class PlayerRun {
+    public static string NewPersistentFolder() {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static string Run(string persistent, params string[] lines) {
+        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "player.dll")}\" \"{persistent}\"") {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        using Process p = Process.Start(psi);
+        var stderr = p.StandardError.ReadToEndAsync();
+        p.StandardInput.Write(string.Join("\n", lines) + "\n");
+        p.StandardInput.Close();
+        string output = p.StandardOutput.ReadToEnd();
+        if (!p.WaitForExit(120000)) {
+            p.Kill(true);
+            throw new TimeoutException("player did not stop:\n" + output);
+        }
+        return output + stderr.Result;
+    }
+}
