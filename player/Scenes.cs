@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -12,13 +13,17 @@ public static partial class Scenes {
     public const string Main = "MAIN";
 
     public static void Register() {
-        EngineHost.RegisterScene(Splash, () => Activate(Make("SplashLoader", typeof(SplashLoader))));
+        EngineHost.RegisterScene(Splash, () => { Make("SplashLoader", typeof(SplashLoader)); Activate(); });
         EngineHost.RegisterScene(Main, BuildMain);
     }
+
+    // The root objects of the scene being built, activated in this order once all are made.
+    static readonly List<GameObject> roots = new List<GameObject>();
 
     static GameObject Make(string name, params Type[] components) {
         GameObject go = new GameObject(name);
         go.SetActive(false);
+        roots.Add(go);
         foreach (Type t in components) {
             go.AddComponent(t);
         }
@@ -35,11 +40,22 @@ public static partial class Scenes {
         return go;
     }
 
-    static void Activate(params GameObject[] roots) {
-        foreach (GameObject go in roots) {
+    static void Activate() {
+        List<GameObject> all = new List<GameObject>(roots);
+        roots.Clear();
+        foreach (GameObject go in all) {
             go.SetActive(true);
         }
     }
+
+    // The objects of MAIN that each area of the game adds (Scenes.<Area>.cs), made after the
+    // managers above and before SCMAchievementsManager raises the start.
+    static partial void AddMenus(GameObject guiRoot, GameOptions options);
+    static partial void AddOptionsAndControls(GameObject guiRoot, GameOptions options);
+    static partial void AddCharacterSelect(GameObject guiRoot, GameOptions options);
+    static partial void AddConsoleVideoAndDemo(GameObject guiRoot, GameOptions options);
+    static partial void AddGameplay(GameObject guiRoot, GameOptions options);
+    static partial void AddOnline(GameObject guiRoot, GameOptions options);
 
     static void BuildMain() {
         // The main camera and the audio listener that the menus and the ambient settings use.
@@ -105,8 +121,14 @@ public static partial class Scenes {
                 timerType = (TimerSystem.StepTimer.TimerTypes)i, timeStep = steps[i], stepsNumber = i == 3 || i == 4 ? 1 : 2 });
         }
 
-        GameObject profile = Make("SCMAchievementsManager", typeof(SCMAchievementsManager));
+        AddMenus(guiRoot, go);
+        AddOptionsAndControls(guiRoot, go);
+        AddCharacterSelect(guiRoot, go);
+        AddConsoleVideoAndDemo(guiRoot, go);
+        AddGameplay(guiRoot, go);
+        AddOnline(guiRoot, go);
 
-        Activate(camera, guiRoot, options, input, prepool, console, managers, profile);
+        Make("SCMAchievementsManager", typeof(SCMAchievementsManager));
+        Activate();
     }
 }
