@@ -56,6 +56,20 @@ public static class Player {
         }
     }
 
+    /// <summary>
+    /// Stands in for the save-slot button of the load menu and the Campaign button of the play menu: loads save
+    /// slot N, or creates it as the load menu does, then runs the play menu's own Campaign callback.
+    /// </summary>
+    static void Campaign(string slot) {
+        SavegameUtility.loadSaveGame(slot, out TorletraProfileSavegame save);
+        if (save != null) {
+            SavegameUtility.loadSavegameAsMain(save);
+        } else {
+            SavegameUtility.createSavegameAndLoadAsMain(slot);
+        }
+        new State_PlayMenu { myManager = DaldaDexManager.Self.gameStates }.startChallenge_CB(null);
+    }
+
     /// <summary>Runs one input line: actions and keys pressed in one frame, typed text, waits, show.</summary>
     public static void Run(string line) {
         line = line.Trim();
@@ -70,6 +84,18 @@ public static class Player {
             foreach (string text in UILabel.VisibleTexts()) {
                 Console.WriteLine("| " + text.Replace("\n", " / "));
             }
+        } else if (line.StartsWith("joystick ")) {
+            // "joystick connect" plugs a pad in; "joystick N Action" presses the action on pad N (1, 2, ...).
+            string[] w = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (w[1] == "connect") {
+                Rewired.ReInput.HostConnectJoystick("Gamepad");
+            } else {
+                Rewired.ReInput.HostPressJoystickAction(Rewired.ReInput.controllers.Joysticks[int.Parse(w[1]) - 1], w[2]);
+            }
+            Frame();
+        } else if (line.StartsWith("campaign ")) {
+            Campaign(line.Substring(9).Trim());
+            Frame();
         } else if (line.StartsWith("type ")) {
             EngineHost.TypeText(line.Substring(5));
             Frame();

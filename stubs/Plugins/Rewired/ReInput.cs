@@ -126,6 +126,19 @@ namespace Rewired {
             }
         }
 
+        // Presses the action (or its negative pole) on the joystick for one frame, as a person would on that pad: the
+        // button that the default bindings give the action is tapped, whoever holds the pad.
+        public static void HostPressJoystickAction(Joystick joystick, string actionName, Pole pole = Pole.Positive) {
+            InputAction action = HostAction(actionName);
+            foreach (ControllerMap map in NewMaps(joystick))
+                foreach (ActionElementMap element in map.elementMaps)
+                    if (element.actionId == action.id && element.axisContribution == pole && !element.isAxis) {
+                        EngineHost.TapKey(joystick.Key(element.elementIdentifierId));
+                        return;
+                    }
+            throw new ArgumentException("No joystick button for " + actionName);
+        }
+
         // Plugs a joystick in now (ControllerConnectedEvent); no player has it until the game assigns it. Its buttons
         // are the engine's joystick keys of its slot (see Joystick). An empty hardwareTypeGuid is an unrecognised pad.
         public static Joystick HostConnectJoystick(string name, Guid hardwareTypeGuid = default(Guid)) {
