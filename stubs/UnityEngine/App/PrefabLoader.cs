@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: the prefab loader, building asset GameObject trees from "<path>.prefab.json".
 //
 // Prefab file format (JSON; everything optional but "name"):
-//   { "name": "IntroGui", "active": true, "tag": "Untagged", "layer": 0,
+//   { "name": "IntroGui", "active": true, "tag": "Untagged", "layer": 0 (or its name, as "Map"),
 //     "position": [0,0,0], "rotation": [0,0,0], "scale": [1,1,1],
 //     "components": [ { "type": "UILabel", "enabled": true, "fields": { "text": "Hi", "target": {"ref": "Child/Sub"} } } ],
 //     "children": [ { ...same shape... } ] }
@@ -67,7 +67,7 @@ namespace UnityEngine {
             if (node.TryGetProperty("tag", out JsonElement tag))
                 go.tag = tag.GetString();
             if (node.TryGetProperty("layer", out JsonElement layer))
-                go.layer = layer.GetInt32();
+                go.layer = layer.ValueKind == JsonValueKind.String ? LayerMask.NameToLayer(layer.GetString()) : layer.GetInt32();
             if (node.TryGetProperty("components", out JsonElement components)) {
                 foreach (JsonElement c in components.EnumerateArray()) {
                     string typeName = c.GetProperty("type").GetString();
