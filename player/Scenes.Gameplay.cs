@@ -10,10 +10,9 @@ public static partial class Scenes {
         Make("Savegames", typeof(SavegameUtility), typeof(UnlockableItemsManager));
 
         // The gameplay constants of the scene's GameOptions that a level reads.
-        options.loadLevelsInOneFrame = true;
         options.menuAppearTime = 0.3f;
         options.dogLevelsPerTier = 5;
-        options.cameraFixedRotation = new Vector3(60f, 0f, 0f);
+        options.cameraFixedRotation = new Vector3(60f, 180f, 0f);
         options.tilesPoolingMode = GameOptions.TilesPoolingModes.LevelBakedMesh;
         options.characterMovementMask = LayerMask.GetMask("Map");
 

@@ -32,7 +32,8 @@ namespace UnityEngine {
 
     public static class Resources {
         // Index of Resources/: path without extension (case-insensitive, '/' separated) -> file.
-        // "<path>.prefab.json" is a prefab; .txt/.bytes/.json/.xml/.csv are TextAssets; an empty "<path>.mat" is a material
+        // "<path>.prefab.json" is a prefab; "<path>.controller.json" an animator controller (AnimatorControllerLoader);
+        // .txt/.bytes/.json/.xml/.csv are TextAssets; an empty "<path>.mat" is a material
         // (what an untyped Load of a material needs, where a placeholder cannot be made); other files are ignored.
         static Dictionary<string, string> index;
         // Loaded assets by path; placeholders by "path|type".
@@ -129,6 +130,10 @@ namespace UnityEngine {
                     index[rel.Substring(0, rel.Length - ".prefab.json".Length)] = file;
                     continue;
                 }
+                if (rel.EndsWith(".controller.json", StringComparison.OrdinalIgnoreCase)) {
+                    index[rel.Substring(0, rel.Length - ".controller.json".Length)] = file;
+                    continue;
+                }
                 string ext = Path.GetExtension(rel).ToLowerInvariant();
                 string key = rel.Substring(0, rel.Length - ext.Length);
                 if ((textExtensions.Contains(ext) || ext == ".mat") && !index.ContainsKey(key))
@@ -145,7 +150,9 @@ namespace UnityEngine {
             string name = key.Substring(key.LastIndexOf('/') + 1);
             if (file.EndsWith(".prefab.json", StringComparison.OrdinalIgnoreCase))
                 return PrefabLoader.Load(file, root => Remember(key, root));
-            if (file.EndsWith(".mat", StringComparison.OrdinalIgnoreCase))
+            if (file.EndsWith(".controller.json", StringComparison.OrdinalIgnoreCase))
+                asset = AnimatorControllerLoader.Load(name, file);
+            else if (file.EndsWith(".mat", StringComparison.OrdinalIgnoreCase))
                 asset = new Material { name = name };
             else
                 asset = new TextAsset(name, File.ReadAllBytes(file));

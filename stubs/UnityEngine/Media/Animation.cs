@@ -23,6 +23,14 @@ namespace UnityEngine {
         public bool legacy { get; set; }
         public WrapMode wrapMode { get; set; }
         public bool isLooping { get { return wrapMode == WrapMode.Loop; } }
+
+        // The functions the clip calls on the animated object's scripts when its time passes theirs.
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+    }
+
+    public sealed class AnimationEvent {
+        public string functionName { get; set; }
+        public float time { get; set; }
     }
 
     public sealed class AnimationState {

@@ -53,6 +53,26 @@ namespace UnityEngine {
             return null;
         }
 
+        // Stand-in data: the controller's states, each playing the clip of its name; a state is entered from any state
+        // when its trigger is set (the trigger is used up, as a transition does), and when its clip has played through
+        // the exit state follows.
+        public class State {
+            public string name;
+            public string trigger;
+            public string exit;
+        }
+
+        private State[] m_States = new State[0];
+
+        public State[] states { get { return m_States; } set { m_States = value ?? new State[0]; } }
+
+        internal AnimationClip Clip(string stateName) {
+            foreach (var clip in m_Clips) {
+                if (clip != null && stateName != null && clip.name == stateName) return clip;
+            }
+            return null;
+        }
+
         // Length of the clip named like the state, one second when there is none.
         internal float StateLength(string stateName) {
             if (stateName != null) {
@@ -91,8 +111,10 @@ namespace UnityEngine {
         public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_Tag; }
     }
 
-    // Keeps every parameter the game writes and gives it back; states only carry a clock that the
-    // game can read through the state infos. There is no state machine, so triggers stay set until reset.
+    // Keeps every parameter the game writes and gives it back; states carry a clock that the game can read
+    // through the state infos. The controller's states (RuntimeAnimatorController.states) are entered by their
+    // triggers and left for their exit states, and the events of the clips they play are sent to the object;
+    // other triggers stay set until reset.
     public class Animator : Behaviour {
         private class LayerState {
             public string name;
@@ -289,6 +311,33 @@ namespace UnityEngine {
             layer.time = state.time;
         }
 
+        // The base layer through the controller's states: a set trigger enters its state, the clip's events between
+        // the last time and this one are sent, and a finished clip gives way to the exit state.
+        private void RunStates(float dt) {
+            var layer = Layer(0);
+            foreach (var state in m_Controller.states) {
+                int trigger = StringToHash(state.trigger);
+                if (state.trigger != null && GetBool(trigger)) {
+                    ResetTrigger(trigger);
+                    Play(state.name, 0, 0f);
+                }
+            }
+            float from = layer.time;
+            layer.time += dt;
+            var clip = m_Controller.Clip(layer.name);
+            if (clip != null) {
+                foreach (var e in clip.events) {
+                    if (e.time > from && e.time <= layer.time) gameObject.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+            foreach (var state in m_Controller.states) {
+                if (state.name == layer.name && state.exit != null && layer.time >= layer.length) {
+                    Play(state.exit, 0, 0f);
+                    break;
+                }
+            }
+        }
+
         private AnimatorStateInfo Info(LayerState state) {
             var info = new AnimatorStateInfo();
             info.m_FullPath = state.fullPath;
@@ -311,6 +360,10 @@ namespace UnityEngine {
         private void Update() {
             float dt = (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
             if (dt == 0f) return;
+            if (m_Controller != null && m_Controller.states.Length > 0) {
+                RunStates(dt);
+                return;
+            }
             foreach (var layer in m_Layers.Values) {
                 layer.time += dt;
                 var next = layer.next;
