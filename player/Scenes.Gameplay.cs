@@ -57,6 +57,11 @@ public static partial class Scenes {
         gmp.otherMessageInfo = Child(messages, "Message", typeof(UILabel)).GetComponent<UILabel>();
         gmp.messageFlameFocuser = Child(messages, "Flame");
 
+        // The name entry the HUD closes when it goes (hidden until a level asks for a name).
+        GameObject names = Child(guiRoot, "NameReaderGui", typeof(NameReaderGui));
+        names.SetActive(false);
+        options.nameReaderGui = names.GetComponent<NameReaderGui>();
+
         Make("SpatialPartitioner", typeof(SpatialPartitioner));
         Make("QuestManager", typeof(QuestManager));
     }
