@@ -15,6 +15,7 @@ public static partial class Scenes {
         options.cameraFixedRotation = new Vector3(60f, 180f, 0f);
         options.tilesPoolingMode = GameOptions.TilesPoolingModes.LevelBakedMesh;
         options.characterMovementMask = LayerMask.GetMask("Map");
+        options.interactionPickupRange = 1f;
 
         // The loading screen: a progress bar, a tip, two backgrounds, and the arena variant (title, description,
         // picture, controls, press to continue).
