@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -16,6 +17,11 @@ public static partial class Scenes {
         options.tilesPoolingMode = GameOptions.TilesPoolingModes.LevelBakedMesh;
         options.characterMovementMask = LayerMask.GetMask("Map");
         options.interactionPickupRange = 1f;
+        options.maxBulletLifetime = 10f;
+        options.rainStartHeight = 10f;
+        options.warningTimeScaleMultiplier = 1f;
+        options.postActionWaitScaleMultiplier = 1f;
+        options.npcActionSpeedScaleMultiplier = 1f;
 
         // The loading screen: a progress bar, a tip, two backgrounds, and the arena variant (title, description,
         // picture, controls, press to continue).
@@ -62,6 +68,12 @@ public static partial class Scenes {
         GameObject names = Child(guiRoot, "NameReaderGui", typeof(NameReaderGui));
         names.SetActive(false);
         options.nameReaderGui = names.GetComponent<NameReaderGui>();
+
+        // The named curves of the flashes: hits, grace after a respawn, map alerts, flying numbers.
+        EasingManager easings = Make("EasingManager", typeof(EasingManager)).GetComponent<EasingManager>();
+        var flash = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
+        easings.customCurves = Array.ConvertAll(new[] { "HitFeedback", "GraceFlashing", "AlertFlash", "InfoFlashing", "flyingNumber" },
+            name => new EasingManager.CustomCurve { name = name, curve = flash });
 
         Make("SpatialPartitioner", typeof(SpatialPartitioner));
         Make("QuestManager", typeof(QuestManager));

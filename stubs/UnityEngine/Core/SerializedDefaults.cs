@@ -26,13 +26,19 @@ namespace UnityEngine {
             }
         }
 
+        // What Unity serializes as a list element: primitives, enums, strings, engine objects and [Serializable] types.
+        static bool Serialized(Type type) =>
+            type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
+            || type.IsDefined(typeof(SerializableAttribute), false);
+
         static object Default(Type type, int depth) {
             if (type == typeof(string))
                 return "";
+            // Only lists of what Unity serializes are serialized (a List<T> of a plain class stays null).
             if (type.IsArray && type.GetArrayRank() == 1)
-                return Array.CreateInstance(type.GetElementType(), 0);
+                return Serialized(type.GetElementType()) ? Array.CreateInstance(type.GetElementType(), 0) : null;
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-                return Activator.CreateInstance(type);
+                return Serialized(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
             if (depth < MaxDepth && type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false)
                     && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
                     && type.Assembly != typeof(object).Assembly && !(type.Namespace ?? "").StartsWith("System")

@@ -54,11 +54,12 @@ namespace UnityEngine {
         }
 
         // Stand-in data: the controller's states, each playing the clip of its name; a state is entered from any state
-        // when its trigger is set (the trigger is used up, as a transition does), and when its clip has played through
-        // the exit state follows.
+        // when its trigger is set (the trigger is used up, as a transition does) or while its bool is true, and when
+        // its clip has played through (or its bool turns false) the exit state follows.
         public class State {
             public string name;
             public string trigger;
+            public string condition;
             public string exit;
         }
 
@@ -321,6 +322,8 @@ namespace UnityEngine {
                     ResetTrigger(trigger);
                     Play(state.name, 0, 0f);
                 }
+                if (state.condition != null && GetBool(state.condition) && layer.name != state.name)
+                    Play(state.name, 0, 0f);
             }
             float from = layer.time;
             layer.time += dt;
@@ -331,7 +334,8 @@ namespace UnityEngine {
                 }
             }
             foreach (var state in m_Controller.states) {
-                if (state.name == layer.name && state.exit != null && layer.time >= layer.length) {
+                bool over = state.condition != null ? !GetBool(state.condition) : layer.time >= layer.length;
+                if (state.name == layer.name && state.exit != null && over) {
                     Play(state.exit, 0, 0f);
                     break;
                 }

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: the animator controller asset, read from "<path>.controller.json" under Resources:
 //   { "parameters": [ { "name": "spawn", "type": "Trigger" } ],
 //     "clips": [ { "name": "spawn", "length": 0.5, "events": [ { "time": 0.5, "functionName": "onSpawnFinished" } ] } ],
-//     "states": [ { "name": "idle" }, { "name": "spawn", "trigger": "spawn", "exit": "idle" } ] }
+//     "states": [ { "name": "idle" }, { "name": "spawn", "trigger": "spawn", "exit": "idle" },
+//                 { "name": "dead", "condition": "dead", "exit": "idle" } ] }
 // (parameter types as AnimatorControllerParameterType names; see RuntimeAnimatorController.states).
 using System.IO;
 using System.Linq;
@@ -23,7 +24,7 @@ namespace UnityEngine {
                 events = Items(c, "events").Select(e => new AnimationEvent { time = e.GetProperty("time").GetSingle(), functionName = Text(e, "functionName") }).ToArray(),
             }).ToArray();
             controller.states = Items(root, "states").Select(s => new RuntimeAnimatorController.State {
-                name = Text(s, "name"), trigger = Text(s, "trigger"), exit = Text(s, "exit"),
+                name = Text(s, "name"), trigger = Text(s, "trigger"), condition = Text(s, "condition"), exit = Text(s, "exit"),
             }).ToArray();
             return controller;
         }
