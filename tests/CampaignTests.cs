@@ -7,7 +7,7 @@ using Xunit;
 // Jobs 6, 7 (campaign, pause menu, HUD, camera) and the level flow, through the player program. The line
 // "campaign 1" stands for the load menu's save slot and the play menu's Campaign button.
 public class CampaignTests {
-    static readonly string[] toCharacterSelect = { "wait 60", "Confirm", "wait 700", "campaign 1", "wait 10" };
+    static readonly string[] toCharacterSelect = { "wait 60", "Confirm", "wait 3000", "campaign 1", "wait 10" };
 
     static string Run(string folder, params string[] lines) => PlayerRun.Run(folder, toCharacterSelect.Concat(lines).ToArray());
 
@@ -46,6 +46,36 @@ public class CampaignTests {
         Assert.Contains("[state PlayMenu]", level);
 
         Assert.Contains("St_IntroCrater", SavedUnlockedLevels(folder));
+    }
+
+    [Fact]
+    public void EachRespawnCostsALifeAndDyingWithNoneLeftEndsTheGameUntilRetried() {
+        var lines = new List<string> { "Confirm", "wait 5", "Confirm", "wait 300" };
+        // Four times: walk into the slime's reach, die, respawn (Respawn) and look at the HUD.
+        for (int i = 0; i < 4; i++) {
+            lines.AddRange(Enumerable.Repeat("key A", 60));
+            lines.AddRange(new[] { "wait 250", "key R", "wait 100", "key R", "wait 150", "show" });
+        }
+        // Into its reach once more with no life left: the game over screen, whose first button retries.
+        lines.AddRange(Enumerable.Repeat("key A", 60));
+        lines.AddRange(new[] { "wait 300", "Confirm", "wait 200", "show" });
+        string output = Run(PlayerRun.NewPersistentFolder(), lines.ToArray());
+        int retried = output.LastIndexOf("LOADING BAKED LEVEL MESH");
+        Assert.NotEqual(output.IndexOf("LOADING BAKED LEVEL MESH"), retried);
+        string played = output.Substring(0, retried);
+        // The lives the HUD showed after each respawn (the line after the health and mana bars): each respawn cost one.
+        string[] shown = played.Split('\n');
+        var lives = new List<int>();
+        for (int i = 2; i < shown.Length; i++) {
+            if (shown[i - 2].EndsWith("/110") && shown[i - 1].EndsWith("/110")) {
+                lives.Add(int.Parse(shown[i].Substring(2)));
+            }
+        }
+        Assert.Equal(3, lives[0]);
+        Assert.Equal(lives.OrderByDescending(l => l), lives);
+        Assert.True(lives.Last() < 3);
+        // Retry (only on the game over screen) starts the level again with the lives of the difficulty.
+        Assert.Contains("\n| 4\n", output.Substring(retried));
     }
 
     // The unlocked levels of save slot 1, read from the saved profile's own fields.
