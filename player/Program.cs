@@ -70,6 +70,14 @@ public static class Player {
             foreach (string text in UILabel.VisibleTexts()) {
                 Console.WriteLine("| " + text.Replace("\n", " / "));
             }
+        } else if (line.StartsWith("hold ")) {
+            // hold <action> N: the action of player 1 held down over N frames, released in the frame after.
+            int cut = line.LastIndexOf(' ');
+            string action = line.Substring(5, cut - 5).Trim();
+            Rewired.ReInput.HostHoldAction(0, action);
+            Run("wait " + line.Substring(cut + 1));
+            Rewired.ReInput.HostReleaseAction(0, action);
+            Frame();
         } else if (line.StartsWith("type ")) {
             EngineHost.TypeText(line.Substring(5));
             Frame();

@@ -230,6 +230,10 @@ public class State_LoadMenu : MenuState
                 // Go to difficulty choice menu.
                 SelectDifficultyGui.create((difficulty) => {
                     TorletraProfileSavegame.setDifficulty(difficulty);
+                    // The lives were set for the default difficulty when the profile was made:
+                    // they become those of the chosen one, which is saved with the profile.
+                    TorletraProfileSavegame.resetCurrentChallengeLives(true);
+                    SavegameUtility.saveAll(true, true);
                     goToState("PlayMenu");
                 }, () => { // This is called when the use press back in the difficulty menu.
                     // Backing out of the difficulty choice deletes the save just created, so the

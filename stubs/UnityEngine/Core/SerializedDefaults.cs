@@ -10,7 +10,7 @@ namespace UnityEngine {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         // A serialized field left null by the constructor is never null in Unity: a string is "",
-        // an array or List empty, a [Serializable] class a new instance with the same defaults.
+        // an array or List of a type Unity serialises empty, a [Serializable] class a new instance with the same defaults.
         internal static void Fill(object target, Type stopAt, int depth = 0) {
             for (Type t = target.GetType(); t != null && t != stopAt && t != typeof(object); t = t.BaseType) {
                 if (t.Assembly == typeof(Object).Assembly)
@@ -29,9 +29,9 @@ namespace UnityEngine {
         static object Default(Type type, int depth) {
             if (type == typeof(string))
                 return "";
-            if (type.IsArray && type.GetArrayRank() == 1)
+            if (type.IsArray && type.GetArrayRank() == 1 && Element(type.GetElementType()))
                 return Array.CreateInstance(type.GetElementType(), 0);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && Element(type.GetGenericArguments()[0]))
                 return Activator.CreateInstance(type);
             if (depth < MaxDepth && type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false)
                     && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
@@ -43,5 +43,11 @@ namespace UnityEngine {
             }
             return null;
         }
+
+        // An element type Unity serialises in an array or List: primitives, enums, strings, Objects, the engine's own
+        // types and [Serializable] classes and structs (a List of anything else stays null).
+        static bool Element(Type e) =>
+            e.IsPrimitive || e.IsEnum || e == typeof(string) || typeof(Object).IsAssignableFrom(e) || e.Assembly == typeof(Object).Assembly
+            || (e.IsDefined(typeof(SerializableAttribute), false) && !(e.Namespace ?? "").StartsWith("System"));
     }
 }
