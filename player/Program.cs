@@ -70,6 +70,14 @@ public static class Player {
             foreach (string text in UILabel.VisibleTexts()) {
                 Console.WriteLine("| " + text.Replace("\n", " / "));
             }
+        } else if (line.StartsWith("call ")) {
+            // call Assembly Type.Method: runs a public static method of an assembly beside the player, then a
+            // frame; tests start this way the jobs that nothing in the game starts.
+            string[] words = line.Substring(5).Trim().Split(' ');
+            int dot = words[1].LastIndexOf('.');
+            System.Reflection.Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, words[0] + ".dll"))
+                .GetType(words[1].Substring(0, dot), true).GetMethod(words[1].Substring(dot + 1)).Invoke(null, null);
+            Frame();
         } else if (line.StartsWith("type ")) {
             EngineHost.TypeText(line.Substring(5));
             Frame();

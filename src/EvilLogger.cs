@@ -76,6 +76,11 @@ public class EvilLogger : MonoBehaviour {
 	}
 	
 	public static void log(object _toLog, LogMode _mode) {
+		foreach (GenericLogger genericLogger in Self.loggers) {
+			if (genericLogger.canILog(_mode)) {
+				genericLogger.log(_toLog, _mode);
+			}
+		}
 	}
 	
 	/// <summary>

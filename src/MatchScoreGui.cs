@@ -112,7 +112,7 @@ public class MatchScoreGui : MonoBehaviour
       {
         string[] names = new string[playerNumber];
         for (int i = 0; i < playerNumber; i++)
-          names[i] = inputs[i].name;
+          names[i] = inputs[i].playerName;
         onSelectionComplete(names);
       }
 

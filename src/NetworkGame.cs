@@ -140,7 +140,7 @@ public class NetworkGame : NetworkManager
             int numMsg;
             int numBufferedMsgPerSecond;
             int lastBufferedMsgSec;
-            sm.connection.GetStatsOut(out bufferSize, out numMsg, out numBufferedMsgPerSecond, out lastBufferedMsgSec);
+            sm.connection.GetStatsOut(out numMsg, out bufferSize, out numBufferedMsgPerSecond, out lastBufferedMsgSec);
 
             if(bufferSize < 16)
             {
@@ -187,7 +187,7 @@ public class NetworkGame : NetworkManager
         foreach (short id in messageTypes.Keys)
         {
             MethodInfo m = typeof(NetworkReader).GetMethod("ReadMessage");
-            MethodInfo t = m.MakeGenericMethod(new Type[] { messageTypes[id] });
+            MethodInfo t = m.MakeGenericMethod(new Type[] { typeof(PartialMessage) });
 
             messageMethodInfos.Add(messageTypes[id], t);
             if (mode == NetworkGame.Mode.client)
