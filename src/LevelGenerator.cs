@@ -52,14 +52,15 @@ public abstract class LevelGenerator {
 
         for (int i = 0; i < excludeRoomsList.Length; i++)
         {
-            // Removal matches the exact built path with a backslash separator and ".scene.room"
-            // suffix; a path spelled any other way is not removed.
-            roomsFiles.Remove(prefabsDir + "\\" + excludeRoomsList[i] + ".scene.room");
+            // Removal matches the exact built path, joined with the platform's separator as
+            // Directory.GetFiles joins it, and ".scene.room" suffix; a path spelled any other way
+            // is not removed.
+            roomsFiles.Remove(Path.Combine(prefabsDir, excludeRoomsList[i] + ".scene.room"));
         }
 
         for (int i = 0; i < additionalRoomsList.Length; i++)
         {
-            roomsFiles.Add(prefabsDir + "\\" + additionalRoomsList[i] + ".scene.room");
+            roomsFiles.Add(Path.Combine(prefabsDir, additionalRoomsList[i] + ".scene.room"));
         }
         
         roomsMetadata = new RoomMetadata[roomsFiles.Count];

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Xunit;
 
@@ -51,6 +52,77 @@ public class LogicTests {
             Console.WriteLine("type holder: " + bytes.Contains("System.UnitySerializationHolder") + ", runtime type: " + bytes.Contains("RuntimeType"));
         } finally {
             File.Delete(file);
+        }
+    }
+
+    [Fact]
+    public void ADungeonIsBuiltFromTheRoomTemplatesWithItsDoorsAndTheSameOneAgainFromItsSeed() {
+        string output = Run("call Game.Tests LogicTests.LoadTheDungeon", "wait 30", "call Game.Tests LogicTests.PrintTheDungeon");
+        string[] lines = output.Split('\n');
+        string[] level = lines.Where(l => l.StartsWith("level ")).ToArray();
+        string[] again = lines.Where(l => l.StartsWith("again ")).Select(l => "level " + l.Substring(6)).ToArray();
+        Assert.Equal(level, again);
+        // The main course: 3 or 4 rooms between the portal room it starts from and the exit it ends at; a side
+        // course that finds no room to place stays empty.
+        string[][] courses = level.Select(l => l.Substring(l.IndexOf(':') + 1).Split(" > ", StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)).ToArray();
+        Assert.StartsWith("level Main:", level[0]);
+        Assert.InRange(courses[0].Length, 5, 6);
+        Assert.Equal("hillsPortalRoom.scene (0.0, 0.0, 0.0)", courses[0][courses[0].Length - 1]);
+        Assert.StartsWith("hillsDungeonExit1.scene", courses[0][courses[0].Length - 2]);
+        // Each room of the tree is drawn, one door on each link, and the start room is open.
+        string[] rooms = lines.Where(l => l.StartsWith("room ")).ToArray();
+        Assert.Equal(courses.Sum(c => c.Length), rooms.Length);
+        Assert.Contains("room hillsPortalRoom.scene at (0.0, 0.0, 0.0), open", rooms);
+        Assert.Equal(rooms.Length - 1, lines.Count(l => l.StartsWith("door at ")));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // At the main menu: the level scene of the generated dungeons loads as a level of the challenge
+    // gameplay loads it, with the configuration of St_HillsDungeon1.
+    public static void LoadTheDungeon() {
+        DungeonGameplay.Open("St_HillsDungeon1");
+        SceneManager.Self.LoadImmediate("Scenes/TestGenerator.scene");
+    }
+
+    // The rooms and doors drawn, the courses of the level tree, and the courses the generator builds again
+    // from the seed the level recorded.
+    public static void PrintTheDungeon() {
+        foreach (GameUnit unit in SceneManager.Self.gameUnits) {
+            ScenePrefab room = unit.connector.GetComponent<ScenePrefab>();
+            if (room != null) {
+                Console.WriteLine("room " + room.filename + " at " + unit.gameObject.transform.position
+                    + (unit.gameObject.GetComponentInChildren<RoomBehaviour>().isOpen ? ", open" : ""));
+            }
+        }
+        foreach (DoorBehaviour door in UnityEngine.Object.FindObjectsOfType<DoorBehaviour>()) {
+            Console.WriteLine("door at " + door.transform.position + " between " + door.rooms[0].transform.parent.GetComponent<ScenePrefab>().filename
+                + " and " + door.rooms[1].transform.parent.GetComponent<ScenePrefab>().filename);
+        }
+        LevelRoot level = (LevelRoot)typeof(LevelGeneratorBehaviour).GetField("level", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelGeneratorBehaviour.Self);
+        PrintCourses("level", level);
+
+        LevelConfData conf = BelsalorGameplay.Self.activeLevel.levelConfiguration;
+        SCMLevelGenerator.ChallengeGenerator generator = new SCMLevelGenerator.ChallengeGenerator(LevelGeneratorBehaviour.Self);
+        generator.loadMetadata(conf.tileset, conf.additionalRooms, conf.roomsToRemove);
+        UnityEngine.Random.state = level.lastSeed;
+        generator.setGeneratorConfiguration(conf);
+        LevelRoot again = new LevelRoot();
+        again.generateWith(LevelGeneratorBehaviour.Self, generator);
+        PrintCourses("again", again);
+    }
+
+    static void PrintCourses(string what, LevelRoot level) {
+        foreach (var course in level.courses) {
+            Console.WriteLine(what + " " + course.Key + ": " + string.Join(" > ", course.Value.Select(n => n.room.name + " " + n.startingPos)));
+        }
+    }
+
+    public class DungeonGameplay : ChallengeGameplay {
+        public static void Open(string level) {
+            DungeonGameplay gameplay = new DungeonGameplay();
+            gameplay.activeLevel.levelConfiguration = GameLevelsManager.getLevelConfiguration(level, 0);
+            gameplay.activeLevel.levelConfiguration.setLevelTierForDebug(1);
+            _self = gameplay;
         }
     }
 }

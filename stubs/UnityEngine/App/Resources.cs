@@ -32,7 +32,8 @@ namespace UnityEngine {
 
     public static class Resources {
         // Index of Resources/: path without extension (case-insensitive, '/' separated) -> file.
-        // "<path>.prefab.json" is a prefab; .txt/.bytes/.json/.xml/.csv are TextAssets; other files are ignored.
+        // "<path>.prefab.json" is a prefab; .txt/.bytes/.json/.xml/.csv are TextAssets; an empty "<path>.mat" is a material
+        // (what an untyped Load of a material needs, where a placeholder cannot be made); other files are ignored.
         static Dictionary<string, string> index;
         // Loaded assets by path; placeholders by "path|type".
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
@@ -130,7 +131,7 @@ namespace UnityEngine {
                 }
                 string ext = Path.GetExtension(rel).ToLowerInvariant();
                 string key = rel.Substring(0, rel.Length - ext.Length);
-                if (textExtensions.Contains(ext) && !index.ContainsKey(key))
+                if ((textExtensions.Contains(ext) || ext == ".mat") && !index.ContainsKey(key))
                     index[key] = file;
             }
             return index;
@@ -144,7 +145,10 @@ namespace UnityEngine {
             string name = key.Substring(key.LastIndexOf('/') + 1);
             if (file.EndsWith(".prefab.json", StringComparison.OrdinalIgnoreCase))
                 return PrefabLoader.Load(file, root => Remember(key, root));
-            asset = new TextAsset(name, File.ReadAllBytes(file));
+            if (file.EndsWith(".mat", StringComparison.OrdinalIgnoreCase))
+                asset = new Material { name = name };
+            else
+                asset = new TextAsset(name, File.ReadAllBytes(file));
             cache[key] = asset;
             return asset;
         }

@@ -271,7 +271,8 @@ namespace UnityEngine {
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             CoreRuntime.sceneObjects.FindAll(go => !go.dead && go.inScene && go.tagName == tag && go.activeInHierarchy).ToArray();
 
-        // A MeshFilter with a mesh named after the primitive, a MeshRenderer and the matching collider.
+        // A MeshFilter with a mesh named after the primitive, a MeshRenderer with the default material and the
+        // matching collider.
         public static GameObject CreatePrimitive(PrimitiveType type) {
             var go = new GameObject(type.ToString());
             var mesh = new Mesh { name = type.ToString() };
@@ -286,7 +287,7 @@ namespace UnityEngine {
                 mesh.RecalculateBounds();
             }
             go.AddComponent<MeshFilter>().sharedMesh = mesh;
-            go.AddComponent<MeshRenderer>();
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Default-Material" };
             switch (type) {
                 case PrimitiveType.Quad:
                 case PrimitiveType.Plane:
