@@ -7,8 +7,12 @@ using UnityEngine;
 /// scenes (Scenes.cs), then runs one frame for each input line read from stdin (see README).
 /// </summary>
 public static class Program {
-    /// <summary>args: an optional folder for the persistent files (PlayerPrefs, SavesDir/).</summary>
+    /// <summary>
+    /// args: an optional folder for the persistent files (PlayerPrefs, SavesDir/), then --editor to start the
+    /// game as the Unity editor hosts it (Application.isEditor true).
+    /// </summary>
     public static int Main(string[] args) {
+        EngineHost.IsEditor = Array.IndexOf(args, "--editor") > 0;
         Player.Boot(Player.FindDataPath(), args.Length > 0 ? args[0] : null);
         string line;
         while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null) {
@@ -85,6 +89,10 @@ public static class Player {
             int dot = words[1].LastIndexOf('.');
             System.Reflection.Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, words[0] + ".dll"))
                 .GetType(words[1].Substring(0, dot), true).GetMethod(words[1].Substring(dot + 1)).Invoke(null, null);
+            Frame();
+        } else if (line.StartsWith("click ")) {
+            // click <label>: the IMGUI button (or toggle, toolbar item) with that text is clicked in the next frame.
+            EngineHost.ClickGuiButton(line.Substring(6));
             Frame();
         } else if (line.StartsWith("type ")) {
             EngineHost.TypeText(line.Substring(5));

@@ -255,14 +255,17 @@ public class GameUnit : IMessageReceiver
 
 	public void tag(string tag)
 	{
-		// Tags are a set; adding an existing tag, or removing a missing one, does nothing.
+		// Tags are a set; adding an existing tag, or removing a missing one, does nothing. The
+		// message dispatcher keeps them too, for messages sent to a group of tags.
 		if (!myTags.Contains(tag))
 			myTags.Add(tag);
+		MessageDispatcher.tagReceiver(this, tag);
 	}
 
 	public void untag(string tag)
 	{
 		myTags.Remove(tag);
+		MessageDispatcher.untagReceiver(this, tag);
 	}
 
 	public bool isTagged(string tag) {

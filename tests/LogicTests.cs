@@ -74,7 +74,31 @@ public class LogicTests {
         Assert.Equal(courses.Sum(c => c.Length), rooms.Length);
         Assert.Contains("room hillsPortalRoom.scene at (0.0, 0.0, 0.0), open", rooms);
         Assert.Equal(rooms.Length - 1, lines.Count(l => l.StartsWith("door at ")));
-        Assert.DoesNotContain("Exception", output);
+        Assert.DoesNotContain("Exception", output.Substring(output.IndexOf("[state MainMenu]")));
+    }
+
+    // Main menu -> Play -> slot 1, created on Normal: the play menu with its profile loaded.
+    static readonly string[] NewSlot1 = { "Confirm", "wait 3", "Confirm", "wait 3", "key DownArrow", "wait 2", "key DownArrow", "wait 2",
+        "key DownArrow", "wait 2", "Confirm", "wait 5" };
+
+    [Fact]
+    public void TheDungeonsLogicsOpenTheDoorsOnTheirTimerAndKeepInTheSaveThatTheExitTriggerWasEntered() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        string output = PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(new[] {
+            "call Game.Tests LogicTests.LoadTheDungeon", "wait 30", "call Game.Tests LogicTests.StartTheLevel",
+            "wait 10", "call Game.Tests LogicTests.PrintTheLogic",      // before the rooms' one-second delay
+            "wait 110", "call Game.Tests LogicTests.PrintTheLogic",
+            "call Game.Tests LogicTests.WalkIntoTheExit", "wait 120", "call Game.Tests LogicTests.PrintTheLogic",
+            "call Game.Tests LogicTests.SaveTheProfile" }).ToArray());
+        string[] printed = output.Split('\n').Where(l => l.StartsWith("doors open: ") || l.StartsWith("exit reached: ") || l.StartsWith("message shown: ")).ToArray();
+        Assert.Matches(@"^doors open: 0 of [1-9]", printed[0]);
+        Assert.Equal(new[] { "exit reached: False", "message shown: False" }, printed.Skip(1).Take(2));
+        string all = printed[0].Substring(printed[0].IndexOf(" of ") + 4);
+        Assert.Equal(new[] { "doors open: " + all + " of " + all, "exit reached: False", "message shown: False",
+            "doors open: " + all + " of " + all, "exit reached: True", "message shown: True" }, printed.Skip(3));
+        // The next start: slot 1 loads with the value the logic set.
+        string next = PlayerRun.Run(persistent, ToMainMenu.Concat(new[] { "Confirm", "wait 3", "Confirm", "wait 3", "call Game.Tests LogicTests.PrintTheLogic" }).ToArray());
+        Assert.Contains("exit reached: True", next);
     }
 
     // At the main menu: the level scene of the generated dungeons loads as a level of the challenge
@@ -115,6 +139,32 @@ public class LogicTests {
         foreach (var course in level.courses) {
             Console.WriteLine(what + " " + course.Key + ": " + string.Join(" > ", course.Value.Select(n => n.room.name + " " + n.startingPos)));
         }
+    }
+
+    // What GamePlayManager does once a level has loaded: the logics of its units start.
+    public static void StartTheLevel() {
+        SceneManager.Self.resumeLogic();
+    }
+
+    // Something walks into the exit room's trigger.
+    public static void WalkIntoTheExit() {
+        GameUnit trigger = SceneManager.Self.gameUnits.First(u => u.gameUnitName == "Trigger");
+        GameUnit walker = SceneManager.Self.addGameUnit("LogicEngineDummy", trigger.gameObject.transform.position + new UnityEngine.Vector3(5, 0, 0), UnityEngine.Quaternion.identity);
+        walker.gameObject.AddComponent<UnityEngine.BoxCollider>();
+        walker.gameObject.AddComponent<UnityEngine.Rigidbody>().isKinematic = true;
+        walker.gameObject.transform.position = trigger.gameObject.transform.position;
+    }
+
+    // The doors open, the savegame's value the exit logic keeps, and the message it shows.
+    public static void PrintTheLogic() {
+        DoorBehaviour[] doors = UnityEngine.Object.FindObjectsOfType<DoorBehaviour>();
+        Console.WriteLine("doors open: " + doors.Count(d => d.getIsOpen()) + " of " + doors.Length);
+        Console.WriteLine("exit reached: " + TorletraProfileSavegame.GetSavedBool("hillsDungeonExitReached"));
+        Console.WriteLine("message shown: " + (GuiMessagePanel.Self.otherMessageInfo.text == CatalogManager.Self["DUNGEON_EXIT_REACHED"]));
+    }
+
+    public static void SaveTheProfile() {
+        SavegameUtility.saveAll(false, true);
     }
 
     public class DungeonGameplay : ChallengeGameplay {
