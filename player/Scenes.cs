@@ -56,6 +56,7 @@ public static partial class Scenes {
     static partial void AddConsoleVideoAndDemo(GameObject guiRoot, GameOptions options);
     static partial void AddGameplay(GameObject guiRoot, GameOptions options);
     static partial void AddOnline(GameObject guiRoot, GameOptions options);
+    static partial void AddRpg(GameObject guiRoot, GameOptions options);
 
     static void BuildMain() {
         // The main camera and the audio listener that the menus and the ambient settings use.
@@ -127,6 +128,7 @@ public static partial class Scenes {
         AddConsoleVideoAndDemo(guiRoot, go);
         AddGameplay(guiRoot, go);
         AddOnline(guiRoot, go);
+        AddRpg(guiRoot, go);
 
         Make("SCMAchievementsManager", typeof(SCMAchievementsManager));
         Activate();
