@@ -7,7 +7,7 @@ using UnityEngine;
 /// scenes (Scenes.cs), then runs one frame for each input line read from stdin (see README).
 /// </summary>
 public static class Program {
-    /// <summary>args: an optional folder for the persistent files (PlayerPrefs, SavesDir/).</summary>
+    /// <summary>args: an optional folder for the persistent files (PlayerPrefs, SavesDir/), then options of the scene (Scenes.AllowCheatCodesArgument).</summary>
     public static int Main(string[] args) {
         Player.Boot(Player.FindDataPath(), args.Length > 0 ? args[0] : null);
         string line;
@@ -70,6 +70,9 @@ public static class Player {
             foreach (string text in UILabel.VisibleTexts()) {
                 Console.WriteLine("| " + text.Replace("\n", " / "));
             }
+        } else if (line.StartsWith("state ")) {
+            DaldaDexManager.Self.gameStates.changeToState(line.Substring(6).Trim());
+            Frame();
         } else if (line.StartsWith("type ")) {
             EngineHost.TypeText(line.Substring(5));
             Frame();

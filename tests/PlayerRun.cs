@@ -10,8 +10,11 @@ public static class PlayerRun {
         return dir;
     }
 
-    public static string Run(string persistent, params string[] lines) {
-        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "player.dll")}\" \"{persistent}\"") {
+    public static string Run(string persistent, params string[] lines) => RunWith("", persistent, lines);
+
+    // As Run, with the player's further arguments after the persistent folder (such as Scenes.AllowCheatCodesArgument).
+    public static string RunWith(string arguments, string persistent, params string[] lines) {
+        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "player.dll")}\" \"{persistent}\" {arguments}") {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
             WorkingDirectory = AppContext.BaseDirectory,
         };

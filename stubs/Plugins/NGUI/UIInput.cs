@@ -1,5 +1,6 @@
 // Stand-in for NGUI (the UI plug-in): UIInput, a text field; it keeps its value, shows it on its label and raises
-// onChange when the value changes and onSubmit when it is submitted.
+// onChange when the value changes and onSubmit when it is submitted. While selected it takes the typed characters
+// and submits on Return, as NGUI's does.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -41,9 +42,22 @@ public class UIInput : MonoBehaviour {
         isSelected = false;
     }
 
-    // Enter pressed in the field: the host calls this after setting the value.
+    // Enter pressed in the field (or the host's call after setting the value).
     public void Submit() {
         Raise(onSubmit);
+    }
+
+    void Update() {
+        if (!isSelected)
+            return;
+        string typed = "";
+        foreach (char c in Input.inputString)
+            if (c >= ' ' && c != 127)
+                typed += c;
+        if (typed.Length > 0)
+            value = mValue + typed;
+        if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
+            Submit();
     }
 
     void Raise(List<EventDelegate> list) {

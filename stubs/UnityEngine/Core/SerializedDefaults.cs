@@ -30,9 +30,9 @@ namespace UnityEngine {
             if (type == typeof(string))
                 return "";
             if (type.IsArray && type.GetArrayRank() == 1)
-                return Array.CreateInstance(type.GetElementType(), 0);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-                return Activator.CreateInstance(type);
+                return SerializedElement(type.GetElementType()) ? Array.CreateInstance(type.GetElementType(), 0) : null;
+            if (IsList(type))
+                return SerializedElement(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
             if (depth < MaxDepth && type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false)
                     && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
                     && type.Assembly != typeof(object).Assembly && !(type.Namespace ?? "").StartsWith("System")
@@ -42,6 +42,17 @@ namespace UnityEngine {
                 return value;
             }
             return null;
+        }
+
+        static bool IsList(Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+
+        // Unity serializes an array or List only of elements it serializes itself: primitives, strings, enums,
+        // objects, its own structs and [Serializable] types of the game, not nested collections (else it stays null).
+        static bool SerializedElement(Type e) {
+            return e.IsPrimitive || e.IsEnum || e == typeof(string) || typeof(Object).IsAssignableFrom(e)
+                || (e.IsValueType && e.Assembly == typeof(Object).Assembly)
+                || (!e.IsArray && !IsList(e) && e.IsDefined(typeof(SerializableAttribute), false)
+                    && e.Assembly != typeof(object).Assembly && !(e.Namespace ?? "").StartsWith("System"));
         }
     }
 }
