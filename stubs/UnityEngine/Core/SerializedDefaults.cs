@@ -30,9 +30,9 @@ namespace UnityEngine {
             if (type == typeof(string))
                 return "";
             if (type.IsArray && type.GetArrayRank() == 1)
-                return Array.CreateInstance(type.GetElementType(), 0);
+                return SerializedElement(type.GetElementType()) ? Array.CreateInstance(type.GetElementType(), 0) : null;
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-                return Activator.CreateInstance(type);
+                return SerializedElement(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
             if (depth < MaxDepth && type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false)
                     && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
                     && type.Assembly != typeof(object).Assembly && !(type.Namespace ?? "").StartsWith("System")
@@ -43,5 +43,11 @@ namespace UnityEngine {
             }
             return null;
         }
+
+        // Unity serialises an array or List only of what it serialises itself: a List<Rewired.Player> stays null.
+        static bool SerializedElement(Type e) =>
+            e.IsPrimitive || e.IsEnum || e == typeof(string) || e.Assembly == typeof(Object).Assembly
+            || typeof(Object).IsAssignableFrom(e)
+            || e.IsDefined(typeof(SerializableAttribute), false) && e.Assembly != typeof(object).Assembly && !(e.Namespace ?? "").StartsWith("System");
     }
 }
