@@ -61,7 +61,7 @@ public class OptionsTests {
 
 public class ControlsTests {
     [Fact]
-    public void ARemappedKeyIsSavedAndDrivesItsActionAfterARestart() {
+    public void ARemappedKeyIsSavedAndInForceAfterARestart() {
         string folder = PlayerRun.NewPersistentFolder();
         PlayerRun.Run(folder, OptionsRun.RemapMoveUpToK);
 
