@@ -109,7 +109,7 @@ public class OnlineTests {
     public void TheNewsFeedIsFetchedFromItsAddressAndShown() {
         PointHere("news.example");
         string output = Run("call Game.Tests OnlineTests.ShowNews", "wait 30", "show");
-        Assert.Contains("news server got: GET http://news.example/belsaloro/news.php?container=mainmenu&language=english&version=0&platform=pc\n", output);
+        Assert.Contains("news server got: GET http://news.example/belsaloro/news.php?container=mainmenu&language=english&version=1.0&platform=pc\n", output);
         Assert.Contains("| Two new levels\n", output);
     }
 
