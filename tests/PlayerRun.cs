@@ -2,6 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+// The runs are timed by frames while the game's worker threads (loading, saving) run in real time:
+// one run at a time keeps them from starving each other.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>Runs the start program (player) on input lines, in a fresh persistent folder, and returns what it printed.</summary>
 public static class PlayerRun {
     public static string NewPersistentFolder() {
