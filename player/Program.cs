@@ -7,7 +7,7 @@ using UnityEngine;
 /// scenes (Scenes.cs), then runs one frame for each input line read from stdin (see README).
 /// </summary>
 public static class Program {
-    /// <summary>args: an optional folder for the persistent files (PlayerPrefs, SavesDir/).</summary>
+    /// <summary>args: an optional folder for the persistent files (PlayerPrefs, SavesDir/), then options of the scene (Scenes.AllowCheatCodesArgument).</summary>
     public static int Main(string[] args) {
         Player.Boot(Player.FindDataPath(), args.Length > 0 ? args[0] : null);
         string line;
@@ -56,6 +56,20 @@ public static class Player {
         }
     }
 
+    /// <summary>
+    /// Stands in for the save-slot button of the load menu and the Campaign button of the play menu: loads save
+    /// slot N, or creates it as the load menu does, then runs the play menu's own Campaign callback.
+    /// </summary>
+    static void Campaign(string slot) {
+        SavegameUtility.loadSaveGame(slot, out TorletraProfileSavegame save);
+        if (save != null) {
+            SavegameUtility.loadSavegameAsMain(save);
+        } else {
+            SavegameUtility.createSavegameAndLoadAsMain(slot);
+        }
+        new State_PlayMenu { myManager = DaldaDexManager.Self.gameStates }.startChallenge_CB(null);
+    }
+
     /// <summary>Runs one input line: actions and keys pressed in one frame, typed text, waits, show.</summary>
     public static void Run(string line) {
         line = line.Trim();
@@ -77,6 +91,29 @@ public static class Player {
             Rewired.ReInput.HostHoldAction(0, action);
             Run("wait " + line.Substring(cut + 1));
             Rewired.ReInput.HostReleaseAction(0, action);
+            Frame();
+        } else if (line.StartsWith("call ")) {
+            // call Assembly Type.Method: runs a public static method of an assembly beside the player, then a
+            // frame; tests start this way the jobs that nothing in the game starts.
+            string[] words = line.Substring(5).Trim().Split(' ');
+            int dot = words[1].LastIndexOf('.');
+            System.Reflection.Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, words[0] + ".dll"))
+                .GetType(words[1].Substring(0, dot), true).GetMethod(words[1].Substring(dot + 1)).Invoke(null, null);
+            Frame();
+        } else if (line.StartsWith("state ")) {
+            DaldaDexManager.Self.gameStates.changeToState(line.Substring(6).Trim());
+            Frame();
+        } else if (line.StartsWith("joystick ")) {
+            // "joystick connect" plugs a pad in; "joystick N Action" presses the action on pad N (1, 2, ...).
+            string[] w = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (w[1] == "connect") {
+                Rewired.ReInput.HostConnectJoystick("Gamepad");
+            } else {
+                Rewired.ReInput.HostPressJoystickAction(Rewired.ReInput.controllers.Joysticks[int.Parse(w[1]) - 1], w[2]);
+            }
+            Frame();
+        } else if (line.StartsWith("campaign ")) {
+            Campaign(line.Substring(9).Trim());
             Frame();
         } else if (line.StartsWith("type ")) {
             EngineHost.TypeText(line.Substring(5));
