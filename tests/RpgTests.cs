@@ -7,8 +7,35 @@ using Xunit;
 
 #pragma warning disable SYSLIB0011, SYSLIB0050   // the profile file is a BinaryFormatter stream
 
-// Jobs 14 and 15 (belief trees, quests) as far as they run without a level: the profile's rules.
+// Jobs 14, 15 and 16 (experience, belief trees, quests, story popups) as far as they run without a level.
 public class RpgTests {
+    static readonly string[] ToMainMenu = { "wait 60", "Confirm", "wait 600" };
+    // Main menu -> Play -> slot 1, created on Normal -> the play menu.
+    static readonly string[] NewSlot1 = { "Confirm", "wait 3", "Confirm", "wait 3",
+        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" };
+
+    // J24, J28: experience raises the level (and its belief points) along the curve of GameOptions; a new
+    // tier shows the story popup, which pauses the game until a button.
+    [Fact]
+    public void ExperienceRaisesTheLevelAndANewTierShowsTheStoryPopup() {
+        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(),
+            ToMainMenu.Concat(NewSlot1).Concat(new[] {
+                "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30",
+                "type addExp 2000", "key Return", "wait 2",                    // not yet: the story lets it in
+                "type setVar canObtainExperience true", "key Return", "wait 2",
+                "type addExp 2000", "key Return", "wait 2", "key BackQuote", "wait 30", "show",
+                "wait 80", "Open Map", "wait 3",                              // any button closes the popup
+                "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5", "Cancel", "wait 5", "show" }).ToArray());
+
+        // 2000 points: levels cost 100, 150, ... 400 (1750 for seven), tier 2 begins at level 6.
+        string[] shows = output.Split("| Back\n");
+        string[] popup = shows[0].Substring(shows[0].IndexOf("| ")).Split('\n');
+        Assert.StartsWith("| Savegame 1", popup[2]);                           // title and text above the menu
+        Assert.Contains("| Lv.0\n", shows[0]);
+        Assert.Contains("[state CutsceneMenu]", shows[1]);
+        Assert.Contains("| Lv.7\n", shows[1]);
+        Assert.DoesNotContain(popup[0], shows[1]);
+    }
     // J27: a quest's progress lives in the loaded profile; the quest log lists what is started.
     [Fact]
     public void QuestStartsAdvancesOnlyForwardCompletesAndTheLogListsItByPriority() {
@@ -43,13 +70,11 @@ public class RpgTests {
     [Fact]
     public void ASaveOfAnOlderBeliefVersionLoadsWithItsTreesResetAndThePlayerTold() {
         string persistent = PlayerRun.NewPersistentFolder();
-        string[] toMainMenu = { "wait 60", "Confirm", "wait 600" };
-        PlayerRun.Run(persistent, toMainMenu.Concat(new[] { "Confirm", "wait 3", "Confirm", "wait 3",
-            "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" }).ToArray());
+        PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).ToArray());
         string save = Path.Combine(persistent, "SavesDir", "1.savegame");
         RewriteProfile(save, new Dictionary<string, object> { { "beliefsVersion", 6 }, { "experienceLevel", 4 } });
 
-        string output = PlayerRun.Run(persistent, toMainMenu.Concat(new[] { "Confirm", "wait 3", "Confirm", "wait 5", "show" }).ToArray());
+        string output = PlayerRun.Run(persistent, ToMainMenu.Concat(new[] { "Confirm", "wait 3", "Confirm", "wait 5", "show" }).ToArray());
 
         Assert.Contains("[state PlayMenu]", output);
         Assert.Contains("| Lv.4\n", output);
