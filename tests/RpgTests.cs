@@ -14,8 +14,8 @@ public class RpgTests {
     static readonly string[] NewSlot1 = { "Confirm", "wait 3", "Confirm", "wait 3",
         "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" };
 
-    // J24, J28: experience raises the level (and its belief points) along the curve of GameOptions; a new
-    // tier shows the story popup, which pauses the game until a button.
+    // J24, J28: experience counts once the story allows it and raises the level along the curve of
+    // GameOptions; a new tier shows the story popup until a button.
     [Fact]
     public void ExperienceRaisesTheLevelAndANewTierShowsTheStoryPopup() {
         string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(),
@@ -27,7 +27,8 @@ public class RpgTests {
                 "wait 80", "Open Map", "wait 3",                              // any button closes the popup
                 "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5", "Cancel", "wait 5", "show" }).ToArray());
 
-        // 2000 points: levels cost 100, 150, ... 400 (1750 for seven), tier 2 begins at level 6.
+        // 2000 points (the first 2000 were refused): levels cost 100, 150, ... 400 (1750 for seven); tier 2
+        // begins at level 6.
         string[] shows = output.Split("| Back\n");
         string[] popup = shows[0].Substring(shows[0].IndexOf("| ")).Split('\n');
         Assert.StartsWith("| Savegame 1", popup[2]);                           // title and text above the menu
@@ -36,6 +37,7 @@ public class RpgTests {
         Assert.Contains("| Lv.7\n", shows[1]);
         Assert.DoesNotContain(popup[0], shows[1]);
     }
+
     // J27: a quest's progress lives in the loaded profile; the quest log lists what is started.
     [Fact]
     public void QuestStartsAdvancesOnlyForwardCompletesAndTheLogListsItByPriority() {
