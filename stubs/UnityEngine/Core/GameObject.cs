@@ -271,6 +271,8 @@ namespace UnityEngine {
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             CoreRuntime.sceneObjects.FindAll(go => !go.dead && go.inScene && go.tagName == tag && go.activeInHierarchy).ToArray();
 
+        static Material defaultMaterial;
+
         // A MeshFilter with a mesh named after the primitive, a MeshRenderer with the default material and the
         // matching collider.
         public static GameObject CreatePrimitive(PrimitiveType type) {
@@ -287,7 +289,7 @@ namespace UnityEngine {
                 mesh.RecalculateBounds();
             }
             go.AddComponent<MeshFilter>().sharedMesh = mesh;
-            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Default-Material" };
+            go.AddComponent<MeshRenderer>().sharedMaterial = defaultMaterial ?? (defaultMaterial = new Material(Shader.Find("Standard")) { name = "Default-Material" });
             switch (type) {
                 case PrimitiveType.Quad:
                 case PrimitiveType.Plane:

@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using Xunit;
+
+#pragma warning disable SYSLIB0011, SYSLIB0050   // the profile file is a BinaryFormatter stream
+
+// Jobs 14, 15 and 16 (experience, belief trees, quests, story popups) as far as they run without a level.
+public class RpgTests {
+    static readonly string[] ToMainMenu = { "wait 60", "Confirm", "wait 600" };
+    // Main menu -> Play -> slot 1, created on Normal -> the play menu.
+    static readonly string[] NewSlot1 = { "Confirm", "wait 3", "Confirm", "wait 3",
+        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" };
+
+    // J24, J28: experience counts once the story allows it and raises the level along the curve of
+    // GameOptions; a new tier shows the story popup until a button.
+    [Fact]
+    public void ExperienceRaisesTheLevelAndANewTierShowsTheStoryPopup() {
+        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(),
+            ToMainMenu.Concat(NewSlot1).Concat(new[] {
+                "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30",
+                "type addExp 2000", "key Return", "wait 2",                    // not yet: the story lets it in
+                "type setVar canObtainExperience true", "key Return", "wait 2",
+                "type addExp 2000", "key Return", "wait 2", "key BackQuote", "wait 30", "show",
+                "wait 80", "Open Map", "wait 3",                              // any button closes the popup
+                "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5", "Cancel", "wait 5", "show" }).ToArray());
+
+        // 2000 points (the first 2000 were refused): levels cost 100, 150, ... 400 (1750 for seven); tier 2
+        // begins at level 6.
+        string[] shows = output.Split("| Back\n");
+        string[] popup = shows[0].Substring(shows[0].IndexOf("| ")).Split('\n');
+        Assert.StartsWith("| Savegame 1", popup[2]);                           // title and text above the menu
+        Assert.Contains("| Lv.0\n", shows[0]);
+        Assert.Contains("[state CutsceneMenu]", shows[1]);
+        Assert.Contains("| Lv.7\n", shows[1]);
+        Assert.DoesNotContain(popup[0], shows[1]);
+    }
+
+    // J27: a quest's progress lives in the loaded profile; the quest log lists what is started.
+    [Fact]
+    public void QuestStartsAdvancesOnlyForwardCompletesAndTheLogListsItByPriority() {
+        TorletraProfileSavegame.createAndSetNewSavegame("quests");
+        QuestManager log = new QuestManager();
+        log.AddQuest("ExitJail", 4, 200, 200, QuestManager.QuestType.Main);
+        log.AddQuest("StopDog", 8, 200, 10, QuestManager.QuestType.Campaign);
+        Quest jail = log.GetQuest("ExitJail");
+        Assert.Null(jail.GetCurrentStep());
+        Assert.Empty(log.GetStartedQuests());
+
+        Assert.True(jail.SetCurrentStep(1));
+        Assert.True(log.GetQuest("StopDog").SetCurrentStep(2, false, true));
+        Assert.True(jail.dirty);                             // the "new" marker of the log
+        Assert.False(log.GetQuest("StopDog").dirty);
+        Assert.False(jail.SetCurrentStep(1));                // no step back without force
+        Assert.True(jail.SetCurrentStep(3));
+        Assert.Equal(3, jail.GetCurrentStep().number);
+        Assert.Equal(new[] { "StopDog", "ExitJail" }, log.GetStartedQuests().Select(q => q.id));
+
+        Assert.True(jail.SetComplete());
+        Assert.True(new Quest("ExitJail", 4, 200, 200, QuestManager.QuestType.Main).isCompleted);   // kept in the profile
+        Assert.Equal(new[] { "StopDog" }, log.GetStartedQuests().Select(q => q.id));
+        Assert.Equal(new[] { "StopDog", "ExitJail" }, log.GetStartedQuests(true).Select(q => q.id));
+        Assert.Equal(new[] { "ExitJail" }, log.GetCompletedQuests().Select(q => q.id));
+        Assert.Empty(log.GetCompletedQuests(true));
+        Assert.Equal("4", TorletraProfileSavegame.GetSavedString("QST_ExitJail_step"));
+    }
+
+    // J25: a profile saved with other belief trees (StreamingAssets/version_b) loads with its trees
+    // reset and tells the player so; its level stays.
+    [Fact]
+    public void ASaveOfAnOlderBeliefVersionLoadsWithItsTreesResetAndThePlayerTold() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).ToArray());
+        string save = Path.Combine(persistent, "SavesDir", "1.savegame");
+        RewriteProfile(save, new Dictionary<string, object> { { "beliefsVersion", 6 }, { "experienceLevel", 4 } });
+
+        string output = PlayerRun.Run(persistent, ToMainMenu.Concat(new[] { "Confirm", "wait 3", "Confirm", "wait 5", "show" }).ToArray());
+
+        Assert.Contains("[state PlayMenu]", output);
+        Assert.Contains("| Lv.4\n", output);
+        Assert.Contains("| The beliefs have been updated.\n", output);
+    }
+
+    // Rewrites some values of a profile file, without running the profile's own code here.
+    static void RewriteProfile(string file, Dictionary<string, object> values) {
+        var fields = new ProfileFields { values = values };
+        var selector = new SurrogateSelector();
+        selector.AddSurrogate(typeof(TorletraProfileSavegame), new StreamingContext(StreamingContextStates.All), fields);
+        object profile;
+        using (Stream s = File.OpenRead(file))
+            profile = new BinaryFormatter { SurrogateSelector = selector }.Deserialize(s);
+        using (Stream s = File.Create(file))
+            new BinaryFormatter { SurrogateSelector = selector }.Serialize(s, profile);
+    }
+
+    sealed class ProfileFields : ISerializationSurrogate {
+        public Dictionary<string, object> values;
+        SerializationInfo read;
+        public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector) {
+            read = info;
+            return obj;
+        }
+        public void GetObjectData(object obj, SerializationInfo info, StreamingContext context) {
+            foreach (SerializationEntry e in read) {
+                info.AddValue(e.Name, values.TryGetValue(e.Name, out object v) ? v : e.Value, e.ObjectType);
+            }
+        }
+    }
+}
