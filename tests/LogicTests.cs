@@ -55,9 +55,13 @@ public class LogicTests {
         }
     }
 
+    // Campaign on slot 1, one player joined with the keyboard: the first story level; then the dungeon level.
+    static readonly string[] ToTheDungeon = ToMainMenu.Concat(new[] { "campaign 1", "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
+        "call Game.Tests LogicTests.GoToTheDungeon" }).ToArray();
+
     [Fact]
     public void ADungeonIsBuiltFromTheRoomTemplatesWithItsDoorsAndTheSameOneAgainFromItsSeed() {
-        string output = Run("call Game.Tests LogicTests.LoadTheDungeon", "wait 30", "call Game.Tests LogicTests.PrintTheDungeon");
+        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToTheDungeon.Concat(new[] { "wait 120", "call Game.Tests LogicTests.PrintTheDungeon" }).ToArray());
         string[] lines = output.Split('\n');
         string[] level = lines.Where(l => l.StartsWith("level ")).ToArray();
         string[] again = lines.Where(l => l.StartsWith("again ")).Select(l => "level " + l.Substring(6)).ToArray();
@@ -69,43 +73,37 @@ public class LogicTests {
         Assert.InRange(courses[0].Length, 5, 6);
         Assert.Equal("hillsPortalRoom.scene (0.0, 0.0, 0.0)", courses[0][courses[0].Length - 1]);
         Assert.StartsWith("hillsDungeonExit1.scene", courses[0][courses[0].Length - 2]);
-        // Each room of the tree is drawn, one door on each link, and the start room is open.
+        // Each room of the tree is drawn, one door on each link; the player starts in the start room, which is open.
         string[] rooms = lines.Where(l => l.StartsWith("room ")).ToArray();
         Assert.Equal(courses.Sum(c => c.Length), rooms.Length);
         Assert.Contains("room hillsPortalRoom.scene at (0.0, 0.0, 0.0), open", rooms);
         Assert.Equal(rooms.Length - 1, lines.Count(l => l.StartsWith("door at ")));
-        Assert.DoesNotContain("Exception", output.Substring(output.IndexOf("[state MainMenu]")));
+        Assert.Contains("players in the start room: 1 of 1", output);
     }
 
-    // Main menu -> Play -> slot 1, created on Normal: the play menu with its profile loaded.
-    static readonly string[] NewSlot1 = { "Confirm", "wait 3", "Confirm", "wait 3", "key DownArrow", "wait 2", "key DownArrow", "wait 2",
-        "key DownArrow", "wait 2", "Confirm", "wait 5" };
-
     [Fact]
-    public void TheDungeonsLogicsOpenTheDoorsOnTheirTimerAndKeepInTheSaveThatTheExitTriggerWasEntered() {
+    public void TheDungeonsLogicsOpenTheDoorsOnTheirTimerAndKeepInTheSaveThatThePlayerEnteredTheExitTrigger() {
         string persistent = PlayerRun.NewPersistentFolder();
-        string output = PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(new[] {
-            "call Game.Tests LogicTests.LoadTheDungeon", "wait 30", "call Game.Tests LogicTests.StartTheLevel",
-            "wait 10", "call Game.Tests LogicTests.PrintTheLogic",      // before the rooms' one-second delay
+        string output = PlayerRun.Run(persistent, ToTheDungeon.Concat(new[] {
+            "wait 10", "call Game.Tests LogicTests.PrintTheLogic",      // loaded, before the rooms' one-second delay
             "wait 110", "call Game.Tests LogicTests.PrintTheLogic",
             "call Game.Tests LogicTests.WalkIntoTheExit", "wait 120", "call Game.Tests LogicTests.PrintTheLogic",
             "call Game.Tests LogicTests.SaveTheProfile" }).ToArray());
         string[] printed = output.Split('\n').Where(l => l.StartsWith("doors open: ") || l.StartsWith("exit reached: ") || l.StartsWith("message shown: ")).ToArray();
         Assert.Matches(@"^doors open: 0 of [1-9]", printed[0]);
-        Assert.Equal(new[] { "exit reached: False", "message shown: False" }, printed.Skip(1).Take(2));
         string all = printed[0].Substring(printed[0].IndexOf(" of ") + 4);
-        Assert.Equal(new[] { "doors open: " + all + " of " + all, "exit reached: False", "message shown: False",
-            "doors open: " + all + " of " + all, "exit reached: True", "message shown: True" }, printed.Skip(3));
+        Assert.Equal(new[] { "exit reached: False", "message shown: False",
+            "doors open: " + all + " of " + all, "exit reached: False", "message shown: False",
+            "doors open: " + all + " of " + all, "exit reached: True", "message shown: True" }, printed.Skip(1));
         // The next start: slot 1 loads with the value the logic set.
         string next = PlayerRun.Run(persistent, ToMainMenu.Concat(new[] { "Confirm", "wait 3", "Confirm", "wait 3", "call Game.Tests LogicTests.PrintTheLogic" }).ToArray());
         Assert.Contains("exit reached: True", next);
     }
 
-    // At the main menu: the level scene of the generated dungeons loads as a level of the challenge
-    // gameplay loads it, with the configuration of St_HillsDungeon1.
-    public static void LoadTheDungeon() {
-        DungeonGameplay.Open("St_HillsDungeon1");
-        SceneManager.Self.LoadImmediate("Scenes/TestGenerator.scene");
+    // In the campaign's first level: the level that a portal of the world opens next, St_HillsDungeon1, whose
+    // scene is the generator's.
+    public static void GoToTheDungeon() {
+        BelsalorGameplay.Self.gotoLevel("St_HillsDungeon1");
     }
 
     // The rooms and doors drawn, the courses of the level tree, and the courses the generator builds again
@@ -122,6 +120,9 @@ public class LogicTests {
             Console.WriteLine("door at " + door.transform.position + " between " + door.rooms[0].transform.parent.GetComponent<ScenePrefab>().filename
                 + " and " + door.rooms[1].transform.parent.GetComponent<ScenePrefab>().filename);
         }
+        int inStart = GamePlayManager.Self.playingPlayers.Count(p => SceneManager.Self.gameUnits.First(u => u.connector.GetComponent<ScenePrefab>()?.filename == "hillsPortalRoom.scene")
+            .gameObject.GetComponentInChildren<RoomBehaviour>().containsWorldPosition(p.playerController.transform.position));
+        Console.WriteLine("players in the start room: " + inStart + " of " + GamePlayManager.Self.playingPlayers.Count);
         LevelRoot level = (LevelRoot)typeof(LevelGeneratorBehaviour).GetField("level", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelGeneratorBehaviour.Self);
         PrintCourses("level", level);
 
@@ -141,18 +142,10 @@ public class LogicTests {
         }
     }
 
-    // What GamePlayManager does once a level has loaded: the logics of its units start.
-    public static void StartTheLevel() {
-        SceneManager.Self.resumeLogic();
-    }
-
-    // Something walks into the exit room's trigger.
+    // The first player is put in the exit room's trigger.
     public static void WalkIntoTheExit() {
         GameUnit trigger = SceneManager.Self.gameUnits.First(u => u.gameUnitName == "Trigger");
-        GameUnit walker = SceneManager.Self.addGameUnit("LogicEngineDummy", trigger.gameObject.transform.position + new UnityEngine.Vector3(5, 0, 0), UnityEngine.Quaternion.identity);
-        walker.gameObject.AddComponent<UnityEngine.BoxCollider>();
-        walker.gameObject.AddComponent<UnityEngine.Rigidbody>().isKinematic = true;
-        walker.gameObject.transform.position = trigger.gameObject.transform.position;
+        GamePlayManager.Self.playingPlayers[0].playerController.transform.position = trigger.gameObject.transform.position;
     }
 
     // The doors open, the savegame's value the exit logic keeps, and the message it shows.
@@ -165,14 +158,5 @@ public class LogicTests {
 
     public static void SaveTheProfile() {
         SavegameUtility.saveAll(false, true);
-    }
-
-    public class DungeonGameplay : ChallengeGameplay {
-        public static void Open(string level) {
-            DungeonGameplay gameplay = new DungeonGameplay();
-            gameplay.activeLevel.levelConfiguration = GameLevelsManager.getLevelConfiguration(level, 0);
-            gameplay.activeLevel.levelConfiguration.setLevelTierForDebug(1);
-            _self = gameplay;
-        }
     }
 }
