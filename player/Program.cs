@@ -120,6 +120,28 @@ public static class Player {
         } else if (line.StartsWith("campaign ")) {
             Campaign(line.Substring(9).Trim());
             Frame();
+        } else if (line == "gui") {
+            // The texts the last IMGUI pass drew (the editor's windows, buttons and labels), each after "# ".
+            foreach (string text in EngineHost.GuiLabels()) {
+                Console.WriteLine("# " + text.Replace("\n", " / "));
+            }
+        } else if (line.StartsWith("field ")) {
+            // field N: the N-th text field of the IMGUI (0 = the first "[...]" that gui prints) takes the
+            // keyboard focus in the next frame, as a click into it would.
+            EngineHost.ClickGuiField(int.Parse(line.Substring(6).Trim()));
+            Frame();
+        } else if (line.StartsWith("mouse ")) {
+            // mouse X Y: the mouse moves to screen point (X, Y) (pixels from the bottom left) and its left
+            // button is clicked there in that frame.
+            string[] xy = line.Substring(6).Trim().Split(' ');
+            EngineHost.SetMousePosition(new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0));
+            EngineHost.TapKey(KeyCode.Mouse0);
+            Frame();
+        } else if (line.StartsWith("button ")) {
+            // button N: the N-th IMGUI button without a label (0 = the first "()" that gui prints) is clicked
+            // in the next frame.
+            EngineHost.ClickGuiBlankButton(int.Parse(line.Substring(7).Trim()));
+            Frame();
         } else if (line.StartsWith("click ")) {
             // click <label>: the IMGUI button (or toggle, toolbar item) with that text is clicked in the next frame.
             EngineHost.ClickGuiButton(line.Substring(6));

@@ -5,11 +5,17 @@ using UnityEngine;
 public static partial class Scenes {
     // The objects of MAIN that the logic engine, the level generator and the scene editor use.
     static partial void AddLogicAndEditor(GameObject guiRoot, GameOptions options) {
-        // The editor's palette of static prefabs, scanned from the Unity project's folder of them when the
-        // editor opens; here the prefabs are JSON under data/Resources, so the folder is there and empty.
+        // The editor's palette of static prefabs, scanned when the editor opens from the Unity project's
+        // folder of them (Assets/Contents/Prefabs/Resources/StaticObjects, under the working folder): where the
+        // game runs as in the editor, that folder names each prefab that data/Resources/StaticObjects holds.
         Make("EditorResourcesIndexer", typeof(EditorResourcesIndexer));
         if (Application.isEditor) {
-            Directory.CreateDirectory("Assets/Contents/Prefabs/Resources/StaticObjects");
+            string resources = Path.Combine(Application.dataPath, "Resources");
+            foreach (string file in Directory.GetFiles(Path.Combine(resources, "StaticObjects"), "*.prefab.json", SearchOption.AllDirectories)) {
+                string prefab = Path.Combine("Assets/Contents/Prefabs/Resources", Path.GetRelativePath(resources, file).Replace(".prefab.json", ".prefab"));
+                Directory.CreateDirectory(Path.GetDirectoryName(prefab));
+                File.WriteAllText(prefab, string.Empty);
+            }
         }
         // Managers that levels use too: made here unless another area's file has made them.
         if (!Has<CameraManager>()) {

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Lines drawn as a mesh (Lines or LineStrip topology) on a GameObject of their own, made on the
-/// first draw; callers parent lineGameObject and may set meshRenderer's material. colors gives one
+/// Lines drawn as a mesh (Lines or LineStrip topology) on a GameObject of their own named "line"
+/// (callers find it by that name), made on the first draw; callers parent lineGameObject and may
+/// set meshRenderer's material. colors gives one
 /// colour per point; when it does not match the points, the lines are white.
 /// </summary>
 public class Lines3D {
@@ -59,7 +60,7 @@ public class Lines3D {
 
     void build(Vector3[] points, Color32[] pointColors, MeshTopology topology, int indexCount) {
         if (lineGameObject == null) {
-            lineGameObject = new GameObject("Lines3D");
+            lineGameObject = new GameObject("line");
             meshFilter = lineGameObject.AddComponent<MeshFilter>();
             meshRenderer = lineGameObject.AddComponent<MeshRenderer>();
             Shader shader = Shader.Find("Sprites/Default");

@@ -100,6 +100,52 @@ public class LogicTests {
         Assert.Contains("exit reached: True", next);
     }
 
+    [Fact]
+    public void TheEditorHostedAsInUnityPlacesAUnitAndALogicAndSavesALevelThatTheGameThenLoads() {
+        string assets = Path.Combine(Player.FindDataPath(), "StreamingAssets");
+        var before = Directory.GetFiles(assets, "*", SearchOption.AllDirectories).ToDictionary(f => f, File.ReadAllBytes);
+        try {
+            string editor = PlayerRun.RunWith("--editor", PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(new[] {
+                "show", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 35",
+                // The scene loader: the first level's scene, found by its name and opened by its preview button.
+                "type St_Intro", "wait 2", "button 24", "wait 10",
+                // A unit from the palette, found by the filter, put down on the grid under the mouse.
+                "field 4", "type Flowerpot_weird", "wait 2", "button 2", "wait 3", "mouse 960 500", "wait 3",
+                // The logic tool: a scene logic named hello, started from the default trigger's graph.
+                "key Tab", "wait 3", "click Add", "wait 2", "field 3", "type hello", "wait 1",
+                "click <empty>", "wait 3", "field 4", "type Defaults", "click Refresh", "wait 2", "click defaultTrigger.logic", "wait 2",
+                "click Open", "wait 2", "click Ok", "wait 5",
+                // Its graph: a log block in the initial state, with its message.
+                "click .hello", "wait 3", "click + block", "wait 3", "click Debug/LEBLog", "wait 3", "field 5", "type Hello from the editor", "wait 2",
+                // Saved as the scene of the story level St_Elevatorwait, with the changed graph.
+                "click Save as", "wait 3", "field 10", "type St_Elevatorwait", "wait 1", "click Save", "wait 3", "click Save all", "wait 3" }).ToArray());
+            Assert.Contains("| Editor", editor);
+            Assert.Contains("[state SceneEditor]", editor);
+            Assert.True(File.Exists(Path.Combine(assets, "Scenes", "St_Elevatorwait.scene")));
+
+            string game = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(new[] { "campaign 1", "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
+                "call Game.Tests LogicTests.GoToTheEditorsLevel", "wait 300", "call Game.Tests LogicTests.PrintTheScene" }).ToArray());
+            string level = game.Substring(game.LastIndexOf("TearDownGame"));
+            Assert.Contains("Hello from the editor\n", level);
+            Assert.Contains("unit Academy_Flowerpot_weird ", level);
+            Assert.Contains("with logic SceneLogics/St_Elevatorwait/hello.logic", level);
+        } finally {
+            foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories).Where(f => !before.ContainsKey(f))) {
+                File.Delete(file);
+            }
+            foreach (var file in before.Where(f => !File.Exists(f.Key) || !File.ReadAllBytes(f.Key).SequenceEqual(f.Value))) {
+                File.WriteAllBytes(file.Key, file.Value);
+            }
+            foreach (string dir in Directory.GetDirectories(assets, "*", SearchOption.AllDirectories).OrderByDescending(d => d.Length)) {
+                if (!Directory.EnumerateFileSystemEntries(dir).Any()) Directory.Delete(dir);
+            }
+        }
+    }
+
+    public static void GoToTheEditorsLevel() {
+        BelsalorGameplay.Self.gotoLevel("St_Elevatorwait");
+    }
+
     // In the campaign's first level: the level that a portal of the world opens next, St_HillsDungeon1, whose
     // scene is the generator's.
     public static void GoToTheDungeon() {
@@ -158,5 +204,16 @@ public class LogicTests {
 
     public static void SaveTheProfile() {
         SavegameUtility.saveAll(false, true);
+    }
+
+    // The units and static objects of the scene being edited or played.
+    public static void PrintTheScene() {
+        foreach (GameUnit unit in SceneManager.Self.gameUnits) {
+            Console.WriteLine("unit " + unit.gameUnitName + " " + unit.gameUnitLogicID + " at " + unit.gameObject.transform.position
+                + (unit.connector.logicGraph != null ? " with logic " + unit.connector.aiFileName : ""));
+        }
+        foreach (GamePrefab prefab in SceneManager.Self.gamePrefabs) {
+            Console.WriteLine("static " + prefab.name + " at " + prefab.transform.position);
+        }
     }
 }

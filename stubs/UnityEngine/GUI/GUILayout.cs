@@ -240,8 +240,7 @@ namespace UnityEngine {
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return TextField(text, -1, style, options); }
 
         public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) {
-            GUI.DoControl(GUILayoutUtility.GetRect(new GUIContent(text), style, options), null);
-            return text;
+            return GUI.DoTextField(GUILayoutUtility.GetRect(new GUIContent(text), style, options), text ?? string.Empty, maxLength);
         }
 
         public static string TextArea(string text, params GUILayoutOption[] options) { return TextField(text, -1, GUI.skin.textArea, options); }
