@@ -15,7 +15,7 @@ public class LogicEngineGraph  {
 	}
 
 	static Dictionary<string,byte[]> logicFilesCache=new Dictionary<string,byte[]>();
-	static BinaryFormatter formatter=new BinaryFormatter();
+	static BinaryFormatter formatter=new BinaryFormatter { SurrogateSelector=new TypeSerializationSurrogate() };
 		
 	/// <summary>
 	/// Reset to NotInitialized after every deserialization, so loaded graphs run element
@@ -336,6 +336,7 @@ public class LogicEngineGraph  {
 		
 		FileStream fs = new FileStream(filename, FileMode.Create);
 		BinaryFormatter formatter = new BinaryFormatter();
+		formatter.SurrogateSelector = new TypeSerializationSurrogate();
 		formatter.Serialize(fs, graph);		
 		fs.Close();
 	}

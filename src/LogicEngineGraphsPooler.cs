@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class LogicEngineGraphsPooler
 {
-    private static BinaryFormatter formatter = new BinaryFormatter();
+    private static BinaryFormatter formatter = new BinaryFormatter { SurrogateSelector = new TypeSerializationSurrogate() };
 
     public static Dictionary<int, Stack<LogicEngineGraph>> cachedEngineGraphs = new Dictionary<int, Stack<LogicEngineGraph>>();
 
