@@ -1,0 +1,86 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// Issue 11: combat (J34, J26), the slime's AI (J35) and pathfinding on the navmesh (J36), in the level
+// St_HillsCave: ground, a wall between the player's start and the slime, a spike trap, a baked navmesh.
+// Story levels after the first are reached from the world map, which is not built yet: at character select
+// the run asks for the cave as a level's exit asks for the next level (State_Game.openLevel, which
+// BelsalorGameplay.gotoLevel sets), and the campaign's own countdown then loads it.
+public class CombatTests {
+    // Main menu, Play, a new save slot with its difficulty, Campaign, the keyboard player joins.
+    static readonly string[] ToCharacterSelect = {
+        "wait 60", "Confirm", "wait 600", "Confirm", "wait 5", "Confirm", "wait 3", "Confirm", "wait 3",
+        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5",
+        "Confirm", "wait 30", "Confirm", "wait 10" };
+    static readonly string[] IntoTheCave = { "call Game.Tests CombatTests.AskForTheCave", "Confirm", "wait 500" };
+    // The cheat code typed, the console opened.
+    static readonly string[] OpenConsole = { "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30" };
+
+    static string RunInTheCave(params string[] lines) =>
+        PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(),
+            ToCharacterSelect.Concat(IntoTheCave).Concat(lines).ToArray());
+
+    static string[] Repeat(int times, params string[] lines) => Enumerable.Repeat(lines, times).SelectMany(l => l).ToArray();
+
+    static Vector3[] SlimePositions(string output) =>
+        Regex.Matches(output, @"slime at \((-?[\d.]+), (-?[\d.]+), (-?[\d.]+)\)").Select(m => new Vector3(
+            float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), 0,
+            float.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture))).ToArray();
+
+    public static void AskForTheCave() {
+        State_Game.openLevel = "St_HillsCave";
+    }
+
+    static NPCController Slime() =>
+        UnityEngine.Object.FindObjectsOfType<NPCController>().FirstOrDefault(n => n.connector.gameUnit.gameUnitName == "GreenSlime1");
+
+    public static void PrintSlime() {
+        NPCController slime = Slime();
+        Console.WriteLine(slime == null ? "no slime" : "slime at " + slime.myTransform.position + ", health " + slime.healthPoints);
+    }
+
+    public static void PrintPlayer() {
+        PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+        Console.WriteLine("player health " + player.healthPoints + (player.connector.gameUnit.getPerk("poisoned") != null ? ", poisoned" : ", not poisoned"));
+    }
+
+    [Fact]
+    public void TheSlimeNoticesThePlayerGoesRoundTheWallOnTheNavmeshHitsAndDiesInTheKillingField() {
+        string output = RunInTheCave(new[] { "call Game.Tests CombatTests.PrintSlime", "hold Move Horizontal 40" }
+            .Concat(Repeat(14, "wait 30", "call Game.Tests CombatTests.PrintSlime"))
+            .Concat(new[] { "wait 60", "show" }).Concat(OpenConsole)
+            .Concat(new[] { "type killfield on", "key Return", "wait 120", "call Game.Tests CombatTests.PrintSlime" }).ToArray());
+        Assert.DoesNotContain("Missing Navmesh", output);
+        // The player walks to the wall; the slime behind it, in aggro range now, takes the path round the
+        // wall's open end (the wall spans x -0.5..0.5 from z -2 up) to the player's side.
+        Vector3[] slime = SlimePositions(output);
+        Assert.Equal(new Vector3(-5, 0, 0), slime[0]);
+        Assert.Contains(slime, p => Mathf.Abs(p.x) < 0.6f && p.z < -2.2f);
+        Assert.True(slime.Last().x > 0.8f);
+        // Its hits show on the HUD's health (110 at the start).
+        Assert.Contains(Regex.Matches(output, @"\| (\d+)/110"), m => int.Parse(m.Groups[1].Value) < 110);
+        // The console's killing field (a perk whose script ticks a kill sphere) kills it.
+        Assert.EndsWith("no slime", output.TrimEnd().Split('\n').Last(l => l.Contains("slime")));
+    }
+
+    [Fact]
+    public void TheSpikeTrapHurtsOnItsTimerStepAndItsPoisonTicksAndEnds() {
+        // Onto the trap (south of the start), off it once it has struck.
+        string output = RunInTheCave(new[] { "hold Move Vertical 36", "wait 90", "call Game.Tests CombatTests.PrintPlayer", "hold Move Horizontal 20" }
+            .Concat(Repeat(6, "wait 30", "call Game.Tests CombatTests.PrintPlayer")).ToArray());
+        string[] player = output.Split('\n').Where(l => l.StartsWith("player health")).Select(l => l.Trim()).ToArray();
+        // 5 of damage (the trap's power at tier 1), and the poisoned perk it applies.
+        Assert.Equal("player health 105, poisoned", player[0]);
+        // The poison's script takes 1% of the maximum health a second while the perk lasts (3 s), then the
+        // perk expires and nothing more is taken.
+        int[] healths = player.Select(l => int.Parse(Regex.Match(l, @"\d+").Value)).ToArray();
+        int end = Array.FindIndex(player, l => l.EndsWith("not poisoned"));
+        Assert.True(end > 0);
+        Assert.InRange(healths[end], 102, 104);
+        Assert.All(healths.Skip(end), h => Assert.Equal(healths[end], h));
+    }
+}
