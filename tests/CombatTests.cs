@@ -83,4 +83,61 @@ public class CombatTests {
         Assert.InRange(healths[end], 102, 104);
         Assert.All(healths.Skip(end), h => Assert.Equal(healths[end], h));
     }
+
+    // A hit of 20 by the player, physical (element 1) and true (element 19), as a logic block deals it.
+    public static void HitTheSlime() {
+        foreach (int element in new[] { 1, 19 }) {
+            Hit(20, element);
+        }
+    }
+
+    static void Hit(int power, int element) {
+        NPCController slime = Slime();
+        PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+        DamageOutcome outcome = DamageDealer.dealGenericDamage(slime.damageReceiver, power, 0, string.Empty, element, player,
+            player.connector.gameUnit, DamageDealerTypes.Logic, DamageDealer.HitFlags.CannotBeDodged | DamageDealer.HitFlags.CannotBeCritical);
+        Console.WriteLine("hit " + power + " element " + element + ": " + outcome + ", health " + slime.healthPoints);
+    }
+
+    // A perk of 100 armour (the rainbow armour, every damage type) and 50% physical absorption, on the slime.
+    public static void ArmourTheSlime() {
+        Perk armour = PerkFactory.addPerk("combatTestsArmour");
+        TorletraStatsContainer.setStat_Add(armour.perkStats, RpgStatsMap.StatsTier0, RpgStatsMap.rainbowArmor, 100);
+        TorletraStatsContainer.setStat_Add(armour.perkStats, RpgStatsMap.StatsTier0, RpgStatsMap.physicalAbsorption, 50);
+        armour.setupPerk(new PerkInformation());
+        Slime().connector.gameUnit.addPerk("combatTestsArmour", null);
+    }
+
+    // A true hit that leaves 1 health, then one of 1, then one more on the dead slime.
+    public static void HitTheSlimeToDeath() {
+        Hit(Slime().healthPoints - 1, 19);
+        Hit(1, 19);
+        Hit(1, 19);
+    }
+
+    [Fact]
+    public void ArmourAndAbsorptionCutAHitTrueDamageGoesThroughAndZeroHealthKills() {
+        string output = RunInTheCave("call Game.Tests CombatTests.HitTheSlime", "call Game.Tests CombatTests.ArmourTheSlime",
+            "call Game.Tests CombatTests.HitTheSlime", "call Game.Tests CombatTests.HitTheSlimeToDeath");
+        string[] hits = output.Split('\n').Where(l => l.StartsWith("hit ")).Select(l => l.Trim()).ToArray();
+        Assert.Equal(new[] {
+            "hit 20 element 1: Hit, health 80", "hit 20 element 19: Hit, health 60",
+            // Half absorbed (10), then 100 armour: 10 * 100 / (100 + 100) = 5. True damage skips both.
+            "hit 20 element 1: Hit, health 55", "hit 20 element 19: Hit, health 35",
+            "hit 34 element 19: Hit, health 1", "hit 1 element 19: Killed, health 0", "hit 1 element 19: ExternalDeny, health 0" }, hits);
+    }
+
+    public static void PoisonThePlayer() {
+        UnityEngine.Object.FindObjectOfType<PlayerController>().applyPerks("poisoned", (GameUnit)null);
+    }
+
+    [Fact]
+    public void PoisonAppliedAgainLastsItsFullTimeFromTheSecondTime() {
+        // Poisoned (3 s) at 0 s and again at 2 s: still poisoned at 4.5 s, over by 5.5 s.
+        string output = RunInTheCave("call Game.Tests CombatTests.PoisonThePlayer", "wait 120", "call Game.Tests CombatTests.PoisonThePlayer",
+            "wait 148", "call Game.Tests CombatTests.PrintPlayer", "wait 60", "call Game.Tests CombatTests.PrintPlayer");
+        string[] player = output.Split('\n').Where(l => l.StartsWith("player health")).Select(l => l.Trim()).ToArray();
+        Assert.EndsWith(", poisoned", player[0]);
+        Assert.EndsWith(", not poisoned", player[1]);
+    }
 }
