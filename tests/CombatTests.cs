@@ -140,4 +140,56 @@ public class CombatTests {
         Assert.EndsWith(", poisoned", player[0]);
         Assert.EndsWith(", not poisoned", player[1]);
     }
+
+    // The player's shots at the slime, from chest height, as an owner's bullets are made: a bullet, and a bomb
+    // whose arc ends at the slime.
+    public static void ShootAtTheSlime() {
+        Shoot("SlimeBullet", 15);
+    }
+
+    public static void LobABombAtTheSlime() {
+        Shoot("SlimeBomb", 30).overridableRange = (Slime().myTransform.position - UnityEngine.Object.FindObjectOfType<PlayerController>().myTransform.position).magnitude;
+    }
+
+    static ForwardBulletBehaviour Shoot(string bullet, int power) {
+        PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+        return ForwardBulletBehaviour.create(bullet, player, player.myTransform.position + Vector3.up * 0.6f,
+            Slime().myTransform.position - player.myTransform.position, power, 0, string.Empty);
+    }
+
+    public static void PrintBullets() {
+        foreach (ForwardBulletBehaviour bullet in UnityEngine.Object.FindObjectsOfType<ForwardBulletBehaviour>()) {
+            Console.WriteLine("bullet " + bullet.bulletName + " at " + bullet.transform.position);
+        }
+        PrintSlime();
+    }
+
+    [Fact]
+    public void ABulletFliesToTheSlimeAndHitsItAndABombExplodesOnIt() {
+        string output = RunInTheCave(new[] { "call Game.Tests CombatTests.ShootAtTheSlime" }
+            .Concat(Repeat(8, "wait 10", "call Game.Tests CombatTests.PrintBullets"))
+            .Concat(new[] { "call Game.Tests CombatTests.LobABombAtTheSlime" })
+            .Concat(Repeat(6, "wait 10", "call Game.Tests CombatTests.PrintBullets")).ToArray());
+        string[] lines = output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("bullet ") || l.StartsWith("slime at")).ToArray();
+        int bomb = Array.FindIndex(lines, l => l.StartsWith("bullet SlimeBomb"));
+        // The bullet flies straight at chest height through the wall's gap in the air, one hit and it is gone.
+        float[] flight = lines.Take(bomb).Where(l => l.StartsWith("bullet SlimeBullet")).Select(l => float.Parse(
+            Regex.Match(l, @"\((-?[\d.]+), 0\.6,").Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+        Assert.True(flight.Length >= 3);
+        Assert.Equal(flight.OrderByDescending(x => x), flight);
+        Assert.EndsWith("health 85", lines[bomb - 1]);
+        Assert.DoesNotContain(lines.Skip(Array.FindLastIndex(lines, l => l.StartsWith("bullet SlimeBullet")) + 1), l => l.StartsWith("bullet SlimeBullet"));
+        // The bomb arcs up and explodes where it comes down: the explosion's damage, 30.
+        Assert.Contains(lines.Skip(bomb), l => Regex.IsMatch(l, @"bullet SlimeBomb at \(-?[\d.]+, 2\."));
+        Assert.EndsWith("health 55", lines.Last());
+    }
+
+    [Fact]
+    public void TheConsoleSpawnsSlimesAtThePlayerAndTheyAttack() {
+        string output = RunInTheCave(OpenConsole.Concat(new[] { "type spawn GreenSlime1 2", "key Return", "wait 2", "show", "key BackQuote",
+            "wait 90", "show" }).ToArray());
+        Assert.Contains("Spawned gameUnit \"GreenSlime1\" x2", output);
+        // Two slimes hitting for 10 each: the HUD's health falls from 110 below 100 in a second and a half.
+        Assert.Contains(Regex.Matches(output, @"\| (\d+)/110"), m => int.Parse(m.Groups[1].Value) < 100);
+    }
 }
