@@ -57,6 +57,7 @@ public static partial class Scenes {
     static partial void AddGameplay(GameObject guiRoot, GameOptions options);
     static partial void AddOnline(GameObject guiRoot, GameOptions options);
     static partial void AddRpg(GameObject guiRoot, GameOptions options);
+    static partial void AddCombat(GameObject guiRoot, GameOptions options);
     static partial void AddLogicAndEditor(GameObject guiRoot, GameOptions options);
 
     static void BuildMain() {
@@ -130,6 +131,7 @@ public static partial class Scenes {
         AddGameplay(guiRoot, go);
         AddOnline(guiRoot, go);
         AddRpg(guiRoot, go);
+        AddCombat(guiRoot, go);
         AddLogicAndEditor(guiRoot, go);
 
         Make("SCMAchievementsManager", typeof(SCMAchievementsManager));
