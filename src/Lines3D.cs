@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Lines drawn as a mesh (Lines or LineStrip topology) on a GameObject of their own named "line"
 /// (callers find it by that name), made on the first draw; callers parent lineGameObject and may
-/// set meshRenderer's material. colors gives one
-/// colour per point; when it does not match the points, the lines are white.
+/// set meshRenderer's material. colors gives one colour per point; when it does not match the
+/// points, the lines are white.
 /// </summary>
 public class Lines3D {
     public GameObject lineGameObject;

@@ -142,11 +142,12 @@ public class LogicTests {
         }
     }
 
+    // As a level's way out to another level (BelsalorGameplay.gotoLevel): the level the editor saved.
     public static void GoToTheEditorsLevel() {
         BelsalorGameplay.Self.gotoLevel("St_Elevatorwait");
     }
 
-    // In the campaign's first level: the level that a portal of the world opens next, St_HillsDungeon1, whose
+    // As a level's way out to another level (BelsalorGameplay.gotoLevel): the dungeon St_HillsDungeon1, whose
     // scene is the generator's.
     public static void GoToTheDungeon() {
         BelsalorGameplay.Self.gotoLevel("St_HillsDungeon1");
