@@ -16,6 +16,10 @@ public static partial class Scenes {
         options.maxDogPointsFromCollection = 20;
         options.respecCostPerLevel = 10;
 
+        // Items and interactable units within this distance of a player's pick-up point can be taken.
+        options.interactionPickupRange = 1f;
+        options.padInterfaceInputTimeGap = 0.15f;
+
         // The quests, registered in its Start.
         Make("QuestManager", typeof(QuestManager));
 
