@@ -7,12 +7,87 @@ using Xunit;
 
 #pragma warning disable SYSLIB0011, SYSLIB0050   // the profile file is a BinaryFormatter stream
 
-// Jobs 14, 15 and 16 (experience, belief trees, quests, story popups) as far as they run without a level.
+// Jobs 12 to 15 (inventory and equipment, shared inventory and stashes, loot, shops, experience, belief trees,
+// quests, dialogs). The level of these jobs is St_LavaBakeryDungeonShop (StreamingAssets/Scenes): the player who
+// joins with a pad spawns beside an apron, three top hats and the shared stash (or at the stash alone, from the
+// door "Stash"); the pad marks inventory slots as the game's own interface does.
 public class RpgTests {
+    const string Shop = "St_LavaBakeryDungeonShop";
     static readonly string[] ToMainMenu = { "wait 60", "Confirm", "wait 600" };
     // Main menu -> Play -> slot 1, created on Normal -> the play menu.
     static readonly string[] NewSlot1 = { "Confirm", "wait 3", "Confirm", "wait 3",
         "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" };
+    // Main menu -> Play -> the saved slot 1 -> the play menu.
+    static readonly string[] LoadSlot1 = { "Confirm", "wait 3", "Confirm", "wait 5" };
+    // Play menu -> Campaign, the shop level opened next (as the world map opens a level), a pad joins as the first
+    // player and confirms its character: the level loads.
+    static string[] CampaignToShop(string open = "OpenShopLevel", params string[] select) =>
+        new[] { "Confirm", "wait 5", "call Game.Tests RpgTests." + open, "joystick connect", "joystick 1 Confirm", "wait 5" }
+            .Concat(select).Concat(new[] { "joystick 1 Confirm", "wait 400" }).ToArray();
+    static readonly string[] PickUpAll = { "Pickup", "wait 30", "Pickup", "wait 30", "Pickup", "wait 30", "Pickup", "wait 30" };
+
+    // What the world map does when it opens a level (State_Game.openLevel, and the door the players come in by).
+    public static void OpenShopLevel() => State_Game.openLevel = Shop;
+
+    public static void OpenShopLevelAtStash() {
+        State_Game.openLevel = Shop;
+        State_Game.openLevelSpawnPoint = "Stash";
+    }
+
+    // What a merchant's logic block does (LEBOpenPlayerInterface, Interface Inventory, InventoryMode Sell).
+    public static void OpenSellInterface() {
+        PlayerController.lastOpenedInterface = GameInterfaceTypes.Inventory;
+        GameGui.Self.gameObject.SetActive(false);
+        GamePlayManager.gamePaused = true;
+        PlayerController.openInterface(GamePlayManager.Self.activeGamePlayers[0], SCMInventory.InventoryModes.Sell, null);
+    }
+
+    // What the pause menu's quit does, inside a frame as its button does: the level is cleared and saved, then the
+    // play menu.
+    public static void QuitToPlayMenu() =>
+        Easing.easeNextFrame("RpgTests", es => BelsalorGameplay.Self.gotoPlayMenu(), RenderTimerType.UnityUpdate);
+
+    // J20: an apron and a hat picked up go to their equipment slots (the apron raises the maximum health), the
+    // other hats to the shared inventory, whose marked item the inventory screen inspects with its sell price;
+    // dropped, a hat lies on the ground to be picked up again; sold, it pays 12% of its cost (50).
+    [Fact]
+    public void PickedUpItemsAreEquippedOrStoredAndTheInventoryDropsAndSellsThem() {
+        string[] shows = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop())
+            .Concat(PickUpAll).Concat(new[] {
+                "Open Interface", "wait 5", "show",
+                "Drop Item", "wait 5", "show", "Open Interface", "wait 30", "Pickup", "wait 30",
+                "call Game.Tests RpgTests.OpenSellInterface", "wait 5", "Drop Item", "wait 5", "show" }).ToArray())
+            .Split("| NEXT_INTERFACE\n");
+
+        Assert.Contains("| 110/130\n", shows[0]);                      // health / maximum health
+        Assert.Contains("[salame] 6\n", shows[0]);
+        Assert.DoesNotContain("[salame]", shows[1]);
+        Assert.Contains("| MENU_INVENTORY_SELL_INFO\n", shows[2]);
+        Assert.Contains("| Coso\n| 6\n", shows[2]);                    // the character, then the salami
+        Assert.DoesNotContain("[salame]", shows[2]);
+    }
+
+    // J21: a hat left in the shared inventory and one put in the stash are there, after a save and a load, for
+    // another character coming in by the stash's door.
+    [Fact]
+    public void TheSharedInventoryAndTheStashKeepItemsAcrossASaveAndAnotherCharacter() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        string first = PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop()).Concat(PickUpAll).Concat(new[] {
+            "Pickup", "wait 10", "Equip Item", "wait 5", "Open Interface", "wait 10",   // the stash: a hat moved into it
+            "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
+        Assert.Contains("[state PlayMenu]", first);
+
+        string[] right = Enumerable.Repeat(new[] { "Menu Horizontal", "wait 12" }, 5).SelectMany(x => x).ToArray();
+        string[] shows = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1)
+            .Concat(CampaignToShop("OpenShopLevelAtStash", "joystick 1 Menu Horizontal", "wait 5")).Concat(new[] {
+                "Pickup", "wait 10", "show", "Menu Horizontal", "wait 12", "show" }).Concat(right).Concat(new[] { "show" }).ToArray())
+            .Split("| NEXT_INTERFACE\n");
+
+        Assert.Contains("| MENU_CHARACTER_SHEET_STASH\n", shows[0]);
+        Assert.Contains("[salame] 6\n", shows[0]);                       // the shared inventory's first slot
+        Assert.DoesNotContain("[salame]", shows[1]);                      // its second
+        Assert.Contains("[salame] 6\n", shows[2]);                       // the stash's first slot
+    }
 
     // J24, J28: experience counts once the story allows it and raises the level along the curve of
     // GameOptions; a new tier shows the story popup until a button.
