@@ -47,6 +47,32 @@ public class RpgTests {
     public static void QuitToPlayMenu() =>
         Easing.easeNextFrame("RpgTests", es => BelsalorGameplay.Self.gotoPlayMenu(), RenderTimerType.UnityUpdate);
 
+    // What the game's own code does to make rolls repeat: seed Unity's generator (a level start seeds it from the clock).
+    public static void SeedRandom() => UnityEngine.Random.InitState(20);
+
+    // Prints the equipment lying in the level: unit, rarity (magic level) and the name its affixes make.
+    public static void PrintDrops() {
+        foreach (GameUnit gu in SceneManager.Self.gameUnits)
+            if (gu.gameObject.activeInHierarchy && gu.isTagged("Equipment"))
+                System.Console.WriteLine("DROP " + gu.gameUnitName + " #" + gu.magicLevel + " " + LootSystem.getCompositeItemName(gu.connector));
+    }
+
+    // J22: a shop's drop preset rolled from the console after the generator is seeded gives the same items, with
+    // their rarities and affixes, on every run.
+    [Fact]
+    public void ADropPresetRolledAfterASeedGivesTheSameItemsWithRarityAndAffixes() {
+        string[] lines = ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop()).Concat(new[] {
+            "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30", "call Game.Tests RpgTests.SeedRandom",
+            "type spawn shopStandArmorSmall 6", "key Return", "wait 2", "key BackQuote", "wait 30", "call Game.Tests RpgTests.PrintDrops" }).ToArray();
+        string[] drops = Drops(PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), lines));
+
+        Assert.Equal(10, drops.Length);                                   // the 4 items of the level and 6 rolled
+        Assert.Equal(drops, Drops(PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), lines)));
+        Assert.Contains(drops, d => d.StartsWith("DROP apron1 #2 ") && d.EndsWith(" Apron of Vigor"));   // two affixes
+    }
+
+    static string[] Drops(string output) => output.Split('\n').Where(l => l.StartsWith("DROP ")).ToArray();
+
     // J20: an apron and a hat picked up go to their equipment slots (the apron raises the maximum health), the
     // other hats to the shared inventory, whose marked item the inventory screen inspects with its sell price;
     // dropped, a hat lies on the ground to be picked up again; sold, it pays 12% of its cost (50).
