@@ -34,6 +34,11 @@ public class RpgTests {
         State_Game.openLevelSpawnPoint = "Stash";
     }
 
+    public static void OpenShopLevelAtStand() {
+        State_Game.openLevel = Shop;
+        State_Game.openLevelSpawnPoint = "Shop";
+    }
+
     // What a merchant's logic block does (LEBOpenPlayerInterface, Interface Inventory, InventoryMode Sell).
     public static void OpenSellInterface() {
         PlayerController.lastOpenedInterface = GameInterfaceTypes.Inventory;
@@ -66,9 +71,35 @@ public class RpgTests {
             "type spawn shopStandArmorSmall 6", "key Return", "wait 2", "key BackQuote", "wait 30", "call Game.Tests RpgTests.PrintDrops" }).ToArray();
         string[] drops = Drops(PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), lines));
 
-        Assert.Equal(10, drops.Length);                                   // the 4 items of the level and 6 rolled
+        Assert.Equal(11, drops.Length);                                   // the 4 items of the level, the stand's, 6 rolled
         Assert.Equal(drops, Drops(PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), lines)));
         Assert.Contains(drops, d => d.StartsWith("DROP apron1 #2 ") && d.EndsWith(" Apron of Vigor"));   // two affixes
+    }
+
+    // J23: the paid stand's magic apron costs 58 salami (its cost 40 times 1.45 for two affixes): refused to a
+    // player without salami, sold to one with 100. Worn, its two affixes add to the apron's health, and they are
+    // still there after a save and a load.
+    [Fact]
+    public void APaidStandRefusesWhoCannotPayAndSellsAMagicApronWhoseAffixesOutlastASave() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        string[] inventory = { "Open Interface", "wait 5", "show", "Open Interface", "wait 10" };
+        string first = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, persistent, ToMainMenu.Concat(NewSlot1)
+            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory).Concat(new[] {
+                "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30",
+                "type addSalami 100", "key Return", "wait 2", "key BackQuote", "wait 30", "Pickup", "wait 30" }).Concat(inventory)
+            .Concat(new[] { "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
+        string[] shows = first.Split("| NEXT_INTERFACE\n");
+
+        Assert.Contains("[salame] 58 ", first);                           // the price on the stand
+        Assert.Contains("| 110/110\n", shows[0]);
+        Assert.Contains("| Coso\n| 0\n", shows[0]);
+        Assert.Contains("| 110/150\n", shows[1]);                         // 110 + 20 (apron) + 5 (padded) + 15 (of vigor)
+        Assert.Contains("| Coso\n| 42\n", shows[1]);
+
+        string second = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("OpenShopLevelAtStand"))
+            .Concat(inventory).ToArray());
+        Assert.Contains("| 150/150\n", second);
+        Assert.Contains("| Coso\n| 42\n", second);
     }
 
     static string[] Drops(string output) => output.Split('\n').Where(l => l.StartsWith("DROP ")).ToArray();
