@@ -123,6 +123,9 @@ public static class Player {
                 string what = item.Trim();
                 if (what.StartsWith("key ")) {
                     EngineHost.TapKey((KeyCode)Enum.Parse(typeof(KeyCode), what.Substring(4).Trim(), true));
+                } else if (what.EndsWith(" -")) {
+                    // "Menu Vertical -": the negative pole of the axis (down, left), for a player without keys for it.
+                    Rewired.ReInput.HostPressAction(0, what.Substring(0, what.Length - 2).Trim(), Rewired.Pole.Negative);
                 } else if (what.Length > 0) {
                     Rewired.ReInput.HostPressAction(0, what);
                 }

@@ -66,9 +66,8 @@ public class RpgTests {
     // their rarities and affixes, on every run.
     [Fact]
     public void ADropPresetRolledAfterASeedGivesTheSameItemsWithRarityAndAffixes() {
-        string[] lines = ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop()).Concat(new[] {
-            "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30", "call Game.Tests RpgTests.SeedRandom",
-            "type spawn shopStandArmorSmall 6", "key Return", "wait 2", "key BackQuote", "wait 30", "call Game.Tests RpgTests.PrintDrops" }).ToArray();
+        string[] lines = ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop()).Concat(Cheat).Concat(new[] { "call Game.Tests RpgTests.SeedRandom" })
+            .Concat(Console("spawn shopStandArmorSmall 6")).Concat(new[] { "call Game.Tests RpgTests.PrintDrops" }).ToArray();
         string[] drops = Drops(PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), lines));
 
         Assert.Equal(11, drops.Length);                                   // the 4 items of the level, the stand's, 6 rolled
@@ -84,9 +83,8 @@ public class RpgTests {
         string persistent = PlayerRun.NewPersistentFolder();
         string[] inventory = { "Open Interface", "wait 5", "show", "Open Interface", "wait 10" };
         string first = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, persistent, ToMainMenu.Concat(NewSlot1)
-            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory).Concat(new[] {
-                "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30",
-                "type addSalami 100", "key Return", "wait 2", "key BackQuote", "wait 30", "Pickup", "wait 30" }).Concat(inventory)
+            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory).Concat(Cheat)
+            .Concat(Console("addSalami 100")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory)
             .Concat(new[] { "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
         string[] shows = first.Split("| NEXT_INTERFACE\n");
 
@@ -101,6 +99,30 @@ public class RpgTests {
         Assert.Contains("| 150/150\n", second);
         Assert.Contains("| Coso\n| 42\n", second);
     }
+
+    // J25: with a tree known and a knowledge point, the pad marks the tree's first leaf, spends the point on it and
+    // applies it from the bar below: the health belief raises the maximum health. A respec gives the point back.
+    [Fact]
+    public void ABeliefPointSpentAndAppliedRaisesHealthAndARespecGivesItBack() {
+        string[] spend = { "Open Interface", "wait 5", "Confirm", "wait 5", "Menu Vertical -", "wait 12", "Menu Horizontal", "wait 12",
+            "Confirm", "wait 5", "Open Interface", "wait 10" };
+        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1)
+            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(Cheat).Concat(Console("unlockTree 0", "addKnowledgetPoints 1")).Concat(new[] {
+                "Open Interface", "wait 5", "Menu Interfaces Right", "wait 5", "Menu Interfaces Right", "wait 5", "Open Interface", "wait 10" })
+            .Concat(spend).Concat(new[] { "show" }).Concat(Console("respec")).Concat(new[] { "Open Interface", "wait 5", "show" }).ToArray());
+        int applied = output.IndexOf("| 110/120\n");                    // the HUD: health / maximum health
+
+        Assert.True(applied > 0);
+        Assert.Matches("/ 0 / 30\n\\| 1\n", output.Substring(applied));  // the belief screen: level points, then unspent
+    }
+
+    // The cheat code that enables the console (with Scenes.AllowCheatCodesArgument).
+    static readonly string[] Cheat = { "key C", "key H", "key E", "key A", "key T" };
+
+    // Console lines: the console opens, the commands run, the console closes.
+    static string[] Console(params string[] commands) =>
+        new[] { "key BackQuote", "wait 30" }.Concat(commands.SelectMany(c => new[] { "type " + c, "key Return", "wait 2" }))
+            .Concat(new[] { "key BackQuote", "wait 30" }).ToArray();
 
     static string[] Drops(string output) => output.Split('\n').Where(l => l.StartsWith("DROP ")).ToArray();
 
