@@ -116,6 +116,24 @@ public class RpgTests {
         Assert.Matches("/ 0 / 30\n\\| 1\n", output.Substring(applied));  // the belief screen: level points, then unspent
     }
 
+    // J27: a started quest is in the log; its paid hint is refused while the salami is short of its cost (200) and,
+    // once paid after a confirmation, shows the solution and takes the salami.
+    [Fact]
+    public void TheQuestLogListsAStartedQuestAndSellsItsHintOnlyToWhoCanPay() {
+        string[] buyHint = { "Open Interface", "wait 10", "Menu Horizontal", "wait 10", "Confirm", "wait 10", "Confirm", "wait 10" };
+        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1)
+            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(Cheat).Concat(Console("setVar QST_ExitJail_step 1", "addSalami 150"))
+            .Concat(new[] { "Open Interface", "wait 5", "Menu Interfaces Left", "wait 10", "Open Interface", "wait 10" })   // the log, last
+            .Concat(buyHint).Concat(new[] { "show", "Open Interface", "wait 10", "show" }).Concat(Console("addSalami 100"))
+            .Concat(buyHint).Concat(new[] { "show", "Open Interface", "wait 10", "show" }).ToArray());
+        int paid = output.IndexOf("| Find a way out of the cell. / [hr] / QUESTLOG_SOLUTION_HEADER / The loose brick");
+
+        Assert.Contains("| Out of jail\n", output);
+        Assert.True(paid > 0);
+        Assert.Contains("| 4\n| 150\n", output.Substring(0, paid));        // the HUD: lives, salami
+        Assert.Contains("| 4\n| 50\n", output.Substring(paid));
+    }
+
     // The cheat code that enables the console (with Scenes.AllowCheatCodesArgument).
     static readonly string[] Cheat = { "key C", "key H", "key E", "key A", "key T" };
 
