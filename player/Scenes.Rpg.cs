@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The objects of MAIN for progression: the experience curve and economy settings of GameOptions,
-// the quest registry and the story popup.
+// the quest registry, the story popup and the name reader.
 public static partial class Scenes {
     static partial void AddRpg(GameObject guiRoot, GameOptions options) {
         // Experience: level n needs expCurveBase + n * expCurveIncrement points; each level gives
@@ -31,5 +31,36 @@ public static partial class Scenes {
         sag.pressAnyKey = Child(story, "PressAnyKey", typeof(UILabel)).GetComponent<UILabel>();
         story.SetActive(false);
         options.storyAchievementGui = sag;
+
+        // The name reader: a keyboard of 35 syllables (7 rows of 5, named by their index), the confirm row (OK, reset,
+        // delete), the 13 letters of the name; each key has a collider for the mouse.
+        GameObject reader = Child(guiRoot, "NameReaderGui", typeof(UIPanel), typeof(NameReaderGui));
+        NameReaderGui nrg = reader.GetComponent<NameReaderGui>();
+        nrg.title = Child(reader, "Title", typeof(UILabel)).GetComponent<UILabel>();
+        GameObject keys = Child(reader, "Keyboard", typeof(NameReaderPanel));
+        nrg.keyboardPanel = keys.GetComponent<NameReaderPanel>();
+        nrg.keyboardPanel.rows = 7;
+        nrg.keyboardPanel.columns = 5;
+        nrg.keyboardPanel.keyboardLabels = new UILabel[35];
+        for (int i = 0; i < 35; i++) {
+            nrg.keyboardPanel.keyboardLabels[i] = Child(keys, i.ToString(), typeof(UILabel), typeof(BoxCollider)).GetComponent<UILabel>();
+        }
+        nrg.keyboardPanel.marker = Child(keys, "MARKER", typeof(UIWidget)).GetComponent<UIWidget>();
+        GameObject confirm = Child(reader, "Confirm", typeof(NameReaderConfirmPanel));
+        nrg.confirmPanel = confirm.GetComponent<NameReaderConfirmPanel>();
+        nrg.confirmPanel.rows = 1;
+        nrg.confirmPanel.columns = 3;
+        nrg.okLabel = Child(confirm, "0", typeof(UILabel), typeof(BoxCollider)).GetComponent<UILabel>();
+        nrg.resetLabel = Child(confirm, "1", typeof(UILabel), typeof(BoxCollider)).GetComponent<UILabel>();
+        nrg.delLabel = Child(confirm, "2", typeof(UILabel), typeof(BoxCollider)).GetComponent<UILabel>();
+        nrg.confirmPanel.marker = Child(confirm, "MARKER", typeof(UIWidget)).GetComponent<UIWidget>();
+        nrg.confirmPanel.marker.gameObject.SetActive(false);
+        GameObject display = Child(reader, "Name", typeof(NameReaderDisplay));
+        nrg.nameDisplay = display.GetComponent<NameReaderDisplay>();
+        for (int i = 0; i < 13; i++) {
+            Child(display, i.ToString(), typeof(UILabel));
+        }
+        reader.SetActive(false);
+        options.nameReaderGui = nrg;
     }
 }

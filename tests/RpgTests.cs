@@ -39,6 +39,9 @@ public class RpgTests {
         State_Game.openLevelSpawnPoint = "Shop";
     }
 
+    // What the story's logic block does to name the first player (LEBOpenNameReaders, for one player).
+    public static void NameTheFirstPlayer() => GameGui.openNameReader(0, null);
+
     // What a merchant's logic block does (LEBOpenPlayerInterface, Interface Inventory, InventoryMode Sell).
     public static void OpenSellInterface() {
         PlayerController.lastOpenedInterface = GameInterfaceTypes.Inventory;
@@ -132,6 +135,26 @@ public class RpgTests {
         Assert.True(paid > 0);
         Assert.Contains("| 4\n| 150\n", output.Substring(0, paid));        // the HUD: lives, salami
         Assert.Contains("| 4\n| 50\n", output.Substring(paid));
+    }
+
+    // J30: a name made on the name reader's keyboard (its first syllable, then OK below the keys) is the
+    // character's name, and after a save and a load too.
+    [Fact]
+    public void ANameGivenOnTheNameReaderIsKeptInTheSave() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        string[] inventory = { "Open Interface", "wait 5", "show", "Open Interface", "wait 10" };
+        string first = PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop("OpenShopLevelAtStand"))
+            .Concat(inventory).Concat(new[] { "call Game.Tests RpgTests.NameTheFirstPlayer", "wait 5", "Confirm", "wait 5" })
+            .Concat(Enumerable.Repeat(new[] { "Menu Vertical -", "wait 15" }, 7).SelectMany(x => x))
+            .Concat(new[] { "Confirm", "wait 5" }).Concat(inventory).Concat(new[] { "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
+        string second = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(inventory).ToArray());
+
+        // The inventory's title is the character's name (then the salami and the biscuits).
+        var title = new System.Text.RegularExpressions.Regex("\\| (.*)\n\\| 0\n\\| 0\n\\| PREVIOUS_INTERFACE");
+        string[] names = title.Matches(first).Select(m => m.Groups[1].Value).ToArray();
+        Assert.Equal(2, names.Length);
+        Assert.NotEqual(names[0], names[1]);
+        Assert.StartsWith(names[1], title.Match(second).Groups[1].Value);  // (until the catalog has the syllables, "KEY_FUR" shows as "KEY")
     }
 
     // The cheat code that enables the console (with Scenes.AllowCheatCodesArgument).
