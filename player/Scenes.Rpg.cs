@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The objects of MAIN for progression: the experience curve and economy settings of GameOptions,
-// the quest registry, the story popup and the name reader.
+// the quest registry, the story popup, the name reader and the dialog box.
 public static partial class Scenes {
     static partial void AddRpg(GameObject guiRoot, GameOptions options) {
         // Experience: level n needs expCurveBase + n * expCurveIncrement points; each level gives
@@ -62,5 +62,35 @@ public static partial class Scenes {
         }
         reader.SetActive(false);
         options.nameReaderGui = nrg;
+
+        // The dialog box: the two portraits (listener left, speaker right) with their names, the caption of a line
+        // and of a question, the skip hint, and the two answers of a question (a selector over both buttons).
+        GameObject dialog = Child(guiRoot, "GameDialogGui", typeof(UIWidget), typeof(GameDialogGui));
+        GameDialogGui gdg = dialog.GetComponent<GameDialogGui>();
+        Child(dialog, "CHARACTER_LEFT", typeof(UITexture), typeof(GUICharacterPortrait));
+        Child(dialog, "CHARACTER_RIGHT", typeof(UITexture), typeof(GUICharacterPortrait));
+        gdg.leftCharacterName = Child(dialog, "LeftName", typeof(UILabel)).GetComponent<UILabel>();
+        gdg.rightCharacterName = Child(dialog, "RightName", typeof(UILabel)).GetComponent<UILabel>();
+        gdg.skipButton = Child(dialog, "Skip", typeof(UILabel)).GetComponent<UILabel>();
+        gdg.sayFullGui = Child(dialog, "Say");
+        gdg.captionSay = Child(gdg.sayFullGui, "Caption", typeof(UILabel)).GetComponent<UILabel>();
+        gdg.answerFullGui = Child(dialog, "Question");
+        gdg.captionAnswer = Child(gdg.answerFullGui, "Caption", typeof(UILabel)).GetComponent<UILabel>();
+        GameObject answers = Child(gdg.answerFullGui, "Answers", typeof(UISelectButtonWithKeys));
+        gdg.selector = gdg.answersRoot = answers.GetComponent<UISelectButtonWithKeys>();
+        gdg.answersRoot.columns = 2;
+        gdg.answers = new GameObject[2];
+        for (int i = 0; i < 2; i++) {
+            gdg.answers[i] = Child(answers, "Answer" + i, typeof(UISprite), typeof(UIButton), typeof(SimpleGameMenuButtonBehaviour));
+            SimpleGameMenuButtonBehaviour button = gdg.answers[i].GetComponent<SimpleGameMenuButtonBehaviour>();
+            button.label = Child(gdg.answers[i], "Label", typeof(UILabel)).GetComponent<UILabel>();
+            button.masterSelector = gdg.answersRoot;
+            Child(gdg.answers[i], "SELECTOR", typeof(UISprite));
+        }
+        dialog.SetActive(false);
+        options.gameDialogGui = gdg;
+        options.playerTalkingColor = new Color(1f, 0.9f, 0.6f);
+        options.npcTalkingColor = Color.white;
+        options.talkCaptionLetterTime = 0.02f;
     }
 }

@@ -42,6 +42,17 @@ public class RpgTests {
     // What the story's logic block does to name the first player (LEBOpenNameReaders, for one player).
     public static void NameTheFirstPlayer() => GameGui.openNameReader(0, null);
 
+    // What a question of the story's logic (LEBGameDialogChoice) sets up for the first player: the caption and the
+    // two answers, each closing the dialog into its branch (here: printed).
+    public static void AskAtTheStand() {
+        GameDialog dialog = GameDialog.currentDialog = new GameDialog();
+        dialog.ownerPlayerEntity = GamePlayManager.Self.activeGamePlayers[0];
+        dialog.setCaptionAndImages(null, "Coso", false, "Buy the apron?");
+        dialog.addAnswer("Yes", () => dialog.close().setOnEasingComplete(es => System.Console.WriteLine("BRANCH SelectedYes")));
+        dialog.addAnswer("No", () => dialog.close().setOnEasingComplete(es => System.Console.WriteLine("BRANCH SelectedNo")));
+        dialog.draw();
+    }
+
     // What a merchant's logic block does (LEBOpenPlayerInterface, Interface Inventory, InventoryMode Sell).
     public static void OpenSellInterface() {
         PlayerController.lastOpenedInterface = GameInterfaceTypes.Inventory;
@@ -155,6 +166,21 @@ public class RpgTests {
         Assert.Equal(2, names.Length);
         Assert.NotEqual(names[0], names[1]);
         Assert.StartsWith(names[1], title.Match(second).Groups[1].Value);  // (until the catalog has the syllables, "KEY_FUR" shows as "KEY")
+    }
+
+    // J30: a question types its caption, then offers its answers; the pad moves to the second answer and confirms
+    // it: the dialog closes into that answer's branch.
+    [Fact]
+    public void ADialogQuestionRunsToTheChosenAnswersBranch() {
+        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop("OpenShopLevelAtStand"))
+            .Concat(new[] { "call Game.Tests RpgTests.AskAtTheStand", "wait 3", "show", "wait 60", "show",
+                "Menu Horizontal", "wait 10", "Confirm", "wait 40", "show" }).ToArray());
+        string[] shows = output.Split("| 110/110\n| 110/110\n");          // the HUD ends each show
+
+        Assert.DoesNotContain("| Yes\n", shows[0]);                       // the caption is still being typed
+        Assert.Contains("| Buy the apron?\n| Yes\n| No\n", shows[1]);
+        Assert.Contains("BRANCH SelectedNo", shows[2]);
+        Assert.DoesNotContain("| Buy the apron?", shows[2] + shows[3]);
     }
 
     // The cheat code that enables the console (with Scenes.AllowCheatCodesArgument).
