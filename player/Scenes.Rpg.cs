@@ -1,7 +1,7 @@
 using UnityEngine;
 
-// The objects of MAIN for progression: the experience curve and economy settings of GameOptions,
-// the quest registry, the story popup, the name reader and the dialog box.
+// The objects of MAIN for progression: the experience curve, economy and pick-up settings of GameOptions,
+// the story popup, the name reader and the dialog box (the quest registry is in Scenes.Gameplay.cs).
 public static partial class Scenes {
     static partial void AddRpg(GameObject guiRoot, GameOptions options) {
         // Experience: level n needs expCurveBase + n * expCurveIncrement points; each level gives
@@ -19,9 +19,6 @@ public static partial class Scenes {
         // Items and interactable units within this distance of a player's pick-up point can be taken.
         options.interactionPickupRange = 1f;
         options.padInterfaceInputTimeGap = 0.15f;
-
-        // The quests, registered in its Start.
-        Make("QuestManager", typeof(QuestManager));
 
         // The story popup ("achievement" and "tier has risen"), hidden until spawned.
         GameObject story = Child(guiRoot, "StoryAchievementGui", typeof(UIWidget), typeof(StoryAchievementGui));

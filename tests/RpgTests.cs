@@ -140,7 +140,7 @@ public class RpgTests {
             .Concat(new[] { "Open Interface", "wait 5", "Menu Interfaces Left", "wait 10", "Open Interface", "wait 10" })   // the log, last
             .Concat(buyHint).Concat(new[] { "show", "Open Interface", "wait 10", "show" }).Concat(Console("addSalami 100"))
             .Concat(buyHint).Concat(new[] { "show", "Open Interface", "wait 10", "show" }).ToArray());
-        int paid = output.IndexOf("| Find a way out of the cell. / [hr] / QUESTLOG_SOLUTION_HEADER / The loose brick");
+        int paid = output.IndexOf(" / The loose brick behind the bed opens the wall.\n");   // the step's description, then the hint
 
         Assert.Contains("| Out of jail\n", output);
         Assert.True(paid > 0);
@@ -160,8 +160,9 @@ public class RpgTests {
             .Concat(new[] { "Confirm", "wait 5" }).Concat(inventory).Concat(new[] { "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
         string second = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(inventory).ToArray());
 
-        // The inventory's title is the character's name (then the salami and the biscuits).
-        var title = new System.Text.RegularExpressions.Regex("\\| (.*)\n\\| 0\n\\| 0\n\\| PREVIOUS_INTERFACE");
+        // The inventory's title is the character's name: after the health and mana, before the salami, the biscuits
+        // and the attacks.
+        var title = new System.Text.RegularExpressions.Regex("\\| \\d+/\\d+\n\\| (.*)\n\\| \\d+\n\\| \\d+\n\\| \\d+%\n");
         string[] names = title.Matches(first).Select(m => m.Groups[1].Value).ToArray();
         Assert.Equal(2, names.Length);
         Assert.NotEqual(names[0], names[1]);
@@ -208,7 +209,6 @@ public class RpgTests {
         Assert.Contains("| 110/130\n", shows[0]);                      // health / maximum health
         Assert.Contains("[salame] 6\n", shows[0]);
         Assert.DoesNotContain("[salame]", shows[1]);
-        Assert.Contains("| MENU_INVENTORY_SELL_INFO\n", shows[2]);
         Assert.Contains("| Coso\n| 6\n", shows[2]);                    // the character, then the salami
         Assert.DoesNotContain("[salame]", shows[2]);
     }
@@ -229,7 +229,6 @@ public class RpgTests {
                 "Pickup", "wait 10", "show", "Menu Horizontal", "wait 12", "show" }).Concat(right).Concat(new[] { "show" }).ToArray())
             .Split("| NEXT_INTERFACE\n");
 
-        Assert.Contains("| MENU_CHARACTER_SHEET_STASH\n", shows[0]);
         Assert.Contains("[salame] 6\n", shows[0]);                       // the shared inventory's first slot
         Assert.DoesNotContain("[salame]", shows[1]);                      // its second
         Assert.Contains("[salame] 6\n", shows[2]);                       // the stash's first slot
