@@ -10,7 +10,9 @@ using Xunit;
 // Jobs 12 to 15 (inventory and equipment, shared inventory and stashes, loot, shops, experience, belief trees,
 // quests, dialogs). The level of these jobs is St_LavaBakeryDungeonShop (StreamingAssets/Scenes): the player who
 // joins with a pad spawns beside an apron, three top hats and the shared stash (or at the stash alone, from the
-// door "Stash"); the pad marks inventory slots as the game's own interface does.
+// door "Stash", or at a paid item stand, from the door "Shop"); the pad marks inventory slots as the game's own
+// interfaces do. The static methods below are run inside the player ("call Game.Tests RpgTests.X") for what the
+// story's logic graphs or the world map would start.
 public class RpgTests {
     const string Shop = "St_LavaBakeryDungeonShop";
     static readonly string[] ToMainMenu = { "wait 60", "Confirm", "wait 600" };
