@@ -102,7 +102,7 @@ public class RpgTests {
             .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory).Concat(Cheat)
             .Concat(Console("addSalami 100")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory)
             .Concat(new[] { "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
-        string[] shows = first.Split("| NEXT_INTERFACE\n");
+        string[] shows = first.Split("| Next\n");
 
         Assert.Contains("[salame] 58 ", first);                           // the price on the stand
         Assert.Contains("| 110/110\n", shows[0]);
@@ -206,7 +206,7 @@ public class RpgTests {
                 "Open Interface", "wait 5", "show",
                 "Drop Item", "wait 5", "show", "Open Interface", "wait 30", "Pickup", "wait 30",
                 "call Game.Tests RpgTests.OpenSellInterface", "wait 5", "Drop Item", "wait 5", "show" }).ToArray())
-            .Split("| NEXT_INTERFACE\n");
+            .Split("| Next\n");
 
         Assert.Contains("| 110/130\n", shows[0]);                      // health / maximum health
         Assert.Contains("[salame] 6\n", shows[0]);
@@ -229,7 +229,7 @@ public class RpgTests {
         string[] shows = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1)
             .Concat(CampaignToShop("OpenShopLevelAtStash", "joystick 1 Menu Horizontal", "wait 5")).Concat(new[] {
                 "Pickup", "wait 10", "show", "Menu Horizontal", "wait 12", "show" }).Concat(right).Concat(new[] { "show" }).ToArray())
-            .Split("| NEXT_INTERFACE\n");
+            .Split("| Next\n");
 
         Assert.Contains("[salame] 6\n", shows[0]);                       // the shared inventory's first slot
         Assert.DoesNotContain("[salame]", shows[1]);                      // its second
