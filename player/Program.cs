@@ -7,8 +7,13 @@ using UnityEngine;
 /// scenes (Scenes.cs), then runs one frame for each input line read from stdin (see README).
 /// </summary>
 public static class Program {
-    /// <summary>args: an optional folder for the persistent files (PlayerPrefs, SavesDir/).</summary>
+    /// <summary>
+    /// args: an optional folder for the persistent files (PlayerPrefs, SavesDir/), then options of the scene
+    /// (Scenes.AllowCheatCodesArgument) and --editor, which starts the game as the Unity editor hosts it
+    /// (Application.isEditor true).
+    /// </summary>
     public static int Main(string[] args) {
+        EngineHost.IsEditor = Array.IndexOf(args, "--editor") > 0;
         Player.Boot(Player.FindDataPath(), args.Length > 0 ? args[0] : null);
         string line;
         while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null) {
@@ -84,6 +89,25 @@ public static class Player {
             foreach (string text in UILabel.VisibleTexts()) {
                 Console.WriteLine("| " + text.Replace("\n", " / "));
             }
+        } else if (line.StartsWith("hold ")) {
+            // hold <action> N: the action of player 1 held down over N frames, released in the frame after.
+            int cut = line.LastIndexOf(' ');
+            string action = line.Substring(5, cut - 5).Trim();
+            Rewired.ReInput.HostHoldAction(0, action);
+            Run("wait " + line.Substring(cut + 1));
+            Rewired.ReInput.HostReleaseAction(0, action);
+            Frame();
+        } else if (line.StartsWith("call ")) {
+            // call Assembly Type.Method: runs a public static method of an assembly beside the player, then a
+            // frame; tests start this way the jobs that nothing in the game starts.
+            string[] words = line.Substring(5).Trim().Split(' ');
+            int dot = words[1].LastIndexOf('.');
+            System.Reflection.Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, words[0] + ".dll"))
+                .GetType(words[1].Substring(0, dot), true).GetMethod(words[1].Substring(dot + 1)).Invoke(null, null);
+            Frame();
+        } else if (line.StartsWith("state ")) {
+            DaldaDexManager.Self.gameStates.changeToState(line.Substring(6).Trim());
+            Frame();
         } else if (line.StartsWith("joystick ")) {
             // "joystick connect" plugs a pad in; "joystick N Action" presses the action on pad N (1, 2, ...).
             string[] w = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -96,6 +120,32 @@ public static class Player {
         } else if (line.StartsWith("campaign ")) {
             Campaign(line.Substring(9).Trim());
             Frame();
+        } else if (line == "gui") {
+            // The texts the last IMGUI pass drew (the editor's windows, buttons and labels), each after "# ".
+            foreach (string text in EngineHost.GuiLabels()) {
+                Console.WriteLine("# " + text.Replace("\n", " / "));
+            }
+        } else if (line.StartsWith("field ")) {
+            // field N: the N-th text field of the IMGUI (0 = the first "[...]" that gui prints) takes the
+            // keyboard focus in the next frame, as a click into it would.
+            EngineHost.ClickGuiField(int.Parse(line.Substring(6).Trim()));
+            Frame();
+        } else if (line.StartsWith("mouse ")) {
+            // mouse X Y: the mouse moves to screen point (X, Y) (pixels from the bottom left) and its left
+            // button is clicked there in that frame.
+            string[] xy = line.Substring(6).Trim().Split(' ');
+            EngineHost.SetMousePosition(new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0));
+            EngineHost.TapKey(KeyCode.Mouse0);
+            Frame();
+        } else if (line.StartsWith("button ")) {
+            // button N: the N-th IMGUI button without a label (0 = the first "()" that gui prints) is clicked
+            // in the next frame.
+            EngineHost.ClickGuiBlankButton(int.Parse(line.Substring(7).Trim()));
+            Frame();
+        } else if (line.StartsWith("click ")) {
+            // click <label>: the IMGUI button (or toggle, toolbar item) with that text is clicked in the next frame.
+            EngineHost.ClickGuiButton(line.Substring(6));
+            Frame();
         } else if (line.StartsWith("type ")) {
             EngineHost.TypeText(line.Substring(5));
             Frame();
@@ -104,6 +154,9 @@ public static class Player {
                 string what = item.Trim();
                 if (what.StartsWith("key ")) {
                     EngineHost.TapKey((KeyCode)Enum.Parse(typeof(KeyCode), what.Substring(4).Trim(), true));
+                } else if (what.EndsWith(" -")) {
+                    // "Menu Vertical -": the negative pole of the axis (down, left), for a player without keys for it.
+                    Rewired.ReInput.HostPressAction(0, what.Substring(0, what.Length - 2).Trim(), Rewired.Pole.Negative);
                 } else if (what.Length > 0) {
                     Rewired.ReInput.HostPressAction(0, what);
                 }

@@ -2,26 +2,19 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// What MAIN holds for playing a level (start.md §1.2, §2.4): the loading screen, the cameras, the ambience, the
-/// message panel, the spatial grid, the quests and the unlockable items a savegame loads.
+/// What MAIN holds for playing a level (start.md §1.2, §2.4): the gameplay constants of GameOptions, the loading
+/// screen, the camera registry, the ambience, the message panel, the flash curves, the spatial grid and the quests.
 /// </summary>
 public static partial class Scenes {
     static partial void AddGameplay(GameObject guiRoot, GameOptions options) {
-        // The savegame writer and the unlockable items a savegame loads (the load menu needs them too).
-        Make("Savegames", typeof(SavegameUtility), typeof(UnlockableItemsManager));
-
         // The gameplay constants of the scene's GameOptions that a level reads.
         options.menuAppearTime = 0.3f;
-        options.dogLevelsPerTier = 5;
         options.cameraFixedRotation = new Vector3(60f, 180f, 0f);
         options.tilesPoolingMode = GameOptions.TilesPoolingModes.LevelBakedMesh;
         options.characterMovementMask = LayerMask.GetMask("Map");
-        options.interactionPickupRange = 1f;
-        options.maxBulletLifetime = 10f;
         options.rainStartHeight = 10f;
         options.warningTimeScaleMultiplier = 1f;
         options.postActionWaitScaleMultiplier = 1f;
-        options.npcActionSpeedScaleMultiplier = 1f;
 
         // The loading screen: a progress bar, a tip, two backgrounds, and the arena variant (title, description,
         // picture, controls, press to continue).
@@ -47,10 +40,8 @@ public static partial class Scenes {
         lg.normalBackground1.SetActive(false);
         lg.normalBackground2.SetActive(false);
 
-        // The camera registry of the level logic, and the fade plane in front of the game camera.
+        // The camera registry of the level logic (the fade plane's manager is the options screens').
         Make("CameraManager", typeof(CameraManager));
-        GameObject fade = Make("EvilCameraManager", typeof(EvilCameraManager));
-        fade.GetComponent<EvilCameraManager>().fadePlaneCamera = Child(fade, "FadeCamera", typeof(Camera)).GetComponent<Camera>();
 
         // The level ambience: the sun it turns, the gradients it starts from.
         GameObject ambient = Make("AmbientSettingsManager", typeof(AmbientSettingsManager));
@@ -63,11 +54,6 @@ public static partial class Scenes {
         gmp.unspentPointsInfo = Child(messages, "UnspentPoints", typeof(UILabel)).GetComponent<UILabel>();
         gmp.otherMessageInfo = Child(messages, "Message", typeof(UILabel)).GetComponent<UILabel>();
         gmp.messageFlameFocuser = Child(messages, "Flame");
-
-        // The name entry the HUD closes when it goes (hidden until a level asks for a name).
-        GameObject names = Child(guiRoot, "NameReaderGui", typeof(NameReaderGui));
-        names.SetActive(false);
-        options.nameReaderGui = names.GetComponent<NameReaderGui>();
 
         // The named curves of the flashes: hits, grace after a respawn, map alerts, flying numbers.
         EasingManager easings = Make("EasingManager", typeof(EasingManager)).GetComponent<EasingManager>();

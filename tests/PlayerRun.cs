@@ -2,6 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+// The runs are timed by frames while the game's worker threads (loading, saving) run in real time:
+// one run at a time keeps them from starving each other.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>Runs the start program (player) on input lines, in a fresh persistent folder, and returns what it printed.</summary>
 public static class PlayerRun {
     public static string NewPersistentFolder() {
@@ -10,8 +14,11 @@ public static class PlayerRun {
         return dir;
     }
 
-    public static string Run(string persistent, params string[] lines) {
-        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "player.dll")}\" \"{persistent}\"") {
+    public static string Run(string persistent, params string[] lines) => RunWith("", persistent, lines);
+
+    // As Run, with the player's further arguments after the persistent folder (such as Scenes.AllowCheatCodesArgument).
+    public static string RunWith(string arguments, string persistent, params string[] lines) {
+        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "player.dll")}\" \"{persistent}\" {arguments}") {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
             WorkingDirectory = AppContext.BaseDirectory,
         };

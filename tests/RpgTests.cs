@@ -1,0 +1,333 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using Xunit;
+
+#pragma warning disable SYSLIB0011, SYSLIB0050   // the profile file is a BinaryFormatter stream
+
+// Jobs 12 to 15 (inventory and equipment, shared inventory and stashes, loot, shops, experience, belief trees,
+// quests, dialogs). The level of these jobs is St_LavaBakeryDungeonShop (StreamingAssets/Scenes): the player who
+// joins with a pad spawns beside an apron, three top hats and the shared stash (or at the stash alone, from the
+// door "Stash", or at a paid item stand, from the door "Shop"); the pad marks inventory slots as the game's own
+// interfaces do. The static methods below are run inside the player ("call Game.Tests RpgTests.X") for what the
+// story's logic graphs or the world map would start.
+public class RpgTests {
+    const string Shop = "St_LavaBakeryDungeonShop";
+    static readonly string[] ToMainMenu = { "wait 60", "Confirm", "wait 600" };
+    // Main menu -> Play -> slot 1, created on Normal -> the play menu.
+    static readonly string[] NewSlot1 = { "Confirm", "wait 3", "Confirm", "wait 3",
+        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" };
+    // Main menu -> Play -> the saved slot 1 -> the play menu.
+    static readonly string[] LoadSlot1 = { "Confirm", "wait 3", "Confirm", "wait 5" };
+    // Play menu -> Campaign, the shop level opened next (as the world map opens a level), a pad joins as the first
+    // player and confirms its character: the level loads.
+    static string[] CampaignToShop(string open = "OpenShopLevel", params string[] select) =>
+        new[] { "Confirm", "wait 5", "call Game.Tests RpgTests." + open, "joystick connect", "joystick 1 Confirm", "wait 5" }
+            .Concat(select).Concat(new[] { "joystick 1 Confirm", "wait 400" }).ToArray();
+    static readonly string[] PickUpAll = { "Pickup", "wait 30", "Pickup", "wait 30", "Pickup", "wait 30", "Pickup", "wait 30" };
+
+    // What the world map does when it opens a level (State_Game.openLevel, and the door the players come in by).
+    public static void OpenShopLevel() => State_Game.openLevel = Shop;
+
+    public static void OpenShopLevelAtStash() {
+        State_Game.openLevel = Shop;
+        State_Game.openLevelSpawnPoint = "Stash";
+    }
+
+    public static void OpenShopLevelAtStand() {
+        State_Game.openLevel = Shop;
+        State_Game.openLevelSpawnPoint = "Shop";
+    }
+
+    // What the story's logic block does to name the first player (LEBOpenNameReaders, for one player).
+    public static void NameTheFirstPlayer() => GameGui.openNameReader(0, null);
+
+    // What a question of the story's logic (LEBGameDialogChoice) sets up for the first player: the caption and the
+    // two answers, each closing the dialog into its branch (here: printed).
+    public static void AskAtTheStand() {
+        GameDialog dialog = GameDialog.currentDialog = new GameDialog();
+        dialog.ownerPlayerEntity = GamePlayManager.Self.activeGamePlayers[0];
+        dialog.setCaptionAndImages(null, "Coso", false, "Buy the apron?");
+        dialog.addAnswer("Yes", () => dialog.close().setOnEasingComplete(es => System.Console.WriteLine("BRANCH SelectedYes")));
+        dialog.addAnswer("No", () => dialog.close().setOnEasingComplete(es => System.Console.WriteLine("BRANCH SelectedNo")));
+        dialog.draw();
+    }
+
+    // What a merchant's logic block does (LEBOpenPlayerInterface, Interface Inventory, InventoryMode Sell).
+    public static void OpenSellInterface() {
+        PlayerController.lastOpenedInterface = GameInterfaceTypes.Inventory;
+        GameGui.Self.gameObject.SetActive(false);
+        GamePlayManager.gamePaused = true;
+        PlayerController.openInterface(GamePlayManager.Self.activeGamePlayers[0], SCMInventory.InventoryModes.Sell, null);
+    }
+
+    // What the pause menu's quit does, inside a frame as its button does: the level is cleared and saved, then the
+    // play menu.
+    public static void QuitToPlayMenu() =>
+        Easing.easeNextFrame("RpgTests", es => BelsalorGameplay.Self.gotoPlayMenu(), RenderTimerType.UnityUpdate);
+
+    // What the game's own code does to make rolls repeat: seed Unity's generator (a level start seeds it from the clock).
+    public static void SeedRandom() => UnityEngine.Random.InitState(20);
+
+    // Prints the equipment lying in the level: unit, rarity (magic level) and the name its affixes make.
+    public static void PrintDrops() {
+        foreach (GameUnit gu in SceneManager.Self.gameUnits)
+            if (gu.gameObject.activeInHierarchy && gu.isTagged("Equipment"))
+                System.Console.WriteLine("DROP " + gu.gameUnitName + " #" + gu.magicLevel + " " + LootSystem.getCompositeItemName(gu.connector));
+    }
+
+    // J22: a shop's drop preset rolled from the console after the generator is seeded gives the same items, with
+    // their rarities and affixes, on every run.
+    [Fact]
+    public void ADropPresetRolledAfterASeedGivesTheSameItemsWithRarityAndAffixes() {
+        string[] lines = ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop()).Concat(Cheat).Concat(new[] { "call Game.Tests RpgTests.SeedRandom" })
+            .Concat(Console("spawn shopStandArmorSmall 6")).Concat(new[] { "call Game.Tests RpgTests.PrintDrops" }).ToArray();
+        string[] drops = Drops(PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), lines));
+
+        Assert.Equal(11, drops.Length);                                   // the 4 items of the level, the stand's, 6 rolled
+        Assert.Equal(drops, Drops(PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), lines)));
+        Assert.Contains(drops, d => d.StartsWith("DROP apron1 #2 ") && d.EndsWith(" Apron of Vigor"));   // two affixes
+    }
+
+    // J23: the paid stand's magic apron costs 58 salami (its cost 40 times 1.45 for two affixes): refused to a
+    // player without salami, sold to one with 100. Worn, its two affixes add to the apron's health, and they are
+    // still there after a save and a load.
+    [Fact]
+    public void APaidStandRefusesWhoCannotPayAndSellsAMagicApronWhoseAffixesOutlastASave() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        string[] inventory = { "Open Interface", "wait 5", "show", "Open Interface", "wait 10" };
+        string first = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, persistent, ToMainMenu.Concat(NewSlot1)
+            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory).Concat(Cheat)
+            .Concat(Console("addSalami 100")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory)
+            .Concat(new[] { "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
+        string[] shows = first.Split("| Next\n");
+
+        Assert.Contains("[salame] 58 ", first);                           // the price on the stand
+        Assert.Contains("| 110/110\n", shows[0]);
+        Assert.Contains("| Coso\n| 0\n", shows[0]);
+        Assert.Contains("| 110/150\n", shows[1]);                         // 110 + 20 (apron) + 5 (padded) + 15 (of vigor)
+        Assert.Contains("| Coso\n| 42\n", shows[1]);
+
+        string second = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("OpenShopLevelAtStand"))
+            .Concat(inventory).ToArray());
+        Assert.Contains("| 150/150\n", second);
+        Assert.Contains("| Coso\n| 42\n", second);
+    }
+
+    // J25: with a tree known and a knowledge point, the pad marks the tree's first leaf, spends the point on it and
+    // applies it from the bar below: the health belief raises the maximum health. A respec gives the point back.
+    [Fact]
+    public void ABeliefPointSpentAndAppliedRaisesHealthAndARespecGivesItBack() {
+        string[] spend = { "Open Interface", "wait 5", "Confirm", "wait 5", "Menu Vertical -", "wait 12", "Menu Horizontal", "wait 12",
+            "Confirm", "wait 5", "Open Interface", "wait 10" };
+        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1)
+            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(Cheat).Concat(Console("unlockTree 0", "addKnowledgetPoints 1")).Concat(new[] {
+                "Open Interface", "wait 5", "Menu Interfaces Right", "wait 5", "Menu Interfaces Right", "wait 5", "Open Interface", "wait 10" })
+            .Concat(spend).Concat(new[] { "show" }).Concat(Console("respec")).Concat(new[] { "Open Interface", "wait 5", "show" }).ToArray());
+        int applied = output.IndexOf("| 110/120\n");                    // the HUD: health / maximum health
+
+        Assert.True(applied > 0);
+        Assert.Matches("/ 0 / 30\n\\| 1\n", output.Substring(applied));  // the belief screen: level points, then unspent
+    }
+
+    // J27: a started quest is in the log; its paid hint is refused while the salami is short of its cost (200) and,
+    // once paid after a confirmation, shows the solution and takes the salami.
+    [Fact]
+    public void TheQuestLogListsAStartedQuestAndSellsItsHintOnlyToWhoCanPay() {
+        string[] buyHint = { "Open Interface", "wait 10", "Menu Horizontal", "wait 10", "Confirm", "wait 10", "Confirm", "wait 10" };
+        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1)
+            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(Cheat).Concat(Console("setVar QST_ExitJail_step 1", "addSalami 150"))
+            .Concat(new[] { "Open Interface", "wait 5", "Menu Interfaces Left", "wait 10", "Open Interface", "wait 10" })   // the log, last
+            .Concat(buyHint).Concat(new[] { "show", "Open Interface", "wait 10", "show" }).Concat(Console("addSalami 100"))
+            .Concat(buyHint).Concat(new[] { "show", "Open Interface", "wait 10", "show" }).ToArray());
+        int paid = output.IndexOf(" / The loose brick behind the bed opens the wall.\n");   // the step's description, then the hint
+
+        Assert.Contains("| Out of jail\n", output);
+        Assert.True(paid > 0);
+        Assert.Contains("| 4\n| 150\n", output.Substring(0, paid));        // the HUD: lives, salami
+        Assert.Contains("| 4\n| 50\n", output.Substring(paid));
+    }
+
+    // J30: a name made on the name reader's keyboard (its first syllable, then OK below the keys) is the
+    // character's name, and after a save and a load too.
+    [Fact]
+    public void ANameGivenOnTheNameReaderIsKeptInTheSave() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        string[] inventory = { "Open Interface", "wait 5", "show", "Open Interface", "wait 10" };
+        string first = PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop("OpenShopLevelAtStand"))
+            .Concat(inventory).Concat(new[] { "call Game.Tests RpgTests.NameTheFirstPlayer", "wait 5", "Confirm", "wait 5" })
+            .Concat(Enumerable.Repeat(new[] { "Menu Vertical -", "wait 15" }, 7).SelectMany(x => x))
+            .Concat(new[] { "Confirm", "wait 5" }).Concat(inventory).Concat(new[] { "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
+        string second = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(inventory).ToArray());
+
+        // The inventory's title is the character's name: after the health and mana, before the salami, the biscuits
+        // and the attacks.
+        var title = new System.Text.RegularExpressions.Regex("\\| \\d+/\\d+\n\\| (.*)\n\\| \\d+\n\\| \\d+\n\\| \\d+%\n");
+        string[] names = title.Matches(first).Select(m => m.Groups[1].Value).ToArray();
+        Assert.Equal(2, names.Length);
+        Assert.NotEqual(names[0], names[1]);
+        Assert.StartsWith(names[1], title.Match(second).Groups[1].Value);  // (until the catalog has the syllables, "KEY_FUR" shows as "KEY")
+    }
+
+    // J30: a question types its caption, then offers its answers; the pad moves to the second answer and confirms
+    // it: the dialog closes into that answer's branch.
+    [Fact]
+    public void ADialogQuestionRunsToTheChosenAnswersBranch() {
+        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop("OpenShopLevelAtStand"))
+            .Concat(new[] { "call Game.Tests RpgTests.AskAtTheStand", "wait 3", "show", "wait 60", "show",
+                "Menu Horizontal", "wait 10", "Confirm", "wait 40", "show" }).ToArray());
+        string[] shows = output.Split("| 110/110\n| 110/110\n");          // the HUD ends each show
+
+        Assert.DoesNotContain("| Yes\n", shows[0]);                       // the caption is still being typed
+        Assert.Contains("| Buy the apron?\n| Yes\n| No\n", shows[1]);
+        Assert.Contains("BRANCH SelectedNo", shows[2]);
+        Assert.DoesNotContain("| Buy the apron?", shows[2] + shows[3]);
+    }
+
+    // The cheat code that enables the console (with Scenes.AllowCheatCodesArgument).
+    static readonly string[] Cheat = { "key C", "key H", "key E", "key A", "key T" };
+
+    // Console lines: the console opens, the commands run, the console closes.
+    static string[] Console(params string[] commands) =>
+        new[] { "key BackQuote", "wait 30" }.Concat(commands.SelectMany(c => new[] { "type " + c, "key Return", "wait 2" }))
+            .Concat(new[] { "key BackQuote", "wait 30" }).ToArray();
+
+    static string[] Drops(string output) => output.Split('\n').Where(l => l.StartsWith("DROP ")).ToArray();
+
+    // J20: an apron and a hat picked up go to their equipment slots (the apron raises the maximum health), the
+    // other hats to the shared inventory, whose marked item the inventory screen inspects with its sell price;
+    // dropped, a hat lies on the ground to be picked up again; sold, it pays 12% of its cost (50).
+    [Fact]
+    public void PickedUpItemsAreEquippedOrStoredAndTheInventoryDropsAndSellsThem() {
+        string[] shows = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop())
+            .Concat(PickUpAll).Concat(new[] {
+                "Open Interface", "wait 5", "show",
+                "Drop Item", "wait 5", "show", "Open Interface", "wait 30", "Pickup", "wait 30",
+                "call Game.Tests RpgTests.OpenSellInterface", "wait 5", "Drop Item", "wait 5", "show" }).ToArray())
+            .Split("| Next\n");
+
+        Assert.Contains("| 110/130\n", shows[0]);                      // health / maximum health
+        Assert.Contains("[salame] 6\n", shows[0]);
+        Assert.DoesNotContain("[salame]", shows[1]);
+        Assert.Contains("| Coso\n| 6\n", shows[2]);                    // the character, then the salami
+        Assert.DoesNotContain("[salame]", shows[2]);
+    }
+
+    // J21: a hat left in the shared inventory and one put in the stash are there, after a save and a load, for
+    // another character coming in by the stash's door.
+    [Fact]
+    public void TheSharedInventoryAndTheStashKeepItemsAcrossASaveAndAnotherCharacter() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        string first = PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop()).Concat(PickUpAll).Concat(new[] {
+            "Pickup", "wait 10", "Equip Item", "wait 5", "Open Interface", "wait 10",   // the stash: a hat moved into it
+            "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
+        Assert.Contains("[state PlayMenu]", first);
+
+        string[] right = Enumerable.Repeat(new[] { "Menu Horizontal", "wait 12" }, 5).SelectMany(x => x).ToArray();
+        string[] shows = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1)
+            .Concat(CampaignToShop("OpenShopLevelAtStash", "joystick 1 Menu Horizontal", "wait 5")).Concat(new[] {
+                "Pickup", "wait 10", "show", "Menu Horizontal", "wait 12", "show" }).Concat(right).Concat(new[] { "show" }).ToArray())
+            .Split("| Next\n");
+
+        Assert.Contains("[salame] 6\n", shows[0]);                       // the shared inventory's first slot
+        Assert.DoesNotContain("[salame]", shows[1]);                      // its second
+        Assert.Contains("[salame] 6\n", shows[2]);                       // the stash's first slot
+    }
+
+    // J24, J28: experience counts once the story allows it and raises the level along the curve of
+    // GameOptions; a new tier shows the story popup until a button.
+    [Fact]
+    public void ExperienceRaisesTheLevelAndANewTierShowsTheStoryPopup() {
+        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(),
+            ToMainMenu.Concat(NewSlot1).Concat(new[] {
+                "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30",
+                "type addExp 2000", "key Return", "wait 2",                    // not yet: the story lets it in
+                "type setVar canObtainExperience true", "key Return", "wait 2",
+                "type addExp 2000", "key Return", "wait 2", "key BackQuote", "wait 30", "show",
+                "wait 80", "Open Map", "wait 3",                              // any button closes the popup
+                "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5", "Cancel", "wait 5", "show" }).ToArray());
+
+        // 2000 points (the first 2000 were refused): levels cost 100, 150, ... 400 (1750 for seven); tier 2
+        // begins at level 6.
+        string[] shows = output.Split("| Back\n");
+        string[] popup = shows[0].Substring(shows[0].IndexOf("| ")).Split('\n');
+        Assert.StartsWith("| Savegame 1", popup[2]);                           // title and text above the menu
+        Assert.Contains("| Lv.0\n", shows[0]);
+        Assert.Contains("[state CutsceneMenu]", shows[1]);
+        Assert.Contains("| Lv.7\n", shows[1]);
+        Assert.DoesNotContain(popup[0], shows[1]);
+    }
+
+    // J27: a quest's progress lives in the loaded profile; the quest log lists what is started.
+    [Fact]
+    public void QuestStartsAdvancesOnlyForwardCompletesAndTheLogListsItByPriority() {
+        TorletraProfileSavegame.createAndSetNewSavegame("quests");
+        QuestManager log = new QuestManager();
+        log.AddQuest("ExitJail", 4, 200, 200, QuestManager.QuestType.Main);
+        log.AddQuest("StopDog", 8, 200, 10, QuestManager.QuestType.Campaign);
+        Quest jail = log.GetQuest("ExitJail");
+        Assert.Null(jail.GetCurrentStep());
+        Assert.Empty(log.GetStartedQuests());
+
+        Assert.True(jail.SetCurrentStep(1));
+        Assert.True(log.GetQuest("StopDog").SetCurrentStep(2, false, true));
+        Assert.True(jail.dirty);                             // the "new" marker of the log
+        Assert.False(log.GetQuest("StopDog").dirty);
+        Assert.False(jail.SetCurrentStep(1));                // no step back without force
+        Assert.True(jail.SetCurrentStep(3));
+        Assert.Equal(3, jail.GetCurrentStep().number);
+        Assert.Equal(new[] { "StopDog", "ExitJail" }, log.GetStartedQuests().Select(q => q.id));
+
+        Assert.True(jail.SetComplete());
+        Assert.True(new Quest("ExitJail", 4, 200, 200, QuestManager.QuestType.Main).isCompleted);   // kept in the profile
+        Assert.Equal(new[] { "StopDog" }, log.GetStartedQuests().Select(q => q.id));
+        Assert.Equal(new[] { "StopDog", "ExitJail" }, log.GetStartedQuests(true).Select(q => q.id));
+        Assert.Equal(new[] { "ExitJail" }, log.GetCompletedQuests().Select(q => q.id));
+        Assert.Empty(log.GetCompletedQuests(true));
+        Assert.Equal("4", TorletraProfileSavegame.GetSavedString("QST_ExitJail_step"));
+    }
+
+    // J25: a profile saved with other belief trees (StreamingAssets/version_b) loads with its trees
+    // reset and tells the player so; its level stays.
+    [Fact]
+    public void ASaveOfAnOlderBeliefVersionLoadsWithItsTreesResetAndThePlayerTold() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).ToArray());
+        string save = Path.Combine(persistent, "SavesDir", "1.savegame");
+        RewriteProfile(save, new Dictionary<string, object> { { "beliefsVersion", 6 }, { "experienceLevel", 4 } });
+
+        string output = PlayerRun.Run(persistent, ToMainMenu.Concat(new[] { "Confirm", "wait 3", "Confirm", "wait 5", "show" }).ToArray());
+
+        Assert.Contains("[state PlayMenu]", output);
+        Assert.Contains("| Lv.4\n", output);
+        Assert.Contains("| The beliefs have been updated.\n", output);
+    }
+
+    // Rewrites some values of a profile file, without running the profile's own code here.
+    static void RewriteProfile(string file, Dictionary<string, object> values) {
+        var fields = new ProfileFields { values = values };
+        var selector = new SurrogateSelector();
+        selector.AddSurrogate(typeof(TorletraProfileSavegame), new StreamingContext(StreamingContextStates.All), fields);
+        object profile;
+        using (Stream s = File.OpenRead(file))
+            profile = new BinaryFormatter { SurrogateSelector = selector }.Deserialize(s);
+        using (Stream s = File.Create(file))
+            new BinaryFormatter { SurrogateSelector = selector }.Serialize(s, profile);
+    }
+
+    sealed class ProfileFields : ISerializationSurrogate {
+        public Dictionary<string, object> values;
+        SerializationInfo read;
+        public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector) {
+            read = info;
+            return obj;
+        }
+        public void GetObjectData(object obj, SerializationInfo info, StreamingContext context) {
+            foreach (SerializationEntry e in read) {
+                info.AddValue(e.Name, values.TryGetValue(e.Name, out object v) ? v : e.Value, e.ObjectType);
+            }
+        }
+    }
+}
