@@ -13,8 +13,6 @@ public static partial class Scenes {
         options.tilesPoolingMode = GameOptions.TilesPoolingModes.LevelBakedMesh;
         options.characterMovementMask = LayerMask.GetMask("Map");
         options.rainStartHeight = 10f;
-        options.warningTimeScaleMultiplier = 1f;
-        options.postActionWaitScaleMultiplier = 1f;
 
         // The loading screen: a progress bar, a tip, two backgrounds, and the arena variant (title, description,
         // picture, controls, press to continue).

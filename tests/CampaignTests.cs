@@ -51,14 +51,14 @@ public class CampaignTests {
     [Fact]
     public void EachRespawnCostsALifeAndDyingWithNoneLeftEndsTheGameUntilRetried() {
         var lines = new List<string> { "Confirm", "wait 5", "Confirm", "wait 300" };
-        // Four times: walk into the slime's reach, die, respawn (Respawn) and look at the HUD.
+        // Four times: walk into the slime's reach, die (its hits take 10 a second), respawn (Respawn) and look at the HUD.
         for (int i = 0; i < 4; i++) {
             lines.AddRange(Enumerable.Repeat("key A", 60));
-            lines.AddRange(new[] { "wait 250", "key R", "wait 100", "key R", "wait 150", "show" });
+            lines.AddRange(new[] { "wait 1300", "key R", "wait 100", "key R", "wait 150", "show" });
         }
         // Into its reach once more with no life left: the game over screen, whose first button retries.
         lines.AddRange(Enumerable.Repeat("key A", 60));
-        lines.AddRange(new[] { "wait 300", "Confirm", "wait 200", "show" });
+        lines.AddRange(new[] { "wait 1500", "Confirm", "wait 200", "show" });
         string output = Run(PlayerRun.NewPersistentFolder(), lines.ToArray());
         int retried = output.LastIndexOf("LOADING BAKED LEVEL MESH");
         Assert.NotEqual(output.IndexOf("LOADING BAKED LEVEL MESH"), retried);
