@@ -55,6 +55,9 @@ public static class Player {
     /// <summary>Runs one frame and tells when the game has entered another state.</summary>
     static void Frame() {
         EngineHost.RunFrame();
+        // Frames take no real time here, while the game's worker threads (loading, saving) do: a
+        // millisecond a frame lets them keep up, as they would with the player's real frame rate.
+        System.Threading.Thread.Sleep(1);
         if (StateManager.currentStateName != shownState) {
             shownState = StateManager.currentStateName;
             Console.WriteLine("[state " + shownState + "]");
