@@ -57,6 +57,7 @@ public static partial class Scenes {
     static partial void AddGameplay(GameObject guiRoot, GameOptions options);
     static partial void AddOnline(GameObject guiRoot, GameOptions options);
     static partial void AddRpg(GameObject guiRoot, GameOptions options);
+    static partial void AddWorld(GameObject guiRoot, GameOptions options);
 
     static void BuildMain() {
         // The main camera and the audio listener that the menus and the ambient settings use.
@@ -129,6 +130,7 @@ public static partial class Scenes {
         AddGameplay(guiRoot, go);
         AddOnline(guiRoot, go);
         AddRpg(guiRoot, go);
+        AddWorld(guiRoot, go);
 
         Make("SCMAchievementsManager", typeof(SCMAchievementsManager));
         Activate();
