@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 14, 15 and 32: world map travel (and the demo time limit on it), the arena, the minimap with its fog of war.
+public class WorldTests {
+    static readonly string[] ToPlayMenu = { "wait 60", "Confirm", "wait 600", "Confirm", "wait 3", "Confirm", "wait 3",
+        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" };
+    // The scene's cheat code typed key by key, then the console's toggle key.
+    static readonly string[] OpenConsole = { "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30" };
+    static readonly string[] CloseConsole = { "key BackQuote", "wait 30" };   // (once the code is typed, it also opens it)
+    // On the play menu: the save gets the travel flags of the jail portal and of the hills portal, then Campaign,
+    // the keyboard player joins and confirms, the map opens on its first node (the hills).
+    static readonly string[] ToMap = Lines(OpenConsole, Command("setVar jailTravel true"), Command("setVar hillsTravel true"),
+        CloseConsole, "Confirm", "wait 5", "Confirm", "wait 5", "Confirm", "wait 400");
+    // The map camera looks back along the world's z, so the lake node is on the screen's right of the hills.
+    static readonly string[] ToLake = { "Menu Horizontal", "wait 120" };
+    // From the map's lake node into its level, and the pause menu's Travel (down three entries), confirmed.
+    static readonly string[] IntoLake = { "Confirm", "wait 400" };
+    static readonly string[] TravelBack = { "Open Menu", "wait 30", "key DownArrow", "wait 3", "key DownArrow", "wait 3",
+        "key DownArrow", "wait 3", "Confirm", "wait 10", "Confirm", "wait 200" };
+    // Arena from the play menu; the third arena (AR_WPD), the keyboard player and a pad join and confirm, the
+    // loading screen waits for a key.
+    static readonly string[] ToLevelSelect = { "key DownArrow", "wait 2", "Confirm", "wait 5" };
+    static readonly string[] ToArena = { "key RightArrow", "wait 3",
+        "key RightArrow", "wait 3", "Confirm", "wait 5", "Confirm", "wait 5", "joystick connect", "wait 2",
+        "joystick 1 Confirm", "wait 5", "Confirm", "wait 5", "joystick 1 Confirm", "wait 400", "Confirm", "wait 60" };
+
+    static string[] Command(string command) => new[] { "type " + command, "key Return", "wait 2" };
+
+    static string[] Lines(params object[] parts) =>
+        parts.SelectMany(p => p is string s ? new[] { s } : (IEnumerable<string>)p).ToArray();
+
+    static string Run(string persistent, params object[] parts) =>
+        PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, persistent, Lines(parts));
+
+    static string[] States(string output) => output.Split('\n').Where(l => l.StartsWith("[state ")).Select(l => l.Trim()).ToArray();
+
+    // The label texts that the shows printed while the game was in the given state (its last stay there).
+    static List<string> Shown(string output, string state) {
+        string stay = output.Substring(output.LastIndexOf("[state " + state + "]"));
+        int next = stay.IndexOf("\n[state ");
+        return (next < 0 ? stay : stay.Substring(0, next)).Split('\n')
+            .Where(l => l.StartsWith("| ")).Select(l => l.Substring(2).TrimEnd('\r')).ToList();
+    }
+
+    [Fact]
+    public void TheMapShowsTheNodesTheSaveUnlocksAndTravelLoadsTheChosenLevel() {
+        string output = Run(PlayerRun.NewPersistentFolder(), ToPlayMenu, ToMap, "show",
+            "key LeftArrow", "wait 120", "show", "Confirm", "wait 30",    // the volcano node: locked, Confirm does nothing
+            ToLake, ToLake, "show", IntoLake, "Open Map", "wait 30", "show");
+        Assert.Equal(new[] { "[state Intro]", "[state SavingInfo]", "[state MainMenu]", "[state LoadMenu]", "[state PlayMenu]",
+            "[state SelectCharacter]", "[state WorldMap]", "[state Game]" }, States(output));
+        // Three times the HUD (lives, dog coins, salami, the node's title and description), then the level's full map.
+        List<string> shown = Shown(output, "WorldMap");
+        Assert.Equal(15, shown.Count);
+        string[] hills = shown.Skip(3).Take(2).ToArray(), volcano = shown.Skip(8).Take(2).ToArray(), lake = shown.Skip(13).Take(2).ToArray();
+        Assert.Equal("4", shown[0]);
+        Assert.Equal(3, new[] { hills[0], volcano[0], lake[0] }.Distinct().Count());
+        Assert.NotEqual(hills[1], volcano[1]);
+        // In the lake level, the full map names the level the map named.
+        Assert.Equal(lake[0], Shown(output, "Game")[0]);
+    }
+
+    [Fact]
+    public void WithTheDemoTimeOverTheMapShowsItAndOnlyGoesBack() {
+        string output = Run(PlayerRun.NewPersistentFolder(), ToPlayMenu, ToMap, ToLake, IntoLake,
+            "key BackQuote", "wait 30", Command("demo enable"), Command("setDemoTime 1"), CloseConsole,
+            "wait 2400", TravelBack, "show", ToLake, "show", "Confirm", "wait 30");
+        // A minute in the level counts as played time; back on the map the demo has expired: the map does not walk
+        // (the same node's HUD twice) and Confirm leaves to the main menu instead of entering.
+        Assert.Equal(new[] { "[state WorldMap]", "[state Game]", "[state WorldMap]", "[state MainMenu]" },
+            States(output).SkipWhile(s => s != "[state WorldMap]").ToArray());
+        // The two shows on the map: the HUD with the notice, the same each time.
+        List<string> shown = Shown(output, "WorldMap");
+        Assert.Equal(12, shown.Count);
+        Assert.Contains("TIME EXPIRED", shown);
+        Assert.Equal(shown.Take(6), shown.Skip(6));
+    }
+
+    [Fact]
+    public void ArenaTimerEndsInATieSoSuddenDeathThenTheDeathDecidesThePodiumAndPlayReturnsToLevelSelect() {
+        string output = Run(PlayerRun.NewPersistentFolder(), ToPlayMenu, ToLevelSelect, "show", ToArena, "show", "wait 7200", "show",
+            OpenConsole, Command("suicide Cosa"), CloseConsole, "wait 120", "show", "Confirm", "wait 60");
+        Assert.Equal(new[] { "[state PlayMenu]", "[state SelectLevel]", "[state SelectCharacter]", "[state Game]", "[state SelectLevel]" }, States(output).SkipWhile(s => s != "[state PlayMenu]").ToArray());
+        // The level row: the eight arenas shown (the hidden one left out) and the first one's description.
+        Assert.Equal(9, Shown(output.Substring(0, output.IndexOf("[state Game]")), "SelectLevel").Count);
+        // Two minutes on the clock; at 0:00 nobody leads, so sudden death; Cosa's death gives the podium to Coso.
+        List<string> shown = Shown(output.Substring(0, output.LastIndexOf("[state SelectLevel]")), "Game");
+        Assert.Contains("1:59", shown);
+        Assert.Contains("0:00", shown);
+        Assert.Contains("SUDDEN DEATH!", output);
+        List<string> podium = shown.Skip(shown.Count - 7).ToList();
+        Assert.Equal(new[] { "0", "0" }, podium.Skip(1).Take(2));   // the winner: no kills, no deaths
+        Assert.Equal(new[] { "0", "1" }, podium.Skip(4).Take(2));   // the other: its own death
+        Assert.NotEqual(podium[3], podium[6]);
+    }
+
+    [Fact]
+    public void FogOfWarIsLoadedFromTheSlotFolderAndWrittenBackAsPngWhenLeavingTheLevel() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        string fog = Path.Combine(persistent, "SavesDir", "1");
+        Directory.CreateDirectory(fog);
+        // The level's area is 11 by 7 tiles; a saved fog with its left column explored, of the current fog version.
+        Color32[] explored = Enumerable.Range(0, 77).Select(i => i % 11 == 0 ? new Color32(255, 255, 255, 255) : new Color32(0, 0, 0, 255)).ToArray();
+        var texture = new Texture2D(11, 7);
+        texture.SetPixels32(explored);
+        File.WriteAllBytes(Path.Combine(fog, "St_HillsOverworldLake_0_0.png"), texture.EncodeToPNG());
+        File.Copy(Path.Combine(Player.FindDataPath(), "StreamingAssets", "version_f"), Path.Combine(fog, "version"));
+
+        string output = Run(persistent, ToPlayMenu, ToMap, ToLake, IntoLake, TravelBack);
+        Assert.Contains("EFS: WRITE ALL BYTES GENERIC: SavesDir/1/St_HillsOverworldLake_0_0.png", output);
+        var saved = new Texture2D(2, 2);
+        saved.LoadImage(File.ReadAllBytes(Path.Combine(fog, "St_HillsOverworldLake_0_0.png")));
+        Assert.Equal(explored, saved.GetPixels32());
+    }
+
+    // Rules
+
+    [Fact]
+    public void AMapNodeIsUnlockedByItsGroupsTravelFlagAndItsAlternateFlagSwitchesItsLevel() {
+        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), "wait 60", "Confirm", "wait 600",
+            "call Game.Tests WorldTests.PrintNodeUnlocks");
+        Assert.Contains("lake False True, crypt False True, switched St_HillsOverworld True St_VolcanoOverworld True, unknown True", output);
+    }
+
+    public static void PrintNodeUnlocks() {
+        WorldMapNode Node(string level, string alternateFlag = null, string alternateLevel = null) {
+            var go = new GameObject(level);
+            go.SetActive(false);
+            WorldMapNode node = go.AddComponent<WorldMapNode>();
+            node.level = level;
+            node.alternateBooleanId = alternateFlag;
+            node.alternateLevel = alternateLevel;
+            return node;
+        }
+        WorldMapNode lake = Node("St_HillsOverworldLake"), crypt = Node("St_AcademyCryptLower"), unknown = Node("St_Nowhere");
+        WorldMapNode switched = Node("St_HillsOverworld", "volcanoTravel", "St_VolcanoOverworld");
+        string lakeLocked = lake.unlocked + " ", cryptLocked = crypt.unlocked + " ", before = switched.id + " " + switched.unlocked + " ";
+        TorletraProfileSavegame.SetSavedBool("hillsTravel", true);
+        TorletraProfileSavegame.SetSavedBool("cryptTravel", true);
+        TorletraProfileSavegame.SetSavedBool("volcanoTravel", true);
+        System.Console.WriteLine("lake " + lakeLocked + lake.unlocked + ", crypt " + cryptLocked + crypt.unlocked +
+            ", switched " + before + switched.id + " " + switched.unlocked + ", unknown " + unknown.unlocked);
+    }
+
+    [Fact]
+    public void ArenaKillsScoreForTheKillerDeathsByNobodyOrSelfCostAPointAndALeadAtTimeEndsTheMatch() {
+        string output = Run(PlayerRun.NewPersistentFolder(), ToPlayMenu, ToLevelSelect, ToArena,
+            "call Game.Tests WorldTests.ScoreArenaDeaths", "wait 7200", "wait 120", "show");
+        // Coso kills Cosa: Coso leads; Coso dies by nothing: a tie; Cosa kills herself: Coso leads again.
+        Assert.Contains("leaders 0 none 0", output);
+        Assert.DoesNotContain("SUDDEN DEATH!", output);
+        List<string> shown = Shown(output, "Game");
+        List<string> podium = shown.Skip(shown.Count - 7).ToList();
+        Assert.Equal(new[] { "1", "1" }, podium.Skip(1).Take(2));
+        Assert.Equal(new[] { "0", "2" }, podium.Skip(4).Take(2));
+        Assert.NotEqual(podium[3], podium[6]);
+    }
+
+    public static void ScoreArenaDeaths() {
+        PlayerController coso = GamePlayManager.Self.activeGamePlayers[0].playerController;
+        PlayerController cosa = GamePlayManager.Self.activeGamePlayers[1].playerController;
+        string Leader() => ArenaGameplay.Self.getLeaderPlayer()?.ToString() ?? "none";
+        ArenaGameplay.Self.playerDead(cosa, coso);
+        string first = Leader();
+        ArenaGameplay.Self.playerDead(coso, null);
+        string second = Leader();
+        ArenaGameplay.Self.playerDead(cosa, cosa);
+        System.Console.WriteLine("leaders " + first + " " + second + " " + Leader());
+    }
+}
