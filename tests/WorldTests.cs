@@ -121,6 +121,17 @@ public class WorldTests {
     // Rules
 
     [Fact]
+    public void FogSavedUnderAnotherFogVersionIsDiscardedWhenALevelLoads() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        string fog = Path.Combine(persistent, "SavesDir", "1");
+        Directory.CreateDirectory(fog);
+        File.WriteAllBytes(Path.Combine(fog, "St_HillsOverworldLake_0_0.png"), new Texture2D(11, 7).EncodeToPNG());
+        File.WriteAllText(Path.Combine(fog, "version"), "stale");
+        Run(persistent, ToPlayMenu, ToMap, ToLake, IntoLake);
+        Assert.False(Directory.Exists(fog));
+    }
+
+    [Fact]
     public void AMapNodeIsUnlockedByItsGroupsTravelFlagAndItsAlternateFlagSwitchesItsLevel() {
         string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), "wait 60", "Confirm", "wait 600",
             "call Game.Tests WorldTests.PrintNodeUnlocks");
