@@ -57,6 +57,8 @@ public static partial class Scenes {
     static partial void AddGameplay(GameObject guiRoot, GameOptions options);
     static partial void AddOnline(GameObject guiRoot, GameOptions options);
     static partial void AddRpg(GameObject guiRoot, GameOptions options);
+    static partial void AddCombat(GameObject guiRoot, GameOptions options);
+    static partial void AddLogicAndEditor(GameObject guiRoot, GameOptions options);
     static partial void AddWorld(GameObject guiRoot, GameOptions options);
 
     static void BuildMain() {
@@ -130,6 +132,8 @@ public static partial class Scenes {
         AddGameplay(guiRoot, go);
         AddOnline(guiRoot, go);
         AddRpg(guiRoot, go);
+        AddCombat(guiRoot, go);
+        AddLogicAndEditor(guiRoot, go);
         AddWorld(guiRoot, go);
 
         Make("SCMAchievementsManager", typeof(SCMAchievementsManager));

@@ -1,0 +1,220 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Xunit;
+
+// Issue 13: the logic engine (J40), procedural dungeons (J16) and the level and scene editor (J39).
+public class LogicTests {
+    static readonly string[] ToMainMenu = { "wait 60", "Confirm", "wait 600" };
+
+    static string Run(params string[] lines) {
+        return PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(lines).ToArray());
+    }
+
+    [Fact]
+    public void AGraphWithTypedSocketsIsSavedAndLoadedByTheGameAsUnityWroteIt() {
+        string output = Run("call Game.Tests LogicTests.SaveAndLoadATypedGraph");
+        Assert.Contains("socket OnMessage: MDMessage", output);
+        Assert.Contains("socket Propagate: GameUnit", output);
+        Assert.Contains("socket Value: LEBPropertyValue", output);
+        Assert.Contains("variable Counter: System.Int32", output);
+        // A Type is kept as Mono kept it: a UnitySerializationHolder record naming the type.
+        Assert.Contains("type holder: True, runtime type: False", output);
+    }
+
+    // At the main menu: a graph of blocks and a variable found by name as the editor finds them, saved
+    // and loaded by LogicEngineGraph.
+    public static void SaveAndLoadATypedGraph() {
+        LogicEngineGraph graph = new LogicEngineGraph();
+        LEState state = new LEState("InitState");
+        graph.addGraphElement(state);
+        foreach (string block in new[] { "LEBReceiveMessage", "LEBPropagateGameUnit", "LEBSendValue" }) {
+            state.addBlock(LEBlocksManager.instantiateBlock(block));
+        }
+        LEVariable counter = LEVariablesManager.instantiateVariable("LEVLocal", "Counter");
+        counter.valueType = typeof(int);
+        graph.addGraphElement(counter);
+
+        string name = "LogicTests_" + Guid.NewGuid().ToString("N");
+        string file = UnityEngine.Application.streamingAssetsPath + "/LogicEngine/" + name + ".logic";
+        try {
+            LogicEngineGraph.saveToFile(name, graph);
+            LogicEngineGraph loaded = LogicEngineGraph.loadFromFile(name);
+            foreach (LEBlock block in ((LEState)loaded.graphElements["InitState"]).blocks) {
+                foreach (LESocket socket in block.sockets.Values) {
+                    Console.WriteLine("socket " + socket.name + ": " + socket.valueType);
+                }
+            }
+            Console.WriteLine("variable Counter: " + ((LEVariable)loaded.graphElements["Counter"]).valueType);
+            string bytes = Encoding.UTF8.GetString(File.ReadAllBytes(file));
+            Console.WriteLine("type holder: " + bytes.Contains("System.UnitySerializationHolder") + ", runtime type: " + bytes.Contains("RuntimeType"));
+        } finally {
+            File.Delete(file);
+        }
+    }
+
+    // Campaign on slot 1, one player joined with the keyboard: the first story level; then the dungeon level.
+    static readonly string[] ToTheDungeon = ToMainMenu.Concat(new[] { "campaign 1", "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
+        "call Game.Tests LogicTests.GoToTheDungeon" }).ToArray();
+
+    [Fact]
+    public void ADungeonIsBuiltFromTheRoomTemplatesWithItsDoorsAndTheSameOneAgainFromItsSeed() {
+        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToTheDungeon.Concat(new[] { "wait 120", "call Game.Tests LogicTests.PrintTheDungeon" }).ToArray());
+        string[] lines = output.Split('\n');
+        string[] level = lines.Where(l => l.StartsWith("level ")).ToArray();
+        string[] again = lines.Where(l => l.StartsWith("again ")).Select(l => "level " + l.Substring(6)).ToArray();
+        Assert.Equal(level, again);
+        // The main course: 3 or 4 rooms between the portal room it starts from and the exit it ends at; a side
+        // course that finds no room to place stays empty.
+        string[][] courses = level.Select(l => l.Substring(l.IndexOf(':') + 1).Split(" > ", StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)).ToArray();
+        Assert.StartsWith("level Main:", level[0]);
+        Assert.InRange(courses[0].Length, 5, 6);
+        Assert.Equal("hillsPortalRoom.scene (0.0, 0.0, 0.0)", courses[0][courses[0].Length - 1]);
+        Assert.StartsWith("hillsDungeonExit1.scene", courses[0][courses[0].Length - 2]);
+        // Each room of the tree is drawn, one door on each link; the player starts in the start room, which is open.
+        string[] rooms = lines.Where(l => l.StartsWith("room ")).ToArray();
+        Assert.Equal(courses.Sum(c => c.Length), rooms.Length);
+        Assert.Contains("room hillsPortalRoom.scene at (0.0, 0.0, 0.0), open", rooms);
+        Assert.Equal(rooms.Length - 1, lines.Count(l => l.StartsWith("door at ")));
+        Assert.Contains("players in the start room: 1 of 1", output);
+    }
+
+    [Fact]
+    public void TheDungeonsLogicsOpenTheDoorsOnTheirTimerAndKeepInTheSaveThatThePlayerEnteredTheExitTrigger() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        string output = PlayerRun.Run(persistent, ToTheDungeon.Concat(new[] {
+            "wait 10", "call Game.Tests LogicTests.PrintTheLogic",      // loaded, before the rooms' one-second delay
+            "wait 110", "call Game.Tests LogicTests.PrintTheLogic",
+            "call Game.Tests LogicTests.WalkIntoTheExit", "wait 120", "call Game.Tests LogicTests.PrintTheLogic",
+            "call Game.Tests LogicTests.SaveTheProfile" }).ToArray());
+        string[] printed = output.Split('\n').Where(l => l.StartsWith("doors open: ") || l.StartsWith("exit reached: ") || l.StartsWith("message shown: ")).ToArray();
+        Assert.Matches(@"^doors open: 0 of [1-9]", printed[0]);
+        string all = printed[0].Substring(printed[0].IndexOf(" of ") + 4);
+        Assert.Equal(new[] { "exit reached: False", "message shown: False",
+            "doors open: " + all + " of " + all, "exit reached: False", "message shown: False",
+            "doors open: " + all + " of " + all, "exit reached: True", "message shown: True" }, printed.Skip(1));
+        // The next start: slot 1 loads with the value the logic set.
+        string next = PlayerRun.Run(persistent, ToMainMenu.Concat(new[] { "Confirm", "wait 3", "Confirm", "wait 3", "call Game.Tests LogicTests.PrintTheLogic" }).ToArray());
+        Assert.Contains("exit reached: True", next);
+    }
+
+    [Fact]
+    public void TheEditorHostedAsInUnityPlacesAUnitAndALogicAndSavesALevelThatTheGameThenLoads() {
+        string assets = Path.Combine(Player.FindDataPath(), "StreamingAssets");
+        var before = Directory.GetFiles(assets, "*", SearchOption.AllDirectories).ToDictionary(f => f, File.ReadAllBytes);
+        try {
+            string editor = PlayerRun.RunWith("--editor", PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(new[] {
+                "show", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 35",
+                // The scene loader: the first level's scene, found by its name and opened by its preview button.
+                "type St_Intro", "wait 2", "button 24", "wait 10",
+                // A unit from the palette, found by the filter, put down on the grid under the mouse.
+                "field 4", "type Flowerpot_weird", "wait 2", "button 2", "wait 3", "mouse 960 500", "wait 3",
+                // The logic tool: a scene logic named hello, started from the default trigger's graph.
+                "key Tab", "wait 3", "click Add", "wait 2", "field 3", "type hello", "wait 1",
+                "click <empty>", "wait 3", "field 4", "type Defaults", "click Refresh", "wait 2", "click defaultTrigger.logic", "wait 2",
+                "click Open", "wait 2", "click Ok", "wait 5",
+                // Its graph: a log block in the initial state, with its message.
+                "click .hello", "wait 3", "click + block", "wait 3", "click Debug/LEBLog", "wait 3", "field 5", "type Hello from the editor", "wait 2",
+                // Saved as the scene of the story level St_Elevatorwait, with the changed graph.
+                "click Save as", "wait 3", "field 10", "type St_Elevatorwait", "wait 1", "click Save", "wait 3", "click Save all", "wait 3" }).ToArray());
+            Assert.Contains("| Editor", editor);
+            Assert.Contains("[state SceneEditor]", editor);
+            Assert.True(File.Exists(Path.Combine(assets, "Scenes", "St_Elevatorwait.scene")));
+
+            string game = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(new[] { "campaign 1", "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
+                "call Game.Tests LogicTests.GoToTheEditorsLevel", "wait 300", "call Game.Tests LogicTests.PrintTheScene" }).ToArray());
+            string level = game.Substring(game.LastIndexOf("TearDownGame"));
+            Assert.Contains("Hello from the editor\n", level);
+            Assert.Contains("unit Academy_Flowerpot_weird ", level);
+            Assert.Contains("with logic SceneLogics/St_Elevatorwait/hello.logic", level);
+        } finally {
+            foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories).Where(f => !before.ContainsKey(f))) {
+                File.Delete(file);
+            }
+            foreach (var file in before.Where(f => !File.Exists(f.Key) || !File.ReadAllBytes(f.Key).SequenceEqual(f.Value))) {
+                File.WriteAllBytes(file.Key, file.Value);
+            }
+            foreach (string dir in Directory.GetDirectories(assets, "*", SearchOption.AllDirectories).OrderByDescending(d => d.Length)) {
+                if (!Directory.EnumerateFileSystemEntries(dir).Any()) Directory.Delete(dir);
+            }
+        }
+    }
+
+    // As a level's way out to another level (BelsalorGameplay.gotoLevel): the level the editor saved.
+    public static void GoToTheEditorsLevel() {
+        BelsalorGameplay.Self.gotoLevel("St_Elevatorwait");
+    }
+
+    // As a level's way out to another level (BelsalorGameplay.gotoLevel): the dungeon St_HillsDungeon1, whose
+    // scene is the generator's.
+    public static void GoToTheDungeon() {
+        BelsalorGameplay.Self.gotoLevel("St_HillsDungeon1");
+    }
+
+    // The rooms and doors drawn, the courses of the level tree, and the courses the generator builds again
+    // from the seed the level recorded.
+    public static void PrintTheDungeon() {
+        foreach (GameUnit unit in SceneManager.Self.gameUnits) {
+            ScenePrefab room = unit.connector.GetComponent<ScenePrefab>();
+            if (room != null) {
+                Console.WriteLine("room " + room.filename + " at " + unit.gameObject.transform.position
+                    + (unit.gameObject.GetComponentInChildren<RoomBehaviour>().isOpen ? ", open" : ""));
+            }
+        }
+        foreach (DoorBehaviour door in UnityEngine.Object.FindObjectsOfType<DoorBehaviour>()) {
+            Console.WriteLine("door at " + door.transform.position + " between " + door.rooms[0].transform.parent.GetComponent<ScenePrefab>().filename
+                + " and " + door.rooms[1].transform.parent.GetComponent<ScenePrefab>().filename);
+        }
+        int inStart = GamePlayManager.Self.playingPlayers.Count(p => SceneManager.Self.gameUnits.First(u => u.connector.GetComponent<ScenePrefab>()?.filename == "hillsPortalRoom.scene")
+            .gameObject.GetComponentInChildren<RoomBehaviour>().containsWorldPosition(p.playerController.transform.position));
+        Console.WriteLine("players in the start room: " + inStart + " of " + GamePlayManager.Self.playingPlayers.Count);
+        LevelRoot level = (LevelRoot)typeof(LevelGeneratorBehaviour).GetField("level", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelGeneratorBehaviour.Self);
+        PrintCourses("level", level);
+
+        LevelConfData conf = BelsalorGameplay.Self.activeLevel.levelConfiguration;
+        SCMLevelGenerator.ChallengeGenerator generator = new SCMLevelGenerator.ChallengeGenerator(LevelGeneratorBehaviour.Self);
+        generator.loadMetadata(conf.tileset, conf.additionalRooms, conf.roomsToRemove);
+        UnityEngine.Random.state = level.lastSeed;
+        generator.setGeneratorConfiguration(conf);
+        LevelRoot again = new LevelRoot();
+        again.generateWith(LevelGeneratorBehaviour.Self, generator);
+        PrintCourses("again", again);
+    }
+
+    static void PrintCourses(string what, LevelRoot level) {
+        foreach (var course in level.courses) {
+            Console.WriteLine(what + " " + course.Key + ": " + string.Join(" > ", course.Value.Select(n => n.room.name + " " + n.startingPos)));
+        }
+    }
+
+    // The first player is put in the exit room's trigger.
+    public static void WalkIntoTheExit() {
+        GameUnit trigger = SceneManager.Self.gameUnits.First(u => u.gameUnitName == "Trigger");
+        GamePlayManager.Self.playingPlayers[0].playerController.transform.position = trigger.gameObject.transform.position;
+    }
+
+    // The doors open, the savegame's value the exit logic keeps, and the message it shows.
+    public static void PrintTheLogic() {
+        DoorBehaviour[] doors = UnityEngine.Object.FindObjectsOfType<DoorBehaviour>();
+        Console.WriteLine("doors open: " + doors.Count(d => d.getIsOpen()) + " of " + doors.Length);
+        Console.WriteLine("exit reached: " + TorletraProfileSavegame.GetSavedBool("hillsDungeonExitReached"));
+        Console.WriteLine("message shown: " + (GuiMessagePanel.Self.otherMessageInfo.text == CatalogManager.Self["DUNGEON_EXIT_REACHED"]));
+    }
+
+    public static void SaveTheProfile() {
+        SavegameUtility.saveAll(false, true);
+    }
+
+    // The units and static objects of the scene being edited or played.
+    public static void PrintTheScene() {
+        foreach (GameUnit unit in SceneManager.Self.gameUnits) {
+            Console.WriteLine("unit " + unit.gameUnitName + " " + unit.gameUnitLogicID + " at " + unit.gameObject.transform.position
+                + (unit.connector.logicGraph != null ? " with logic " + unit.connector.aiFileName : ""));
+        }
+        foreach (GamePrefab prefab in SceneManager.Self.gamePrefabs) {
+            Console.WriteLine("static " + prefab.name + " at " + prefab.transform.position);
+        }
+    }
+}
