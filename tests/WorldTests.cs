@@ -18,13 +18,14 @@ public class WorldTests {
         CloseConsole, "Confirm", "wait 5", "Confirm", "wait 5", "Confirm", "wait 400");
     // The map camera looks back along the world's z, so the lake node is on the screen's right of the hills.
     static readonly string[] ToLake = { "Menu Horizontal", "wait 120" };
-    // From the map's lake node into its level, and the pause menu's Travel (down three entries), confirmed.
+    // From the map's lake node into its level.
     static readonly string[] IntoLake = { "Confirm", "wait 400" };
+    // In a level, the pause menu's Travel (three entries down), confirmed in its box: back to the map.
     static readonly string[] TravelBack = { "Open Menu", "wait 30", "key DownArrow", "wait 3", "key DownArrow", "wait 3",
         "key DownArrow", "wait 3", "Confirm", "wait 10", "Confirm", "wait 200" };
-    // Arena from the play menu; the third arena (AR_WPD), the keyboard player and a pad join and confirm, the
-    // loading screen waits for a key.
+    // Arena, from the play menu.
     static readonly string[] ToLevelSelect = { "key DownArrow", "wait 2", "Confirm", "wait 5" };
+    // The third arena (AR_WPD); the keyboard player and a pad join and confirm; the loading screen waits for a key.
     static readonly string[] ToArena = { "key RightArrow", "wait 3",
         "key RightArrow", "wait 3", "Confirm", "wait 5", "Confirm", "wait 5", "joystick connect", "wait 2",
         "joystick 1 Confirm", "wait 5", "Confirm", "wait 5", "joystick 1 Confirm", "wait 400", "Confirm", "wait 60" };
@@ -85,7 +86,8 @@ public class WorldTests {
     public void ArenaTimerEndsInATieSoSuddenDeathThenTheDeathDecidesThePodiumAndPlayReturnsToLevelSelect() {
         string output = Run(PlayerRun.NewPersistentFolder(), ToPlayMenu, ToLevelSelect, "show", ToArena, "show", "wait 7200", "show",
             OpenConsole, Command("suicide Cosa"), CloseConsole, "wait 120", "show", "Confirm", "wait 60");
-        Assert.Equal(new[] { "[state PlayMenu]", "[state SelectLevel]", "[state SelectCharacter]", "[state Game]", "[state SelectLevel]" }, States(output).SkipWhile(s => s != "[state PlayMenu]").ToArray());
+        Assert.Equal(new[] { "[state PlayMenu]", "[state SelectLevel]", "[state SelectCharacter]", "[state Game]", "[state SelectLevel]" },
+            States(output).SkipWhile(s => s != "[state PlayMenu]").ToArray());
         // The level row: the eight arenas shown (the hidden one left out) and the first one's description.
         Assert.Equal(9, Shown(output.Substring(0, output.IndexOf("[state Game]")), "SelectLevel").Count);
         // Two minutes on the clock; at 0:00 nobody leads, so sudden death; Cosa's death gives the podium to Coso.
