@@ -59,6 +59,7 @@ public static partial class Scenes {
     static partial void AddRpg(GameObject guiRoot, GameOptions options);
     static partial void AddCombat(GameObject guiRoot, GameOptions options);
     static partial void AddLogicAndEditor(GameObject guiRoot, GameOptions options);
+    static partial void AddWorld(GameObject guiRoot, GameOptions options);
 
     static void BuildMain() {
         // The main camera and the audio listener that the menus and the ambient settings use.
@@ -133,6 +134,7 @@ public static partial class Scenes {
         AddRpg(guiRoot, go);
         AddCombat(guiRoot, go);
         AddLogicAndEditor(guiRoot, go);
+        AddWorld(guiRoot, go);
 
         Make("SCMAchievementsManager", typeof(SCMAchievementsManager));
         Activate();
