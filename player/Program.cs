@@ -64,20 +64,6 @@ public static class Player {
         }
     }
 
-    /// <summary>
-    /// Stands in for the save-slot button of the load menu and the Campaign button of the play menu: loads save
-    /// slot N, or creates it as the load menu does, then runs the play menu's own Campaign callback.
-    /// </summary>
-    static void Campaign(string slot) {
-        SavegameUtility.loadSaveGame(slot, out TorletraProfileSavegame save);
-        if (save != null) {
-            SavegameUtility.loadSavegameAsMain(save);
-        } else {
-            SavegameUtility.createSavegameAndLoadAsMain(slot);
-        }
-        new State_PlayMenu { myManager = DaldaDexManager.Self.gameStates }.startChallenge_CB(null);
-    }
-
     /// <summary>Runs one input line: actions and keys pressed in one frame, typed text, waits, show.</summary>
     public static void Run(string line) {
         line = line.Trim();
@@ -119,9 +105,6 @@ public static class Player {
             } else {
                 Rewired.ReInput.HostPressJoystickAction(Rewired.ReInput.controllers.Joysticks[int.Parse(w[1]) - 1], w[2]);
             }
-            Frame();
-        } else if (line.StartsWith("campaign ")) {
-            Campaign(line.Substring(9).Trim());
             Frame();
         } else if (line == "gui") {
             // The texts the last IMGUI pass drew (the editor's windows, buttons and labels), each after "# ".

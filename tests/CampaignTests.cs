@@ -4,10 +4,9 @@ using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
-// Jobs 6, 7 (campaign, pause menu, HUD, camera) and the level flow, through the player program. The line
-// "campaign 1" stands for the load menu's save slot and the play menu's Campaign button.
+// Jobs 6, 7 (campaign, pause menu, HUD, camera) and the level flow, through the player program.
 public class CampaignTests {
-    static readonly string[] toCharacterSelect = { "wait 60", "Confirm", "wait 3000", "campaign 1", "wait 10" };
+    static readonly string[] toCharacterSelect = ["wait 60", "Confirm", "wait 3000", .. PlayerRun.ToCampaign, "wait 10"];
 
     static string Run(string folder, params string[] lines) => PlayerRun.Run(folder, toCharacterSelect.Concat(lines).ToArray());
 

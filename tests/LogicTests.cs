@@ -56,7 +56,7 @@ public class LogicTests {
     }
 
     // Campaign on slot 1, one player joined with the keyboard: the first story level; then the dungeon level.
-    static readonly string[] ToTheDungeon = ToMainMenu.Concat(new[] { "campaign 1", "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
+    static readonly string[] ToTheDungeon = ToMainMenu.Concat(PlayerRun.ToCampaign).Concat(new[] { "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
         "call Game.Tests LogicTests.GoToTheDungeon" }).ToArray();
 
     [Fact]
@@ -123,7 +123,7 @@ public class LogicTests {
             Assert.Contains("[state SceneEditor]", editor);
             Assert.True(File.Exists(Path.Combine(assets, "Scenes", "St_Elevatorwait.scene")));
 
-            string game = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(new[] { "campaign 1", "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
+            string game = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(PlayerRun.ToCampaign).Concat(new[] { "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
                 "call Game.Tests LogicTests.GoToTheEditorsLevel", "wait 300", "call Game.Tests LogicTests.PrintTheScene" }).ToArray());
             string level = game.Substring(game.LastIndexOf("TearDownGame"));
             Assert.Contains("Hello from the editor\n", level);

@@ -8,6 +8,10 @@ using System.IO;
 
 /// <summary>Runs the start program (player) on input lines, in a fresh persistent folder, and returns what it printed.</summary>
 public static class PlayerRun {
+    /// <summary>From the main menu: Play, a new save slot 1 on Normal, then Campaign (character select).</summary>
+    public static readonly string[] ToCampaign = { "Confirm", "wait 3", "Confirm", "wait 3", "key DownArrow", "wait 2",
+        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5", "Confirm" };
+
     public static string NewPersistentFolder() {
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
