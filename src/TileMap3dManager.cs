@@ -881,7 +881,6 @@ public class TileMap3dManager : MonoBehaviour, EditorGui.EditorExtension {
 		
 		public float rotation;
 		
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 18)]
 		public ushort name;
 	};
 

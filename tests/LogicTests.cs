@@ -101,7 +101,7 @@ public class LogicTests {
     }
 
     [Fact]
-    public void TheEditorHostedAsInUnityPlacesAUnitAndALogicAndSavesALevelThatTheGameThenLoads() {
+    public void TheEditorHostedAsInUnityPlacesAUnitATileAndALogicAndSavesALevelThatTheGameThenLoads() {
         string assets = Path.Combine(Player.FindDataPath(), "StreamingAssets");
         var before = Directory.GetFiles(assets, "*", SearchOption.AllDirectories).ToDictionary(f => f, File.ReadAllBytes);
         try {
@@ -111,6 +111,9 @@ public class LogicTests {
                 "type St_Intro", "wait 2", "button 24", "wait 10",
                 // A unit from the palette, found by the filter, put down on the grid under the mouse.
                 "field 4", "type Flowerpot_weird", "wait 2", "button 2", "wait 3", "mouse 960 500", "wait 3",
+                // A tile from the statics (the filter pinned and dropped first), put down beside it: it joins the tile map.
+                "click Statics", "wait 2", "click v", "wait 2", "click Flowerpot_weird", "wait 2",
+                "field 4", "type hills_ground", "wait 2", "button 2", "wait 3", "mouse 900 500", "wait 3",
                 // The logic tool: a scene logic named hello, started from the default trigger's graph.
                 "key Tab", "wait 3", "click Add", "wait 2", "field 3", "type hello", "wait 1",
                 "click <empty>", "wait 3", "field 4", "type Defaults", "click Refresh", "wait 2", "click defaultTrigger.logic", "wait 2",
@@ -122,6 +125,8 @@ public class LogicTests {
             Assert.Contains("| Editor", editor);
             Assert.Contains("[state SceneEditor]", editor);
             Assert.True(File.Exists(Path.Combine(assets, "Scenes", "St_Elevatorwait.scene")));
+            // The tile map's table of tile names, saved with the scene.
+            Assert.Contains(",hills_ground", Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(assets, "Scenes", "St_Elevatorwait.scene"))));
 
             string game = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(PlayerRun.ToCampaign).Concat(new[] { "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
                 "call Game.Tests LogicTests.GoToTheEditorsLevel", "wait 300", "call Game.Tests LogicTests.PrintTheScene" }).ToArray());
@@ -215,6 +220,13 @@ public class LogicTests {
         }
         foreach (GamePrefab prefab in SceneManager.Self.gamePrefabs) {
             Console.WriteLine("static " + prefab.name + " at " + prefab.transform.position);
+        }
+        foreach (var map in TileMap3dManager.Self.maps) {
+            foreach (var cell in map.Value.tiles) {
+                foreach (TileMap3dManager.Tile tile in cell.Value.tiles) {
+                    Console.WriteLine("tile " + tile.name + " of " + map.Key + " at " + cell.Key + " layer " + tile.layer + (tile.tileBehaviour != null ? ", shown" : ""));
+                }
+            }
         }
     }
 }
