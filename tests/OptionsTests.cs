@@ -59,6 +59,27 @@ public class OptionsTests {
     }
 }
 
+// Job 7's gameplay settings: the pause menu's Gameplay screen in the first level (Resume, Audio,
+// Gameplay, Quit); its zoom "+" is the second button down from Controls.
+public class GameplaySettingsTests {
+    static readonly string[] toGameplay = { "Confirm", "wait 5", "Confirm", "wait 400", "Open Menu", "wait 5",
+        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5", "show" };
+
+    [Fact]
+    public void AChangedZoomIsKeptAndShownAtTheNextStart() {
+        string folder = PlayerRun.NewPersistentFolder();
+        string first = PlayerRun.Run(folder, OptionsRun.Lines("wait 60", "Confirm", "wait 3000", PlayerRun.ToCampaign, "wait 10",
+            toGameplay, "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5", "show"));
+        Assert.Contains("| Zoom level / 3\n", first.Substring(first.IndexOf("| Zoom level / 2\n")));
+        Assert.Contains("\"SinglePlayerZoom\": 2", File.ReadAllText(Path.Combine(folder, "playerprefs.json")));
+
+        // Play, save slot 1 (now there), Campaign: the level again.
+        string next = PlayerRun.Run(folder, OptionsRun.Lines("wait 60", "Confirm", "wait 3000", "Confirm", "wait 3",
+            "Confirm", "wait 5", "Confirm", "wait 10", toGameplay));
+        Assert.Contains("| Controls\n| Zoom level / 3\n", next);
+    }
+}
+
 public class ControlsTests {
     [Fact]
     public void ARemappedKeyIsSavedAndInForceAfterARestart() {
