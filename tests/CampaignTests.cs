@@ -77,6 +77,20 @@ public class CampaignTests {
         Assert.Contains("\n| 4\n", output.Substring(retried));
     }
 
+    [Fact]
+    public void CosoStartsWithASwordWhoseStrikeHurtsTheSlime() {
+        // The mouse (whose button is also bound to Strike) aims right, at the slime; a few steps towards it,
+        // then Strike: the starting sword's swing fires its bullet into the slime.
+        var lines = new List<string> { "Confirm", "wait 5", "Confirm", "wait 400", "mouse 0 540", "wait 20" };
+        lines.AddRange(Enumerable.Repeat("key A", 10));
+        lines.AddRange(new[] { "call Game.Tests CombatTests.PrintSlime", "Strike", "wait 30", "call Game.Tests CombatTests.PrintSlime" });
+        string output = Run(PlayerRun.NewPersistentFolder(), lines.ToArray());
+        Assert.DoesNotContain("MISSING_ITEM", output);
+        string[] slime = output.Split('\n').Where(l => l.StartsWith("slime at")).ToArray();
+        Assert.EndsWith("health 100", slime[0].Trim());
+        Assert.EndsWith("health 89", slime[1].Trim());
+    }
+
     // The unlocked levels of save slot 1, read from the saved profile's own fields.
     static List<string> SavedUnlockedLevels(string folder) {
         var formatter = new BinaryFormatter { Binder = new SaveBinder() };
