@@ -122,6 +122,7 @@ public class KonamiCodeManager : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
+		UpdateKonamiCodes();
 	}
 
 }

@@ -69,4 +69,15 @@ public class ConsoleTests {
             Assert.Equal("demo save " + i, File.ReadAllText(Path.Combine(persistent, "SavesDir", i + ".savegame")));
         }
     }
+
+    // KonamiCodeManager toggles on player 1's up, up, down, down, right, left, right, left, Fire2, Fire1.
+    [Fact]
+    public void TheKonamiSequenceTogglesItsSwitch() {
+        string[] keys = { "W", "W", "S", "S", "D", "A", "D", "A", "LeftShift", "Space" };
+        string output = Run(PlayerRun.NewPersistentFolder(), ToMainMenu, keys.SelectMany(k => new[] { "key " + k, "wait 1" }).ToArray(),
+            new[] { "call Game.Tests ConsoleTests.PrintKonami" });
+        Assert.Contains("konami: True\n", output);
+    }
+
+    public static void PrintKonami() => System.Console.WriteLine("konami: " + KonamiCodeManager.Self.onoff);
 }
