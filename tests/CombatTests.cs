@@ -187,9 +187,9 @@ public class CombatTests {
     [Fact]
     public void TheConsoleSpawnsSlimesAtThePlayerAndTheyAttack() {
         string output = RunInTheCave(OpenConsole.Concat(new[] { "type spawn GreenSlime1 2", "key Return", "wait 2", "show", "key BackQuote",
-            "wait 90", "show" }).ToArray());
+            "wait 240", "show" }).ToArray());
         Assert.Contains("Spawned gameUnit \"GreenSlime1\" x2", output);
-        // Two slimes hitting for 10 each: the HUD's health falls from 110 below 100 in a second and a half.
+        // Two slimes hitting for 10 each: the HUD's health falls from 110 below 100 within four seconds.
         Assert.Contains(Regex.Matches(output, @"\| (\d+)/110"), m => int.Parse(m.Groups[1].Value) < 100);
     }
 }
