@@ -24,16 +24,25 @@ public class CRSpline
 		if (pts.Length == 0)
 			return Vector3.zero;
 
-		int numSections = Mathf.Max(pts.Length - 3, 1);
+		int numSections;
 		float u;
-		int currPt = section(t, numSections, out u);
-
-		Vector3 a = point(currPt);
-		Vector3 b = point(currPt + 1);
-		Vector3 c = point(currPt + 2);
-		Vector3 d = point(currPt + 3);
+		Vector3 a, b, c, d;
+		controlPoints(t, out numSections, out u, out a, out b, out c, out d);
 
 		return .5f * ((-a + 3f * b - 3f * c + d) * (u * u * u) + (2f * a - 5f * b + 4f * c - d) * (u * u) + (-a + c) * u + 2f * b);
+	}
+
+	/// <summary>
+	/// The section of t, u within it, and the four points around it.
+	/// </summary>
+	private void controlPoints(float t, out int numSections, out float u, out Vector3 a, out Vector3 b, out Vector3 c, out Vector3 d)
+	{
+		numSections = Mathf.Max(pts.Length - 3, 1);
+		int currPt = section(t, numSections, out u);
+		a = point(currPt);
+		b = point(currPt + 1);
+		c = point(currPt + 2);
+		d = point(currPt + 3);
 	}
 
 	/// <summary>
@@ -44,14 +53,10 @@ public class CRSpline
 		if (pts.Length == 0)
 			return Vector3.zero;
 
-		int numSections = Mathf.Max(pts.Length - 3, 1);
+		int numSections;
 		float u;
-		int currPt = section(t, numSections, out u);
-
-		Vector3 a = point(currPt);
-		Vector3 b = point(currPt + 1);
-		Vector3 c = point(currPt + 2);
-		Vector3 d = point(currPt + 3);
+		Vector3 a, b, c, d;
+		controlPoints(t, out numSections, out u, out a, out b, out c, out d);
 
 		return .5f * numSections * ((-a + 3f * b - 3f * c + d) * (3f * u * u) + (2f * a - 5f * b + 4f * c - d) * (2f * u) + (-a + c));
 	}
