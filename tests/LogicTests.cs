@@ -82,13 +82,15 @@ public class LogicTests {
     }
 
     [Fact]
-    public void TheDungeonsLogicsOpenTheDoorsOnTheirTimerAndKeepInTheSaveThatThePlayerEnteredTheExitTrigger() {
+    public void TheDungeonsLogicsOpenTheDoorsOnTheirTimerAndTheExitTriggersDialogOnceClosedKeepsTheExitInTheSave() {
         string persistent = PlayerRun.NewPersistentFolder();
         string output = PlayerRun.Run(persistent, ToTheDungeon.Concat(new[] {
             "wait 10", "call Game.Tests LogicTests.PrintTheLogic",      // loaded, before the rooms' one-second delay
-            "wait 110", "call Game.Tests LogicTests.PrintTheLogic",
-            "call Game.Tests LogicTests.WalkIntoTheExit", "wait 120", "call Game.Tests LogicTests.PrintTheLogic",
+            "wait 110", "call Game.Tests LogicTests.WalkIntoTheExit", "wait 120", "show", "call Game.Tests LogicTests.PrintTheLogic",
+            "Skip", "wait 60", "call Game.Tests LogicTests.PrintTheLogic",         // the dialog closed by its skip key
             "call Game.Tests LogicTests.SaveTheProfile" }).ToArray());
+        // The exit logic's dialog, with its skip key, before the value is set and the banner shown.
+        Assert.Contains("| [Left Mouse Button]\n| You have found the way out of the dungeon!\n", output);
         string[] printed = output.Split('\n').Where(l => l.StartsWith("doors open: ") || l.StartsWith("exit reached: ") || l.StartsWith("message shown: ")).ToArray();
         Assert.Matches(@"^doors open: 0 of [1-9]", printed[0]);
         string all = printed[0].Substring(printed[0].IndexOf(" of ") + 4);
