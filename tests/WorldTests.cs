@@ -102,22 +102,20 @@ public class WorldTests {
     }
 
     [Fact]
-    public void FogOfWarIsLoadedFromTheSlotFolderAndWrittenBackAsPngWhenLeavingTheLevel() {
+    public void FogOfWarIsRevealedWhereThePlayerWalksSavedAsPngWithTheSlotAndRestoredWhenTheLevelLoadsAgain() {
         string persistent = PlayerRun.NewPersistentFolder();
-        string fog = Path.Combine(persistent, "SavesDir", "1");
-        Directory.CreateDirectory(fog);
-        // The level's area is 11 by 7 tiles; a saved fog with its left column explored, of the current fog version.
-        Color32[] explored = Enumerable.Range(0, 77).Select(i => i % 11 == 0 ? new Color32(255, 255, 255, 255) : new Color32(0, 0, 0, 255)).ToArray();
-        var texture = new Texture2D(11, 7);
-        texture.SetPixels32(explored);
-        File.WriteAllBytes(Path.Combine(fog, "St_HillsOverworldLake_0_0.png"), texture.EncodeToPNG());
-        File.Copy(Path.Combine(Player.FindDataPath(), "StreamingAssets", "version_f"), Path.Combine(fog, "version"));
-
-        string output = Run(persistent, ToPlayMenu, ToMap, ToLake, IntoLake, TravelBack);
-        Assert.Contains("EFS: WRITE ALL BYTES GENERIC: SavesDir/1/St_HillsOverworldLake_0_0.png", output);
+        // The lake level (x -42 to 5, the player starting at 0): a walk west to about x -17, back to the map;
+        // into the level again and straight back.
+        string output = Run(persistent, ToPlayMenu, ToMap, ToLake, IntoLake, "hold Move Horizontal 200", TravelBack,
+            "Confirm", "wait 400", TravelBack);
+        Assert.Equal(2, States(output).Count(s => s == "[state Game]"));
         var saved = new Texture2D(2, 2);
-        saved.LoadImage(File.ReadAllBytes(Path.Combine(fog, "St_HillsOverworldLake_0_0.png")));
-        Assert.Equal(explored, saved.GetPixels32());
+        saved.LoadImage(File.ReadAllBytes(Path.Combine(persistent, "SavesDir", "1", "St_HillsOverworldLake_0_0.png")));
+        // A pixel a world unit, from x -42. The camera's 20-pixel brush paints the black fog white where it looks: at
+        // x -17 on the walk, kept by the second visit's load (that visit, standing at 0, reveals x -11 and east);
+        // x -40 was never seen.
+        Assert.Equal(new Color32(255, 255, 255, 255), (Color32)saved.GetPixel(25, 3));
+        Assert.Equal(new Color32(0, 0, 0, 255), (Color32)saved.GetPixel(2, 3));
     }
 
     // Rules

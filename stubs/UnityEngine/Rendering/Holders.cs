@@ -77,8 +77,8 @@ namespace UnityEngine {
         public static float flareStrength { get; set; } = 1f;
     }
 
-    // Drawing does nothing without a GPU. Copies between textures are real, so pixels written
-    // into a texture (or render texture) can be read back afterwards.
+    // Drawing does nothing without a GPU, except DrawTexture into a render texture. Copies between
+    // textures are real, so pixels written into a texture (or render texture) can be read back afterwards.
     public static class Graphics {
         public static void Blit(Texture source, RenderTexture dest) {
             if (dest != null) dest.CopyPixelsFrom(source);
@@ -94,9 +94,23 @@ namespace UnityEngine {
 
         public static void SetRenderTarget(RenderTexture rt) { RenderTexture.active = rt; }
 
-        public static void DrawTexture(Rect screenRect, Texture texture) { }
-        public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { }
-        public static void DrawTexture(Rect screenRect, Texture texture, Material mat, int pass) { }
+        // Into RenderTexture.active only: the rect, in the coordinates of GL's pixel matrix, covers the
+        // texture stretched (nearest pixel), blended over the target by its alpha; the material's shader is not run.
+        public static void DrawTexture(Rect screenRect, Texture texture) { DrawTexture(screenRect, texture, null); }
+        public static void DrawTexture(Rect screenRect, Texture texture, Material mat, int pass) { DrawTexture(screenRect, texture, mat); }
+        public static void DrawTexture(Rect screenRect, Texture texture, Material mat) {
+            RenderTexture rt = RenderTexture.active;
+            if (rt == null || texture == null) return;
+            Rect p = GL.pixelRect;   // x, y: left, bottom; width, height: right - left, top - bottom
+            float sx = rt.width / p.width, sy = rt.height / p.height;
+            float x0 = (screenRect.x - p.x) * sx, y0 = (screenRect.y - p.y) * sy, w = screenRect.width * sx, h = screenRect.height * sy;
+            Color[] dst = rt.WritablePixels();
+            for (int y = Math.Max(0, (int)Math.Ceiling(y0 - 0.5f)); y < rt.height && y + 0.5f < y0 + h; y++)
+                for (int x = Math.Max(0, (int)Math.Ceiling(x0 - 0.5f)); x < rt.width && x + 0.5f < x0 + w; x++) {
+                    Color c = texture.ReadPixel((int)((x + 0.5f - x0) / w * texture.width), (int)((y + 0.5f - y0) / h * texture.height));
+                    dst[y * rt.width + x] = Color.Lerp(dst[y * rt.width + x], c, c.a);
+                }
+        }
 
         public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
         public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera) { }
@@ -115,12 +129,16 @@ namespace UnityEngine {
         public const int LINES = 1;
         public const int LINE_STRIP = 2;
 
-        public static void PushMatrix() { }
-        public static void PopMatrix() { }
+        // The pixel matrix kept as the rect it maps onto the target (only Graphics.DrawTexture reads it).
+        internal static Rect pixelRect = new Rect(0f, 0f, Screen.width, Screen.height);
+        static readonly System.Collections.Generic.Stack<Rect> saved = new();
+
+        public static void PushMatrix() { saved.Push(pixelRect); }
+        public static void PopMatrix() { pixelRect = saved.Pop(); }
         public static void LoadOrtho() { }
         public static void LoadIdentity() { }
         public static void LoadPixelMatrix() { }
-        public static void LoadPixelMatrix(float left, float right, float bottom, float top) { }
+        public static void LoadPixelMatrix(float left, float right, float bottom, float top) { pixelRect = new Rect(left, bottom, right - left, top - bottom); }
         public static void MultMatrix(Matrix4x4 m) { }
         public static void Begin(int mode) { }
         public static void End() { }
