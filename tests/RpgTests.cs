@@ -11,8 +11,10 @@ using Xunit;
 // quests, dialogs). The level of these jobs is St_LavaBakeryDungeonShop (StreamingAssets/Scenes): the player who
 // joins with a pad spawns beside an apron, three top hats and the shared stash (or at the stash alone, from the
 // door "Stash", or at a paid item stand, from the door "Shop"); the pad marks inventory slots as the game's own
-// interfaces do. The static methods below are run inside the player ("call Game.Tests RpgTests.X") for what the
-// story's logic graphs or the world map would start.
+// interfaces do. The level's merchant, its respec shrine (on the player's interaction) and its naming trigger (its
+// scene logic, when a player walks in) start their jobs with the game's own logic blocks. The static methods below
+// are run inside the player ("call Game.Tests RpgTests.X") for what the world map, the pause menu or a story dialog
+// would start.
 public class RpgTests {
     const string Shop = "St_LavaBakeryDungeonShop";
     static readonly string[] ToMainMenu = { "wait 60", "Confirm", "wait 600" };
@@ -41,9 +43,6 @@ public class RpgTests {
         State_Game.openLevelSpawnPoint = "Shop";
     }
 
-    // What the story's logic block does to name the first player (LEBOpenNameReaders, for one player).
-    public static void NameTheFirstPlayer() => GameGui.openNameReader(0, null);
-
     // What a question of the story's logic (LEBGameDialogChoice) sets up for the first player: the caption and the
     // two answers, each closing the dialog into its branch (here: printed).
     public static void AskAtTheStand() {
@@ -53,14 +52,6 @@ public class RpgTests {
         dialog.addAnswer("Yes", () => dialog.close().setOnEasingComplete(es => System.Console.WriteLine("BRANCH SelectedYes")));
         dialog.addAnswer("No", () => dialog.close().setOnEasingComplete(es => System.Console.WriteLine("BRANCH SelectedNo")));
         dialog.draw();
-    }
-
-    // What a merchant's logic block does (LEBOpenPlayerInterface, Interface Inventory, InventoryMode Sell).
-    public static void OpenSellInterface() {
-        PlayerController.lastOpenedInterface = GameInterfaceTypes.Inventory;
-        GameGui.Self.gameObject.SetActive(false);
-        GamePlayManager.gamePaused = true;
-        PlayerController.openInterface(GamePlayManager.Self.activeGamePlayers[0], SCMInventory.InventoryModes.Sell, null);
     }
 
     // What the pause menu's quit does, inside a frame as its button does: the level is cleared and saved, then the
@@ -117,19 +108,25 @@ public class RpgTests {
     }
 
     // J25: with a tree known and a knowledge point, the pad marks the tree's first leaf, spends the point on it and
-    // applies it from the bar below: the health belief raises the maximum health. A respec gives the point back.
+    // applies it from the bar below: the health belief raises the maximum health. The respec shrine of the level (its
+    // logic graph, on the player's interaction) refuses the respec while the salami is short of its cost (10 at
+    // level 1), then takes it and gives the point back.
     [Fact]
-    public void ABeliefPointSpentAndAppliedRaisesHealthAndARespecGivesItBack() {
+    public void ABeliefPointSpentAndAppliedRaisesHealthAndAPaidRespecGivesItBack() {
         string[] spend = { "Open Interface", "wait 5", "Confirm", "wait 5", "Menu Vertical -", "wait 12", "Menu Horizontal", "wait 12",
             "Confirm", "wait 5", "Open Interface", "wait 10" };
-        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1)
-            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(Cheat).Concat(Console("unlockTree 0", "addKnowledgetPoints 1")).Concat(new[] {
+        string[] shows = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(Cheat)
+            .Concat(Console("unlockTree 0", "addKnowledgetPoints 1", "setVar canObtainExperience true", "addExp 100"))
+            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(new[] {
                 "Open Interface", "wait 5", "Menu Interfaces Right", "wait 5", "Menu Interfaces Right", "wait 5", "Open Interface", "wait 10" })
-            .Concat(spend).Concat(new[] { "show" }).Concat(Console("respec")).Concat(new[] { "Open Interface", "wait 5", "show" }).ToArray());
-        int applied = output.IndexOf("| 110/120\n");                    // the HUD: health / maximum health
+            .Concat(spend).Concat(new[] { "show", "hold Move Vertical 20", "wait 10", "Pickup", "wait 30", "Open Interface", "wait 5", "show", "Open Interface", "wait 10" })
+            .Concat(Console("addSalami 15")).Concat(new[] { "Pickup", "wait 30", "show", "Open Interface", "wait 5", "show" }).ToArray())
+            .Split("| Previous tree\n");                                   // the belief screen
 
-        Assert.True(applied > 0);
-        Assert.Matches("/ 0 / 30\n\\| 1\n", output.Substring(applied));  // the belief screen: level points, then unspent
+        Assert.Contains("| 110/120\n", shows[0]);                         // the HUD: health / maximum health
+        Assert.Contains("/ 1 / 30\n| 1\n", shows[1]);                     // refused: level points, then unspent
+        Assert.Contains("| 110/110\n| 110/110\n| 4\n| 5\n", shows[1]);     // paid: health, lives, salami
+        Assert.Contains("/ 1 / 30\n| 2\n", shows[2]);
     }
 
     // J27: a started quest is in the log; its paid hint is refused while the salami is short of its cost (200) and,
@@ -150,14 +147,14 @@ public class RpgTests {
         Assert.Contains("| 4\n| 50\n", output.Substring(paid));
     }
 
-    // J30: a name made on the name reader's keyboard (its first syllable, then OK below the keys) is the
-    // character's name, and after a save and a load too.
+    // J30: the level's trigger opens the name reader; a name made on its keyboard (its first syllable, then OK below
+    // the keys) is the character's name, and after a save and a load too.
     [Fact]
     public void ANameGivenOnTheNameReaderIsKeptInTheSave() {
         string persistent = PlayerRun.NewPersistentFolder();
         string[] inventory = { "Open Interface", "wait 5", "show", "Open Interface", "wait 10" };
         string first = PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop("OpenShopLevelAtStand"))
-            .Concat(inventory).Concat(new[] { "call Game.Tests RpgTests.NameTheFirstPlayer", "wait 5", "Confirm", "wait 5" })
+            .Concat(inventory).Concat(new[] { "hold Move Horizontal 20", "wait 60", "Confirm", "wait 5" })
             .Concat(Enumerable.Repeat(new[] { "Menu Vertical -", "wait 15" }, 7).SelectMany(x => x))
             .Concat(new[] { "Confirm", "wait 5" }).Concat(inventory).Concat(new[] { "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
         string second = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(inventory).ToArray());
@@ -198,14 +195,14 @@ public class RpgTests {
 
     // J20: an apron and a hat picked up go to their equipment slots (the apron raises the maximum health), the
     // other hats to the shared inventory, whose marked item the inventory screen inspects with its sell price;
-    // dropped, a hat lies on the ground to be picked up again; sold, it pays 12% of its cost (50).
+    // dropped, a hat lies on the ground to be picked up again; sold at the merchant, it pays 12% of its cost (50).
     [Fact]
     public void PickedUpItemsAreEquippedOrStoredAndTheInventoryDropsAndSellsThem() {
         string[] shows = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop())
             .Concat(PickUpAll).Concat(new[] {
                 "Open Interface", "wait 5", "show",
                 "Drop Item", "wait 5", "show", "Open Interface", "wait 30", "Pickup", "wait 30",
-                "call Game.Tests RpgTests.OpenSellInterface", "wait 5", "Drop Item", "wait 5", "show" }).ToArray())
+                "hold Move Horizontal 20", "wait 10", "Pickup", "wait 30", "Drop Item", "wait 5", "show" }).ToArray())
             .Split("| Next\n");
 
         Assert.Contains("| 110/130\n", shows[0]);                      // health / maximum health
