@@ -5,7 +5,9 @@ using Xunit;
 
 // Issue 11: spawning and a boss (J35), in the level St_HillsDungeonBossRoom: the player's start, a room spawn
 // point (RoomSingleSpawnPoint) set to spawn a boss of the "boss" category, which is the giant mole (GiantMole1),
-// and a baked navmesh. The run asks for the room at character select as CombatTests asks for the cave.
+// and a baked navmesh. The mole's graph (Defaults/GiantMole.logic) checks its health (TargetingBehaviour.checkHealthValue):
+// above half it walks up and strikes, below it burrows (MoleBehaviour.burrow: out of reach of direct damage),
+// surfaces (unburrow), spits a bullet and rests. The run asks for the room at character select as CombatTests asks for the cave.
 public class AiTests {
     static readonly string[] IntoTheBossRoom = {
         "wait 60", "Confirm", "wait 600", "Confirm", "wait 5", "Confirm", "wait 3", "Confirm", "wait 3",
