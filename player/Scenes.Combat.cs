@@ -14,5 +14,14 @@ public static partial class Scenes {
         // The enemies' actions at their animations' own speed; the navmesh cells searched round a point.
         options.npcActionSpeedScaleMultiplier = 1f;
         options.navmeshNearSearchRadius = new[] { 2, 2, 2 };
+        // Throws: from 1 to 8 m, a frontal throw rising at 10 degrees; the thrown object's collider back to its
+        // size in 0.2 s; the push of a hit; a landed object's slowing.
+        options.minThrowDistance = 1f;
+        options.maxThrowDistance = 8f;
+        options.frontalThrowVerticalAngle = 10f;
+        options.pickedColliderResizeTime = 0.2f;
+        options.thrownKnockback = 3f;
+        options.wallBounceMultipliers = new Vector3(2f, 1f, 2f);
+        options.mediumLandedItemDrag = 5f;
     }
 }

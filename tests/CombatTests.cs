@@ -192,4 +192,43 @@ public class CombatTests {
         // Two slimes hitting for 10 each: the HUD's health falls from 110 below 100 within four seconds.
         Assert.Contains(Regex.Matches(output, @"\| (\d+)/110"), m => int.Parse(m.Groups[1].Value) < 100);
     }
+
+    // A rock, and an apple (plant food, 4% of the maximum health), on the ground beside the player's start, as the
+    // level places its units.
+    public static void PlaceARock() {
+        SceneManager.Self.addGameUnit("rock1", new Vector3(4, 0, 0), Quaternion.identity);
+    }
+
+    public static void PlaceAnApple() {
+        SceneManager.Self.addGameUnit("apple1", new Vector3(4, 0, 0), Quaternion.identity);
+    }
+
+    // The player's eye on the slime: the mouse there.
+    public static void PointAtTheSlime() {
+        EngineHost.SetMousePosition(Vector3.Scale(CameraController.Self.camera.WorldToScreenPoint(Slime().myTransform.position), new Vector3(1, 1, 0)));
+    }
+
+    [Fact]
+    public void ThePlayerPicksUpARockAndThrowsItAtTheSlime() {
+        // Pickup, carry it to the wall; the slime comes round its end to the player. The mouse on it, Throw held and let go.
+        string output = RunInTheCave("call Game.Tests CombatTests.PlaceARock", "wait 30", "Pickup", "wait 30", "hold Move Horizontal 40",
+            "wait 420", "call Game.Tests CombatTests.PrintSlime", "call Game.Tests CombatTests.PointAtTheSlime", "hold Throw 3", "wait 30",
+            "call Game.Tests CombatTests.PrintSlime");
+        string[] slime = output.Split('\n').Where(l => l.StartsWith("slime at")).Select(l => l.Trim()).ToArray();
+        Assert.EndsWith("health 100", slime[0]);
+        // The rock's impact of 10 hits for 11, as the starting sword's 10 does.
+        Assert.EndsWith("health 89", slime[1]);
+    }
+
+    [Fact]
+    public void ThePlayerEatsAnAppleHeldLongEnoughAndHealthComesBack() {
+        // The apple picked up, the player hurt on the spike trap and off it; Eat let go too soon, then held.
+        string output = RunInTheCave("call Game.Tests CombatTests.PlaceAnApple", "wait 30", "Pickup", "wait 30", "hold Move Vertical 36", "wait 90",
+            "hold Move Horizontal 20", "wait 240", "call Game.Tests CombatTests.PrintPlayer", "hold Eat 20", "wait 10",
+            "call Game.Tests CombatTests.PrintPlayer", "hold Eat 50", "wait 10", "call Game.Tests CombatTests.PrintPlayer");
+        int[] health = output.Split('\n').Where(l => l.StartsWith("player health")).Select(l => int.Parse(Regex.Match(l, @"\d+").Value)).ToArray();
+        Assert.True(health[0] < 110);
+        Assert.Equal(health[0], health[1]);
+        Assert.Equal(health[0] + 4, health[2]);
+    }
 }
