@@ -231,4 +231,17 @@ public class CombatTests {
         Assert.Equal(health[0], health[1]);
         Assert.Equal(health[0] + 4, health[2]);
     }
+
+    [Fact]
+    public void CosoSuperBlastsTheSlimeBesideHimAndItsBaconZoneKeepsBurning() {
+        // The slime comes round the wall to the player; Special Ability.
+        string output = RunInTheCave("hold Move Horizontal 40", "wait 420", "call Game.Tests CombatTests.PrintSlime", "Special Ability", "wait 30",
+            "call Game.Tests CombatTests.PrintSlime", "show", "wait 80", "call Game.Tests CombatTests.PrintSlime");
+        string[] slime = output.Split('\n').Where(l => l.StartsWith("slime at")).Select(l => l.Trim()).ToArray();
+        Assert.EndsWith("health 100", slime[0]);
+        // The fire blast (five ticks), then one tick of the bacon zone a second later; the super's 35 mana spent.
+        Assert.EndsWith("health 65", slime[1]);
+        Assert.Contains("| 75/110", output);
+        Assert.EndsWith("health 58", slime[2]);
+    }
 }
