@@ -244,4 +244,26 @@ public class CombatTests {
         Assert.Contains("| 75/110", output);
         Assert.EndsWith("health 58", slime[2]);
     }
+
+    // The absorbing shield: its script shows the shield on the character, its perk absorbs every damage type.
+    public static void ShieldThePlayer() {
+        UnityEngine.Object.FindObjectOfType<PlayerController>().applyPerks("absorbingShield", (GameUnit)null);
+    }
+
+    // A hit of 20 on the player by the slime, physical, as a logic block deals it.
+    public static void HitThePlayer() {
+        PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+        DamageOutcome outcome = DamageDealer.dealGenericDamage(player.damageReceiver, 20, 0, string.Empty, 1, Slime(), Slime().connector.gameUnit,
+            DamageDealerTypes.Logic, DamageDealer.HitFlags.CannotBeDodged | DamageDealer.HitFlags.CannotBeCritical);
+        Console.WriteLine("hit on the player: " + outcome + ", health " + player.healthPoints + (player.GetComponent<AbsorbingShieldScript>() != null ? ", shielded" : ""));
+    }
+
+    [Fact]
+    public void TheAbsorbingShieldTakesAHitWholeAndEndsAfterItsTime() {
+        string output = RunInTheCave("call Game.Tests CombatTests.ShieldThePlayer", "wait 60", "call Game.Tests CombatTests.HitThePlayer", "wait 150",
+            "call Game.Tests CombatTests.HitThePlayer");
+        string[] hits = output.Split('\n').Where(l => l.StartsWith("hit on the player")).Select(l => l.Trim()).ToArray();
+        // The shield (3 s) absorbs the whole hit; once it has ended, its script gone, the same hit hurts.
+        Assert.Equal(new[] { "hit on the player: Absorbed, health 110, shielded", "hit on the player: Hit, health 90" }, hits);
+    }
 }
