@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// What MAIN holds for combat: the combat constants of the scene's GameOptions that bullets, explosions and the
+/// What MAIN holds for combat: the combat constants of the scene's GameOptions that bullets, explosions, throws and the
 /// enemies' actions read.
 /// </summary>
 public static partial class Scenes {
@@ -15,13 +15,10 @@ public static partial class Scenes {
         options.npcActionSpeedScaleMultiplier = 1f;
         options.navmeshNearSearchRadius = new[] { 2, 2, 2 };
         // Throws: from 1 to 8 m, a frontal throw rising at 10 degrees; the thrown object's collider back to its
-        // size in 0.2 s; the push of a hit; a landed object's slowing.
+        // size in 0.2 s.
         options.minThrowDistance = 1f;
         options.maxThrowDistance = 8f;
         options.frontalThrowVerticalAngle = 10f;
         options.pickedColliderResizeTime = 0.2f;
-        options.thrownKnockback = 3f;
-        options.wallBounceMultipliers = new Vector3(2f, 1f, 2f);
-        options.mediumLandedItemDrag = 5f;
     }
 }

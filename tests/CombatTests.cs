@@ -193,30 +193,22 @@ public class CombatTests {
         Assert.Contains(Regex.Matches(output, @"\| (\d+)/110"), m => int.Parse(m.Groups[1].Value) < 100);
     }
 
-    // A rock, and an apple (plant food, 4% of the maximum health), on the ground beside the player's start, as the
-    // level places its units.
-    public static void PlaceARock() {
-        SceneManager.Self.addGameUnit("rock1", new Vector3(4, 0, 0), Quaternion.identity);
-    }
-
+    // An apple (plant food, 4% of the maximum health; thrown, an impact of 10) on the ground beside the player's start,
+    // as the level places its units.
     public static void PlaceAnApple() {
         SceneManager.Self.addGameUnit("apple1", new Vector3(4, 0, 0), Quaternion.identity);
     }
 
-    // The player's eye on the slime: the mouse there.
-    public static void PointAtTheSlime() {
-        EngineHost.SetMousePosition(Vector3.Scale(CameraController.Self.camera.WorldToScreenPoint(Slime().myTransform.position), new Vector3(1, 1, 0)));
-    }
-
     [Fact]
-    public void ThePlayerPicksUpARockAndThrowsItAtTheSlime() {
-        // Pickup, carry it to the wall; the slime comes round its end to the player. The mouse on it, Throw held and let go.
-        string output = RunInTheCave("call Game.Tests CombatTests.PlaceARock", "wait 30", "Pickup", "wait 30", "hold Move Horizontal 40",
-            "wait 420", "call Game.Tests CombatTests.PrintSlime", "call Game.Tests CombatTests.PointAtTheSlime", "hold Throw 3", "wait 30",
+    public void ThePlayerPicksUpAnAppleAndThrowsItAtTheSlime() {
+        // Pickup, carry it to the wall; the slime comes round its end to the player. The mouse on
+        // it (on the screen), Throw held and let go.
+        string output = RunInTheCave("call Game.Tests CombatTests.PlaceAnApple", "wait 30", "Pickup", "wait 30", "hold Move Horizontal 40",
+            "wait 420", "call Game.Tests CombatTests.PrintSlime", "mouse 903 440", "hold Throw 3", "wait 30",
             "call Game.Tests CombatTests.PrintSlime");
         string[] slime = output.Split('\n').Where(l => l.StartsWith("slime at")).Select(l => l.Trim()).ToArray();
         Assert.EndsWith("health 100", slime[0]);
-        // The rock's impact of 10 hits for 11, as the starting sword's 10 does.
+        // Its impact of 10 hits for 11, as the starting sword's 10 does.
         Assert.EndsWith("health 89", slime[1]);
     }
 
