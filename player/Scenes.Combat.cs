@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// What MAIN holds for combat: the combat constants of the scene's GameOptions that bullets, explosions and the
+/// What MAIN holds for combat: the combat constants of the scene's GameOptions that bullets, explosions, throws and the
 /// enemies' actions read.
 /// </summary>
 public static partial class Scenes {
@@ -14,5 +14,11 @@ public static partial class Scenes {
         // The enemies' actions at their animations' own speed; the navmesh cells searched round a point.
         options.npcActionSpeedScaleMultiplier = 1f;
         options.navmeshNearSearchRadius = new[] { 2, 2, 2 };
+        // Throws: from 1 to 8 m, a frontal throw rising at 10 degrees; the thrown object's collider back to its
+        // size in 0.2 s.
+        options.minThrowDistance = 1f;
+        options.maxThrowDistance = 8f;
+        options.frontalThrowVerticalAngle = 10f;
+        options.pickedColliderResizeTime = 0.2f;
     }
 }

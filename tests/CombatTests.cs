@@ -192,4 +192,70 @@ public class CombatTests {
         // Two slimes hitting for 10 each: the HUD's health falls from 110 below 100 within four seconds.
         Assert.Contains(Regex.Matches(output, @"\| (\d+)/110"), m => int.Parse(m.Groups[1].Value) < 100);
     }
+
+    // An apple (plant food, 4% of the maximum health; thrown, an impact of 10) on the ground beside the player's start,
+    // as the level places its units.
+    public static void PlaceAnApple() {
+        SceneManager.Self.addGameUnit("apple1", new Vector3(4, 0, 0), Quaternion.identity);
+    }
+
+    [Fact]
+    public void ThePlayerPicksUpAnAppleAndThrowsItAtTheSlime() {
+        // Pickup, carry it to the wall; the slime comes round its end to the player. The mouse on
+        // it (on the screen), Throw held and let go.
+        string output = RunInTheCave("call Game.Tests CombatTests.PlaceAnApple", "wait 30", "Pickup", "wait 30", "hold Move Horizontal 40",
+            "wait 420", "call Game.Tests CombatTests.PrintSlime", "mouse 903 440", "hold Throw 3", "wait 30",
+            "call Game.Tests CombatTests.PrintSlime");
+        string[] slime = output.Split('\n').Where(l => l.StartsWith("slime at")).Select(l => l.Trim()).ToArray();
+        Assert.EndsWith("health 100", slime[0]);
+        // Its impact of 10 hits for 11, as the starting sword's 10 does.
+        Assert.EndsWith("health 89", slime[1]);
+    }
+
+    [Fact]
+    public void ThePlayerEatsAnAppleHeldLongEnoughAndHealthComesBack() {
+        // The apple picked up, the player hurt on the spike trap and off it; Eat let go too soon, then held.
+        string output = RunInTheCave("call Game.Tests CombatTests.PlaceAnApple", "wait 30", "Pickup", "wait 30", "hold Move Vertical 36", "wait 90",
+            "hold Move Horizontal 20", "wait 240", "call Game.Tests CombatTests.PrintPlayer", "hold Eat 20", "wait 10",
+            "call Game.Tests CombatTests.PrintPlayer", "hold Eat 50", "wait 10", "call Game.Tests CombatTests.PrintPlayer");
+        int[] health = output.Split('\n').Where(l => l.StartsWith("player health")).Select(l => int.Parse(Regex.Match(l, @"\d+").Value)).ToArray();
+        Assert.True(health[0] < 110);
+        Assert.Equal(health[0], health[1]);
+        Assert.Equal(health[0] + 4, health[2]);
+    }
+
+    [Fact]
+    public void CosoSuperBlastsTheSlimeBesideHimAndItsBaconZoneKeepsBurning() {
+        // The slime comes round the wall to the player; Special Ability.
+        string output = RunInTheCave("hold Move Horizontal 40", "wait 420", "call Game.Tests CombatTests.PrintSlime", "Special Ability", "wait 30",
+            "call Game.Tests CombatTests.PrintSlime", "show", "wait 80", "call Game.Tests CombatTests.PrintSlime");
+        string[] slime = output.Split('\n').Where(l => l.StartsWith("slime at")).Select(l => l.Trim()).ToArray();
+        Assert.EndsWith("health 100", slime[0]);
+        // The fire blast (five ticks), then one tick of the bacon zone a second later; the super's 35 mana spent.
+        Assert.EndsWith("health 65", slime[1]);
+        Assert.Contains("| 75/110", output);
+        Assert.EndsWith("health 58", slime[2]);
+    }
+
+    // The absorbing shield: its script shows the shield on the character, its perk absorbs every damage type.
+    public static void ShieldThePlayer() {
+        UnityEngine.Object.FindObjectOfType<PlayerController>().applyPerks("absorbingShield", (GameUnit)null);
+    }
+
+    // A hit of 20 on the player by the slime, physical, as a logic block deals it.
+    public static void HitThePlayer() {
+        PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+        DamageOutcome outcome = DamageDealer.dealGenericDamage(player.damageReceiver, 20, 0, string.Empty, 1, Slime(), Slime().connector.gameUnit,
+            DamageDealerTypes.Logic, DamageDealer.HitFlags.CannotBeDodged | DamageDealer.HitFlags.CannotBeCritical);
+        Console.WriteLine("hit on the player: " + outcome + ", health " + player.healthPoints + (player.GetComponent<AbsorbingShieldScript>() != null ? ", shielded" : ""));
+    }
+
+    [Fact]
+    public void TheAbsorbingShieldTakesAHitWholeAndEndsAfterItsTime() {
+        string output = RunInTheCave("call Game.Tests CombatTests.ShieldThePlayer", "wait 60", "call Game.Tests CombatTests.HitThePlayer", "wait 150",
+            "call Game.Tests CombatTests.HitThePlayer");
+        string[] hits = output.Split('\n').Where(l => l.StartsWith("hit on the player")).Select(l => l.Trim()).ToArray();
+        // The shield (3 s) absorbs the whole hit; once it has ended, its script gone, the same hit hurts.
+        Assert.Equal(new[] { "hit on the player: Absorbed, health 110, shielded", "hit on the player: Hit, health 90" }, hits);
+    }
 }
