@@ -9,6 +9,8 @@ public static partial class Scenes {
         // game runs as in the editor, that folder names each prefab that data/Resources/StaticObjects holds.
         Make("EditorResourcesIndexer", typeof(EditorResourcesIndexer));
         if (Application.isEditor) {
+            // The editor's TRY button, which plays the edited scene with its tiles as they stand.
+            options.showTryButton = true;
             string resources = Path.Combine(Application.dataPath, "Resources");
             foreach (string file in Directory.GetFiles(Path.Combine(resources, "StaticObjects"), "*.prefab.json", SearchOption.AllDirectories)) {
                 string prefab = Path.Combine("Assets/Contents/Prefabs/Resources", Path.GetRelativePath(resources, file).Replace(".prefab.json", ".prefab"));

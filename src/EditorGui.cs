@@ -979,7 +979,7 @@ public class EditorGui : MonoBehaviour {
                 destroyMarker();
                 // Try mode saves to a scratch file and then reloads it, so play starts from
                 // exactly the edited state. STOP reloads the same file.
-                SceneManager.Self.Save(".tryScene", false);
+                SceneManager.Self.Save(".tryScene.scene", false);
                 logicGraphSaver.open(delegate() {
                     editorLight = false;
                     selectedTool = 0;

@@ -123,12 +123,15 @@ public class LogicTests {
                 // Its graph: a log block in the initial state, with its message.
                 "click .hello", "wait 3", "click + block", "wait 3", "click Debug/LEBLog", "wait 3", "field 5", "type Hello from the editor", "wait 2",
                 // Saved as the scene of the story level St_Elevatorwait, with the changed graph.
-                "click Save as", "wait 3", "field 10", "type St_Elevatorwait", "wait 1", "click Save", "wait 3", "click Save all", "wait 3" }).ToArray());
+                "click Save as", "wait 3", "field 10", "type St_Elevatorwait", "wait 1", "click Save", "wait 3", "click Save all", "wait 3",
+                // Played from the editor (TRY), the scene keeps its tiles as placed.
+                "click TRY", "wait 120", "call Game.Tests LogicTests.PrintTheScene" }).ToArray());
             Assert.Contains("| Editor", editor);
             Assert.Contains("[state SceneEditor]", editor);
             Assert.True(File.Exists(Path.Combine(assets, "Scenes", "St_Elevatorwait.scene")));
             // The tile map's table of tile names, saved with the scene.
             Assert.Contains(",hills_ground", Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(assets, "Scenes", "St_Elevatorwait.scene"))));
+            Assert.Matches("tile hills_ground of Default at .*, shown\n", editor);
 
             string game = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(PlayerRun.ToCampaign).Concat(new[] { "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
                 "call Game.Tests LogicTests.GoToTheEditorsLevel", "wait 300", "call Game.Tests LogicTests.PrintTheScene" }).ToArray());
