@@ -11,9 +11,9 @@ using Xunit;
 // quests, dialogs). The level of these jobs is St_LavaBakeryDungeonShop (StreamingAssets/Scenes): the player who
 // joins with a pad spawns beside an apron, three top hats and the shared stash (or at the stash alone, from the
 // door "Stash", or at a paid item stand, from the door "Shop"); the pad marks inventory slots as the game's own
-// interfaces do. The level's merchant, its respec shrine (on the player's interaction) and its naming trigger (its
-// scene logic, when a player walks in) start their jobs with the game's own logic blocks. The static methods below
-// are run inside the player ("call Game.Tests RpgTests.X") for what the world map, the pause menu or a story dialog
+// interfaces do. The level's merchant, its respec shrine, its bell (on the player's interaction) and its naming
+// trigger (its scene logic, when a player walks in) start their jobs with the game's own logic blocks. The static
+// methods below are run inside the player ("call Game.Tests RpgTests.X") for what the world map or the pause menu
 // would start.
 public class RpgTests {
     const string Shop = "St_LavaBakeryDungeonShop";
@@ -41,17 +41,6 @@ public class RpgTests {
     public static void OpenShopLevelAtStand() {
         State_Game.openLevel = Shop;
         State_Game.openLevelSpawnPoint = "Shop";
-    }
-
-    // What a question of the story's logic (LEBGameDialogChoice) sets up for the first player: the caption and the
-    // two answers, each closing the dialog into its branch (here: printed).
-    public static void AskAtTheStand() {
-        GameDialog dialog = GameDialog.currentDialog = new GameDialog();
-        dialog.ownerPlayerEntity = GamePlayManager.Self.activeGamePlayers[0];
-        dialog.setCaptionAndImages(null, "Coso", false, "Buy the apron?");
-        dialog.addAnswer("Yes", () => dialog.close().setOnEasingComplete(es => System.Console.WriteLine("BRANCH SelectedYes")));
-        dialog.addAnswer("No", () => dialog.close().setOnEasingComplete(es => System.Console.WriteLine("BRANCH SelectedNo")));
-        dialog.draw();
     }
 
     // What the pause menu's quit does, inside a frame as its button does: the level is cleared and saved, then the
@@ -168,19 +157,22 @@ public class RpgTests {
         Assert.StartsWith(names[1], title.Match(second).Groups[1].Value);  // (until the catalog has the syllables, "KEY_FUR" shows as "KEY")
     }
 
-    // J30: a question types its caption, then offers its answers; the pad moves to the second answer and confirms
-    // it: the dialog closes into that answer's branch.
+    // J30: the player rings the level's bell (its logic graph tells the scene logic, whose question block asks): the
+    // question types its caption, then offers its answers; the pad moves to the second answer and confirms it: the
+    // dialog closes into that answer's branch, whose state logs.
     [Fact]
     public void ADialogQuestionRunsToTheChosenAnswersBranch() {
-        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop("OpenShopLevelAtStand"))
-            .Concat(new[] { "call Game.Tests RpgTests.AskAtTheStand", "wait 3", "show", "wait 60", "show",
+        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop())
+            .Concat(new[] { "hold Move Vertical 20", "wait 10", "Pickup", "wait 60", "show", "wait 90", "show",
                 "Menu Horizontal", "wait 10", "Confirm", "wait 40", "show" }).ToArray());
-        string[] shows = output.Split("| 110/110\n| 110/110\n");          // the HUD ends each show
+        int asked = output.IndexOf("| Buy the apron?\n| Yes\n| No\n");
+        int answered = output.IndexOf("ANSWER No\n");
 
-        Assert.DoesNotContain("| Yes\n", shows[0]);                       // the caption is still being typed
-        Assert.Contains("| Buy the apron?\n| Yes\n| No\n", shows[1]);
-        Assert.Contains("BRANCH SelectedNo", shows[2]);
-        Assert.DoesNotContain("| Buy the apron?", shows[2] + shows[3]);
+        Assert.True(asked > 0);
+        Assert.Contains("| Bu", output.Substring(0, asked));             // the caption still being typed
+        Assert.True(answered > asked);
+        Assert.DoesNotContain("ANSWER Yes", output);
+        Assert.DoesNotContain("| Buy the apron?", output.Substring(answered));
     }
 
     // The cheat code that enables the console (with Scenes.AllowCheatCodesArgument).
