@@ -237,11 +237,6 @@ public class CombatTests {
         Assert.EndsWith("health 58", slime[2]);
     }
 
-    // The absorbing shield: its script shows the shield on the character, its perk absorbs every damage type.
-    public static void ShieldThePlayer() {
-        UnityEngine.Object.FindObjectOfType<PlayerController>().applyPerks("absorbingShield", (GameUnit)null);
-    }
-
     // A hit of 20 on the player by the slime, physical, as a logic block deals it.
     public static void HitThePlayer() {
         PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
@@ -252,8 +247,15 @@ public class CombatTests {
 
     [Fact]
     public void TheAbsorbingShieldTakesAHitWholeAndEndsAfterItsTime() {
-        string output = RunInTheCave("call Game.Tests CombatTests.ShieldThePlayer", "wait 60", "call Game.Tests CombatTests.HitThePlayer", "wait 150",
-            "call Game.Tests CombatTests.HitThePlayer");
+        // A pad joins (the belief screen's marker is the pad's; the keyboard's is the mouse). A level point from experience
+        // is spent on the shield belief (the second tree's first leaf) and applied as RpgTests does; Coso's super brings the shield.
+        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), ToCharacterSelect.SkipLast(2)
+            .Concat(new[] { "joystick connect", "joystick 1 Confirm", "wait 10", "call Game.Tests CombatTests.AskForTheCave", "joystick 1 Confirm",
+                "wait 500" }).Concat(OpenConsole).Concat(new[] { "unlockTree 0", "unlockTree 1", "setVar canObtainExperience true", "addExp 100" }
+                .SelectMany(c => new[] { "type " + c, "key Return", "wait 2" })).Concat(new[] { "key BackQuote", "wait 30",
+                "Open Interface", "wait 5", "Menu Interfaces Right", "wait 5", "Menu Interfaces Right", "wait 5", "Menu Pages Right", "wait 5",
+                "Confirm", "wait 5", "Menu Vertical -", "wait 12", "Menu Horizontal", "wait 12", "Confirm", "wait 5", "Open Interface", "wait 10",
+                "Special Ability", "wait 60", "call Game.Tests CombatTests.HitThePlayer", "wait 150", "call Game.Tests CombatTests.HitThePlayer" }).ToArray());
         string[] hits = output.Split('\n').Where(l => l.StartsWith("hit on the player")).Select(l => l.Trim()).ToArray();
         // The shield (3 s) absorbs the whole hit; once it has ended, its script gone, the same hit hurts.
         Assert.Equal(new[] { "hit on the player: Absorbed, health 110, shielded", "hit on the player: Hit, health 90" }, hits);
