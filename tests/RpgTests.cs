@@ -163,8 +163,8 @@ public class RpgTests {
     [Fact]
     public void ADialogQuestionRunsToTheChosenAnswersBranch() {
         string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop())
-            .Concat(new[] { "hold Move Vertical 20", "wait 10", "Pickup", "wait 60", "show", "wait 90", "show",
-                "Menu Horizontal", "wait 10", "Confirm", "wait 40", "show" }).ToArray());
+            .Concat(new[] { "hold Move Vertical 20", "wait 10", "Pickup" }).Concat(Enumerable.Repeat(new[] { "wait 10", "show" }, 15).SelectMany(l => l))
+            .Concat(new[] { "Menu Horizontal", "wait 10", "Confirm", "wait 40", "show" }).ToArray());
         int asked = output.IndexOf("| Buy the apron?\n| Yes\n| No\n");
         int answered = output.IndexOf("ANSWER No\n");
 
