@@ -9,18 +9,10 @@ using Xunit;
 // above half it walks up and strikes, below it burrows (MoleBehaviour.burrow: out of reach of direct damage),
 // surfaces (unburrow), spits a bullet and rests. The run asks for the room at character select as CombatTests asks for the cave.
 public class AiTests {
-    static readonly string[] IntoTheBossRoom = {
-        "wait 60", "Confirm", "wait 600", "Confirm", "wait 5", "Confirm", "wait 3", "Confirm", "wait 3",
-        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5",
-        "Confirm", "wait 30", "Confirm", "wait 10", "call Game.Tests AiTests.AskForTheBossRoom", "Confirm", "wait 300" };
+    static readonly string[] IntoTheBossRoom = { "call Game.Tests AiTests.AskForTheBossRoom", "Confirm", "wait 300" };
 
     static string RunInTheBossRoom(params string[] lines) =>
-        PlayerRun.Run(PlayerRun.NewPersistentFolder(), IntoTheBossRoom.Concat(lines).ToArray());
-
-    static string[] Repeat(int times, params string[] lines) => Enumerable.Repeat(lines, times).SelectMany(l => l).ToArray();
-
-    static string[] Lines(string output, string start) =>
-        output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith(start)).ToArray();
+        PlayerRun.Run(PlayerRun.NewPersistentFolder(), CombatTests.ToCharacterSelect.Concat(IntoTheBossRoom).Concat(lines).ToArray());
 
     public static void AskForTheBossRoom() {
         State_Game.openLevel = "St_HillsDungeonBossRoom";
@@ -50,8 +42,8 @@ public class AiTests {
 
     [Fact]
     public void TheSpawnPointSpawnsTheBossWhichComesToThePlayerAndStrikes() {
-        string output = RunInTheBossRoom(Repeat(12, "call Game.Tests AiTests.PrintBoss", "wait 30"));
-        string[] boss = Lines(output, "boss ");
+        string output = RunInTheBossRoom(CombatTests.Repeat(12, "call Game.Tests AiTests.PrintBoss", "wait 30"));
+        string[] boss = PlayerRun.Printed(output, "boss ");
         // Spawned at the spawn point (x 1), as a boss encounter, from the level's start.
         Assert.StartsWith("boss GiantMole1 at (1.0, 0.0, 0.0), encounter, health 100", boss[0]);
         // It walks to the player (x 4.5) and strikes: the player has less than 110.
@@ -63,18 +55,18 @@ public class AiTests {
     public void BelowHalfHealthTheBossBurrowsOutOfReachSurfacesAndSpitsThenDies() {
         // Phase two from 40 of 100: the graph burrows (out of reach after 1.1 s), waits, surfaces (2 s), spits and rests.
         string output = RunInTheBossRoom(new[] { "wait 200", "call Game.Tests AiTests.HitTheBoss", "call Game.Tests AiTests.HitTheBoss" }
-            .Concat(Repeat(14, "wait 15", "call Game.Tests AiTests.PrintBoss"))
+            .Concat(CombatTests.Repeat(14, "wait 15", "call Game.Tests AiTests.PrintBoss"))
             .Concat(new[] { "call Game.Tests AiTests.HitTheBoss" })
-            .Concat(Repeat(15, "wait 15", "call Game.Tests AiTests.PrintBoss"))
+            .Concat(CombatTests.Repeat(15, "wait 15", "call Game.Tests AiTests.PrintBoss"))
             .Concat(new[] { "call Game.Tests AiTests.HitTheBoss", "call Game.Tests AiTests.HitTheBoss", "wait 60", "call Game.Tests AiTests.PrintBoss" }).ToArray());
-        string[] boss = Lines(output, "boss ");
+        string[] boss = PlayerRun.Printed(output, "boss ");
         Assert.Equal(new[] { "hit: Hit, health 70", "hit: Hit, health 40", "hit: ExternalDeny, health 40", "hit: Hit, health 10", "hit: Killed, health 0" },
-            Lines(output, "hit: "));
+            PlayerRun.Printed(output, "hit: "));
         Assert.Contains(boss, l => l.Contains("state Burrow, burrowed"));
         Assert.Contains(boss, l => l.Contains("state Underground, burrowed"));
         // Its spit after it surfaced took 10 of the player's health.
         int PlayerHealth(string line) => int.Parse(Regex.Match(line, @"player health (\d+)").Groups[1].Value);
         Assert.Equal(PlayerHealth(boss.First(l => l.Contains("burrowed"))) - 10, PlayerHealth(boss.Last()));
-        Assert.StartsWith("no boss", Lines(output, "no boss").Single());
+        Assert.StartsWith("no boss", PlayerRun.Printed(output, "no boss").Single());
     }
 }

@@ -12,7 +12,7 @@ using Xunit;
 // BelsalorGameplay.gotoLevel sets), and the campaign's own countdown then loads it.
 public class CombatTests {
     // Main menu, Play, a new save slot with its difficulty, Campaign, the keyboard player joins.
-    static readonly string[] ToCharacterSelect = {
+    internal static readonly string[] ToCharacterSelect = {
         "wait 60", "Confirm", "wait 600", "Confirm", "wait 5", "Confirm", "wait 3", "Confirm", "wait 3",
         "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5",
         "Confirm", "wait 30", "Confirm", "wait 10" };
@@ -24,7 +24,7 @@ public class CombatTests {
         PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(),
             ToCharacterSelect.Concat(IntoTheCave).Concat(lines).ToArray());
 
-    static string[] Repeat(int times, params string[] lines) => Enumerable.Repeat(lines, times).SelectMany(l => l).ToArray();
+    internal static string[] Repeat(int times, params string[] lines) => Enumerable.Repeat(lines, times).SelectMany(l => l).ToArray();
 
     static Vector3[] SlimePositions(string output) =>
         Regex.Matches(output, @"slime at \((-?[\d.]+), (-?[\d.]+), (-?[\d.]+)\)").Select(m => new Vector3(
@@ -72,7 +72,7 @@ public class CombatTests {
         // Onto the trap (south of the start), off it once it has struck.
         string output = RunInTheCave(new[] { "hold Move Vertical 36", "wait 90", "call Game.Tests CombatTests.PrintPlayer", "hold Move Horizontal 20" }
             .Concat(Repeat(6, "wait 30", "call Game.Tests CombatTests.PrintPlayer")).ToArray());
-        string[] player = output.Split('\n').Where(l => l.StartsWith("player health")).Select(l => l.Trim()).ToArray();
+        string[] player = PlayerRun.Printed(output, "player health");
         // 5 of damage (the trap's power at tier 1), and the poisoned perk it applies.
         Assert.Equal("player health 105, poisoned", player[0]);
         // The poison's script takes 1% of the maximum health a second while the perk lasts (3 s), then the
@@ -119,7 +119,7 @@ public class CombatTests {
     public void ArmourAndAbsorptionCutAHitTrueDamageGoesThroughAndZeroHealthKills() {
         string output = RunInTheCave("call Game.Tests CombatTests.HitTheSlime", "call Game.Tests CombatTests.ArmourTheSlime",
             "call Game.Tests CombatTests.HitTheSlime", "call Game.Tests CombatTests.HitTheSlimeToDeath");
-        string[] hits = output.Split('\n').Where(l => l.StartsWith("hit ")).Select(l => l.Trim()).ToArray();
+        string[] hits = PlayerRun.Printed(output, "hit ");
         Assert.Equal(new[] {
             "hit 20 element 1: Hit, health 80", "hit 20 element 19: Hit, health 60",
             // Half absorbed (10), then 100 armour: 10 * 100 / (100 + 100) = 5. True damage skips both.
@@ -136,7 +136,7 @@ public class CombatTests {
         // Poisoned (3 s) at 0 s and again at 2 s: still poisoned at 4.5 s, over by 5.5 s.
         string output = RunInTheCave("call Game.Tests CombatTests.PoisonThePlayer", "wait 120", "call Game.Tests CombatTests.PoisonThePlayer",
             "wait 148", "call Game.Tests CombatTests.PrintPlayer", "wait 60", "call Game.Tests CombatTests.PrintPlayer");
-        string[] player = output.Split('\n').Where(l => l.StartsWith("player health")).Select(l => l.Trim()).ToArray();
+        string[] player = PlayerRun.Printed(output, "player health");
         Assert.EndsWith(", poisoned", player[0]);
         Assert.EndsWith(", not poisoned", player[1]);
     }
@@ -206,7 +206,7 @@ public class CombatTests {
         string output = RunInTheCave("call Game.Tests CombatTests.PlaceAnApple", "wait 30", "Pickup", "wait 30", "hold Move Horizontal 40",
             "wait 420", "call Game.Tests CombatTests.PrintSlime", "mouse 903 440", "hold Throw 3", "wait 30",
             "call Game.Tests CombatTests.PrintSlime");
-        string[] slime = output.Split('\n').Where(l => l.StartsWith("slime at")).Select(l => l.Trim()).ToArray();
+        string[] slime = PlayerRun.Printed(output, "slime at");
         Assert.EndsWith("health 100", slime[0]);
         // Its impact of 10 hits for 11, as the starting sword's 10 does.
         Assert.EndsWith("health 89", slime[1]);
@@ -229,7 +229,7 @@ public class CombatTests {
         // The slime comes round the wall to the player; Special Ability.
         string output = RunInTheCave("hold Move Horizontal 40", "wait 420", "call Game.Tests CombatTests.PrintSlime", "Special Ability", "wait 30",
             "call Game.Tests CombatTests.PrintSlime", "show", "wait 80", "call Game.Tests CombatTests.PrintSlime");
-        string[] slime = output.Split('\n').Where(l => l.StartsWith("slime at")).Select(l => l.Trim()).ToArray();
+        string[] slime = PlayerRun.Printed(output, "slime at");
         Assert.EndsWith("health 100", slime[0]);
         // The fire blast (five ticks), then one tick of the bacon zone a second later; the super's 35 mana spent.
         Assert.EndsWith("health 65", slime[1]);
@@ -256,7 +256,7 @@ public class CombatTests {
                 "Open Interface", "wait 5", "Menu Interfaces Right", "wait 5", "Menu Interfaces Right", "wait 5", "Menu Pages Right", "wait 5",
                 "Confirm", "wait 5", "Menu Vertical -", "wait 12", "Menu Horizontal", "wait 12", "Confirm", "wait 5", "Open Interface", "wait 10",
                 "Special Ability", "wait 60", "call Game.Tests CombatTests.HitThePlayer", "wait 150", "call Game.Tests CombatTests.HitThePlayer" }).ToArray());
-        string[] hits = output.Split('\n').Where(l => l.StartsWith("hit on the player")).Select(l => l.Trim()).ToArray();
+        string[] hits = PlayerRun.Printed(output, "hit on the player");
         // The shield (3 s) absorbs the whole hit; once it has ended, its script gone, the same hit hurts.
         Assert.Equal(new[] { "hit on the player: Absorbed, health 110, shielded", "hit on the player: Hit, health 90" }, hits);
     }

@@ -59,7 +59,7 @@ public class ConsoleTests {
                     "state AttractModeVideo", "wait 70",
                     "key UpArrow", "wait 1", "key UpArrow", "wait 1", "key DownArrow", "wait 1", "key DownArrow", "wait 1",
                     "key LeftArrow", "wait 1", "key LeftArrow", "wait 1", "key RightArrow", "wait 1", "key RightArrow", "wait 5" });
-        string[] states = output.Split('\n').Where(l => l.StartsWith("[state ")).Select(l => l.Trim()).ToArray();
+        string[] states = PlayerRun.Printed(output, "[state ");
         Assert.Equal(new[] { "[state Intro]", "[state SavingInfo]", "[state MainMenu]", "[state Disclamer]", "[state AttractMode]",
             "[state MainMenu]", "[state AttractModeVideo]", "[state MainMenu]" }, states);
         // The disclaimer's text was shown alone.

@@ -16,7 +16,7 @@ public class MenuTests {
 
     static string Run(string persistent, params string[][] parts) => PlayerRun.Run(persistent, parts.SelectMany(p => p).ToArray());
 
-    static string[] States(string output) => output.Split('\n').Where(l => l.StartsWith("[state ")).Select(l => l.Trim()).ToArray();
+    static string[] States(string output) => PlayerRun.Printed(output, "[state ");
 
     [Fact]
     public void MainMenuRollsTheCreditsWithTheBackersReturnsAndQuits() {

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
 // The runs are timed by frames while the game's worker threads (loading, saving) run in real time:
 // one run at a time keeps them from starving each other.
@@ -17,6 +18,10 @@ public static class PlayerRun {
         Directory.CreateDirectory(dir);
         return dir;
     }
+
+    /// <summary>The lines a run printed that begin with <paramref name="start"/>, trimmed.</summary>
+    public static string[] Printed(string output, string start) =>
+        output.Split('\n').Where(l => l.StartsWith(start)).Select(l => l.Trim()).ToArray();
 
     public static string Run(string persistent, params string[] lines) => RunWith("", persistent, lines);
 

@@ -5,8 +5,6 @@ using Xunit;
 // nothing), collectibles kept in the profile and what they unlock. The level St_WpdJail holds the jail's horse portal
 // above the player's start (reached by walking up) and the hills' one to its right (reached by walking right).
 public class ProgressionTests {
-    static readonly string[] ToPlayMenu = { "wait 60", "Confirm", "wait 600", "Confirm", "wait 3", "Confirm", "wait 3",
-        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" };
     static readonly string[] LoadSlot1 = { "wait 60", "Confirm", "wait 600", "Confirm", "wait 3", "Confirm", "wait 5" };
     // Campaign, the keyboard player joins and confirms; the jail opens as a level's exit or the map opens a level.
     static readonly string[] IntoJail = { "Confirm", "wait 30", "Confirm", "wait 10", "call Game.Tests ProgressionTests.OpenJail",
@@ -25,9 +23,9 @@ public class ProgressionTests {
         PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, persistent, parts.SelectMany(p => p).ToArray());
 
     static string NextState(string output, string state) =>
-        output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("[state ")).SkipWhile(l => l != state).ElementAt(1);
+        PlayerRun.Printed(output, "[state ").SkipWhile(l => l != state).ElementAt(1);
 
-    static string[] Stats(string output) => output.Split('\n').Where(l => l.StartsWith("horseDoorUnlocks")).ToArray();
+    static string[] Stats(string output) => PlayerRun.Printed(output, "horseDoorUnlocks");
 
     // J28: a portal reached raises its stat through the PC wrapper, the console's unlockAchievement runs; after a save
     // and a restart the stat starts again from 0 (the wrapper keeps none), the profile keeps the portal it counts, and
@@ -35,7 +33,7 @@ public class ProgressionTests {
     [Fact]
     public void AStatRaisedByAPortalIsCountedAgainFromTheProfileAfterARestart() {
         string persistent = PlayerRun.NewPersistentFolder();
-        string first = Run(persistent, ToPlayMenu, IntoJail, ToJailPortal, new[] { "key C", "key H", "key E", "key A", "key T",
+        string first = Run(persistent, WorldTests.ToPlayMenu, IntoJail, ToJailPortal, new[] { "key C", "key H", "key E", "key A", "key T",
             "key BackQuote", "wait 30", "type unlockAchievement HorseDoors", "key Return", "wait 2", "show", "key BackQuote", "wait 30" }, Quit);
         string second = Run(persistent, LoadSlot1, IntoJail, new[] { "call Game.Tests ProgressionTests.PrintStats",
             "hold Move Horizontal 40", "wait 30", "call Game.Tests ProgressionTests.PrintStats" });
@@ -50,7 +48,7 @@ public class ProgressionTests {
     [Fact]
     public void TheJailPortalReachedUnlocksTravelSoTheLoadedCampaignOpensTheWorldMap() {
         string persistent = PlayerRun.NewPersistentFolder();
-        string first = Run(persistent, ToPlayMenu, IntoJail, new[] { "call Game.Tests ProgressionTests.PrintStats" }, ToJailPortal, Quit);
+        string first = Run(persistent, WorldTests.ToPlayMenu, IntoJail, new[] { "call Game.Tests ProgressionTests.PrintStats" }, ToJailPortal, Quit);
         string second = Run(persistent, LoadSlot1, new[] { "Confirm", "wait 30", "Confirm", "wait 10", "Confirm", "wait 400", "call Game.Tests ProgressionTests.PrintStats" });
 
         Assert.Equal(new[] { "horseDoorUnlocks 0, portals 0", "horseDoorUnlocks 1, portals 1" }, Stats(first));

@@ -7,7 +7,7 @@ using Xunit;
 
 // Jobs 14, 15 and 32: world map travel (and the demo time limit on it), the arena, the minimap with its fog of war.
 public class WorldTests {
-    static readonly string[] ToPlayMenu = { "wait 60", "Confirm", "wait 600", "Confirm", "wait 3", "Confirm", "wait 3",
+    internal static readonly string[] ToPlayMenu = { "wait 60", "Confirm", "wait 600", "Confirm", "wait 3", "Confirm", "wait 3",
         "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" };
     // The scene's cheat code typed key by key, then the console's toggle key.
     static readonly string[] OpenConsole = { "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30" };
@@ -38,7 +38,7 @@ public class WorldTests {
     static string Run(string persistent, params object[] parts) =>
         PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, persistent, Lines(parts));
 
-    static string[] States(string output) => output.Split('\n').Where(l => l.StartsWith("[state ")).Select(l => l.Trim()).ToArray();
+    static string[] States(string output) => PlayerRun.Printed(output, "[state ");
 
     // The label texts that the shows printed while the game was in the given state (its last stay there).
     static List<string> Shown(string output, string state) {
