@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -55,13 +58,18 @@ public class LogicTests {
         }
     }
 
-    // Campaign on slot 1, one player joined with the keyboard: the first story level; then the dungeon level.
-    static readonly string[] ToTheDungeon = ToMainMenu.Concat(PlayerRun.ToCampaign).Concat(new[] { "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
-        "call Game.Tests LogicTests.GoToTheDungeon" }).ToArray();
+    // On the play menu the console, opened with the scene's cheat code, sets the jail's travel flag; Campaign, the
+    // keyboard player joins and confirms: the world map, where the console's openLevel opens the level.
+    static string[] OpenLevel(string level) => WorldTests.ToPlayMenu.Concat(new[] { "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30",
+        "type setVar jailTravel true", "key Return", "wait 2", "key BackQuote", "wait 30", "Confirm", "wait 5", "Confirm", "wait 5", "Confirm", "wait 400",
+        "key BackQuote", "wait 30", "type openLevel " + level, "key Return", "wait 2", "key BackQuote" }).ToArray();
+
+    // The dungeon St_HillsDungeon1, whose scene is the generator's.
+    static readonly string[] ToTheDungeon = OpenLevel("St_HillsDungeon1");
 
     [Fact]
     public void ADungeonIsBuiltFromTheRoomTemplatesWithItsDoorsAndTheSameOneAgainFromItsSeed() {
-        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToTheDungeon.Concat(new[] { "wait 120", "call Game.Tests LogicTests.PrintTheDungeon" }).ToArray());
+        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), ToTheDungeon.Concat(new[] { "wait 120", "call Game.Tests LogicTests.PrintTheDungeon" }).ToArray());
         string[] lines = output.Split('\n');
         string[] level = lines.Where(l => l.StartsWith("level ")).ToArray();
         string[] again = lines.Where(l => l.StartsWith("again ")).Select(l => "level " + l.Substring(6)).ToArray();
@@ -84,11 +92,15 @@ public class LogicTests {
     [Fact]
     public void TheDungeonsLogicsOpenTheDoorsOnTheirTimerAndTheExitTriggersDialogOnceClosedKeepsTheExitInTheSave() {
         string persistent = PlayerRun.NewPersistentFolder();
-        string output = PlayerRun.Run(persistent, ToTheDungeon.Concat(new[] {
-            "wait 10", "call Game.Tests LogicTests.PrintTheLogic",      // loaded, before the rooms' one-second delay
-            "wait 110", "call Game.Tests LogicTests.WalkIntoTheExit", "wait 120", "show", "call Game.Tests LogicTests.PrintTheLogic",
+        string output = WalkToTheExit(persistent, ToTheDungeon.Concat(new[] {
+            "wait 30", "call Game.Tests LogicTests.PrintTheLogic",      // loaded, before the rooms' one-second delay
+            "wait 110" }).ToArray(), new[] { "wait 120", "show", "call Game.Tests LogicTests.PrintTheLogic",
             "Skip", "wait 60", "call Game.Tests LogicTests.PrintTheLogic",         // the dialog closed by its skip key
-            "call Game.Tests LogicTests.SaveTheProfile" }).ToArray());
+            "call Game.Tests LogicTests.SaveTheProfile" });
+        // The player walked from the start room through the rooms of the main course into the exit room.
+        string[] walked = PlayerRun.Printed(output, "player at ");
+        Assert.EndsWith(" in hillsPortalRoom.scene", walked.First());
+        Assert.EndsWith(" in hillsDungeonExit1.scene", walked.Last());
         // The exit logic's dialog, with its skip key, before the value is set and the banner shown.
         Assert.Contains("| [Left Mouse Button]\n| You have found the way out of the dungeon!\n", output);
         string[] printed = output.Split('\n').Where(l => l.StartsWith("doors open: ") || l.StartsWith("exit reached: ") || l.StartsWith("message shown: ")).ToArray();
@@ -133,9 +145,9 @@ public class LogicTests {
             Assert.Contains(",hills_ground", Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(assets, "Scenes", "St_Elevatorwait.scene"))));
             Assert.Matches("tile hills_ground of Default at .*, shown\n", editor);
 
-            string game = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(PlayerRun.ToCampaign).Concat(new[] { "wait 60", "Confirm", "wait 30", "Confirm", "wait 600",
-                "call Game.Tests LogicTests.GoToTheEditorsLevel", "wait 300", "call Game.Tests LogicTests.PrintTheScene" }).ToArray());
-            string level = game.Substring(game.LastIndexOf("TearDownGame"));
+            string game = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), OpenLevel("St_Elevatorwait").Concat(new[] {
+                "wait 300", "call Game.Tests LogicTests.PrintTheScene" }).ToArray());
+            string level = game.Substring(game.LastIndexOf("[state Game]"));
             Assert.Contains("Hello from the editor\n", level);
             Assert.Contains("unit Academy_Flowerpot_weird ", level);
             Assert.Contains("with logic SceneLogics/St_Elevatorwait/hello.logic", level);
@@ -150,17 +162,6 @@ public class LogicTests {
                 if (!Directory.EnumerateFileSystemEntries(dir).Any()) Directory.Delete(dir);
             }
         }
-    }
-
-    // As a level's way out to another level (BelsalorGameplay.gotoLevel): the level the editor saved.
-    public static void GoToTheEditorsLevel() {
-        BelsalorGameplay.Self.gotoLevel("St_Elevatorwait");
-    }
-
-    // As a level's way out to another level (BelsalorGameplay.gotoLevel): the dungeon St_HillsDungeon1, whose
-    // scene is the generator's.
-    public static void GoToTheDungeon() {
-        BelsalorGameplay.Self.gotoLevel("St_HillsDungeon1");
     }
 
     // The rooms and doors drawn, the courses of the level tree, and the courses the generator builds again
@@ -199,10 +200,73 @@ public class LogicTests {
         }
     }
 
-    // The first player is put in the exit room's trigger.
-    public static void WalkIntoTheExit() {
-        GameUnit trigger = SceneManager.Self.gameUnits.First(u => u.gameUnitName == "Trigger");
-        GamePlayManager.Self.playingPlayers[0].playerController.transform.position = trigger.gameObject.transform.position;
+    // Plays the lines before, then walks the first player from room to room into the exit, as a user does, then plays
+    // the lines after. Each point of the way (PrintTheWay) is walked to along x, then along z, the movement held for
+    // as many frames as the distance at the player's pace (a unit in 12 frames): toward -x Move Horizontal held,
+    // toward -z Move Vertical (the camera looks back along z), toward +x and +z their other keys, A and S, pressed
+    // frame after frame. The player's position is read before each stretch.
+    static string WalkToTheExit(string persistent, string[] before, string[] after) {
+        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "player.dll")}\" \"{persistent}\" {Scenes.AllowCheatCodesArgument}") {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory,
+        };
+        using Process p = Process.Start(psi);
+        var stderr = p.StandardError.ReadToEndAsync();
+        var output = new StringBuilder();
+        // Plays the lines and a call that prints, and gives the numbers printed after the answer's start.
+        float[] Ask(IEnumerable<string> lines, string call, string answer) {
+            p.StandardInput.Write(string.Join("\n", lines.Append("call Game.Tests LogicTests." + call)) + "\n");
+            p.StandardInput.Flush();
+            for (string line; (line = p.StandardOutput.ReadLine()) != null; ) {
+                output.Append(line).Append('\n');
+                if (line.StartsWith(answer)) {
+                    return line.Substring(answer.Length).Split(' ').TakeWhile(w => w != "in").Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+                }
+            }
+            throw new Exception("no " + answer + " in:\n" + output);
+        }
+        float[] way = Ask(before, "PrintTheWay", "way: ");
+        IEnumerable<string> walk = new string[0];
+        for (int i = 0; i < way.Length; i += 2) {
+            for (int axis = 0; axis < 2; axis++) {
+                float distance = way[i + axis] - Ask(walk, "PrintThePlayer", "player at ")[axis];
+                int frames = (int)Math.Round(Math.Abs(distance) * 12);
+                walk = frames == 0 ? new string[0] : distance < 0 ? new[] { "hold Move " + (axis == 0 ? "Horizontal " : "Vertical ") + frames }
+                    : Enumerable.Repeat(axis == 0 ? "key A" : "key S", frames);
+            }
+        }
+        Ask(walk, "PrintThePlayer", "player at ");
+        p.StandardInput.Write(string.Join("\n", after) + "\n");
+        p.StandardInput.Close();
+        output.Append(p.StandardOutput.ReadToEnd());
+        if (!p.WaitForExit(120000)) {
+            p.Kill(true);
+            throw new TimeoutException("player did not stop:\n" + output);
+        }
+        return output + stderr.Result;
+    }
+
+    // The way from the start room to the exit: for each door of the main course, a point 1.5 before it and one 1.5
+    // past it, then the exit room's trigger; as x z pairs.
+    public static void PrintTheWay() {
+        LevelRoot level = (LevelRoot)typeof(LevelGeneratorBehaviour).GetField("level", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelGeneratorBehaviour.Self);
+        var rooms = new[] { level.start }.Concat(level.courses["Main"].Where(n => n != level.start)).Select(n => n.roomObject).ToList();
+        var way = new List<UnityEngine.Vector3>();
+        for (int i = 1; i < rooms.Count; i++) {
+            DoorBehaviour door = UnityEngine.Object.FindObjectsOfType<DoorBehaviour>().First(d => d.rooms.Contains(rooms[i - 1]) && d.rooms.Contains(rooms[i]));
+            // The door faces out of its first room.
+            UnityEngine.Vector3 ahead = door.transform.forward * (door.rooms[0] == rooms[i - 1] ? 1.5f : -1.5f);
+            way.Add(door.transform.position - ahead);
+            way.Add(door.transform.position + ahead);
+        }
+        way.Add(SceneManager.Self.gameUnits.First(u => u.gameUnitName == "Trigger").gameObject.transform.position);
+        Console.WriteLine("way: " + string.Join(" ", way.Select(v => FormattableString.Invariant($"{v.x:F2} {v.z:F2}"))));
+    }
+
+    // The first player's x and z, and the room it is in.
+    public static void PrintThePlayer() {
+        UnityEngine.Vector3 at = GamePlayManager.Self.playingPlayers[0].playerController.transform.position;
+        RoomTreeNode room = LevelGeneratorBehaviour.Self.getNodeAtCoords(at);
+        Console.WriteLine(FormattableString.Invariant($"player at {at.x:F2} {at.z:F2} in {room?.room.name}"));
     }
 
     // The doors open, the savegame's value the exit logic keeps, and the message it shows.
