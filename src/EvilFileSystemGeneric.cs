@@ -109,7 +109,7 @@ public class EvilFileSystemGeneric : MonoBehaviour{
 
     //I/O Operations
     public virtual Stream FileOpen( string _filename, FileMode _fileMode, FileAccess _fileAccess, bool _saveMountPoint = false ){
-        return File.Open( _filename, _fileMode, _fileAccess );
+        return File.Open( _filename, _fileMode, _fileAccess, _fileAccess == FileAccess.Read ? FileShare.Read : FileShare.None );
     }
 
     public virtual bool FileExists( string _filename, bool _saveMountPoint = false){
