@@ -98,12 +98,15 @@ public static class Player {
             DaldaDexManager.Self.gameStates.changeToState(line.Substring(6).Trim());
             Frame();
         } else if (line.StartsWith("joystick ")) {
-            // "joystick connect" plugs a pad in; "joystick N Action" presses the action on pad N (1, 2, ...).
+            // "joystick connect" plugs a pad in; "joystick N Action" presses the action on pad N (1, 2, ...), with " -"
+            // after it the action's negative pole.
             string[] w = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (w[1] == "connect") {
                 Rewired.ReInput.HostConnectJoystick("Gamepad");
             } else {
-                Rewired.ReInput.HostPressJoystickAction(Rewired.ReInput.controllers.Joysticks[int.Parse(w[1]) - 1], w[2]);
+                bool negative = w[2].EndsWith(" -");
+                Rewired.ReInput.HostPressJoystickAction(Rewired.ReInput.controllers.Joysticks[int.Parse(w[1]) - 1],
+                    negative ? w[2].Substring(0, w[2].Length - 2).Trim() : w[2], negative ? Rewired.Pole.Negative : Rewired.Pole.Positive);
             }
             Frame();
         } else if (line == "gui") {
@@ -131,6 +134,17 @@ public static class Player {
         } else if (line.StartsWith("click ")) {
             // click <label>: the IMGUI button (or toggle, toolbar item) with that text is clicked in the next frame.
             EngineHost.ClickGuiButton(line.Substring(6));
+            Frame();
+        } else if (line.StartsWith("press ")) {
+            // press <label>: the NGUI button that holds a shown label with that text is clicked (UICamera.Click).
+            string text = line.Substring(6).Trim();
+            UILabel label = Array.Find(UnityEngine.Object.FindObjectsOfType<UILabel>(),
+                l => l.isActiveAndEnabled && l.text == text && l.GetComponentInParent<UIButton>() != null);
+            if (label == null) {
+                Console.WriteLine("No NGUI button labelled " + text);
+            } else {
+                UICamera.Click(label.GetComponentInParent<UIButton>().gameObject);
+            }
             Frame();
         } else if (line.StartsWith("type ")) {
             EngineHost.TypeText(line.Substring(5));
