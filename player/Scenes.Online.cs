@@ -19,6 +19,37 @@ public static partial class Scenes {
         if (PointsHere("logs.example")) {
             Make("RemoteLogger", typeof(RemoteLogger));
         }
+
+        // The main menu's news label and social buttons, shown while the game is in the main menu. The label
+        // asks the news host (again only where this machine answers for it) and shows its lines one by one,
+        // or the catalog's text when the request fails; a line with a <link> opens it when pressed.
+        GameObject menu = Make("MainMenu", typeof(UIPanel), typeof(MainMenuPanel));
+        GameObject news = Child(menu, "News", typeof(UILabel), typeof(UIButton), typeof(NewsFader));
+        news.GetComponent<UIButton>().onClick.Add(new EventDelegate { target = news.GetComponent<NewsFader>(), methodName = "onButton" });
+        if (PointsHere("news.example")) {
+            GetBelsaloroNews getNews = news.AddComponent<GetBelsaloroNews>();
+            getNews.container = "mainmenu";
+            getNews.fallbackCatalogId = "MAINMENU_NEWS_FALLBACK";
+        }
+        socialLinks links = menu.AddComponent<socialLinks>();
+        foreach (var (label, method) in new[] { ("Facebook", "openFacebook"), ("Twitter", "openTwitter"), ("Steam", "openSteam"),
+            ("Report a bug", "reportBugs") }) {
+            GameObject button = Child(menu, label, typeof(UIButton));
+            Child(button, "Label", typeof(UILabel)).GetComponent<UILabel>().text = label;
+            button.GetComponent<UIButton>().onClick.Add(new EventDelegate { target = links, methodName = method });
+        }
+        foreach (Transform child in menu.transform) {
+            child.gameObject.SetActive(false);
+        }
+    }
+
+    // The main menu's part of the scene: its children are shown in the main menu state alone.
+    class MainMenuPanel : MonoBehaviour {
+        void Update() {
+            foreach (Transform child in transform) {
+                child.gameObject.SetActive(StateManager.currentStateName == "MainMenu");
+            }
+        }
     }
 
     /// <summary>Whether the first line of /etc/hosts that names host points it at 127.0.0.1.</summary>
