@@ -2115,7 +2115,8 @@ public abstract partial class CharacterController : GenericController, IPathfind
 	/// </summary>
 	private void SetupStartingEquipment()
 	{
-		if (connector.gameUnit.loadedFromSavedata && characterPrefab.overrideDefaultInventory)
+		// A network client gets the equipment with the server's units.
+		if (NetworkGame.mode == NetworkGame.Mode.client || (connector.gameUnit.loadedFromSavedata && characterPrefab.overrideDefaultInventory))
 		{
 			return;
 		}

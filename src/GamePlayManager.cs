@@ -1007,6 +1007,11 @@ public class GamePlayManager : MonoBehaviour
         EvilTimer.gameplayTimer.setScale( 0 );
 
         SceneManager.Create();
+        // The gameplay's network mode (the console's "gameplay server|client") makes the level a network game.
+        if ( gameplay != null && gameplay.networkMode != NetworkGame.Mode.none ) {
+            NetworkGame.create();
+            if ( gameplay.networkMode == NetworkGame.Mode.server ) NetworkGame.Self.startServer(); else NetworkGame.Self.connectToServer();
+        }
 
         onPreInitGame();
 

@@ -1,56 +1,79 @@
-// Stand-in for the Unity engine: UNet's NetworkManager, NetworkServer, NetworkClient, NetworkConnection and NetworkIdentity over an in-process loopback.
+// Stand-in for the Unity engine: UNet's NetworkManager, NetworkServer, NetworkClient, NetworkConnection and NetworkIdentity over TCP sockets.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 
 namespace UnityEngine.Networking {
 
-    // The loopback: a client connecting to localhost on the port a NetworkServer listens on is paired with
-    // a server-side connection. Sent bytes, connects and disconnects are queued and handed to the
-    // receiving side's handlers on the next frame by a hidden pump object. Nothing leaves the process.
+    // The transport: a NetworkServer listens on a TCP port of the loopback (127.0.0.1), so the players of this
+    // machine connect to each other; a NetworkClient connects to the address and port it is given. A reading
+    // thread per connection queues each whole message frame it receives, and connects and disconnects; a hidden
+    // pump object hands them to the receiving connection's handlers in the main thread, once a frame.
     internal static class LoopbackTransport {
         private struct Pending {
             public NetworkConnection target;
             public short systemMsg;
             public byte[] data;
-            public int channelId;
-            public int frame;
         }
 
-        private static readonly Queue<Pending> s_Queue = new Queue<Pending>();
+        private static readonly ConcurrentQueue<Pending> s_Queue = new ConcurrentQueue<Pending>();
         private static LoopbackPump s_Pump;
 
-        internal static void PostData(NetworkConnection target, byte[] data, int channelId) {
-            Post(new Pending { target = target, data = data, channelId = channelId });
+        internal static void PostData(NetworkConnection target, byte[] data) {
+            s_Queue.Enqueue(new Pending { target = target, data = data });
         }
 
         internal static void PostEvent(NetworkConnection target, short msgType) {
-            Post(new Pending { target = target, systemMsg = msgType });
+            s_Queue.Enqueue(new Pending { target = target, systemMsg = msgType });
         }
 
-        private static void Post(Pending item) {
-            item.frame = Time.frameCount;
-            s_Queue.Enqueue(item);
+        // Called in the main thread before anything can be posted.
+        internal static void EnsurePump() {
             if (s_Pump == null) {
-                var go = new GameObject("UNet loopback");
+                var go = new GameObject("UNet transport");
                 go.hideFlags = HideFlags.HideAndDontSave;
                 Object.DontDestroyOnLoad(go);
                 s_Pump = go.AddComponent<LoopbackPump>();
             }
         }
 
-        // Delivers what was posted before this frame, in posting order.
+        // Delivers what has arrived, in arrival order.
         internal static void Pump() {
-            int frame = Time.frameCount;
-            while (s_Queue.Count > 0 && s_Queue.Peek().frame < frame) {
-                var item = s_Queue.Dequeue();
+            Pending item;
+            while (s_Queue.TryDequeue(out item)) {
                 try {
-                    if (item.data != null) item.target.Receive(item.data, item.channelId);
+                    if (item.data != null) item.target.Receive(item.data, 0);
                     else item.target.ReceiveEvent(item.systemMsg);
                 } catch (Exception e) {
                     Debug.LogException(e);
                 }
             }
+        }
+
+        // Reads the frames [ushort size][short msgType][payload] of a connection until its socket closes.
+        internal static void StartReading(NetworkConnection conn) {
+            var thread = new Thread(() => {
+                var stream = conn.m_Stream;
+                try {
+                    var header = new byte[4];
+                    while (true) {
+                        stream.ReadExactly(header, 0, 4);
+                        var frame = new byte[4 + (header[0] | header[1] << 8)];
+                        header.CopyTo(frame, 0);
+                        stream.ReadExactly(frame, 4, frame.Length - 4);
+                        PostData(conn, frame);
+                    }
+                } catch (Exception) {
+                    if (!conn.m_Closed) PostEvent(conn, MsgType.Disconnect);
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
         }
     }
 
@@ -59,7 +82,10 @@ namespace UnityEngine.Networking {
     }
 
     public class NetworkConnection {
-        internal NetworkConnection m_Peer;
+        internal TcpClient m_Socket;
+        internal NetworkStream m_Stream;
+        internal volatile bool m_Closed;
+        internal string m_Error;
         internal Dictionary<short, NetworkMessageDelegate> m_Handlers = new Dictionary<short, NetworkMessageDelegate>();
         internal bool m_IsServerSide;
         private int m_NumMsgsOut;
@@ -97,9 +123,9 @@ namespace UnityEngine.Networking {
             return SendBytes(writer.AsArray(), writer.Position, channelId);
         }
 
-        // bytes holds one or more whole message frames.
+        // bytes holds one or more whole message frames, written to the socket at once.
         public virtual bool SendBytes(byte[] bytes, int numBytes, int channelId) {
-            if (!isConnected || m_Peer == null) {
+            if (!isConnected || m_Stream == null) {
                 Debug.LogError("NetworkConnection:SendBytes cannot send, connection " + connectionId + " is not connected");
                 return false;
             }
@@ -107,15 +133,18 @@ namespace UnityEngine.Networking {
                 Debug.LogError("NetworkConnection:SendBytes cannot send zero bytes");
                 return false;
             }
-            var copy = new byte[numBytes];
-            Array.Copy(bytes, copy, numBytes);
+            try {
+                m_Stream.Write(bytes, 0, numBytes);
+            } catch (IOException e) {
+                Debug.LogError("NetworkConnection:SendBytes failed on connection " + connectionId + ": " + e.Message);
+                return false;
+            }
             m_NumMsgsOut++;
             m_NumBytesOut += numBytes;
-            LoopbackTransport.PostData(m_Peer, copy, channelId);
             return true;
         }
 
-        // numMsgs counts the messages sent on this connection; nothing is ever buffered by the loopback.
+        // numMsgs counts the messages sent on this connection; a send writes to the socket at once, so nothing is buffered.
         public virtual void GetStatsOut(out int numMsgs, out int numBufferedMsgs, out int numBytes, out int lastBufferedPerSecond) {
             numMsgs = m_NumMsgsOut;
             numBufferedMsgs = 0;
@@ -128,12 +157,18 @@ namespace UnityEngine.Networking {
             numBytes = m_NumBytesIn;
         }
 
+        // Closes the socket: the other side learns it through its Disconnect message.
         public void Disconnect() {
+            Close();
             if (!isConnected) return;
             isConnected = false;
             isReady = false;
-            if (m_Peer != null) LoopbackTransport.PostEvent(m_Peer, MsgType.Disconnect);
             if (m_IsServerSide) NetworkServer.RemoveConnection(this);
+        }
+
+        internal void Close() {
+            m_Closed = true;
+            if (m_Socket != null) m_Socket.Close();
         }
 
         public override string ToString() {
@@ -164,10 +199,11 @@ namespace UnityEngine.Networking {
 
         internal void ReceiveEvent(short msgType) {
             if (msgType == MsgType.Connect) {
-                if (m_Peer == null) return;
                 isConnected = true;
                 if (m_IsServerSide) NetworkServer.AddConnection(this);
             } else if (msgType == MsgType.Disconnect) {
+                if (m_Error != null) Debug.LogWarning("NetworkConnection " + connectionId + ": " + m_Error);
+                Close();
                 isConnected = false;
                 isReady = false;
                 if (m_IsServerSide) NetworkServer.RemoveConnection(this);
@@ -197,9 +233,32 @@ namespace UnityEngine.Networking {
 
         public static Dictionary<short, NetworkMessageDelegate> handlers { get { return s_Handlers; } }
 
+        private static TcpListener s_Listener;
+
+        // Listens on the loopback; each connection accepted is handed to the main thread as its Connect message.
         public static bool Listen(int serverPort) {
+            var listener = new TcpListener(IPAddress.Loopback, serverPort);
+            try {
+                listener.Start();
+            } catch (SocketException e) {
+                Debug.LogError("NetworkServer: cannot listen on port " + serverPort + ": " + e.Message);
+                return false;
+            }
+            LoopbackTransport.EnsurePump();
+            s_Listener = listener;
             active = true;
             listenPort = serverPort;
+            var thread = new Thread(() => {
+                try {
+                    while (true) {
+                        Accept(listener.AcceptTcpClient());
+                    }
+                } catch (Exception) {
+                    // The listener was stopped.
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
             return true;
         }
 
@@ -207,6 +266,8 @@ namespace UnityEngine.Networking {
 
         public static void Shutdown() {
             DisconnectAll();
+            if (s_Listener != null) s_Listener.Stop();
+            s_Listener = null;
             active = false;
             listenPort = 0;
         }
@@ -236,16 +297,18 @@ namespace UnityEngine.Networking {
             return false;
         }
 
-        // Called by a client connecting on the listening port: makes the server side of the pair.
-        internal static NetworkConnection Accept(NetworkConnection clientSide) {
+        // A client connected on the listening port: the server side of the connection.
+        private static void Accept(TcpClient socket) {
             var conn = new NetworkConnection();
             conn.m_IsServerSide = true;
             conn.m_Handlers = s_Handlers;
             conn.hostId = 0;
-            conn.connectionId = s_NextConnectionId++;
-            conn.address = "127.0.0.1";
-            conn.m_Peer = clientSide;
-            return conn;
+            conn.connectionId = Interlocked.Increment(ref s_NextConnectionId) - 1;
+            conn.address = ((IPEndPoint)socket.Client.RemoteEndPoint).Address.ToString();
+            conn.m_Socket = socket;
+            conn.m_Stream = socket.GetStream();
+            LoopbackTransport.PostEvent(conn, MsgType.Connect);
+            LoopbackTransport.StartReading(conn);
         }
 
         internal static void AddConnection(NetworkConnection conn) {
@@ -273,25 +336,34 @@ namespace UnityEngine.Networking {
         public Dictionary<short, NetworkMessageDelegate> handlers { get { return m_Handlers; } }
         public bool isConnected { get { return m_Connection != null && m_Connection.isConnected; } }
 
-        // Connects to the in-process server when it listens on that port; any other address fails,
-        // which the client learns through a Disconnect message on the next frame.
+        // Connects in the background; the client learns the outcome through a Connect or a Disconnect message.
         public void Connect(string serverIp, int serverPort) {
             this.serverIp = serverIp;
             this.serverPort = serverPort;
-            m_Connection = new NetworkConnection();
-            m_Connection.m_Handlers = m_Handlers;
-            m_Connection.hostId = 0;
-            m_Connection.connectionId = 1;
-            m_Connection.address = serverIp;
-            bool local = serverIp == "localhost" || serverIp == "127.0.0.1" || serverIp == "::1" || string.IsNullOrEmpty(serverIp);
-            if (local && NetworkServer.active && NetworkServer.listenPort == serverPort) {
-                var serverSide = NetworkServer.Accept(m_Connection);
-                m_Connection.m_Peer = serverSide;
-                LoopbackTransport.PostEvent(serverSide, MsgType.Connect);
-                LoopbackTransport.PostEvent(m_Connection, MsgType.Connect);
-            } else {
-                LoopbackTransport.PostEvent(m_Connection, MsgType.Disconnect);
-            }
+            var conn = new NetworkConnection();
+            m_Connection = conn;
+            conn.m_Handlers = m_Handlers;
+            conn.hostId = 0;
+            conn.connectionId = 1;
+            conn.address = serverIp;
+            LoopbackTransport.EnsurePump();
+            var thread = new Thread(() => {
+                var socket = new TcpClient();
+                try {
+                    socket.Connect(serverIp, serverPort);
+                } catch (SocketException e) {
+                    conn.m_Error = "cannot connect to " + serverIp + ":" + serverPort + ": " + e.Message;
+                    socket.Close();
+                    LoopbackTransport.PostEvent(conn, MsgType.Disconnect);
+                    return;
+                }
+                conn.m_Socket = socket;
+                conn.m_Stream = socket.GetStream();
+                LoopbackTransport.PostEvent(conn, MsgType.Connect);
+                LoopbackTransport.StartReading(conn);
+            });
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         public bool Send(short msgType, MessageBase msg) {
