@@ -12,7 +12,7 @@ public class BootTests {
         Player.Run("wait 600");
         Assert.Equal("MainMenu", StateManager.currentStateName);
         Assert.True(DaldaDexManager.Self.hasLoadedAllStartingAssetsAndPools());
-        Assert.Equal(new[] { "Play", "Options", "Credits", "Quit", "Facebook", "Twitter", "Steam", "Report a bug" }, UILabel.VisibleTexts());
+        Assert.Equal(new[] { "Play", "Options", "Credits", "Quit" }, UILabel.VisibleTexts().Take(4));
         // The units and perks of the list assets, the level groups and the stat sheets.
         Assert.True(GameUnitsManager.allGameUnitsDefinitionsNew.Count >= 2);
         Assert.True(PerkFactory.perksRepository.Count >= 2);

@@ -1,50 +1,95 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Issue 14: the network game (J17), the arcade leaderboard and name entry (J18), logging, remote error
-// reports, the news feed and social links (J42). Nothing in the game starts the first two or makes the
-// news label and social buttons: the player runs the static methods below ("call Game.Tests OnlineTests.X")
-// at the main menu, and they print what the test checks.
+// Issues 14 and 22: the network game (J17), the arcade leaderboard and name entry (J18), logging, remote error
+// reports, the news feed and social links (J42). The network game and the main menu's news and social buttons
+// run from the start; nothing in the game starts the name entry: the player runs it with "call Game.Tests
+// OnlineTests.StartNameEntry" at the main menu.
 public class OnlineTests {
     static string Run(params string[] lines) {
         return PlayerRun.Run(PlayerRun.NewPersistentFolder(), new[] { "wait 60", "Confirm", "wait 600" }.Concat(lines).ToArray());
     }
 
+    // From the boot to the third arena, opened in the console's gameplay mode (server or client).
+    static IEnumerable<string> ToArenaAs(string mode) => WorldTests.ToPlayMenu.Concat(WorldTests.ToLevelSelect)
+        .Concat(WorldTests.OpenConsole).Concat(new[] { "type gameplay " + mode, "key Return", "wait 2" })
+        .Concat(WorldTests.CloseConsole).Concat(WorldTests.ToArena);
+
+    // A program beside the tests (the player, the stand-in servers) with its input open and its output gathered.
+    sealed class Started : IDisposable {
+        readonly Process process;
+        readonly StringBuilder output = new StringBuilder();
+
+        public Started(string dll, string arguments) {
+            process = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, dll)}\" {arguments}") {
+                RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory });
+            process.OutputDataReceived += (sender, e) => { lock (output) output.Append(e.Data).Append('\n'); };
+            process.BeginOutputReadLine();
+        }
+
+        public string Output { get { lock (output) return output.ToString(); } }
+
+        public void Write(IEnumerable<string> lines) {
+            foreach (string line in lines) process.StandardInput.WriteLine(line);
+        }
+
+        // Waits up to two minutes for the output to hold text.
+        public void WaitFor(string text) {
+            for (int i = 0; i < 1200 && !Output.Contains(text) && !process.HasExited; i++) Thread.Sleep(100);
+            Assert.True(Output.Contains(text), "no \"" + text + "\" in:\n" + Output);
+        }
+
+        // Ends the input and waits for the program to quit, or stops it.
+        public string End(bool stop = false) {
+            if (stop) process.Kill(); else process.StandardInput.Close();
+            if (!process.WaitForExit(120000)) process.Kill();
+            process.WaitForExit();
+            return Output;
+        }
+
+        public void Dispose() {
+            if (!process.HasExited) process.Kill();
+            process.Dispose();
+        }
+    }
+
+    // Two players of this machine open the third arena, the first as the server and the second as its client:
+    // the client gets each unit of the server's level once (Coso and Cosa with their swords, the player start,
+    // the shared inventories).
     [Fact]
-    public void NetworkGameReplicatesTheServerSceneUnitsToItsClient() {
-        string output = Run("call Game.Tests OnlineTests.StartServerAndClient",
-            "call Game.Tests OnlineTests+ClientScene.Open", "wait 5", "call Game.Tests OnlineTests.PrintScene");
-        Assert.Contains("server started: True, client started: True", output);
-        // All twelve units arrive, more messages than the send throttle lets through at once.
-        for (int i = 0; i < 12; i++) {
-            Assert.Contains($"client unit {i}: Academy_Flowerpot_weird at ({i}.0, 0.0, 2.0)", output);
-        }
+    public void AClientPlayerGetsEachUnitOfTheServerPlayersLevelOnce() {
+        using var server = new Started("player.dll", $"\"{PlayerRun.NewPersistentFolder()}\" {Scenes.AllowCheatCodesArgument}");
+        server.Write(ToArenaAs("server").Append("call Game.Tests OnlineTests.PrintScene"));
+        server.WaitFor("units: ");
+        // The server runs frames (about twenty a second) while the client opens the arena.
+        bool clientDone = false;
+        var frames = new Thread(() => { while (!Volatile.Read(ref clientDone)) { server.Write(new[] { "wait 1" }); Thread.Sleep(50); } });
+        frames.Start();
+        string client = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(),
+            ToArenaAs("client").Concat(new[] { "wait 300", "call Game.Tests OnlineTests.PrintScene" }).ToArray());
+        Volatile.Write(ref clientDone, true);
+        frames.Join();
+        server.Write(new[] { "call Game.Tests OnlineTests.PrintScene" });
+        string served = server.End();
+
+        string[] Units(string output) => PlayerRun.Printed(output.Substring(output.LastIndexOf("units: ")), "unit ");
+        Assert.Contains("unit 10: Coso at (-0.5, 0.0, 0.5)", Units(served));
+        Assert.Contains("unit 12: sword1 at (-0.5, 0.0, 0.5)", Units(served));
+        Assert.Equal(Units(served), Units(client));
     }
 
-    // The server's scene: twelve units of the boot's scene manager; one NetworkGame is server and client.
-    public static void StartServerAndClient() {
-        for (int i = 0; i < 12; i++) {
-            SceneManager.Self.addGameUnit("Academy_Flowerpot_weird", new Vector3(i, 0, 2), Quaternion.identity);
-        }
-        NetworkGame.create();
-        bool server = NetworkGame.Self.startServer();
-        Console.WriteLine($"server started: {server}, client started: {NetworkGame.Self.connectToServer()}");
-    }
-
-    // Once the server has taken the connection (and queued its scene), what arrives builds the client's scene.
-    public class ClientScene : SceneManager {
-        public static void Open() {
-            _self = new GameObject("Client scene").AddComponent<SceneManager>();
-        }
-    }
-
+    // The units of the scene by scene id (none yet before they are sent to a client).
     public static void PrintScene() {
+        Console.WriteLine("units: " + SceneManager.Self.gameUnits.Count);
         foreach (GameUnit unit in SceneManager.Self.gameUnits.OrderBy(u => u.connector.sceneId)) {
-            Console.WriteLine($"client unit {unit.connector.sceneId}: {unit.gameUnitName} at {unit.gameObject.transform.position}");
+            Console.WriteLine($"unit {unit.connector.sceneId}: {unit.gameUnitName} at {unit.gameObject.transform.position}");
         }
     }
 
@@ -74,70 +119,51 @@ public class OnlineTests {
         });
     }
 
-    // Points the code's host names at this machine in /etc/hosts (CI runs as root); a test that cannot stops here.
-    static void PointHere(params string[] hosts) {
-        foreach (string host in hosts.Where(h => !Scenes.PointsHere(h))) {
-            File.AppendAllText("/etc/hosts", "\n127.0.0.1 " + host + "\n");
+    // Points the code's host names at this machine in /etc/hosts (CI runs as root) until disposed, when the file is
+    // as it was; a test that cannot stops here.
+    sealed class HostsEntries : IDisposable {
+        readonly string before = File.ReadAllText("/etc/hosts");
+
+        public HostsEntries(params string[] hosts) {
+            foreach (string host in hosts.Where(h => !Scenes.PointsHere(h))) {
+                File.AppendAllText("/etc/hosts", "\n127.0.0.1 " + host + "\n");
+            }
+            Assert.All(hosts, host => Assert.True(Scenes.PointsHere(host), host + " is not pointed at 127.0.0.1"));
         }
-        Assert.All(hosts, host => Assert.True(Scenes.PointsHere(host), host + " is not pointed at 127.0.0.1"));
+
+        public void Dispose() {
+            File.WriteAllText("/etc/hosts", before);
+        }
     }
 
+    // With the stand-in servers running (news of the test's own): the main menu shows the news lines in turn, the
+    // line with a link opens it when pressed, the social buttons open their pages, and an error goes to game.log and
+    // to the log server.
     [Fact]
-    public void TheLoggersWriteGameLogAndAnErrorIsReportedToTheRemoteLogger() {
-        PointHere("logs.example");
+    public void WithTheStandInServersTheMainMenuShowsTheNewsTheButtonsOpenTheirPagesAndAnErrorIsReported() {
+        using var hosts = new HostsEntries("logs.example", "news.example");
+        string news = PlayerRun.NewPersistentFolder();
+        File.WriteAllText(Path.Combine(news, "mainmenu.english.txt"), "# news\nTwo new levels\nA new boss<link>http://news.example/boss.html\n");
+        using var servers = new Started("Servers.dll", $"\"{news}\"");
+        servers.WaitFor("servers running");
         string persistent = PlayerRun.NewPersistentFolder();
-        string output = PlayerRun.Run(persistent, "wait 60", "Confirm", "wait 600", "call Game.Tests OnlineTests.ReportAnError");
+        // Each line is shown for five seconds (300 frames): pressing the label while it shows the second opens the link.
+        string[] watch = Enumerable.Repeat(new[] { "wait 100", "show", "press A new boss" }, 7).SelectMany(l => l).ToArray();
+        // Then the console's setVar of a variable the save does not hold logs an error.
+        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, persistent, new[] { "wait 60", "Confirm", "wait 600" }.Concat(watch)
+            .Concat(new[] { "press Twitter", "press Report a bug" }).Concat(WorldTests.OpenConsole)
+            .Concat(new[] { "type setVar reportTest 1", "key Return", "wait 300" }).ToArray());
+        string received = servers.End(stop: true);
+
+        Assert.Contains("news server got: GET http://news.example/belsaloro/news.php?container=mainmenu&language=english&version=1.0&platform=pc\n", received);
+        Assert.Contains("| Two new levels\n", output);
+        Assert.Contains("| A new boss\n", output);
+        Assert.Contains("OpenURL http://news.example/boss.html\n", output);
+        Assert.Contains("OpenURL https://twitter.com/examplegamepage\n", output);
+        Assert.Contains("OpenURL http://www.gamestudio.example/bug-report\n", output);
         string log = File.ReadAllText(Path.Combine(persistent, "game.log"));
         Assert.Contains("[INFO]\t\tPlatform: ", log);
-        Assert.Contains("[ERROR]\t\tStateManager: state not found: [NoSuchState]", log);
-        Assert.Contains("[ERROR]\t\tTest error report", log);
-        Assert.Contains("log server got: POST http://logs.example/debugSystem/log.php?item=TORLETRA Test error report\n", output);
-    }
-
-    // The stand-in servers run in the player's process, which lives as long as the call waits for them.
-    public static void ReportAnError() {
-        using var server = new StandInServer("http://logs.example:80/debugSystem/", "");
-        DaldaDexManager.Self.gameStates.changeToState("NoSuchState");
-        Debug.LogError("Test error report");
-        foreach (string request in server.Received(1)) {
-            string[] parts = request.Split('\n');
-            Console.WriteLine("log server got: " + parts[0] + " " + Encoding.UTF8.GetString(Convert.FromBase64String(parts[1])));
-        }
-    }
-
-    [Fact]
-    public void TheNewsFeedIsFetchedFromItsAddressAndShown() {
-        PointHere("news.example");
-        string output = Run("call Game.Tests OnlineTests.ShowNews", "wait 30", "show");
-        Assert.Contains("news server got: GET http://news.example/belsaloro/news.php?container=mainmenu&language=english&version=1.0&platform=pc\n", output);
-        Assert.Contains("| Two new levels\n", output);
-    }
-
-    // The news label of a menu; frames run until the answer arrives and the label takes its first line.
-    public static void ShowNews() {
-        using var server = new StandInServer("http://news.example:80/belsaloro/", "Two new levels<br>A new boss");
-        GameObject news = new GameObject("News", typeof(UILabel), typeof(UIButton), typeof(NewsFader), typeof(GetBelsaloroNews));
-        news.GetComponent<GetBelsaloroNews>().container = "mainmenu";
-        for (int i = 0; i < 1000 && news.GetComponent<UILabel>().text == ""; i++) {
-            System.Threading.Thread.Sleep(10);
-            EngineHost.RunFrame();
-        }
-        Console.WriteLine("news server got: " + server.Received(1)[0].Split('\n')[0]);
-    }
-
-    [Fact]
-    public void SocialLinksOpenInTheBrowserAndOnTheSteamBuildInTheOverlay() {
-        string output = Run("call Game.Tests OnlineTests.OpenSocialLinks");
-        Assert.Contains("browser: https://twitter.com/examplegamepage\n", output);
-        Assert.Contains("overlay: http://steamcommunity.com/app/STEAM_APP_ID/discussions/0/521643320371335691/\n", output);
-    }
-
-    public static void OpenSocialLinks() {
-        socialLinks links = new GameObject("Social links").AddComponent<socialLinks>();
-        links.openTwitter();
-        Console.WriteLine("browser: " + EngineHost.LastOpenedUrl);
-        GameOptions.Self.buildPlatform = GameOptions.BuildPlatform.STEAM;
-        links.reportBugs();
-        Console.WriteLine("overlay: " + string.Join(" ", Steamworks.SteamFriends.OpenedWebPages));
+        Assert.Contains("[ERROR]\t\tVariable did not exits, creating...", log);
+        Assert.Contains("log server got: POST http://logs.example/debugSystem/log.php?item=TORLETRA Variable did not exits, creating...\n", received);
     }
 }

@@ -10,8 +10,8 @@ public class WorldTests {
     internal static readonly string[] ToPlayMenu = { "wait 60", "Confirm", "wait 600", "Confirm", "wait 3", "Confirm", "wait 3",
         "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" };
     // The scene's cheat code typed key by key, then the console's toggle key.
-    static readonly string[] OpenConsole = { "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30" };
-    static readonly string[] CloseConsole = { "key BackQuote", "wait 30" };   // (once the code is typed, it also opens it)
+    internal static readonly string[] OpenConsole = { "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30" };
+    internal static readonly string[] CloseConsole = { "key BackQuote", "wait 30" };   // (once the code is typed, it also opens it)
     // On the play menu: the save gets the travel flags of the jail portal and of the hills portal, then Campaign,
     // the keyboard player joins and confirms, the map opens on its first node (the hills).
     static readonly string[] ToMap = Lines(OpenConsole, Command("setVar jailTravel true"), Command("setVar hillsTravel true"),
@@ -24,9 +24,9 @@ public class WorldTests {
     static readonly string[] TravelBack = { "Open Menu", "wait 30", "key DownArrow", "wait 3", "key DownArrow", "wait 3",
         "key DownArrow", "wait 3", "Confirm", "wait 10", "Confirm", "wait 200" };
     // Arena, from the play menu.
-    static readonly string[] ToLevelSelect = { "key DownArrow", "wait 2", "Confirm", "wait 5" };
+    internal static readonly string[] ToLevelSelect = { "key DownArrow", "wait 2", "Confirm", "wait 5" };
     // The third arena (AR_WPD); the keyboard player and a pad join and confirm; the loading screen waits for a key.
-    static readonly string[] ToArena = { "key RightArrow", "wait 3",
+    internal static readonly string[] ToArena = { "key RightArrow", "wait 3",
         "key RightArrow", "wait 3", "Confirm", "wait 5", "Confirm", "wait 5", "joystick connect", "wait 2",
         "joystick 1 Confirm", "wait 5", "Confirm", "wait 5", "joystick 1 Confirm", "wait 400", "Confirm", "wait 60" };
 
