@@ -55,7 +55,7 @@ public class MenuState : State
 
 	/// <summary>
 	/// Outside demo mode the idle time always refreshes. In demo mode only a held button refreshes
-	/// it.
+	/// it, and a menu left idle for demoModeVideoWait seconds goes to the attract video.
 	/// </summary>
 	protected void demoModeVideoCheck ()
 	{
@@ -64,6 +64,8 @@ public class MenuState : State
 		} else {
 			if (Rewired.ReInput.players.SystemPlayer.GetAnyButton () == true) {
 				demoModeVideoLastInput = EvilTimer.interfaceTimer.time;
+			} else if (EvilTimer.interfaceTimer.time - demoModeVideoLastInput > demoModeVideoWait) {
+				goToState ("AttractModeVideo");
 			}
 		}
 	}
