@@ -345,10 +345,9 @@ public class DropPreset
             if (cookieDrops != null && cookieDrops.Count != 0)
                 listToFill.AddRange(cookieDrops);
         }
-        // Clear runs on whichever list the statics currently hold, including after a null result
-        // was assigned.
-        coinDrops.Clear();
-        cookieDrops.Clear();
+        // Clear runs on whichever list the statics currently hold; a roll of nothing leaves null.
+        coinDrops?.Clear();
+        cookieDrops?.Clear();
     }
 
     public enum DropCutoffTypes
