@@ -48,6 +48,14 @@ public class CombatTests {
         Console.WriteLine("player health " + player.healthPoints + (player.connector.gameUnit.getPerk("poisoned") != null ? ", poisoned" : ", not poisoned"));
     }
 
+    // What a kill left: the money on the ground and the salami picked up, the profile's experience.
+    public static void PrintRewards() {
+        Console.WriteLine("rewards: " + UnityEngine.Object.FindObjectsOfType<MoneyBehaviour>().Length + " coins on the ground, salami "
+            + PlayerController.globalSalami + ", experience " + TorletraProfileSavegame.getExperiencePoints());
+        foreach (MoneyBehaviour coin in UnityEngine.Object.FindObjectsOfType<MoneyBehaviour>()) Console.WriteLine("coin at " + coin.transform.position);
+        Console.WriteLine("player at " + UnityEngine.Object.FindObjectOfType<PlayerController>().myTransform.position);
+    }
+
     [Fact]
     public void TheSlimeNoticesThePlayerGoesRoundTheWallOnTheNavmeshHitsAndDiesInTheKillingField() {
         string output = RunInTheCave(new[] { "call Game.Tests CombatTests.PrintSlime", "hold Move Horizontal 40" }
