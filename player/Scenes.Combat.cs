@@ -59,13 +59,13 @@ public static partial class Scenes {
         options.minNpcBounceTime = 0.1f;
         options.maxNpcBounceTimer = 0.5f;
         // Stun builds up over a second; a stunned player is stunned for a second; picking up and throwing stop the
-        // player briefly; items can be used at most five times a second.
+        // player briefly; items can be used at most ten times a second.
         options.cumulativeStunTimeWindow = 1f;
         options.defaultPlayerStunAmount = 1f;
         options.basePlayerStunTime = 1f;
         options.basePickupStopTime = 0.2f;
         options.baseThrowStopTime = 0.2f;
-        options.globalCooldown = 0.2f;
+        options.globalCooldown = 0.1f;
         // A hurt player is spared further hits for a second, two after a respawn; the jump's landing check.
         options.playerGraceTime = 1f;
         options.playerRespawnGraceTime = 2f;
