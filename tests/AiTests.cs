@@ -52,12 +52,28 @@ public class AiTests {
     }
 
     [Fact]
+    public void TheBossWindsUpBeforeItStrikesAndTheDamageNumberStaysOnScreen() {
+        string output = RunInTheBossRoom(CombatTests.Repeat(75, "wait 4", "call Game.Tests CombatTests.PrintWindUps"));
+        string[] lines = output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("winding up") || l.StartsWith("number ") || l.StartsWith("player health")).ToArray();
+        int hit = Array.FindIndex(lines, l => l.StartsWith("player health") && !l.StartsWith("player health 110"));
+        Assert.True(hit > 0);
+        // The strike's wind-up (its warning time, scaled by GameOptions.warningTimeScaleMultiplier) comes before the hit.
+        Assert.Contains(lines.Take(hit), l => l.StartsWith("winding up"));
+        // The hit's number stays on the screen for more than half a second (a sample every 4 frames).
+        int[] samples = lines.Select((l, i) => (l, i)).Where(p => p.l.StartsWith("player health")).Select(p => p.i).ToArray();
+        bool Shown(int sample) => lines.Skip(samples[sample - 1] + 1).Take(samples[sample] - samples[sample - 1] - 1).Any(l => l.StartsWith("number "));
+        int first = Array.FindIndex(samples, i => i >= hit);
+        Assert.All(Enumerable.Range(first, 8), sample => Assert.True(Shown(sample)));
+    }
+
+    [Fact]
     public void BelowHalfHealthTheBossBurrowsOutOfReachSurfacesAndSpitsThenDies() {
-        // Phase two from 40 of 100: the graph burrows (out of reach after 1.1 s), waits, surfaces (2 s), spits and rests.
+        // Phase two from 40 of 100: the graph burrows (out of reach after 1.1 s), waits, surfaces (2 s), spits and rests;
+        // each action ends with its pause (GameOptions.postActionWaitScaleMultiplier).
         string output = RunInTheBossRoom(new[] { "wait 200", "call Game.Tests AiTests.HitTheBoss", "call Game.Tests AiTests.HitTheBoss" }
             .Concat(CombatTests.Repeat(14, "wait 15", "call Game.Tests AiTests.PrintBoss"))
             .Concat(new[] { "call Game.Tests AiTests.HitTheBoss" })
-            .Concat(CombatTests.Repeat(15, "wait 15", "call Game.Tests AiTests.PrintBoss"))
+            .Concat(CombatTests.Repeat(20, "wait 15", "call Game.Tests AiTests.PrintBoss"))
             .Concat(new[] { "call Game.Tests AiTests.HitTheBoss", "call Game.Tests AiTests.HitTheBoss", "wait 60", "call Game.Tests AiTests.PrintBoss" }).ToArray());
         string[] boss = PlayerRun.Printed(output, "boss ");
         Assert.Equal(new[] { "hit: Hit, health 70", "hit: Hit, health 40", "hit: ExternalDeny, health 40", "hit: Hit, health 10", "hit: Killed, health 0" },

@@ -192,6 +192,23 @@ public class CombatTests {
         Assert.EndsWith("health 55", lines.Last());
     }
 
+    // Each enemy winding up (its warned action's warning time still running, with the time left), the damage numbers on the screen and
+    // the player's health.
+    public static void PrintWindUps() {
+        const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        var current = typeof(NPCController).GetField("currentNpcAction", flags);
+        var left = typeof(CharacterActionWarned).GetField("currentWarningTime", flags);
+        foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>()) {
+            if (current.GetValue(npc) is CharacterActionWarned action && (float)left.GetValue(action) > 0) {
+                Console.WriteLine("winding up, " + left.GetValue(action) + " s");
+            }
+        }
+        foreach (FlyingNumbersGui number in UnityEngine.Object.FindObjectsOfType<FlyingNumbersGui>()) {
+            Console.WriteLine("number " + number.GetComponent<UILabel>().text);
+        }
+        PrintPlayer();
+    }
+
     [Fact]
     public void TheConsoleSpawnsSlimesAtThePlayerAndTheyAttack() {
         string output = RunInTheCave(OpenConsole.Concat(new[] { "type spawn GreenSlime1 2", "key Return", "wait 2", "show", "key BackQuote",
