@@ -52,8 +52,6 @@ public class CombatTests {
     public static void PrintRewards() {
         Console.WriteLine("rewards: " + UnityEngine.Object.FindObjectsOfType<MoneyBehaviour>().Length + " coins on the ground, salami "
             + PlayerController.globalSalami + ", experience " + TorletraProfileSavegame.getExperiencePoints());
-        foreach (MoneyBehaviour coin in UnityEngine.Object.FindObjectsOfType<MoneyBehaviour>()) Console.WriteLine("coin at " + coin.transform.position);
-        Console.WriteLine("player at " + UnityEngine.Object.FindObjectOfType<PlayerController>().myTransform.position);
     }
 
     [Fact]
@@ -190,6 +188,20 @@ public class CombatTests {
         // The bomb arcs up and explodes where it comes down: the explosion's damage, 30.
         Assert.Contains(lines.Skip(bomb), l => Regex.IsMatch(l, @"bullet SlimeBomb at \(-?[\d.]+, 2\."));
         Assert.EndsWith("health 55", lines.Last());
+    }
+
+    [Fact]
+    public void InGodModeTheSlimesHitsAreRefusedAndKilledTheyDropMoneyAndGiveExperience() {
+        string[] commands = { "godmode", "setVar canObtainExperience true", "spawn GreenSlime1 2" };
+        string output = RunInTheCave(OpenConsole.Concat(commands.SelectMany(c => new[] { "type " + c, "key Return", "wait 2" }))
+            .Concat(new[] { "key BackQuote", "wait 240", "call Game.Tests CombatTests.PrintPlayer", "key BackQuote", "wait 30",
+                "type killfield on", "key Return", "wait 2", "key BackQuote", "wait 120", "call Game.Tests CombatTests.PrintRewards" }).ToArray());
+        // Four seconds beside two slimes, and not one hit taken.
+        Assert.Contains("player health 110,", output);
+        // Each killed slime dropped its genericPawn loot (a coin, on the ground or picked up) and gave its 20 experience.
+        Match rewards = Regex.Match(output, @"rewards: (\d+) coins on the ground, salami (\d+), experience (\d+)");
+        Assert.True(int.Parse(rewards.Groups[1].Value) + int.Parse(rewards.Groups[2].Value) >= 2, rewards.Value);
+        Assert.Equal("40", rewards.Groups[3].Value);
     }
 
     // Each enemy winding up (its warned action's warning time still running, with the time left), the damage numbers on the screen and

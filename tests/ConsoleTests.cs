@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -68,6 +69,18 @@ public class ConsoleTests {
         for (int i = 1; i <= 3; i++) {
             Assert.Equal("demo save " + i, File.ReadAllText(Path.Combine(persistent, "SavesDir", i + ".savegame")));
         }
+    }
+
+    [Fact]
+    public void AMenuLeftIdleInDemoModeGoesToTheAttractVideo() {
+        // Idle for 31 s on the main menu, then again with demo mode on (demoModeVideoWait is 30 s).
+        string output = Run(PlayerRun.NewPersistentFolder(), ToMainMenu, new[] { "wait 1860" }, OpenConsole,
+            new[] { "type demo enable", "key Return", "wait 2", "key BackQuote", "wait 1860" });
+        // Only the idle menu in demo mode (after the console that enabled it was closed) went to the video.
+        Assert.Equal(new[] { "[state Intro]", "[state SavingInfo]", "[state MainMenu]", "[state AttractModeVideo]" },
+            PlayerRun.Printed(output, "[state ").Take(4));
+        string[] lines = output.Split('\n');
+        Assert.True(Array.FindIndex(lines, l => l.Trim() == "REWIRED: toggleRewiredControls False") < Array.FindIndex(lines, l => l.StartsWith("[state AttractModeVideo]")));
     }
 
     // KonamiCodeManager toggles on player 1's up, up, down, down, right, left, right, left, Fire2, Fire1.

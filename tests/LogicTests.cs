@@ -152,6 +152,18 @@ public class LogicTests {
         }
     }
 
+    [Fact]
+    public void TheEditorPlacesABuildingFromThePaletteWithTheBuildingsLogic() {
+        // The first level's scene in the editor; the palette's tenth unit (Academy_Bench), put down under the mouse.
+        string output = PlayerRun.RunWith("--editor", PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(new[] {
+            "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 35",
+            "type St_Intro", "wait 2", "button 24", "wait 10", "gui", "button 11", "wait 3", "mouse 960 500", "wait 3",
+            "call Game.Tests LogicTests.PrintTheScene" }).ToArray());
+        Assert.Contains("# Academy_Bench", output);
+        Assert.DoesNotContain("object not found", output);
+        Assert.Matches("unit Academy_Bench Academy_Bench1 at .* with logic Defaults/Building\n", output);
+    }
+
     // As a level's way out to another level (BelsalorGameplay.gotoLevel): the level the editor saved.
     public static void GoToTheEditorsLevel() {
         BelsalorGameplay.Self.gotoLevel("St_Elevatorwait");
