@@ -48,6 +48,12 @@ public class CombatTests {
         Console.WriteLine("player health " + player.healthPoints + (player.connector.gameUnit.getPerk("poisoned") != null ? ", poisoned" : ", not poisoned"));
     }
 
+    // What a kill left: the money on the ground and the salami picked up, the profile's experience.
+    public static void PrintRewards() {
+        Console.WriteLine("rewards: " + UnityEngine.Object.FindObjectsOfType<MoneyBehaviour>().Length + " coins on the ground, salami "
+            + PlayerController.globalSalami + ", experience " + TorletraProfileSavegame.getExperiencePoints());
+    }
+
     [Fact]
     public void TheSlimeNoticesThePlayerGoesRoundTheWallOnTheNavmeshHitsAndDiesInTheKillingField() {
         string output = RunInTheCave(new[] { "call Game.Tests CombatTests.PrintSlime", "hold Move Horizontal 40" }
@@ -182,6 +188,37 @@ public class CombatTests {
         // The bomb arcs up and explodes where it comes down: the explosion's damage, 30.
         Assert.Contains(lines.Skip(bomb), l => Regex.IsMatch(l, @"bullet SlimeBomb at \(-?[\d.]+, 2\."));
         Assert.EndsWith("health 55", lines.Last());
+    }
+
+    [Fact]
+    public void InGodModeTheSlimesHitsAreRefusedAndKilledTheyDropMoneyAndGiveExperience() {
+        string[] commands = { "godmode", "setVar canObtainExperience true", "spawn GreenSlime1 2" };
+        string output = RunInTheCave(OpenConsole.Concat(commands.SelectMany(c => new[] { "type " + c, "key Return", "wait 2" }))
+            .Concat(new[] { "key BackQuote", "wait 240", "call Game.Tests CombatTests.PrintPlayer", "key BackQuote", "wait 30",
+                "type killfield on", "key Return", "wait 2", "key BackQuote", "wait 120", "call Game.Tests CombatTests.PrintRewards" }).ToArray());
+        // Four seconds beside two slimes, and not one hit taken.
+        Assert.Contains("player health 110,", output);
+        // Each killed slime dropped its genericPawn loot (a coin, on the ground or picked up) and gave its 20 experience.
+        Match rewards = Regex.Match(output, @"rewards: (\d+) coins on the ground, salami (\d+), experience (\d+)");
+        Assert.True(int.Parse(rewards.Groups[1].Value) + int.Parse(rewards.Groups[2].Value) >= 2, rewards.Value);
+        Assert.Equal("40", rewards.Groups[3].Value);
+    }
+
+    // Each enemy winding up (its warned action's warning time still running, with the time left), the damage numbers on the screen and
+    // the player's health.
+    public static void PrintWindUps() {
+        const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        var current = typeof(NPCController).GetField("currentNpcAction", flags);
+        var left = typeof(CharacterActionWarned).GetField("currentWarningTime", flags);
+        foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>()) {
+            if (current.GetValue(npc) is CharacterActionWarned action && (float)left.GetValue(action) > 0) {
+                Console.WriteLine("winding up, " + left.GetValue(action) + " s");
+            }
+        }
+        foreach (FlyingNumbersGui number in UnityEngine.Object.FindObjectsOfType<FlyingNumbersGui>()) {
+            Console.WriteLine("number " + number.GetComponent<UILabel>().text);
+        }
+        PrintPlayer();
     }
 
     [Fact]
