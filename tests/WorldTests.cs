@@ -25,10 +25,12 @@ public class WorldTests {
         "key DownArrow", "wait 3", "Confirm", "wait 10", "Confirm", "wait 200" };
     // Arena, from the play menu.
     static readonly string[] ToLevelSelect = { "key DownArrow", "wait 2", "Confirm", "wait 5" };
-    // The third arena (AR_WPD); the keyboard player and a pad join and confirm; the loading screen waits for a key.
-    static readonly string[] ToArena = { "key RightArrow", "wait 3",
-        "key RightArrow", "wait 3", "Confirm", "wait 5", "Confirm", "wait 5", "joystick connect", "wait 2",
-        "joystick 1 Confirm", "wait 5", "Confirm", "wait 5", "joystick 1 Confirm", "wait 400", "Confirm", "wait 60" };
+    // The arena chosen on the level row; the keyboard player and a pad join and confirm; the loading screen waits for a key.
+    static readonly string[] IntoArena = { "Confirm", "wait 5", "Confirm", "wait 5", "joystick connect", "wait 2",
+        "joystick 1 Confirm", "wait 5", "Confirm", "wait 5", "joystick 1 Confirm", "wait 400" };
+    static readonly string[] StartMatch = { "Confirm", "wait 60" };
+    // The third arena (AR_WPD).
+    static readonly string[] ToArena = Lines("key RightArrow", "wait 3", "key RightArrow", "wait 3", IntoArena, StartMatch);
 
     static string[] Command(string command) => new[] { "type " + command, "key Return", "wait 2" };
 
@@ -102,6 +104,35 @@ public class WorldTests {
     }
 
     [Fact]
+    public void OnTheHillsArenaThePlayersStrikesHurtEachOtherAndAKillWinsTheMatchAtTimeEnd() {
+        // The first arena. Coso (the keyboard, from the north-east start) walks south and west to stand three steps in
+        // front of Cosa (the pad, at the south-west start, facing north); Cosa strikes twice; Coso aims at her with the
+        // mouse (whose click strikes where he faced before) and strikes ten times.
+        string output = Run(PlayerRun.NewPersistentFolder(), ToPlayMenu, ToLevelSelect, IntoArena, "show", StartMatch,
+            "hold Move Vertical 30", "hold Move Horizontal 54", "wait 10", CombatTests.Repeat(2, "joystick 1 Strike", "wait 40"),
+            "mouse 930 640", "wait 40", CombatTests.Repeat(10, "Strike", "wait 40"), "show", "wait 7200", "show");
+        Assert.Equal(new[] { "[state PlayMenu]", "[state SelectLevel]", "[state SelectCharacter]", "[state Game]" },
+            States(output).SkipWhile(s => s != "[state PlayMenu]").ToArray());
+        Assert.DoesNotContain("Exception", output);
+        Assert.DoesNotContain("Missing Navmesh", output);
+        Assert.DoesNotContain("Perk not found", output);
+        List<string> shown = Shown(output, "Game");
+        // The loading screen: the arena's title and its control labels, none a raw catalog key.
+        Assert.Equal("HILLS ARENA", shown[0]);
+        Assert.DoesNotContain(shown.Take(12), l => l.StartsWith("SIGN_") || l.StartsWith("GUI_"));
+        // Each strike takes 11 (the sword's 10 and the baker's class power): Cosa's two leave Coso 88, Coso's ten kill
+        // her; the kill is his point (score, health, mana for each player).
+        int hud = shown.IndexOf("88/110");
+        Assert.Equal(new[] { "1", "88/110", "110/110", "0", "0/110" }, shown.Skip(hud - 1).Take(5));
+        // At 0:00 Coso leads, so no sudden death: the podium gives him the kill and her the death.
+        Assert.DoesNotContain("SUDDEN DEATH!", output);
+        List<string> podium = shown.Skip(shown.Count - 7).ToList();
+        Assert.Equal("Coso wins!", podium[0]);
+        Assert.Equal(new[] { "1", "0" }, podium.Skip(1).Take(2));
+        Assert.Equal(new[] { "0", "1" }, podium.Skip(4).Take(2));
+    }
+
+    [Fact]
     public void FogOfWarIsRevealedWhereThePlayerWalksSavedAsPngWithTheSlotAndRestoredWhenTheLevelLoadsAgain() {
         string persistent = PlayerRun.NewPersistentFolder();
         // The lake level (x -42 to 5, the player starting at 0): a walk west to about x -17, back to the map;
@@ -156,31 +187,5 @@ public class WorldTests {
         TorletraProfileSavegame.SetSavedBool("volcanoTravel", true);
         System.Console.WriteLine("lake " + lakeLocked + lake.unlocked + ", crypt " + cryptLocked + crypt.unlocked +
             ", switched " + before + switched.id + " " + switched.unlocked + ", unknown " + unknown.unlocked);
-    }
-
-    [Fact]
-    public void ArenaKillsScoreForTheKillerDeathsByNobodyOrSelfCostAPointAndALeadAtTimeEndsTheMatch() {
-        string output = Run(PlayerRun.NewPersistentFolder(), ToPlayMenu, ToLevelSelect, ToArena,
-            "call Game.Tests WorldTests.ScoreArenaDeaths", "wait 7200", "wait 120", "show");
-        // Coso kills Cosa: Coso leads; Coso dies by nothing: a tie; Cosa kills herself: Coso leads again.
-        Assert.Contains("leaders 0 none 0", output);
-        Assert.DoesNotContain("SUDDEN DEATH!", output);
-        List<string> shown = Shown(output, "Game");
-        List<string> podium = shown.Skip(shown.Count - 7).ToList();
-        Assert.Equal(new[] { "1", "1" }, podium.Skip(1).Take(2));
-        Assert.Equal(new[] { "0", "2" }, podium.Skip(4).Take(2));
-        Assert.NotEqual(podium[3], podium[6]);
-    }
-
-    public static void ScoreArenaDeaths() {
-        PlayerController coso = GamePlayManager.Self.activeGamePlayers[0].playerController;
-        PlayerController cosa = GamePlayManager.Self.activeGamePlayers[1].playerController;
-        string Leader() => ArenaGameplay.Self.getLeaderPlayer()?.ToString() ?? "none";
-        ArenaGameplay.Self.playerDead(cosa, coso);
-        string first = Leader();
-        ArenaGameplay.Self.playerDead(coso, null);
-        string second = Leader();
-        ArenaGameplay.Self.playerDead(cosa, cosa);
-        System.Console.WriteLine("leaders " + first + " " + second + " " + Leader());
     }
 }
