@@ -56,7 +56,7 @@ public static partial class Scenes {
         // The named curves of the flashes: hits, grace after a respawn, map alerts, flying numbers.
         EasingManager easings = Make("EasingManager", typeof(EasingManager)).GetComponent<EasingManager>();
         var flash = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
-        easings.customCurves = Array.ConvertAll(new[] { "HitFeedback", "GraceFlashing", "AlertFlash", "InfoFlashing", "flyingNumber" },
+        easings.customCurves = Array.ConvertAll(new[] { "HitFeedback", "GraceFlashing", "AlertFlash", "InfoFlashing", "flyingNumber", "BouncingSize" },
             name => new EasingManager.CustomCurve { name = name, curve = flash });
 
         Make("SpatialPartitioner", typeof(SpatialPartitioner));
