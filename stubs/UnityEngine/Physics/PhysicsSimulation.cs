@@ -74,10 +74,12 @@ namespace UnityEngine {
                     Vector3 n, point;
                     float depth;
                     if (!PhysicsShape.Penetration(e.shape, other.shape, out n, out depth, out point) || depth <= 0f) continue;
-                    body.PushOut(n, depth);
+                    body.PushOut(n, depth, (e.max - e.min).magnitude * 0.5f);
                     RefreshShapes(body);
                 }
             }
+            foreach (Rigidbody body in bodies)
+                if (body != null && body.gameObject.activeInHierarchy) body.UpdateSleep(step);
 
             // 4. Find the pairs in contact: at least one side has a Rigidbody.
             List<Pair> current = new List<Pair>();

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Rigidbody (a simple integrator driven by Physics.Simulate).
+// Stand-in for the Unity engine: Rigidbody (a simple integrator driven by Physics.Simulate), with the friction of
+// Unity's default physic material at its contacts and sleeping below its energy threshold.
 using System;
 
 namespace UnityEngine {
@@ -9,6 +10,7 @@ namespace UnityEngine {
         [NonSerialized] private Vector3 m_Velocity;
         [NonSerialized] private Vector3 m_AngularVelocity;
         [NonSerialized] private bool m_Sleeping;
+        [NonSerialized] private float m_StillTime;     // how long the energy has stayed under the threshold
         private float m_Mass = 1f;
 
         public float drag;
@@ -92,6 +94,7 @@ namespace UnityEngine {
 
         // A sleeping body stays put until a force, a velocity, a move or a contact wakes it.
         public void Sleep() {
+            m_StillTime = 0f;
             m_Velocity = Vector3.zero;
             m_AngularVelocity = Vector3.zero;
             m_Sleeping = true;
@@ -137,8 +140,19 @@ namespace UnityEngine {
             if (speed > 1e-9f) t.rotation = Quaternion.AngleAxis(speed * step * Mathf.Rad2Deg, w / speed) * t.rotation;
         }
 
-        // Contact response: move out along the normal and drop the velocity going into the surface.
-        internal void PushOut(Vector3 normal, float depth) {
+        // Unity's default physic material: friction 0.6 (static and dynamic), averaged between the two colliders,
+        // so 0.6 at every contact here; no bounce.
+        internal const float DefaultFriction = 0.6f;
+        // The mass-normalised kinetic energy below which a body goes to sleep (Physics.sleepThreshold's default);
+        // as in PhysX, which Unity runs, it falls asleep once it has stayed under it for 0.4 s.
+        private const float SleepThreshold = 0.005f;
+        private const float SleepDelay = 0.4f;
+
+        // Contact response: move out along the normal and drop the velocity going into the surface. That dropped
+        // velocity is the contact's impulse (per unit of mass): friction takes the friction coefficient times it
+        // off the sliding velocity, and stops the sliding when it is smaller (static friction). It brakes the
+        // spin the same way at the collider's radius (no inertia tensor is modelled).
+        internal void PushOut(Vector3 normal, float depth, float radius) {
             Vector3 push = normal * depth;
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) push.x = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) push.y = 0f;
@@ -146,7 +160,22 @@ namespace UnityEngine {
             Transform t = transform;
             t.position = t.position + push;
             float into = Vector3.Dot(m_Velocity, normal);
-            if (into < 0f) m_Velocity -= normal * into;
+            if (into >= 0f) return;
+            m_Velocity -= normal * into;
+            float brake = DefaultFriction * -into;
+            Vector3 sliding = m_Velocity - normal * Vector3.Dot(m_Velocity, normal);
+            float speed = sliding.magnitude;
+            m_Velocity -= speed <= brake ? sliding : sliding * (brake / speed);
+            float spin = m_AngularVelocity.magnitude, spinBrake = radius > 0f ? brake / radius : spin;
+            m_AngularVelocity = spin <= spinBrake ? Vector3.zero : m_AngularVelocity * (1f - spinBrake / spin);
+        }
+
+        // After a step's contacts: a body whose energy stayed under the threshold long enough sleeps.
+        internal void UpdateSleep(float step) {
+            if (m_IsKinematic || m_Sleeping) return;
+            float energy = 0.5f * (m_Velocity.sqrMagnitude + m_AngularVelocity.sqrMagnitude);
+            m_StillTime = energy < SleepThreshold ? m_StillTime + step : 0f;
+            if (m_StillTime >= SleepDelay) Sleep();
         }
 
         internal void Awake() { all.Add(this); }
