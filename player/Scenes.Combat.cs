@@ -11,8 +11,11 @@ public static partial class Scenes {
         options.explosionRadiuses = new[] { 1.5f, 2.5f, 4f };
         options.explosionKnockback = 5f;
         options.baseExplosionPower = 5f;
-        // The enemies' actions at their animations' own speed; the navmesh cells searched round a point.
+        // The enemies' actions at their animations' own speed, with the wind-up and the pause after each that their
+        // graphs give (unscaled); the navmesh cells searched round a point.
         options.npcActionSpeedScaleMultiplier = 1f;
+        options.warningTimeScaleMultiplier = 1f;
+        options.postActionWaitScaleMultiplier = 1f;
         options.navmeshNearSearchRadius = new[] { 2, 2, 2 };
         // Throws: from 1 to 8 m, a frontal throw rising at 10 degrees; the thrown object's collider back to its
         // size in 0.2 s.
