@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -7,16 +8,12 @@ using Xunit;
 // point (RoomSingleSpawnPoint) set to spawn a boss of the "boss" category, which is the giant mole (GiantMole1),
 // and a baked navmesh. The mole's graph (Defaults/GiantMole.logic) checks its health (TargetingBehaviour.checkHealthValue):
 // above half it walks up and strikes, below it burrows (MoleBehaviour.burrow: out of reach of direct damage),
-// surfaces (unburrow), spits a bullet and rests. The run asks for the room at character select as CombatTests asks for the cave.
+// surfaces (unburrow), spits a bullet, lobs a bomb and rests. The runs reach the room through the world map and the
+// console's openLevel, as CombatTests reach the cave.
 public class AiTests {
-    static readonly string[] IntoTheBossRoom = { "call Game.Tests AiTests.AskForTheBossRoom", "Confirm", "wait 300" };
-
     static string RunInTheBossRoom(params string[] lines) =>
-        PlayerRun.Run(PlayerRun.NewPersistentFolder(), CombatTests.ToCharacterSelect.Concat(IntoTheBossRoom).Concat(lines).ToArray());
-
-    public static void AskForTheBossRoom() {
-        State_Game.openLevel = "St_HillsDungeonBossRoom";
-    }
+        PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(),
+            CombatTests.IntoLevel("St_HillsDungeonBossRoom", 80, CombatTests.KeyboardJoins).Concat(lines).ToArray());
 
     static NPCController Boss() =>
         UnityEngine.Object.FindObjectsOfType<NPCController>().FirstOrDefault(n => n.GetComponent<MoleBehaviour>() != null);
@@ -28,16 +25,14 @@ public class AiTests {
         Console.WriteLine((boss == null ? "no boss" : "boss " + boss.connector.gameUnit.gameUnitName + " at " + boss.myTransform.position
             + (boss.bossEncounterBehaviour != null ? ", encounter" : "") + ", health " + boss.healthPoints
             + ", state " + string.Join("+", boss.connector.logicGraph.activeElements.Values.Select(e => e.name))
-            + (boss.characterPrefab.avoidDirectDamage ? ", burrowed" : "")) + ", player health " + player.healthPoints);
+            + (boss.characterPrefab.avoidDirectDamage ? ", burrowed" : "")) + ", player health " + player.healthPoints + " at " + player.myTransform.position);
     }
 
-    // A hit of 30 by the player, as a logic block deals it.
-    public static void HitTheBoss() {
-        NPCController boss = Boss();
-        PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-        DamageOutcome outcome = DamageDealer.dealGenericDamage(boss.damageReceiver, 30, 0, string.Empty, 1, player, player.connector.gameUnit,
-            DamageDealerTypes.Logic, DamageDealer.HitFlags.CannotBeDodged | DamageDealer.HitFlags.CannotBeCritical);
-        Console.WriteLine("hit: " + outcome + ", health " + boss.healthPoints);
+    // The bullets in flight.
+    public static void PrintBullets() {
+        foreach (ForwardBulletBehaviour bullet in UnityEngine.Object.FindObjectsOfType<ForwardBulletBehaviour>()) {
+            Console.WriteLine("bullet " + bullet.bulletName + " at " + bullet.transform.position);
+        }
     }
 
     [Fact]
@@ -47,26 +42,42 @@ public class AiTests {
         // Spawned at the spawn point (x 1), as a boss encounter, from the level's start.
         Assert.StartsWith("boss GiantMole1 at (1.0, 0.0, 0.0), encounter, health 100", boss[0]);
         // It walks to the player (x 4.5) and strikes: the player has less than 110.
-        Assert.Contains(boss, l => Regex.IsMatch(l, @"at \(4\.\d"));
-        Assert.DoesNotMatch("player health 110$", boss.Last());
+        Assert.Contains(boss, l => Regex.IsMatch(l, @"^boss GiantMole1 at \(4\.\d"));
+        Assert.DoesNotContain("player health 110 ", boss.Last());
     }
 
     [Fact]
-    public void BelowHalfHealthTheBossBurrowsOutOfReachSurfacesAndSpitsThenDies() {
-        // Phase two from 40 of 100: the graph burrows (out of reach after 1.1 s), waits, surfaces (2 s), spits and rests.
-        string output = RunInTheBossRoom(new[] { "wait 200", "call Game.Tests AiTests.HitTheBoss", "call Game.Tests AiTests.HitTheBoss" }
-            .Concat(CombatTests.Repeat(14, "wait 15", "call Game.Tests AiTests.PrintBoss"))
-            .Concat(new[] { "call Game.Tests AiTests.HitTheBoss" })
-            .Concat(CombatTests.Repeat(15, "wait 15", "call Game.Tests AiTests.PrintBoss"))
-            .Concat(new[] { "call Game.Tests AiTests.HitTheBoss", "call Game.Tests AiTests.HitTheBoss", "wait 60", "call Game.Tests AiTests.PrintBoss" }).ToArray());
-        string[] boss = PlayerRun.Printed(output, "boss ");
-        Assert.Equal(new[] { "hit: Hit, health 70", "hit: Hit, health 40", "hit: ExternalDeny, health 40", "hit: Hit, health 10", "hit: Killed, health 0" },
-            PlayerRun.Printed(output, "hit: "));
-        Assert.Contains(boss, l => l.Contains("state Burrow, burrowed"));
-        Assert.Contains(boss, l => l.Contains("state Underground, burrowed"));
-        // Its spit after it surfaced took 10 of the player's health.
+    public void BelowHalfHealthTheBossBurrowsOutOfReachSurfacesSpitsAndLobsABombThenDies() {
+        // The mole comes to the player; Coso's super blasts it (35) and its bacon zone burns it below half. As it burrows the
+        // player steps away (x 2, the mole at x 4) and strikes at it with the sword (the mouse on it, on the screen) while
+        // it is underground; it surfaces, spits and lobs; then the player's strikes (11 each) kill it.
+        string output = RunInTheBossRoom(new[] { "wait 120", "Special Ability" }.Concat(CombatTests.Repeat(30, "wait 9", "call Game.Tests AiTests.PrintBoss"))
+            .Concat(new[] { "hold Move Horizontal 30" }).Concat(CombatTests.Repeat(4, "wait 9", "call Game.Tests AiTests.PrintBoss"))
+            .Concat(CombatTests.Repeat(5, "mouse 649 420", "wait 8", "call Game.Tests AiTests.PrintBoss"))
+            .Concat(CombatTests.Repeat(60, "wait 4", "call Game.Tests AiTests.PrintBoss", "call Game.Tests AiTests.PrintBullets"))
+            .Concat(CombatTests.Repeat(4, "mouse 649 420", "wait 19", "call Game.Tests AiTests.PrintBoss")).Concat(new[] { "wait 60", "call Game.Tests AiTests.PrintBoss" }).ToArray());
+        string[] lines = output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("boss ") || l.StartsWith("no boss") || l.StartsWith("bullet ")).ToArray();
+        int Health(string line) => int.Parse(Regex.Match(line, @"health (\d+)").Groups[1].Value);
         int PlayerHealth(string line) => int.Parse(Regex.Match(line, @"player health (\d+)").Groups[1].Value);
-        Assert.Equal(PlayerHealth(boss.First(l => l.Contains("burrowed"))) - 10, PlayerHealth(boss.Last()));
-        Assert.StartsWith("no boss", PlayerRun.Printed(output, "no boss").Single());
+        float X(string line) => float.Parse(Regex.Match(line, @"at \((-?[\d.]+),").Groups[1].Value, CultureInfo.InvariantCulture);
+        // Below half it burrows; burrowed, the player's strikes fly through it (their bullets pass beyond it) and its health stays.
+        int burrowed = Array.FindIndex(lines, l => l.Contains("state Burrow, burrowed"));
+        int surfaced = Array.FindIndex(lines, burrowed, l => l.StartsWith("boss ") && !l.Contains("burrowed"));
+        Assert.True(burrowed > 0 && surfaced > burrowed);
+        Assert.True(Health(lines[burrowed]) < 50);
+        Assert.Contains(lines.Take(surfaced).Skip(burrowed), l => l.Contains("state Underground, burrowed"));
+        Assert.All(lines.Take(surfaced).Skip(burrowed).Where(l => l.StartsWith("boss ")), l => Assert.Equal(Health(lines[burrowed]), Health(l)));
+        Assert.Contains(lines.Take(surfaced).Skip(burrowed), l => l.StartsWith("bullet SlimeBullet") && X(l) > 5);
+        // Surfaced, it spits a bullet that flies at chest height to the player, who loses 10; then it lobs the bomb, which
+        // rises over 2 and explodes on the player: 10 more.
+        string[] after = lines.Skip(surfaced).ToArray();
+        int spit = Array.FindIndex(after, l => Regex.IsMatch(l, @"^bullet SlimeBullet at \([\d.]+, 0\.6,"));
+        int bomb = Array.FindIndex(after, l => Regex.IsMatch(l, @"^bullet SlimeBomb at \(-?[\d.]+, [2-9]\."));
+        Assert.True(spit > 0 && bomb > spit);
+        int before = PlayerHealth(after[spit - 1]);
+        Assert.Equal(before - 10, PlayerHealth(after.Skip(spit).First(l => l.StartsWith("boss ") && PlayerHealth(l) != before)));
+        Assert.Equal(before - 20, PlayerHealth(after.Skip(bomb).First(l => l.StartsWith("boss ") && PlayerHealth(l) != before - 10)));
+        // Within reach again, the strikes kill it.
+        Assert.StartsWith("no boss", lines.Last());
     }
 }

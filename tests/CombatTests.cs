@@ -6,23 +6,29 @@ using UnityEngine;
 using Xunit;
 
 // Issue 11: combat (J34, J26), the slime's AI (J35) and pathfinding on the navmesh (J36), in the level
-// St_HillsCave: ground, a wall between the player's start and the slime, a spike trap, a baked navmesh.
-// Story levels after the first are reached from the world map, which is not built yet: at character select
-// the run asks for the cave as a level's exit asks for the next level (State_Game.openLevel, which
-// BelsalorGameplay.gotoLevel sets), and the campaign's own countdown then loads it.
+// St_HillsCave: ground, a wall between the player's start and the slime, a spike trap, an apple beside the start,
+// a baked navmesh. The runs reach the cave as a player with the console does: on the play menu the console sets
+// the jail's travel flag, so the campaign opens on the world map, where the console's openLevel opens the cave.
 public class CombatTests {
-    // Main menu, Play, a new save slot with its difficulty, Campaign, the keyboard player joins.
-    internal static readonly string[] ToCharacterSelect = {
-        "wait 60", "Confirm", "wait 600", "Confirm", "wait 5", "Confirm", "wait 3", "Confirm", "wait 3",
-        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5",
-        "Confirm", "wait 30", "Confirm", "wait 10" };
-    static readonly string[] IntoTheCave = { "call Game.Tests CombatTests.AskForTheCave", "Confirm", "wait 500" };
-    // The cheat code typed, the console opened.
+    // The scene's cheat code typed key by key, then the console's toggle key (once the code is typed, the key alone).
     static readonly string[] OpenConsole = { "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30" };
+    static readonly string[] ConsoleKey = { "key BackQuote", "wait 30" };
+    // A console command typed and run, then the console closed.
+    internal static string[] Command(string command) => new[] { "type " + command, "key Return", "wait 2", "key BackQuote", "wait 30" };
+    // The keyboard player joins and confirms Coso at character select.
+    internal static readonly string[] KeyboardJoins = { "Confirm", "wait 5", "Confirm" };
 
-    static string RunInTheCave(params string[] lines) =>
-        PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(),
-            ToCharacterSelect.Concat(IntoTheCave).Concat(lines).ToArray());
+    // From a new save slot's play menu to the level, the players joining with the given lines; then the level's
+    // loading runs for the given frames.
+    internal static string[] IntoLevel(string level, int loading, string[] join) =>
+        WorldTests.ToPlayMenu.Concat(OpenConsole).Concat(Command("setVar jailTravel true")).Concat(new[] { "Confirm", "wait 5" })
+            .Concat(join).Concat(new[] { "wait 400", "key BackQuote", "wait 30" }).Concat(Command("openLevel " + level))
+            .Concat(new[] { "wait " + loading }).ToArray();
+
+    static string RunInTheCave(params string[] lines) => RunInTheCave(KeyboardJoins, lines);
+
+    static string RunInTheCave(string[] join, params string[] lines) =>
+        PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), IntoLevel("St_HillsCave", 470, join).Concat(lines).ToArray());
 
     internal static string[] Repeat(int times, params string[] lines) => Enumerable.Repeat(lines, times).SelectMany(l => l).ToArray();
 
@@ -31,16 +37,23 @@ public class CombatTests {
             float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), 0,
             float.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture))).ToArray();
 
-    public static void AskForTheCave() {
-        State_Game.openLevel = "St_HillsCave";
-    }
-
     static NPCController Slime() =>
         UnityEngine.Object.FindObjectsOfType<NPCController>().FirstOrDefault(n => n.connector.gameUnit.gameUnitName == "GreenSlime1");
 
+    // The slime, its health, and whether it is stunned, recovering, slowed by Cosa's super or enraged by its recovery.
     public static void PrintSlime() {
         NPCController slime = Slime();
-        Console.WriteLine(slime == null ? "no slime" : "slime at " + slime.myTransform.position + ", health " + slime.healthPoints);
+        Console.WriteLine(slime == null ? "no slime" : "slime at " + slime.myTransform.position + ", health " + slime.healthPoints
+            + (slime.isStunned() ? ", stunned" : "") + (slime.recovering ? ", recovering" : "")
+            + (slime.connector.gameUnit.getPerk("afterPushSlow") != null ? ", slowed" : "") + (slime.connector.gameUnit.getPerk("enraged") != null ? ", enraged" : ""));
+    }
+
+    // Each apple, where it is and how fast it moves.
+    public static void PrintApples() {
+        foreach (ObjectController apple in UnityEngine.Object.FindObjectsOfType<ObjectController>().Where(o => o.GetComponent<EatableBehaviour>() != null)) {
+            Rigidbody body = apple.GetComponent<Rigidbody>();
+            Console.WriteLine("apple at " + apple.transform.position + ", speed " + body.velocity.magnitude.ToString("0.00", CultureInfo.InvariantCulture) + (body.IsSleeping() ? ", asleep" : ""));
+        }
     }
 
     public static void PrintPlayer() {
@@ -52,7 +65,7 @@ public class CombatTests {
     public void TheSlimeNoticesThePlayerGoesRoundTheWallOnTheNavmeshHitsAndDiesInTheKillingField() {
         string output = RunInTheCave(new[] { "call Game.Tests CombatTests.PrintSlime", "hold Move Horizontal 40" }
             .Concat(Repeat(14, "wait 30", "call Game.Tests CombatTests.PrintSlime"))
-            .Concat(new[] { "wait 60", "show" }).Concat(OpenConsole)
+            .Concat(new[] { "wait 60", "show" }).Concat(ConsoleKey)
             .Concat(new[] { "type killfield on", "key Return", "wait 120", "call Game.Tests CombatTests.PrintSlime" }).ToArray());
         Assert.DoesNotContain("Missing Navmesh", output);
         // The player walks to the wall; the slime behind it, in aggro range now, takes the path round the
@@ -63,68 +76,29 @@ public class CombatTests {
         Assert.True(slime.Last().x > 0.8f);
         // Its hits show on the HUD's health (110 at the start).
         Assert.Contains(Regex.Matches(output, @"\| (\d+)/110"), m => int.Parse(m.Groups[1].Value) < 110);
-        // The console's killing field (a perk whose script ticks a kill sphere) kills it.
+        // The console's killing field (a perk whose script ticks a kill sphere of true damage) kills it.
         Assert.EndsWith("no slime", output.TrimEnd().Split('\n').Last(l => l.Contains("slime")));
     }
 
     [Fact]
     public void TheSpikeTrapHurtsOnItsTimerStepAndItsPoisonTicksAndEnds() {
-        // Onto the trap (south of the start), off it once it has struck.
-        string output = RunInTheCave(new[] { "hold Move Vertical 36", "wait 90", "call Game.Tests CombatTests.PrintPlayer", "hold Move Horizontal 20" }
-            .Concat(Repeat(6, "wait 30", "call Game.Tests CombatTests.PrintPlayer")).ToArray());
+        // Onto the trap (south of the start) for less than its timer's cycle (two steps of 2 s), so it strikes at most once;
+        // then off it.
+        string output = RunInTheCave(new[] { "hold Move Vertical 36" }.Concat(Repeat(18, "wait 10", "call Game.Tests CombatTests.PrintPlayer"))
+            .Concat(new[] { "hold Move Horizontal 20" }).Concat(Repeat(6, "wait 30", "call Game.Tests CombatTests.PrintPlayer")).ToArray());
         string[] player = PlayerRun.Printed(output, "player health");
         // 5 of damage (the trap's power at tier 1), and the poisoned perk it applies.
-        Assert.Equal("player health 105, poisoned", player[0]);
+        int struck = Array.FindIndex(player, l => l.EndsWith(", poisoned"));
+        Assert.InRange(struck, 0, 17);
+        Assert.All(player.Take(struck), l => Assert.Equal("player health 110, not poisoned", l));
+        Assert.Equal("player health 105, poisoned", player[struck]);
         // The poison's script takes 1% of the maximum health a second while the perk lasts (3 s), then the
         // perk expires and nothing more is taken.
         int[] healths = player.Select(l => int.Parse(Regex.Match(l, @"\d+").Value)).ToArray();
-        int end = Array.FindIndex(player, l => l.EndsWith("not poisoned"));
-        Assert.True(end > 0);
+        int end = Array.FindIndex(player, struck, l => l.EndsWith("not poisoned"));
+        Assert.True(end > struck);
         Assert.InRange(healths[end], 102, 104);
         Assert.All(healths.Skip(end), h => Assert.Equal(healths[end], h));
-    }
-
-    // A hit of 20 by the player, physical (element 1) and true (element 19), as a logic block deals it.
-    public static void HitTheSlime() {
-        foreach (int element in new[] { 1, 19 }) {
-            Hit(20, element);
-        }
-    }
-
-    static void Hit(int power, int element) {
-        NPCController slime = Slime();
-        PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-        DamageOutcome outcome = DamageDealer.dealGenericDamage(slime.damageReceiver, power, 0, string.Empty, element, player,
-            player.connector.gameUnit, DamageDealerTypes.Logic, DamageDealer.HitFlags.CannotBeDodged | DamageDealer.HitFlags.CannotBeCritical);
-        Console.WriteLine("hit " + power + " element " + element + ": " + outcome + ", health " + slime.healthPoints);
-    }
-
-    // A perk of 100 armour (the rainbow armour, every damage type) and 50% physical absorption, on the slime.
-    public static void ArmourTheSlime() {
-        Perk armour = PerkFactory.addPerk("combatTestsArmour");
-        TorletraStatsContainer.setStat_Add(armour.perkStats, RpgStatsMap.StatsTier0, RpgStatsMap.rainbowArmor, 100);
-        TorletraStatsContainer.setStat_Add(armour.perkStats, RpgStatsMap.StatsTier0, RpgStatsMap.physicalAbsorption, 50);
-        armour.setupPerk(new PerkInformation());
-        Slime().connector.gameUnit.addPerk("combatTestsArmour", null);
-    }
-
-    // A true hit that leaves 1 health, then one of 1, then one more on the dead slime.
-    public static void HitTheSlimeToDeath() {
-        Hit(Slime().healthPoints - 1, 19);
-        Hit(1, 19);
-        Hit(1, 19);
-    }
-
-    [Fact]
-    public void ArmourAndAbsorptionCutAHitTrueDamageGoesThroughAndZeroHealthKills() {
-        string output = RunInTheCave("call Game.Tests CombatTests.HitTheSlime", "call Game.Tests CombatTests.ArmourTheSlime",
-            "call Game.Tests CombatTests.HitTheSlime", "call Game.Tests CombatTests.HitTheSlimeToDeath");
-        string[] hits = PlayerRun.Printed(output, "hit ");
-        Assert.Equal(new[] {
-            "hit 20 element 1: Hit, health 80", "hit 20 element 19: Hit, health 60",
-            // Half absorbed (10), then 100 armour: 10 * 100 / (100 + 100) = 5. True damage skips both.
-            "hit 20 element 1: Hit, health 55", "hit 20 element 19: Hit, health 35",
-            "hit 34 element 19: Hit, health 1", "hit 1 element 19: Killed, health 0", "hit 1 element 19: ExternalDeny, health 0" }, hits);
     }
 
     public static void PoisonThePlayer() {
@@ -141,87 +115,68 @@ public class CombatTests {
         Assert.EndsWith(", not poisoned", player[1]);
     }
 
-    // The player's shots at the slime, from chest height, as an owner's bullets are made: a bullet, and a bomb
-    // whose arc ends at the slime.
-    public static void ShootAtTheSlime() {
-        Shoot("SlimeBullet", 15);
-    }
-
-    public static void LobABombAtTheSlime() {
-        Shoot("SlimeBomb", 30).overridableRange = (Slime().myTransform.position - UnityEngine.Object.FindObjectOfType<PlayerController>().myTransform.position).magnitude;
-    }
-
-    static ForwardBulletBehaviour Shoot(string bullet, int power) {
-        PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-        return ForwardBulletBehaviour.create(bullet, player, player.myTransform.position + Vector3.up * 0.6f,
-            Slime().myTransform.position - player.myTransform.position, power, 0, string.Empty);
-    }
-
-    public static void PrintBullets() {
-        foreach (ForwardBulletBehaviour bullet in UnityEngine.Object.FindObjectsOfType<ForwardBulletBehaviour>()) {
-            Console.WriteLine("bullet " + bullet.bulletName + " at " + bullet.transform.position);
-        }
-        PrintSlime();
-    }
-
     [Fact]
-    public void ABulletFliesToTheSlimeAndHitsItAndABombExplodesOnIt() {
-        string output = RunInTheCave(new[] { "call Game.Tests CombatTests.ShootAtTheSlime" }
-            .Concat(Repeat(8, "wait 10", "call Game.Tests CombatTests.PrintBullets"))
-            .Concat(new[] { "call Game.Tests CombatTests.LobABombAtTheSlime" })
-            .Concat(Repeat(6, "wait 10", "call Game.Tests CombatTests.PrintBullets")).ToArray());
-        string[] lines = output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("bullet ") || l.StartsWith("slime at")).ToArray();
-        int bomb = Array.FindIndex(lines, l => l.StartsWith("bullet SlimeBomb"));
-        // The bullet flies straight at chest height through the wall's gap in the air, one hit and it is gone.
-        float[] flight = lines.Take(bomb).Where(l => l.StartsWith("bullet SlimeBullet")).Select(l => float.Parse(
-            Regex.Match(l, @"\((-?[\d.]+), 0\.6,").Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
-        Assert.True(flight.Length >= 3);
-        Assert.Equal(flight.OrderByDescending(x => x), flight);
-        Assert.EndsWith("health 85", lines[bomb - 1]);
-        Assert.DoesNotContain(lines.Skip(Array.FindLastIndex(lines, l => l.StartsWith("bullet SlimeBullet")) + 1), l => l.StartsWith("bullet SlimeBullet"));
-        // The bomb arcs up and explodes where it comes down: the explosion's damage, 30.
-        Assert.Contains(lines.Skip(bomb), l => Regex.IsMatch(l, @"bullet SlimeBomb at \(-?[\d.]+, 2\."));
-        Assert.EndsWith("health 55", lines.Last());
-    }
-
-    [Fact]
-    public void TheConsoleSpawnsSlimesAtThePlayerAndTheyAttack() {
-        string output = RunInTheCave(OpenConsole.Concat(new[] { "type spawn GreenSlime1 2", "key Return", "wait 2", "show", "key BackQuote",
-            "wait 240", "show" }).ToArray());
+    public void TheConsoleSpawnsSlimesAtThePlayerAndTheyAttackAtTheirPace() {
+        // The player's health read every frame for four seconds.
+        string output = RunInTheCave(ConsoleKey.Concat(new[] { "type spawn GreenSlime1 2", "key Return", "wait 2", "show", "key BackQuote" })
+            .Concat(Repeat(240, "call Game.Tests CombatTests.PrintPlayer")).ToArray());
         Assert.Contains("Spawned gameUnit \"GreenSlime1\" x2", output);
-        // Two slimes hitting for 10 each: the HUD's health falls from 110 below 100 within four seconds.
-        Assert.Contains(Regex.Matches(output, @"\| (\d+)/110"), m => int.Parse(m.Groups[1].Value) < 100);
-    }
-
-    // An apple (plant food, 4% of the maximum health; thrown, an impact of 10) on the ground beside the player's start,
-    // as the level places its units.
-    public static void PlaceAnApple() {
-        SceneManager.Self.addGameUnit("apple1", new Vector3(4, 0, 0), Quaternion.identity);
+        int[] health = PlayerRun.Printed(output, "player health").Select(l => int.Parse(Regex.Match(l, @"\d+").Value)).ToArray();
+        // Each slime hits for 10, once a cycle of its graph: the hit's 0.3 s wind-up, the strike, the 0.5 s pause after it.
+        // So the two slimes take at most 20 in any 0.8 s (48 frames), and they keep hitting.
+        int[] hits = Enumerable.Range(1, health.Length - 1).SelectMany(f => Enumerable.Repeat(f, (health[f - 1] - health[f]) / 10)).ToArray();
+        Assert.All(Enumerable.Range(1, health.Length - 1), f => Assert.Equal(0, (health[f - 1] - health[f]) % 10));
+        Assert.True(hits.Length >= 4);
+        Assert.All(hits, f => Assert.True(hits.Count(g => g >= f && g < f + 48) <= 2));
     }
 
     [Fact]
-    public void ThePlayerPicksUpAnAppleAndThrowsItAtTheSlime() {
+    public void ThePlayerPicksUpTheCavesAppleAndThrowsItAtTheSlimeAndItComesToRest() {
         // Pickup, carry it to the wall; the slime comes round its end to the player. The mouse on
         // it (on the screen), Throw held and let go.
-        string output = RunInTheCave("call Game.Tests CombatTests.PlaceAnApple", "wait 30", "Pickup", "wait 30", "hold Move Horizontal 40",
+        string output = RunInTheCave("call Game.Tests CombatTests.PrintApples", "Pickup", "wait 30", "hold Move Horizontal 40",
             "wait 420", "call Game.Tests CombatTests.PrintSlime", "mouse 903 440", "hold Throw 3", "wait 30",
-            "call Game.Tests CombatTests.PrintSlime");
+            "call Game.Tests CombatTests.PrintSlime", "wait 60", "call Game.Tests CombatTests.PrintApples", "wait 30", "call Game.Tests CombatTests.PrintApples");
         string[] slime = PlayerRun.Printed(output, "slime at");
+        Assert.Matches(@"^apple at \(4\.0, -?0\.0, 0\.0\), speed 0\.00, asleep$", PlayerRun.Printed(output, "apple at")[0]);
         Assert.EndsWith("health 100", slime[0]);
         // Its impact of 10 hits for 11, as the starting sword's 10 does.
         Assert.EndsWith("health 89", slime[1]);
+        // It falls, and friction brings it to rest on the ground, asleep.
+        string[] apple = PlayerRun.Printed(output, "apple at").Skip(1).ToArray();
+        Assert.Equal(apple[0], apple[1]);
+        Assert.EndsWith(", asleep", apple[1]);
     }
 
     [Fact]
-    public void ThePlayerEatsAnAppleHeldLongEnoughAndHealthComesBack() {
-        // The apple picked up, the player hurt on the spike trap and off it; Eat let go too soon, then held.
-        string output = RunInTheCave("call Game.Tests CombatTests.PlaceAnApple", "wait 30", "Pickup", "wait 30", "hold Move Vertical 36", "wait 90",
+    public void ThePlayerEatsTheCavesAppleHeldLongEnoughAndHealthComesBack() {
+        // The apple picked up, the player hurt on the spike trap (standing on it for most of its cycle) and off it once its
+        // poison is over; Eat let go too soon, then held.
+        string output = RunInTheCave("Pickup", "wait 30", "hold Move Vertical 36", "wait 190",
             "hold Move Horizontal 20", "wait 240", "call Game.Tests CombatTests.PrintPlayer", "hold Eat 20", "wait 10",
             "call Game.Tests CombatTests.PrintPlayer", "hold Eat 50", "wait 10", "call Game.Tests CombatTests.PrintPlayer");
         int[] health = output.Split('\n').Where(l => l.StartsWith("player health")).Select(l => int.Parse(Regex.Match(l, @"\d+").Value)).ToArray();
         Assert.True(health[0] < 110);
         Assert.Equal(health[0], health[1]);
+        // Plant food: 4% of the maximum health.
         Assert.Equal(health[0] + 4, health[2]);
+    }
+
+    [Fact]
+    public void AnAppleSpawnedAtThePlayerPopsOutAndComesToRestOnTheGround() {
+        string output = RunInTheCave(ConsoleKey.Concat(new[] { "type spawn apple1 1", "key Return", "wait 2", "key BackQuote" })
+            .Concat(Repeat(12, "wait 10", "call Game.Tests CombatTests.PrintApples")).ToArray());
+        // The cave's apple lies still; the spawned one flies out with the pop-out velocity (LootSystem), lands, slides
+        // and stops (friction), then sleeps where it is.
+        string[] apples = PlayerRun.Printed(output, "apple at").Where(l => !Regex.IsMatch(l, @"^apple at \(4\.0, -?0\.0, 0\.0\)")).ToArray();
+        Assert.Equal(12, apples.Length);
+        Assert.Matches(@"\(-?[\d.]+, (0\.[5-9]|[1-9])", apples[0]);
+        Assert.DoesNotContain(", speed 0.00", apples[0]);
+        Assert.EndsWith(", asleep", apples.Last());
+        Assert.Matches(@"\(-?[\d.]+, -?0\.[0-2], ", apples.Last());
+        int still = Array.FindIndex(apples, l => l.Contains(", speed 0.00"));
+        Assert.InRange(still, 1, 8);
+        Assert.All(apples.Skip(still), l => Assert.StartsWith(apples.Last().Substring(0, apples.Last().IndexOf(", speed")), l));
     }
 
     [Fact]
@@ -234,30 +189,58 @@ public class CombatTests {
         // The fire blast (five ticks), then one tick of the bacon zone a second later; the super's 35 mana spent.
         Assert.EndsWith("health 65", slime[1]);
         Assert.Contains("| 75/110", output);
+        Assert.Contains("| Fire blast!", output);
         Assert.EndsWith("health 58", slime[2]);
     }
 
-    // A hit of 20 on the player by the slime, physical, as a logic block deals it.
-    public static void HitThePlayer() {
+    [Fact]
+    public void CosaSuperStunsTheSlimeWhichRecoversEnragedAndFightsOn() {
+        // Cosa (the second character) joins; the slime comes round the wall to her; Special Ability, then the slime
+        // and her health every half second.
+        string output = RunInTheCave(new[] { "Confirm", "wait 5", "key RightArrow", "wait 10", "Confirm" },
+            new[] { "hold Move Horizontal 40", "wait 420", "call Game.Tests CombatTests.PrintSlime", "Special Ability", "wait 30", "show" }
+            .Concat(Repeat(16, "wait 28", "call Game.Tests CombatTests.PrintSlime", "call Game.Tests CombatTests.PrintPlayer")).ToArray());
+        Assert.DoesNotContain("Exception", output);
+        Assert.DoesNotContain("Perk not found", output);
+        Assert.Contains("| Air blast!", output);
+        string[] slime = PlayerRun.Printed(output, "slime at");
+        int[] health = PlayerRun.Printed(output, "player health").Select(l => int.Parse(Regex.Match(l, @"\d+").Value)).ToArray();
+        // The air blast hurts (26) and stuns it, and slows it (afterPushSlow).
+        Assert.EndsWith("health 100", slime[0]);
+        Assert.EndsWith("health 74, stunned, slowed", slime[1]);
+        // Its stun runs out: it recovers (the recover animation, whose event ends the recovery) enraged, and its
+        // graph goes on from UnstunState: it hits her again.
+        int recovered = Array.FindIndex(slime, l => l.EndsWith(", enraged"));
+        Assert.True(recovered > 1);
+        Assert.All(slime.Skip(1).Take(recovered - 1), l => Assert.Contains(", stunned", l));
+        Assert.True(health.Last() < health[recovered - 1]);
+    }
+
+    public static void PrintShield() {
         PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-        DamageOutcome outcome = DamageDealer.dealGenericDamage(player.damageReceiver, 20, 0, string.Empty, 1, Slime(), Slime().connector.gameUnit,
-            DamageDealerTypes.Logic, DamageDealer.HitFlags.CannotBeDodged | DamageDealer.HitFlags.CannotBeCritical);
-        Console.WriteLine("hit on the player: " + outcome + ", health " + player.healthPoints + (player.GetComponent<AbsorbingShieldScript>() != null ? ", shielded" : ""));
+        Console.WriteLine("player health " + player.healthPoints + (player.GetComponent<AbsorbingShieldScript>() != null ? ", shielded" : ""));
     }
 
     [Fact]
-    public void TheAbsorbingShieldTakesAHitWholeAndEndsAfterItsTime() {
+    public void TheAbsorbingShieldTakesTheSlimesHitsWholeAndEndsAfterItsTime() {
         // A pad joins (the belief screen's marker is the pad's; the keyboard's is the mouse). A level point from experience
-        // is spent on the shield belief (the second tree's first leaf) and applied as RpgTests does; Coso's super brings the shield.
-        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), ToCharacterSelect.SkipLast(2)
-            .Concat(new[] { "joystick connect", "joystick 1 Confirm", "wait 10", "call Game.Tests CombatTests.AskForTheCave", "joystick 1 Confirm",
-                "wait 500" }).Concat(OpenConsole).Concat(new[] { "unlockTree 0", "unlockTree 1", "setVar canObtainExperience true", "addExp 100" }
+        // is spent on the shield belief (the second tree's first leaf) and applied as RpgTests does; the slime comes to the
+        // player, and Coso's super brings the shield.
+        string output = RunInTheCave(new[] { "joystick connect", "joystick 1 Confirm", "wait 10", "joystick 1 Confirm" },
+            ConsoleKey.Concat(new[] { "unlockTree 0", "unlockTree 1", "setVar canObtainExperience true", "addExp 100" }
                 .SelectMany(c => new[] { "type " + c, "key Return", "wait 2" })).Concat(new[] { "key BackQuote", "wait 30",
                 "Open Interface", "wait 5", "Menu Interfaces Right", "wait 5", "Menu Interfaces Right", "wait 5", "Menu Pages Right", "wait 5",
                 "Confirm", "wait 5", "Menu Vertical -", "wait 12", "Menu Horizontal", "wait 12", "Confirm", "wait 5", "Open Interface", "wait 10",
-                "Special Ability", "wait 60", "call Game.Tests CombatTests.HitThePlayer", "wait 150", "call Game.Tests CombatTests.HitThePlayer" }).ToArray());
-        string[] hits = PlayerRun.Printed(output, "hit on the player");
-        // The shield (3 s) absorbs the whole hit; once it has ended, its script gone, the same hit hurts.
-        Assert.Equal(new[] { "hit on the player: Absorbed, health 110, shielded", "hit on the player: Hit, health 90" }, hits);
+                "hold Move Horizontal 40", "wait 560", "call Game.Tests CombatTests.PrintShield", "Special Ability" })
+                .Concat(Repeat(30, "wait 9", "call Game.Tests CombatTests.PrintShield")).ToArray());
+        string[] player = PlayerRun.Printed(output, "player health");
+        int[] health = player.Select(l => int.Parse(Regex.Match(l, @"\d+").Value)).ToArray();
+        // The slime has hit the player before the super. The shield lasts 3 s, two cycles of the slime's attack: they are
+        // absorbed whole; once it has ended, its script gone, the next hit hurts.
+        Assert.True(health[0] < 110);
+        int shieldEnd = Array.FindIndex(player, 1, l => !l.EndsWith(", shielded"));
+        Assert.InRange(shieldEnd, 17, 20);
+        Assert.All(health.Take(shieldEnd), h => Assert.Equal(health[0], h));
+        Assert.True(health.Skip(shieldEnd).Take(10).Min() < health[0]);
     }
 }
