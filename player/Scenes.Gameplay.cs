@@ -53,10 +53,12 @@ public static partial class Scenes {
         gmp.otherMessageInfo = Child(messages, "Message", typeof(UILabel)).GetComponent<UILabel>();
         gmp.messageFlameFocuser = Child(messages, "Flame");
 
-        // The named curves of the flashes: hits, grace after a respawn, map alerts, flying numbers.
+        // The named curves of the flashes: hits, grace after a respawn, map alerts, flying numbers, a stunned body's bounce,
+        // the throw crosshair.
         EasingManager easings = Make("EasingManager", typeof(EasingManager)).GetComponent<EasingManager>();
         var flash = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
-        easings.customCurves = Array.ConvertAll(new[] { "HitFeedback", "GraceFlashing", "AlertFlash", "InfoFlashing", "flyingNumber", "BouncingSize" },
+        easings.customCurves = Array.ConvertAll(new[] { "HitFeedback", "GraceFlashing", "AlertFlash", "InfoFlashing", "flyingNumber", "BouncingSize",
+            "CrosshairFlash" },
             name => new EasingManager.CustomCurve { name = name, curve = flash });
 
         Make("SpatialPartitioner", typeof(SpatialPartitioner));
