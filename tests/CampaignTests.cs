@@ -25,7 +25,7 @@ public class CampaignTests {
     }
 
     [Fact]
-    public void TheFirstLevelLoadsPausesAndResumesAndItsExitCompletesItSavingTheUnlockedLevel() {
+    public void TheFirstLevelLoadsPausesAndResumesAndItsExitCompletesItSavingTheUnlockedLevelIntoTheNext() {
         string folder = PlayerRun.NewPersistentFolder();
         var lines = new List<string> {
             "Confirm", "wait 5", "Confirm", "wait 400", "show",
@@ -35,14 +35,17 @@ public class CampaignTests {
         };
         // Walk right to the exit and enter it.
         lines.AddRange(Enumerable.Repeat("key D", 15));
-        lines.AddRange(new[] { "wait 10", "key R", "wait 60" });
+        lines.AddRange(new[] { "wait 10", "key R", "wait 300" });
         string output = Run(folder, lines.ToArray());
         string level = output.Substring(output.IndexOf("[state Game]"));
-        Assert.Contains("LOADING BAKED LEVEL MESH", level);
         Assert.Contains("| 110/110", level);
         Assert.Contains("| Audio", level);
         Assert.Contains("| Back", level);
-        Assert.Contains("[state PlayMenu]", level);
+        // Completed, the level is saved and its exit's graph loads the next one (the jail) in place of the play menu.
+        string next = level.Substring(level.IndexOf("Game Saved"));
+        Assert.Contains("LOADING BAKED LEVEL MESH", level.Substring(0, level.IndexOf("Game Saved")));
+        Assert.Contains("LOADING BAKED LEVEL MESH", next);
+        Assert.DoesNotContain("[state ", next);
 
         Assert.Contains("St_IntroCrater", SavedUnlockedLevels(folder));
     }

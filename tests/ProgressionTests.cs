@@ -2,19 +2,21 @@ using System.Linq;
 using Xunit;
 
 // Jobs 28 and 29 (issue 12): achievements and their stats on the PC build (its wrapper, AchievementTestWrapper, keeps
-// nothing), collectibles kept in the profile and what they unlock. The level St_WpdJail holds the jail's horse portal
-// above the player's start (reached by walking up) and the hills' one to its right (reached by walking right).
+// nothing), collectibles kept in the profile and what they unlock. The campaign's first level, the crater, leads by its
+// exit (right of the start) to the jail St_WpdJail, whose horse portal is left of the player's start; the hills' portal
+// is above the start of St_HillsOverworld, the map's first node.
 public class ProgressionTests {
     static readonly string[] LoadSlot1 = { "wait 60", "Confirm", "wait 600", "Confirm", "wait 3", "Confirm", "wait 5" };
-    // Campaign, the keyboard player joins and confirms; the jail opens as a level's exit or the map opens a level.
-    static readonly string[] IntoJail = { "Confirm", "wait 30", "Confirm", "wait 10", "call Game.Tests ProgressionTests.OpenJail",
-        "Confirm", "wait 500" };
-    static readonly string[] ToJailPortal = { "hold Move Vertical 40", "wait 30", "call Game.Tests ProgressionTests.PrintStats" };
+    // Campaign, the keyboard player joins and confirms: the crater; Pickup at its exit: the jail.
+    static readonly string[] IntoJail = { "Confirm", "wait 30", "Confirm", "wait 10", "Confirm", "wait 400",
+        "hold Move Horizontal 25", "wait 10", "Pickup", "wait 500" };
+    static readonly string[] ToJailPortal = Enumerable.Repeat("key A", 110)
+        .Concat(new[] { "wait 30", "call Game.Tests ProgressionTests.PrintStats" }).ToArray();
+    // Campaign on a slot whose jail portal was reached: the map, on the hills; their level.
+    static readonly string[] IntoHills = { "Confirm", "wait 30", "Confirm", "wait 10", "Confirm", "wait 400", "Confirm", "wait 400" };
     // The pause menu's Quit (below Resume, Audio, Gameplay and Travel), confirmed: the level is cleared and saved.
     static readonly string[] Quit = { "Open Menu", "wait 30", "key DownArrow", "wait 3", "key DownArrow", "wait 3", "key DownArrow",
         "wait 3", "key DownArrow", "wait 3", "Confirm", "wait 10", "Confirm", "wait 200" };
-
-    public static void OpenJail() => State_Game.openLevel = State_WorldMap.openLevel = "St_WpdJail";
 
     public static void PrintStats() => System.Console.WriteLine("horseDoorUnlocks " +
         PlayerProfileManager.Self.getStatInt("horseDoorUnlocks") + ", portals " + UnlocksManager.obtainedHorsePortals());
@@ -27,20 +29,21 @@ public class ProgressionTests {
 
     static string[] Stats(string output) => PlayerRun.Printed(output, "horseDoorUnlocks");
 
-    // J28: a portal reached raises its stat through the PC wrapper, the console's unlockAchievement runs; after a save
-    // and a restart the stat starts again from 0 (the wrapper keeps none), the profile keeps the portal it counts, and
-    // the next portal sets the stat from the profile's count.
+    // J28: a portal reached raises its stat through the PC wrapper (to 2: the jail's way out, before its portal, has also
+    // opened the academy's travel), the console's unlockAchievement runs; after a save and a restart the stat starts
+    // again from 0 (the wrapper keeps none), the profile keeps the portals it counts, and the next portal sets the stat
+    // from the profile's count.
     [Fact]
     public void AStatRaisedByAPortalIsCountedAgainFromTheProfileAfterARestart() {
         string persistent = PlayerRun.NewPersistentFolder();
         string first = Run(persistent, WorldTests.ToPlayMenu, IntoJail, ToJailPortal, new[] { "key C", "key H", "key E", "key A", "key T",
             "key BackQuote", "wait 30", "type unlockAchievement HorseDoors", "key Return", "wait 2", "show", "key BackQuote", "wait 30" }, Quit);
-        string second = Run(persistent, LoadSlot1, IntoJail, new[] { "call Game.Tests ProgressionTests.PrintStats",
-            "hold Move Horizontal 40", "wait 30", "call Game.Tests ProgressionTests.PrintStats" });
+        string second = Run(persistent, LoadSlot1, IntoHills, new[] { "call Game.Tests ProgressionTests.PrintStats",
+            "hold Move Vertical 25", "wait 30", "call Game.Tests ProgressionTests.PrintStats" });
 
-        Assert.Equal(new[] { "horseDoorUnlocks 1, portals 1" }, Stats(first));
+        Assert.Equal(new[] { "horseDoorUnlocks 2, portals 2" }, Stats(first));
         Assert.DoesNotContain("ERROR", first);
-        Assert.Equal(new[] { "horseDoorUnlocks 0, portals 1", "horseDoorUnlocks 2, portals 2" }, Stats(second));
+        Assert.Equal(new[] { "horseDoorUnlocks 0, portals 2", "horseDoorUnlocks 3, portals 3" }, Stats(second));
     }
 
     // J29: the jail's horse portal, reached, sets its travel flag; saved and loaded, the flag is there and the campaign
@@ -51,10 +54,10 @@ public class ProgressionTests {
         string first = Run(persistent, WorldTests.ToPlayMenu, IntoJail, new[] { "call Game.Tests ProgressionTests.PrintStats" }, ToJailPortal, Quit);
         string second = Run(persistent, LoadSlot1, new[] { "Confirm", "wait 30", "Confirm", "wait 10", "Confirm", "wait 400", "call Game.Tests ProgressionTests.PrintStats" });
 
-        Assert.Equal(new[] { "horseDoorUnlocks 0, portals 0", "horseDoorUnlocks 1, portals 1" }, Stats(first));
+        Assert.Equal(new[] { "horseDoorUnlocks 0, portals 0", "horseDoorUnlocks 2, portals 2" }, Stats(first));
         Assert.Equal("[state Game]", NextState(first, "[state SelectCharacter]"));
-        Assert.Contains("Game Saved", first.Substring(first.LastIndexOf("portals 1")));
-        Assert.Equal(new[] { "horseDoorUnlocks 0, portals 1" }, Stats(second));
+        Assert.Contains("Game Saved", first.Substring(first.LastIndexOf("portals 2")));
+        Assert.Equal(new[] { "horseDoorUnlocks 0, portals 2" }, Stats(second));
         Assert.Equal("[state WorldMap]", NextState(second, "[state SelectCharacter]"));
     }
 }
