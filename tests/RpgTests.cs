@@ -12,41 +12,33 @@ using Xunit;
 // joins with a pad spawns beside an apron, three top hats and the shared stash (or at the stash alone, from the
 // door "Stash", or at a paid item stand, from the door "Shop"); the pad marks inventory slots as the game's own
 // interfaces do. The level's merchant, its respec shrine, its bell (on the player's interaction) and its naming
-// trigger (its scene logic, when a player walks in) start their jobs with the game's own logic blocks. The static
-// methods below are run inside the player ("call Game.Tests RpgTests.X") for what the world map or the pause menu
-// would start.
+// trigger (its scene logic, when a player walks in) start their jobs with the game's own logic blocks. The runs reach
+// the level through the world map, whose console command openLevel opens it at a door (the console enabled by the
+// scene's cheat code, typed on the play menu).
 public class RpgTests {
     const string Shop = "St_LavaBakeryDungeonShop";
     static readonly string[] ToMainMenu = { "wait 60", "Confirm", "wait 600" };
-    // Main menu -> Play -> slot 1, created on Normal -> the play menu.
-    static readonly string[] NewSlot1 = { "Confirm", "wait 3", "Confirm", "wait 3",
-        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" };
-    // Main menu -> Play -> the saved slot 1 -> the play menu.
-    static readonly string[] LoadSlot1 = { "Confirm", "wait 3", "Confirm", "wait 5" };
-    // Play menu -> Campaign, the shop level opened next (as the world map opens a level), a pad joins as the first
-    // player and confirms its character: the level loads.
-    static string[] CampaignToShop(string open = "OpenShopLevel", params string[] select) =>
-        new[] { "Confirm", "wait 5", "call Game.Tests RpgTests." + open, "joystick connect", "joystick 1 Confirm", "wait 5" }
-            .Concat(select).Concat(new[] { "joystick 1 Confirm", "wait 400" }).ToArray();
+    // The cheat code that enables the console (with Scenes.AllowCheatCodesArgument).
+    static readonly string[] Cheat = { "key C", "key H", "key E", "key A", "key T" };
+    // Main menu -> Play -> slot 1, created on Normal -> the play menu, where the cheat code is typed.
+    static readonly string[] NewSlot1 = new[] { "Confirm", "wait 3", "Confirm", "wait 3",
+        "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" }.Concat(Cheat).ToArray();
+    // Main menu -> Play -> the saved slot 1 -> the play menu, where the cheat code is typed.
+    static readonly string[] LoadSlot1 = new[] { "Confirm", "wait 3", "Confirm", "wait 5" }.Concat(Cheat).ToArray();
+    // Play menu -> (the jail's travel flag set, so the campaign opens the map) Campaign, a pad joins as the first player
+    // and confirms its character: the map; the console opens the shop level at the door given: the level loads.
+    static string[] CampaignToShop(string door = "", params string[] select) =>
+        Console("setVar jailTravel true").Concat(new[] { "Confirm", "wait 5", "joystick connect", "joystick 1 Confirm", "wait 5" })
+            .Concat(select).Concat(new[] { "joystick 1 Confirm", "wait 400" }).Concat(Console(("openLevel " + Shop + " " + door).Trim()))
+            .Concat(new[] { "wait 400" }).ToArray();
     static readonly string[] PickUpAll = { "Pickup", "wait 30", "Pickup", "wait 30", "Pickup", "wait 30", "Pickup", "wait 30" };
+    // The pause menu's Quit (below Resume, Audio, Gameplay and Travel), confirmed: the level is cleared and saved, then
+    // the play menu.
+    static readonly string[] QuitToPlayMenu = { "Open Menu", "wait 30", "Menu Vertical -", "wait 5", "Menu Vertical -", "wait 5",
+        "Menu Vertical -", "wait 5", "Menu Vertical -", "wait 5", "Confirm", "wait 10", "Confirm", "wait 200" };
 
-    // What the world map does when it opens a level (State_Game.openLevel, and the door the players come in by).
-    public static void OpenShopLevel() => State_Game.openLevel = Shop;
-
-    public static void OpenShopLevelAtStash() {
-        State_Game.openLevel = Shop;
-        State_Game.openLevelSpawnPoint = "Stash";
-    }
-
-    public static void OpenShopLevelAtStand() {
-        State_Game.openLevel = Shop;
-        State_Game.openLevelSpawnPoint = "Shop";
-    }
-
-    // What the pause menu's quit does, inside a frame as its button does: the level is cleared and saved, then the
-    // play menu.
-    public static void QuitToPlayMenu() =>
-        Easing.easeNextFrame("RpgTests", es => BelsalorGameplay.Self.gotoPlayMenu(), RenderTimerType.UnityUpdate);
+    static string Run(string persistent, IEnumerable<string> lines) =>
+        PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, persistent, lines.ToArray());
 
     // What the game's own code does to make rolls repeat: seed Unity's generator (a level start seeds it from the clock).
     public static void SeedRandom() => UnityEngine.Random.InitState(20);
@@ -62,12 +54,12 @@ public class RpgTests {
     // their rarities and affixes, on every run.
     [Fact]
     public void ADropPresetRolledAfterASeedGivesTheSameItemsWithRarityAndAffixes() {
-        string[] lines = ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop()).Concat(Cheat).Concat(new[] { "call Game.Tests RpgTests.SeedRandom" })
+        string[] lines = ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop()).Concat(new[] { "call Game.Tests RpgTests.SeedRandom" })
             .Concat(Console("spawn shopStandArmorSmall 6")).Concat(new[] { "call Game.Tests RpgTests.PrintDrops" }).ToArray();
-        string[] drops = Drops(PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), lines));
+        string[] drops = Drops(Run(PlayerRun.NewPersistentFolder(), lines));
 
         Assert.Equal(11, drops.Length);                                   // the 4 items of the level, the stand's, 6 rolled
-        Assert.Equal(drops, Drops(PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), lines)));
+        Assert.Equal(drops, Drops(Run(PlayerRun.NewPersistentFolder(), lines)));
         Assert.Contains(drops, d => d.StartsWith("DROP apron1 #2 ") && d.EndsWith(" Apron of Vigor"));   // two affixes
     }
 
@@ -78,10 +70,9 @@ public class RpgTests {
     public void APaidStandRefusesWhoCannotPayAndSellsAMagicApronWhoseAffixesOutlastASave() {
         string persistent = PlayerRun.NewPersistentFolder();
         string[] inventory = { "Open Interface", "wait 5", "show", "Open Interface", "wait 10" };
-        string first = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, persistent, ToMainMenu.Concat(NewSlot1)
-            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory).Concat(Cheat)
-            .Concat(Console("addSalami 100")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory)
-            .Concat(new[] { "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
+        string first = Run(persistent, ToMainMenu.Concat(NewSlot1)
+            .Concat(CampaignToShop("Shop")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory)
+            .Concat(Console("addSalami 100")).Concat(new[] { "Pickup", "wait 30" }).Concat(inventory).Concat(QuitToPlayMenu));
         string[] shows = first.Split("| Next\n");
 
         Assert.Contains("[salame] 58 ", first);                           // the price on the stand
@@ -90,8 +81,7 @@ public class RpgTests {
         Assert.Contains("| 110/150\n", shows[1]);                         // 110 + 20 (apron) + 5 (padded) + 15 (of vigor)
         Assert.Contains("| Coso\n| 42\n", shows[1]);
 
-        string second = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("OpenShopLevelAtStand"))
-            .Concat(inventory).ToArray());
+        string second = Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("Shop")).Concat(inventory));
         Assert.Contains("| 150/150\n", second);
         Assert.Contains("| Coso\n| 42\n", second);
     }
@@ -104,9 +94,9 @@ public class RpgTests {
     public void ABeliefPointSpentAndAppliedRaisesHealthAndAPaidRespecGivesItBack() {
         string[] spend = { "Open Interface", "wait 5", "Confirm", "wait 5", "Menu Vertical -", "wait 12", "Menu Horizontal", "wait 12",
             "Confirm", "wait 5", "Open Interface", "wait 10" };
-        string[] shows = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(Cheat)
+        string[] shows = Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1)
             .Concat(Console("unlockTree 0", "addKnowledgetPoints 1", "setVar canObtainExperience true", "addExp 100"))
-            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(new[] {
+            .Concat(CampaignToShop("Shop")).Concat(new[] {
                 "Open Interface", "wait 5", "Menu Interfaces Right", "wait 5", "Menu Interfaces Right", "wait 5", "Open Interface", "wait 10" })
             .Concat(spend).Concat(new[] { "show", "hold Move Vertical 20", "wait 10", "Pickup", "wait 30", "Open Interface", "wait 5", "show", "Open Interface", "wait 10" })
             .Concat(Console("addSalami 15")).Concat(new[] { "Pickup", "wait 30", "show", "Open Interface", "wait 5", "show" }).ToArray())
@@ -123,8 +113,8 @@ public class RpgTests {
     [Fact]
     public void TheQuestLogListsAStartedQuestAndSellsItsHintOnlyToWhoCanPay() {
         string[] buyHint = { "Open Interface", "wait 10", "Menu Horizontal", "wait 10", "Confirm", "wait 10", "Confirm", "wait 10" };
-        string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1)
-            .Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(Cheat).Concat(Console("setVar QST_ExitJail_step 1", "addSalami 150"))
+        string output = Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1)
+            .Concat(CampaignToShop("Shop")).Concat(Console("setVar QST_ExitJail_step 1", "addSalami 150"))
             .Concat(new[] { "Open Interface", "wait 5", "Menu Interfaces Left", "wait 10", "Open Interface", "wait 10" })   // the log, last
             .Concat(buyHint).Concat(new[] { "show", "Open Interface", "wait 10", "show" }).Concat(Console("addSalami 100"))
             .Concat(buyHint).Concat(new[] { "show", "Open Interface", "wait 10", "show" }).ToArray());
@@ -142,11 +132,11 @@ public class RpgTests {
     public void ANameGivenOnTheNameReaderIsKeptInTheSave() {
         string persistent = PlayerRun.NewPersistentFolder();
         string[] inventory = { "Open Interface", "wait 5", "show", "Open Interface", "wait 10" };
-        string first = PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop("OpenShopLevelAtStand"))
+        string first = Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop("Shop"))
             .Concat(inventory).Concat(new[] { "hold Move Horizontal 20", "wait 60", "Confirm", "wait 5" })
             .Concat(Enumerable.Repeat(new[] { "Menu Vertical -", "wait 15" }, 7).SelectMany(x => x))
-            .Concat(new[] { "Confirm", "wait 5" }).Concat(inventory).Concat(new[] { "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
-        string second = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("OpenShopLevelAtStand")).Concat(inventory).ToArray());
+            .Concat(new[] { "Confirm", "wait 5" }).Concat(inventory).Concat(QuitToPlayMenu));
+        string second = Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("Shop")).Concat(inventory));
 
         // The inventory's title is the character's name: after the health and mana, before the salami, the biscuits
         // and the attacks.
@@ -162,7 +152,7 @@ public class RpgTests {
     // dialog closes into that answer's branch, whose state logs.
     [Fact]
     public void ADialogQuestionRunsToTheChosenAnswersBranch() {
-        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop())
+        string output = Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop())
             .Concat(new[] { "hold Move Vertical 20", "wait 10", "Pickup" }).Concat(Enumerable.Repeat(new[] { "wait 10", "show" }, 15).SelectMany(l => l))
             .Concat(new[] { "Menu Horizontal", "wait 10", "Confirm", "wait 40", "show" }).ToArray());
         int asked = output.IndexOf("| Buy the apron?\n| Yes\n| No\n");
@@ -174,9 +164,6 @@ public class RpgTests {
         Assert.DoesNotContain("ANSWER Yes", output);
         Assert.DoesNotContain("| Buy the apron?", output.Substring(answered));
     }
-
-    // The cheat code that enables the console (with Scenes.AllowCheatCodesArgument).
-    static readonly string[] Cheat = { "key C", "key H", "key E", "key A", "key T" };
 
     // Console lines: the console opens, the commands run, the console closes.
     static string[] Console(params string[] commands) =>
@@ -190,7 +177,7 @@ public class RpgTests {
     // dropped, a hat lies on the ground to be picked up again; sold at the merchant, it pays 12% of its cost (50).
     [Fact]
     public void PickedUpItemsAreEquippedOrStoredAndTheInventoryDropsAndSellsThem() {
-        string[] shows = PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop())
+        string[] shows = Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop())
             .Concat(PickUpAll).Concat(new[] {
                 "Open Interface", "wait 5", "show",
                 "Drop Item", "wait 5", "show", "Open Interface", "wait 30", "Pickup", "wait 30",
@@ -209,14 +196,13 @@ public class RpgTests {
     [Fact]
     public void TheSharedInventoryAndTheStashKeepItemsAcrossASaveAndAnotherCharacter() {
         string persistent = PlayerRun.NewPersistentFolder();
-        string first = PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop()).Concat(PickUpAll).Concat(new[] {
-            "Pickup", "wait 10", "Equip Item", "wait 5", "Open Interface", "wait 10",   // the stash: a hat moved into it
-            "call Game.Tests RpgTests.QuitToPlayMenu", "wait 60" }).ToArray());
+        string first = Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop()).Concat(PickUpAll).Concat(new[] {
+            "Pickup", "wait 10", "Equip Item", "wait 5", "Open Interface", "wait 10" }).Concat(QuitToPlayMenu));   // the stash: a hat moved into it
         Assert.Contains("[state PlayMenu]", first);
 
         string[] right = Enumerable.Repeat(new[] { "Menu Horizontal", "wait 12" }, 5).SelectMany(x => x).ToArray();
-        string[] shows = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1)
-            .Concat(CampaignToShop("OpenShopLevelAtStash", "joystick 1 Menu Horizontal", "wait 5")).Concat(new[] {
+        string[] shows = Run(persistent, ToMainMenu.Concat(LoadSlot1)
+            .Concat(CampaignToShop("Stash", "joystick 1 Menu Horizontal", "wait 5")).Concat(new[] {
                 "Pickup", "wait 10", "show", "Menu Horizontal", "wait 12", "show" }).Concat(right).Concat(new[] { "show" }).ToArray())
             .Split("| Next\n");
 
@@ -230,8 +216,7 @@ public class RpgTests {
     [Fact]
     public void ExperienceRaisesTheLevelAndANewTierShowsTheStoryPopup() {
         string output = PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, PlayerRun.NewPersistentFolder(),
-            ToMainMenu.Concat(NewSlot1).Concat(new[] {
-                "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30",
+            ToMainMenu.Concat(NewSlot1).Concat(new[] { "key BackQuote", "wait 30",
                 "type addExp 2000", "key Return", "wait 2",                    // not yet: the story lets it in
                 "type setVar canObtainExperience true", "key Return", "wait 2",
                 "type addExp 2000", "key Return", "wait 2", "key BackQuote", "wait 30", "show",
