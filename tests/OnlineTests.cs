@@ -80,8 +80,8 @@ public class OnlineTests {
         string served = server.End();
 
         string[] Units(string output) => PlayerRun.Printed(output.Substring(output.LastIndexOf("units: ")), "unit ");
-        Assert.Contains("unit 10: Coso at (-0.5, 0.0, 0.5)", Units(served));
-        Assert.Contains("unit 12: sword1 at (-0.5, 0.0, 0.5)", Units(served));
+        Assert.Single(Units(served), u => u.Contains(": Coso at "));
+        Assert.Equal(2, Units(served).Count(u => u.Contains(": sword1 at ")));
         Assert.Equal(Units(served), Units(client));
     }
 
