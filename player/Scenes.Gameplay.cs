@@ -111,6 +111,7 @@ public static partial class Scenes {
         GameObject ambient = Make("AmbientSettingsManager", typeof(AmbientSettingsManager));
         AmbientSettingsManager asm = ambient.GetComponent<AmbientSettingsManager>();
         asm.mainDirectional = Child(ambient, "Sun", typeof(Light)).GetComponent<Light>();
+        asm.verticalGradientTex = Resources.Load<Texture2D>("AmbientGradients/white");
 
         // The HUD's message banner: unspent points and other messages.
         GameObject messages = Child(guiRoot, "GuiMessagePanel", typeof(GuiMessagePanel));

@@ -33,8 +33,8 @@ namespace UnityEngine {
     public static class Resources {
         // Index of Resources/: path without extension (case-insensitive, '/' separated) -> file.
         // "<path>.prefab.json" is a prefab; "<path>.controller.json" an animator controller (AnimatorControllerLoader);
-        // .txt/.bytes/.json/.xml/.csv are TextAssets; an empty "<path>.mat" is a material
-        // (what an untyped Load of a material needs, where a placeholder cannot be made); other files are ignored.
+        // .txt/.bytes/.json/.xml/.csv are TextAssets; an empty "<path>.mat" is a material and "<path>.png" a texture
+        // (what an untyped Load of a material or texture needs, where a placeholder cannot be made); other files are ignored.
         static Dictionary<string, string> index;
         // Loaded assets by path; placeholders by "path|type".
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
@@ -136,7 +136,7 @@ namespace UnityEngine {
                 }
                 string ext = Path.GetExtension(rel).ToLowerInvariant();
                 string key = rel.Substring(0, rel.Length - ext.Length);
-                if ((textExtensions.Contains(ext) || ext == ".mat") && !index.ContainsKey(key))
+                if ((textExtensions.Contains(ext) || ext == ".mat" || ext == ".png") && !index.ContainsKey(key))
                     index[key] = file;
             }
             return index;
@@ -154,6 +154,11 @@ namespace UnityEngine {
                 asset = AnimatorControllerLoader.Load(name, file);
             else if (file.EndsWith(".mat", StringComparison.OrdinalIgnoreCase))
                 asset = new Material { name = name };
+            else if (file.EndsWith(".png", StringComparison.OrdinalIgnoreCase)) {
+                Texture2D texture = new Texture2D(1, 1) { name = name };
+                texture.LoadImage(File.ReadAllBytes(file));
+                asset = texture;
+            }
             else
                 asset = new TextAsset(name, File.ReadAllBytes(file));
             cache[key] = asset;
