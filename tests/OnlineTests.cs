@@ -62,7 +62,7 @@ public class OnlineTests {
 
     // Two players of this machine open the third arena, the first as the server and the second as its client:
     // the client gets each unit of the server's level once (Coso and Cosa with their swords, the player start,
-    // the shared inventories).
+    // the shared inventories), and runs them without an exception.
     [Fact]
     public void AClientPlayerGetsEachUnitOfTheServerPlayersLevelOnce() {
         using var server = new Started("player.dll", $"\"{PlayerRun.NewPersistentFolder()}\" {Scenes.AllowCheatCodesArgument}");
@@ -83,6 +83,7 @@ public class OnlineTests {
         Assert.Single(Units(served), u => u.Contains(": Coso at "));
         Assert.Equal(2, Units(served).Count(u => u.Contains(": sword1 at ")));
         Assert.Equal(Units(served), Units(client));
+        Assert.DoesNotContain("Exception", client);
     }
 
     // The units of the scene by scene id (none yet before they are sent to a client).
