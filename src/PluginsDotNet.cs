@@ -711,8 +711,8 @@ public class GameUnitEditorSavedata : ISerializable
                 gu.gameUnitLogicID = prefix + "."+gu.gameUnitLogicID;
         }        
         gu.rpgUnit.calculateStats();
-        // set logic: a unit the logic editor saved with its own file (not its type's default) keeps it
-        if (aiName!=null&&aiName!=string.Empty&&(gu.overrideDefaultAI||aiName!=gu.connector.aiFileName))
+        // set logic
+        if (aiName!=null&&aiName!=string.Empty&&gu.overrideDefaultAI)
         {
             gu.setLogic(aiName,true);
         }

@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 // Issue 18: a new slot's campaign played with the keyboard alone, from the first level to the world map and on into the
-// levels of the other jobs. The crater's exit (its own graph) leads to the jail; the jail's scene logic starts the quest
+// levels of the other jobs. The crater's exit (a scene logic at it) leads to the jail; the jail's scene logic starts the quest
 // ExitJail and moves it on at the three triggers on the way to the jail's horse portal (left of the start); Pickup at
 // the portal travels to the map. The hills node opens St_HillsOverworld: its horse portal above the start, its exits to
 // the cave (right), the dungeon (left) and the boss room (below). The hills portal opens the lake node; the lake's horse
@@ -17,7 +17,7 @@ public class CampaignPathTests {
     // Campaign on the new slot: the keyboard player joins and confirms; the first level loads.
     static readonly string[] IntoCrater = { "Confirm", "wait 5", "Confirm", "wait 5", "Confirm", "wait 400" };
     static readonly string[] QuestLog = { "Open QuestLog", "wait 10", "show", "Open QuestLog", "wait 10" };
-    // Pickup at an exit or a portal, and the next level or the map loading.
+    // Pickup at a portal (an exit is taken as it is reached), and the next level or the map loading.
     static readonly string[] Use = { "wait 10", "Pickup", "wait 500" };
     // The pause menu's Travel, confirmed: the map; its cursor is on the hills, the map's start.
     static readonly string[] TravelBack = { "Open Menu", "wait 30", "key DownArrow", "wait 3", "key DownArrow", "wait 3",

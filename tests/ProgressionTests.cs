@@ -7,7 +7,7 @@ using Xunit;
 // is above the start of St_HillsOverworld, the map's first node.
 public class ProgressionTests {
     static readonly string[] LoadSlot1 = { "wait 60", "Confirm", "wait 600", "Confirm", "wait 3", "Confirm", "wait 5" };
-    // Campaign, the keyboard player joins and confirms: the crater; Pickup at its exit: the jail.
+    // Campaign, the keyboard player joins and confirms: the crater; its exit, reached: the jail.
     static readonly string[] IntoJail = { "Confirm", "wait 30", "Confirm", "wait 10", "Confirm", "wait 400",
         "hold Move Horizontal 25", "wait 10", "Pickup", "wait 500" };
     static readonly string[] ToJailPortal = Enumerable.Repeat("key A", 110)
