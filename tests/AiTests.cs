@@ -63,14 +63,19 @@ public class AiTests {
 
     [Fact]
     public void BelowHalfHealthTheBossBurrowsOutOfReachSurfacesSpitsAndLobsABombThenDies() {
-        // The mole comes to the player; Coso's super blasts it (35) and its bacon zone burns it below half. As it burrows the
-        // player steps away (x 2, the mole at x 4) and strikes at it with the sword (the mouse on it, on the screen) while
-        // it is underground; it surfaces, spits and lobs; then the player's strikes (11 each) kill it.
-        string output = RunInTheBossRoom(new[] { "wait 120", "Special Ability" }.Concat(CombatTests.Repeat(30, "wait 9", "call Game.Tests AiTests.PrintBoss"))
-            .Concat(new[] { "hold Move Horizontal 30" }).Concat(CombatTests.Repeat(4, "wait 9", "call Game.Tests AiTests.PrintBoss"))
-            .Concat(CombatTests.Repeat(5, "mouse 649 420", "wait 8", "call Game.Tests AiTests.PrintBoss"))
-            .Concat(CombatTests.Repeat(60, "wait 4", "call Game.Tests AiTests.PrintBoss", "call Game.Tests AiTests.PrintBullets"))
-            .Concat(CombatTests.Repeat(4, "mouse 649 420", "wait 19", "call Game.Tests AiTests.PrintBoss")).Concat(new[] { "wait 60", "call Game.Tests AiTests.PrintBoss" }).ToArray());
+        // The mole comes to the player and strikes; Coso's super blasts it (35) and its bacon zone burns it below half, so it burrows
+        // at its next check (within a cycle of its strikes, whose phase the level's loading shifts). The player steps well away (to x
+        // 0.5: a sword strike's bullet starts two steps ahead of him) and strikes twice while it is underground. It surfaces, spits and
+        // lobs, whose hits push him about; then he strikes at the sword's pace (its swing, then the global cooldown) until it dies,
+        // before it burrows again or once it is up again. The camera follows him, so the one mouse point is one direction from him,
+        // toward the mole in both phases.
+        string output = RunInTheBossRoom(new[] { "wait 240", "Special Ability" }.Concat(CombatTests.Repeat(32, "wait 9", "call Game.Tests AiTests.PrintBoss"))
+            .Concat(new[] { "hold Move Horizontal 48" }).Concat(CombatTests.Repeat(2, "wait 9", "call Game.Tests AiTests.PrintBoss"))
+            .Concat(CombatTests.Repeat(2, "mouse 661 450", "wait 25", "call Game.Tests AiTests.PrintBullets", "call Game.Tests AiTests.PrintBoss"))
+            .Concat(CombatTests.Repeat(53, "wait 4", "call Game.Tests AiTests.PrintBoss", "call Game.Tests AiTests.PrintBullets"))
+            .Concat(CombatTests.Repeat(12, new[] { "mouse 661 450" }.Concat(CombatTests.Repeat(4, "wait 5", "call Game.Tests AiTests.PrintBullets"))
+                .Concat(new[] { "wait 1", "call Game.Tests AiTests.PrintBoss" }).ToArray()))
+            .Concat(new[] { "wait 60", "call Game.Tests AiTests.PrintBoss" }).ToArray());
         string[] lines = output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("boss ") || l.StartsWith("no boss") || l.StartsWith("bullet ")).ToArray();
         int Health(string line) => int.Parse(Regex.Match(line, @"health (\d+)").Groups[1].Value);
         int PlayerHealth(string line) => int.Parse(Regex.Match(line, @"player health (\d+)").Groups[1].Value);
