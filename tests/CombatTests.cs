@@ -107,18 +107,16 @@ public class CombatTests {
         Assert.All(healths.Skip(end), h => Assert.Equal(healths[end], h));
     }
 
-    public static void PoisonThePlayer() {
-        UnityEngine.Object.FindObjectOfType<PlayerController>().applyPerks("poisoned", (GameUnit)null);
-    }
-
     [Fact]
-    public void PoisonAppliedAgainLastsItsFullTimeFromTheSecondTime() {
-        // Poisoned (3 s) at 0 s and again at 2 s: still poisoned at 4.5 s, over by 5.5 s.
-        string output = RunInTheCave("call Game.Tests CombatTests.PoisonThePlayer", "wait 120", "call Game.Tests CombatTests.PoisonThePlayer",
-            "wait 148", "call Game.Tests CombatTests.PrintPlayer", "wait 60", "call Game.Tests CombatTests.PrintPlayer");
-        string[] player = PlayerRun.Printed(output, "player health");
-        Assert.EndsWith(", poisoned", player[0]);
-        Assert.EndsWith(", not poisoned", player[1]);
+    public void CosasSuperAgainKeepsTheSlimeSlowedItsFullTimeFromTheSecondBlast() {
+        // Cosa joins and the slime comes round the wall to her; her super blasts it twice, a second apart. Its slow (a unique
+        // timed perk of 2 s) applied again restarts: still slowed 1.5 s after the second blast, over by 2.5 s.
+        string output = RunInTheCave(new[] { "Confirm", "wait 5", "key RightArrow", "wait 10", "Confirm" },
+            "hold Move Horizontal 40", "wait 420", "Special Ability", "wait 60", "Special Ability",
+            "wait 89", "call Game.Tests CombatTests.PrintSlime", "wait 59", "call Game.Tests CombatTests.PrintSlime");
+        string[] slime = PlayerRun.Printed(output, "slime at");
+        Assert.Contains(", slowed", slime[0]);
+        Assert.DoesNotContain(", slowed", slime[1]);
     }
 
     [Fact]
