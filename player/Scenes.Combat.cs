@@ -58,10 +58,11 @@ public static partial class Scenes {
         options.npcBounceFunction = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
         options.minNpcBounceTime = 0.1f;
         options.maxNpcBounceTimer = 0.5f;
-        // Stun builds up over a second; a stunned player is stunned for a second; picking up and throwing stop the
-        // player briefly; items can be used at most ten times a second.
+        // Stun builds up over a second; a stunned player is stunned for a second, or until three presses at the base
+        // recovery (totalRecovery 100 a press) shake it off; picking up and throwing stop the player briefly; items can be
+        // used at most ten times a second.
         options.cumulativeStunTimeWindow = 1f;
-        options.defaultPlayerStunAmount = 1f;
+        options.defaultPlayerStunAmount = 300f;
         options.basePlayerStunTime = 1f;
         options.basePickupStopTime = 0.2f;
         options.baseThrowStopTime = 0.2f;

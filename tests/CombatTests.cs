@@ -251,6 +251,29 @@ public class CombatTests {
         Assert.True(health.Last() < health[recovered - 1]);
     }
 
+    public static void PrintPlayers() {
+        foreach (PlayerController player in UnityEngine.Object.FindObjectsOfType<PlayerController>().OrderBy(p => p.connector.gameUnit.gameUnitName)) {
+            Console.WriteLine("player " + player.connector.gameUnit.gameUnitName + ", health " + player.healthPoints + (player.isStunned() ? ", stunned" : ""));
+        }
+    }
+
+    [Fact]
+    public void InTheArenaCosasSuperStunsCosoWhoShakesItOffByPressingButtons() {
+        // The first arena, joined as WorldTests does: Coso (the keyboard) walks from his start to stand a step and a half in
+        // front of Cosa (the pad), who uses her super; then he presses Strike three times.
+        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), WorldTests.ToPlayMenu.Concat(WorldTests.ToLevelSelect)
+            .Concat(new[] { "Confirm", "wait 5", "Confirm", "wait 5", "joystick connect", "wait 2", "joystick 1 Confirm", "wait 5",
+                "Confirm", "wait 5", "joystick 1 Confirm", "wait 400", "Confirm", "wait 60", "hold Move Vertical 55", "hold Move Horizontal 54",
+                "wait 10", "joystick 1 Special Ability", "wait 20", "call Game.Tests CombatTests.PrintPlayers" })
+            .Concat(Repeat(3, "Strike", "wait 2", "call Game.Tests CombatTests.PrintPlayers")).ToArray());
+        Assert.DoesNotContain("Exception", output);
+        // The air blast hurts him (26) and stuns him for a second; each press takes his recovery (100) off the stun's 300
+        // and bounces him: the third frees him.
+        string[] coso = PlayerRun.Printed(output, "player Coso");
+        Assert.Equal(new[] { "player Coso, health 84, stunned", "player Coso, health 84, stunned", "player Coso, health 84, stunned",
+            "player Coso, health 84" }, coso);
+    }
+
     public static void PrintShield() {
         PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
         Console.WriteLine("player health " + player.healthPoints + (player.GetComponent<AbsorbingShieldScript>() != null ? ", shielded" : ""));
