@@ -71,7 +71,7 @@ public class CombatTests {
     public void TheSlimeNoticesThePlayerGoesRoundTheWallOnTheNavmeshHitsAndDiesInTheKillingField() {
         string output = RunInTheCave(new[] { "call Game.Tests CombatTests.PrintSlime", "hold Move Horizontal 40" }
             .Concat(Repeat(14, "wait 30", "call Game.Tests CombatTests.PrintSlime"))
-            .Concat(new[] { "wait 60", "show" }).Concat(ConsoleKey)
+            .Concat(new[] { "wait 150", "show" }).Concat(ConsoleKey)
             .Concat(new[] { "type killfield on", "key Return", "wait 120", "call Game.Tests CombatTests.PrintSlime" }).ToArray());
         Assert.DoesNotContain("Missing Navmesh", output);
         // The player walks to the wall; the slime behind it, in aggro range now, takes the path round the
@@ -80,7 +80,8 @@ public class CombatTests {
         Assert.Equal(new Vector3(-5, 0, 0), slime[0]);
         Assert.Contains(slime, p => Mathf.Abs(p.x) < 0.6f && p.z < -2.2f);
         Assert.True(slime.Last().x > 0.8f);
-        // Its hits show on the HUD's health (110 at the start).
+        // Its hits show on the HUD's health (110 at the start), read 2.5 s after the last look at the slime: a path cut short
+        // near the player ends in its graph's one-second pause before it attacks.
         Assert.Contains(Regex.Matches(output, @"\| (\d+)/110"), m => int.Parse(m.Groups[1].Value) < 110);
         // The console's killing field (a perk whose script ticks a kill sphere of true damage) kills it.
         Assert.EndsWith("no slime", output.TrimEnd().Split('\n').Last(l => l.Contains("slime")));
