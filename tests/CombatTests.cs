@@ -71,7 +71,7 @@ public class CombatTests {
     public void TheSlimeNoticesThePlayerGoesRoundTheWallOnTheNavmeshHitsAndDiesInTheKillingField() {
         string output = RunInTheCave(new[] { "call Game.Tests CombatTests.PrintSlime", "hold Move Horizontal 40" }
             .Concat(Repeat(14, "wait 30", "call Game.Tests CombatTests.PrintSlime"))
-            .Concat(new[] { "wait 60", "show" }).Concat(ConsoleKey)
+            .Concat(new[] { "wait 150", "show" }).Concat(ConsoleKey)
             .Concat(new[] { "type killfield on", "key Return", "wait 120", "call Game.Tests CombatTests.PrintSlime" }).ToArray());
         Assert.DoesNotContain("Missing Navmesh", output);
         // The player walks to the wall; the slime behind it, in aggro range now, takes the path round the
@@ -80,7 +80,8 @@ public class CombatTests {
         Assert.Equal(new Vector3(-5, 0, 0), slime[0]);
         Assert.Contains(slime, p => Mathf.Abs(p.x) < 0.6f && p.z < -2.2f);
         Assert.True(slime.Last().x > 0.8f);
-        // Its hits show on the HUD's health (110 at the start).
+        // Its hits show on the HUD's health (110 at the start), read 2.5 s after the last look at the slime: a path cut short
+        // near the player ends in its graph's one-second pause before it attacks.
         Assert.Contains(Regex.Matches(output, @"\| (\d+)/110"), m => int.Parse(m.Groups[1].Value) < 110);
         // The console's killing field (a perk whose script ticks a kill sphere of true damage) kills it.
         Assert.EndsWith("no slime", output.TrimEnd().Split('\n').Last(l => l.Contains("slime")));
@@ -107,18 +108,16 @@ public class CombatTests {
         Assert.All(healths.Skip(end), h => Assert.Equal(healths[end], h));
     }
 
-    public static void PoisonThePlayer() {
-        UnityEngine.Object.FindObjectOfType<PlayerController>().applyPerks("poisoned", (GameUnit)null);
-    }
-
     [Fact]
-    public void PoisonAppliedAgainLastsItsFullTimeFromTheSecondTime() {
-        // Poisoned (3 s) at 0 s and again at 2 s: still poisoned at 4.5 s, over by 5.5 s.
-        string output = RunInTheCave("call Game.Tests CombatTests.PoisonThePlayer", "wait 120", "call Game.Tests CombatTests.PoisonThePlayer",
-            "wait 148", "call Game.Tests CombatTests.PrintPlayer", "wait 60", "call Game.Tests CombatTests.PrintPlayer");
-        string[] player = PlayerRun.Printed(output, "player health");
-        Assert.EndsWith(", poisoned", player[0]);
-        Assert.EndsWith(", not poisoned", player[1]);
+    public void CosasSuperAgainKeepsTheSlimeSlowedItsFullTimeFromTheSecondBlast() {
+        // Cosa joins and the slime comes round the wall to her; her super blasts it twice, a second apart. Its slow (a unique
+        // timed perk of 2 s) applied again restarts: still slowed 1.5 s after the second blast, over by 2.5 s.
+        string output = RunInTheCave(new[] { "Confirm", "wait 5", "key RightArrow", "wait 10", "Confirm" },
+            "hold Move Horizontal 40", "wait 420", "Special Ability", "wait 60", "Special Ability",
+            "wait 89", "call Game.Tests CombatTests.PrintSlime", "wait 59", "call Game.Tests CombatTests.PrintSlime");
+        string[] slime = PlayerRun.Printed(output, "slime at");
+        Assert.Contains(", slowed", slime[0]);
+        Assert.DoesNotContain(", slowed", slime[1]);
     }
 
     [Fact]
@@ -251,6 +250,29 @@ public class CombatTests {
         Assert.True(recovered > 1);
         Assert.All(slime.Skip(1).Take(recovered - 1), l => Assert.Contains(", stunned", l));
         Assert.True(health.Last() < health[recovered - 1]);
+    }
+
+    public static void PrintPlayers() {
+        foreach (PlayerController player in UnityEngine.Object.FindObjectsOfType<PlayerController>().OrderBy(p => p.connector.gameUnit.gameUnitName)) {
+            Console.WriteLine("player " + player.connector.gameUnit.gameUnitName + ", health " + player.healthPoints + (player.isStunned() ? ", stunned" : ""));
+        }
+    }
+
+    [Fact]
+    public void InTheArenaCosasSuperStunsCosoWhoShakesItOffByPressingButtons() {
+        // The first arena, joined as WorldTests does: Coso (the keyboard) walks from his start to stand a step and a half in
+        // front of Cosa (the pad), who uses her super; then he presses Strike three times.
+        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), WorldTests.ToPlayMenu.Concat(WorldTests.ToLevelSelect)
+            .Concat(new[] { "Confirm", "wait 5", "Confirm", "wait 5", "joystick connect", "wait 2", "joystick 1 Confirm", "wait 5",
+                "Confirm", "wait 5", "joystick 1 Confirm", "wait 400", "Confirm", "wait 60", "hold Move Vertical 55", "hold Move Horizontal 54",
+                "wait 10", "joystick 1 Special Ability", "wait 20", "call Game.Tests CombatTests.PrintPlayers" })
+            .Concat(Repeat(3, "Strike", "wait 2", "call Game.Tests CombatTests.PrintPlayers")).ToArray());
+        Assert.DoesNotContain("Exception", output);
+        // The air blast hurts him (26) and stuns him for a second; each press takes his recovery (100) off the stun's 300
+        // and bounces him: the third frees him.
+        string[] coso = PlayerRun.Printed(output, "player Coso");
+        Assert.Equal(new[] { "player Coso, health 84, stunned", "player Coso, health 84, stunned", "player Coso, health 84, stunned",
+            "player Coso, health 84" }, coso);
     }
 
     public static void PrintShield() {
