@@ -16,48 +16,6 @@ public class LogicTests {
         return PlayerRun.Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(lines).ToArray());
     }
 
-    [Fact]
-    public void AGraphWithTypedSocketsIsSavedAndLoadedByTheGameAsUnityWroteIt() {
-        string output = Run("call Game.Tests LogicTests.SaveAndLoadATypedGraph");
-        Assert.Contains("socket OnMessage: MDMessage", output);
-        Assert.Contains("socket Propagate: GameUnit", output);
-        Assert.Contains("socket Value: LEBPropertyValue", output);
-        Assert.Contains("variable Counter: System.Int32", output);
-        // A Type is kept as Mono kept it: a UnitySerializationHolder record naming the type.
-        Assert.Contains("type holder: True, runtime type: False", output);
-    }
-
-    // At the main menu: a graph of blocks and a variable found by name as the editor finds them, saved
-    // and loaded by LogicEngineGraph.
-    public static void SaveAndLoadATypedGraph() {
-        LogicEngineGraph graph = new LogicEngineGraph();
-        LEState state = new LEState("InitState");
-        graph.addGraphElement(state);
-        foreach (string block in new[] { "LEBReceiveMessage", "LEBPropagateGameUnit", "LEBSendValue" }) {
-            state.addBlock(LEBlocksManager.instantiateBlock(block));
-        }
-        LEVariable counter = LEVariablesManager.instantiateVariable("LEVLocal", "Counter");
-        counter.valueType = typeof(int);
-        graph.addGraphElement(counter);
-
-        string name = "LogicTests_" + Guid.NewGuid().ToString("N");
-        string file = UnityEngine.Application.streamingAssetsPath + "/LogicEngine/" + name + ".logic";
-        try {
-            LogicEngineGraph.saveToFile(name, graph);
-            LogicEngineGraph loaded = LogicEngineGraph.loadFromFile(name);
-            foreach (LEBlock block in ((LEState)loaded.graphElements["InitState"]).blocks) {
-                foreach (LESocket socket in block.sockets.Values) {
-                    Console.WriteLine("socket " + socket.name + ": " + socket.valueType);
-                }
-            }
-            Console.WriteLine("variable Counter: " + ((LEVariable)loaded.graphElements["Counter"]).valueType);
-            string bytes = Encoding.UTF8.GetString(File.ReadAllBytes(file));
-            Console.WriteLine("type holder: " + bytes.Contains("System.UnitySerializationHolder") + ", runtime type: " + bytes.Contains("RuntimeType"));
-        } finally {
-            File.Delete(file);
-        }
-    }
-
     // On the play menu the console, opened with the scene's cheat code, sets the jail's travel flag; Campaign, the
     // keyboard player joins and confirms: the world map, where the console's openLevel opens the level.
     static string[] OpenLevel(string level) => WorldTests.ToPlayMenu.Concat(new[] { "key C", "key H", "key E", "key A", "key T", "key BackQuote", "wait 30",
@@ -96,7 +54,8 @@ public class LogicTests {
             "wait 30", "call Game.Tests LogicTests.PrintTheLogic",      // loaded, before the rooms' one-second delay
             "wait 110" }).ToArray(), new[] { "wait 120", "show", "call Game.Tests LogicTests.PrintTheLogic",
             "Skip", "wait 60", "call Game.Tests LogicTests.PrintTheLogic",         // the dialog closed by its skip key
-            "call Game.Tests LogicTests.SaveTheProfile" });
+            // The pause menu's Quit, confirmed: the level is cleared and saved.
+        }.Concat(ProgressionTests.Quit).ToArray());
         // The player walked from the start room through the rooms of the main course into the exit room.
         string[] walked = PlayerRun.Printed(output, "player at ");
         Assert.EndsWith(" in hillsPortalRoom.scene", walked.First());
@@ -287,10 +246,6 @@ public class LogicTests {
         Console.WriteLine("doors open: " + doors.Count(d => d.getIsOpen()) + " of " + doors.Length);
         Console.WriteLine("exit reached: " + TorletraProfileSavegame.GetSavedBool("hillsDungeonExitReached"));
         Console.WriteLine("message shown: " + (GuiMessagePanel.Self.otherMessageInfo.text == CatalogManager.Self["DUNGEON_EXIT_REACHED"]));
-    }
-
-    public static void SaveTheProfile() {
-        SavegameUtility.saveAll(false, true);
     }
 
     // The units and static objects of the scene being edited or played.

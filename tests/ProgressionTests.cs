@@ -15,7 +15,7 @@ public class ProgressionTests {
     // Campaign on a slot whose jail portal was reached: the map, on the hills; their level.
     static readonly string[] IntoHills = { "Confirm", "wait 30", "Confirm", "wait 10", "Confirm", "wait 400", "Confirm", "wait 400" };
     // The pause menu's Quit (below Resume, Audio, Gameplay and Travel), confirmed: the level is cleared and saved.
-    static readonly string[] Quit = { "Open Menu", "wait 30", "key DownArrow", "wait 3", "key DownArrow", "wait 3", "key DownArrow",
+    internal static readonly string[] Quit = { "Open Menu", "wait 30", "key DownArrow", "wait 3", "key DownArrow", "wait 3", "key DownArrow",
         "wait 3", "key DownArrow", "wait 3", "Confirm", "wait 10", "Confirm", "wait 200" };
 
     public static void PrintStats() => System.Console.WriteLine("horseDoorUnlocks " +

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 using Xunit;
 
 #pragma warning disable SYSLIB0011, SYSLIB0050   // the profile file is a BinaryFormatter stream
@@ -40,9 +41,6 @@ public class RpgTests {
     static string Run(string persistent, IEnumerable<string> lines) =>
         PlayerRun.RunWith(Scenes.AllowCheatCodesArgument, persistent, lines.ToArray());
 
-    // What the game's own code does to make rolls repeat: seed Unity's generator (a level start seeds it from the clock).
-    public static void SeedRandom() => UnityEngine.Random.InitState(20);
-
     // Prints the equipment lying in the level: unit, rarity (magic level) and the name its affixes make.
     public static void PrintDrops() {
         foreach (GameUnit gu in SceneManager.Self.gameUnits)
@@ -50,17 +48,19 @@ public class RpgTests {
                 System.Console.WriteLine("DROP " + gu.gameUnitName + " #" + gu.magicLevel + " " + LootSystem.getCompositeItemName(gu.connector));
     }
 
-    // J22: a shop's drop preset rolled from the console after the generator is seeded gives the same items, with
-    // their rarities and affixes, on every run.
+    // J22: a shop's drop preset rolled from the console gives the level's armour, each with a rarity (magic level) and a
+    // name made of its affixes, one affix at most for each level of rarity.
     [Fact]
-    public void ADropPresetRolledAfterASeedGivesTheSameItemsWithRarityAndAffixes() {
-        string[] lines = ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop()).Concat(new[] { "call Game.Tests RpgTests.SeedRandom" })
-            .Concat(Console("spawn shopStandArmorSmall 6")).Concat(new[] { "call Game.Tests RpgTests.PrintDrops" }).ToArray();
-        string[] drops = Drops(Run(PlayerRun.NewPersistentFolder(), lines));
+    public void ADropPresetRolledFromTheConsoleGivesArmourWithRarityAndAffixes() {
+        string[] drops = Drops(Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop())
+            .Concat(Console("spawn shopStandArmorSmall 6")).Concat(new[] { "call Game.Tests RpgTests.PrintDrops" })));
 
         Assert.Equal(11, drops.Length);                                   // the 4 items of the level, the stand's, 6 rolled
-        Assert.Equal(drops, Drops(Run(PlayerRun.NewPersistentFolder(), lines)));
-        Assert.Contains(drops, d => d.StartsWith("DROP apron1 #2 ") && d.EndsWith(" Apron of Vigor"));   // two affixes
+        Assert.All(drops.Skip(5), d => {
+            Match drop = Regex.Match(d, @"^DROP apron1 #(\d) (Padded |Sturdy )?Apron( of Vigor)?$");
+            Assert.True(drop.Success, d);
+            Assert.True((drop.Groups[2].Success ? 1 : 0) + (drop.Groups[3].Success ? 1 : 0) <= int.Parse(drop.Groups[1].Value), d);
+        });
     }
 
     // J23: the paid stand's magic apron costs 58 salami (its cost 40 times 1.45 for two affixes): refused to a

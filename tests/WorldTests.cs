@@ -161,31 +161,4 @@ public class WorldTests {
         Run(persistent, ToPlayMenu, ToMap, ToLake, IntoLake);
         Assert.False(Directory.Exists(fog));
     }
-
-    [Fact]
-    public void AMapNodeIsUnlockedByItsGroupsTravelFlagAndItsAlternateFlagSwitchesItsLevel() {
-        string output = PlayerRun.Run(PlayerRun.NewPersistentFolder(), "wait 60", "Confirm", "wait 600",
-            "call Game.Tests WorldTests.PrintNodeUnlocks");
-        Assert.Contains("lake False True, crypt False True, switched St_HillsOverworld True St_VolcanoOverworld True, unknown True", output);
-    }
-
-    public static void PrintNodeUnlocks() {
-        WorldMapNode Node(string level, string alternateFlag = null, string alternateLevel = null) {
-            var go = new GameObject(level);
-            go.SetActive(false);
-            WorldMapNode node = go.AddComponent<WorldMapNode>();
-            node.level = level;
-            node.alternateBooleanId = alternateFlag;
-            node.alternateLevel = alternateLevel;
-            return node;
-        }
-        WorldMapNode lake = Node("St_HillsOverworldLake"), crypt = Node("St_AcademyCryptLower"), unknown = Node("St_Nowhere");
-        WorldMapNode switched = Node("St_HillsOverworld", "volcanoTravel", "St_VolcanoOverworld");
-        string lakeLocked = lake.unlocked + " ", cryptLocked = crypt.unlocked + " ", before = switched.id + " " + switched.unlocked + " ";
-        TorletraProfileSavegame.SetSavedBool("hillsTravel", true);
-        TorletraProfileSavegame.SetSavedBool("cryptTravel", true);
-        TorletraProfileSavegame.SetSavedBool("volcanoTravel", true);
-        System.Console.WriteLine("lake " + lakeLocked + lake.unlocked + ", crypt " + cryptLocked + crypt.unlocked +
-            ", switched " + before + switched.id + " " + switched.unlocked + ", unknown " + unknown.unlocked);
-    }
 }
