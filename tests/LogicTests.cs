@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -177,23 +176,12 @@ public class LogicTests {
     // toward -z Move Vertical (the camera looks back along z), toward +x and +z their other keys, A and S, pressed
     // frame after frame. The player's position is read before each stretch.
     static string WalkToTheExit(string persistent, string[] before, string[] after) {
-        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "player.dll")}\" \"{persistent}\" {Scenes.AllowCheatCodesArgument}") {
-            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory,
-        };
-        using Process p = Process.Start(psi);
-        var stderr = p.StandardError.ReadToEndAsync();
-        var output = new StringBuilder();
+        using var player = new PlayerRun.Started("player.dll", $"\"{persistent}\" {Scenes.AllowCheatCodesArgument}");
         // Plays the lines and a call that prints, and gives the numbers printed after the answer's start.
         float[] Ask(IEnumerable<string> lines, string call, string answer) {
-            p.StandardInput.Write(string.Join("\n", lines.Append("call Game.Tests LogicTests." + call)) + "\n");
-            p.StandardInput.Flush();
-            for (string line; (line = p.StandardOutput.ReadLine()) != null; ) {
-                output.Append(line).Append('\n');
-                if (line.StartsWith(answer)) {
-                    return line.Substring(answer.Length).Split(' ').TakeWhile(w => w != "in").Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
-                }
-            }
-            throw new Exception("no " + answer + " in:\n" + output);
+            player.Write(lines.Append("call Game.Tests LogicTests." + call));
+            return player.NextLine(answer).Substring(answer.Length).Split(' ').TakeWhile(w => w != "in")
+                .Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
         }
         float[] way = Ask(before, "PrintTheWay", "way: ");
         IEnumerable<string> walk = new string[0];
@@ -206,14 +194,8 @@ public class LogicTests {
             }
         }
         Ask(walk, "PrintThePlayer", "player at ");
-        p.StandardInput.Write(string.Join("\n", after) + "\n");
-        p.StandardInput.Close();
-        output.Append(p.StandardOutput.ReadToEnd());
-        if (!p.WaitForExit(120000)) {
-            p.Kill(true);
-            throw new TimeoutException("player did not stop:\n" + output);
-        }
-        return output + stderr.Result;
+        player.Write(after);
+        return player.End();
     }
 
     // The way from the start room to the exit: for each door of the main course, a point 1.5 before it and one 1.5

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -22,50 +20,12 @@ public class OnlineTests {
         .Concat(WorldTests.OpenConsole).Concat(new[] { "type gameplay " + mode, "key Return", "wait 2" })
         .Concat(WorldTests.CloseConsole).Concat(WorldTests.ToArena);
 
-    // A program beside the tests (the player, the stand-in servers) with its input open and its output gathered.
-    sealed class Started : IDisposable {
-        readonly Process process;
-        readonly StringBuilder output = new StringBuilder();
-
-        public Started(string dll, string arguments) {
-            process = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, dll)}\" {arguments}") {
-                RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory });
-            process.OutputDataReceived += (sender, e) => { lock (output) output.Append(e.Data).Append('\n'); };
-            process.BeginOutputReadLine();
-        }
-
-        public string Output { get { lock (output) return output.ToString(); } }
-
-        public void Write(IEnumerable<string> lines) {
-            foreach (string line in lines) process.StandardInput.WriteLine(line);
-        }
-
-        // Waits up to two minutes for the output to hold text.
-        public void WaitFor(string text) {
-            for (int i = 0; i < 1200 && !Output.Contains(text) && !process.HasExited; i++) Thread.Sleep(100);
-            Assert.True(Output.Contains(text), "no \"" + text + "\" in:\n" + Output);
-        }
-
-        // Ends the input and waits for the program to quit, or stops it.
-        public string End(bool stop = false) {
-            if (stop) process.Kill(); else process.StandardInput.Close();
-            if (!process.WaitForExit(120000)) process.Kill();
-            process.WaitForExit();
-            return Output;
-        }
-
-        public void Dispose() {
-            if (!process.HasExited) process.Kill();
-            process.Dispose();
-        }
-    }
-
     // Two players of this machine open the third arena, the first as the server and the second as its client:
     // the client gets each unit of the server's level once (Coso and Cosa with their swords, the player start,
     // the shared inventories), and runs them without an exception.
     [Fact]
     public void AClientPlayerGetsEachUnitOfTheServerPlayersLevelOnce() {
-        using var server = new Started("player.dll", $"\"{PlayerRun.NewPersistentFolder()}\" {Scenes.AllowCheatCodesArgument}");
+        using var server = new PlayerRun.Started("player.dll", $"\"{PlayerRun.NewPersistentFolder()}\" {Scenes.AllowCheatCodesArgument}");
         server.Write(ToArenaAs("server").Append("call Game.Tests OnlineTests.PrintScene"));
         server.WaitFor("units: ");
         // The server runs frames (about twenty a second) while the client opens the arena.
@@ -145,7 +105,7 @@ public class OnlineTests {
         using var hosts = new HostsEntries("logs.example", "news.example");
         string news = PlayerRun.NewPersistentFolder();
         File.WriteAllText(Path.Combine(news, "mainmenu.english.txt"), "# news\nTwo new levels\nA new boss<link>http://news.example/boss.html\n");
-        using var servers = new Started("Servers.dll", $"\"{news}\"");
+        using var servers = new PlayerRun.Started("Servers.dll", $"\"{news}\"");
         servers.WaitFor("servers running");
         string persistent = PlayerRun.NewPersistentFolder();
         // Each line is shown for five seconds (300 frames): pressing the label while it shows the second opens the link.

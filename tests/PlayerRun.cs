@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
+using Xunit;
 
 // The runs are timed by frames while the game's worker threads (loading, saving) run in real time:
 // one run at a time keeps them from starving each other.
@@ -41,5 +45,60 @@ public static class PlayerRun {
             throw new TimeoutException("player did not stop:\n" + output);
         }
         return output + stderr.Result;
+    }
+
+    // A program beside the tests (the player, the stand-in servers) with its input open and its output gathered.
+    public sealed class Started : IDisposable {
+        readonly Process process;
+        readonly StringBuilder output = new StringBuilder();
+        int read;   // where NextLine looks from
+
+        public Started(string dll, string arguments) {
+            process = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, dll)}\" {arguments}") {
+                RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory });
+            process.OutputDataReceived += (sender, e) => { lock (output) output.Append(e.Data).Append('\n'); };
+            process.BeginOutputReadLine();
+        }
+
+        public string Output { get { lock (output) return output.ToString(); } }
+
+        public void Write(IEnumerable<string> lines) {
+            foreach (string line in lines) process.StandardInput.WriteLine(line);
+        }
+
+        // The first line of the output after the one NextLine gave last that starts with start, waited for up to two minutes.
+        public string NextLine(string start) {
+            for (int i = 0; i < 1200; i++) {
+                string[] lines = Output.Substring(read).Split('\n');
+                for (int l = 0, at = read; l < lines.Length - 1; at += lines[l].Length + 1, l++) {
+                    if (lines[l].StartsWith(start)) {
+                        read = at + lines[l].Length + 1;
+                        return lines[l];
+                    }
+                }
+                if (process.HasExited) break;
+                Thread.Sleep(10);
+            }
+            throw new Exception("no " + start + " in:\n" + Output);
+        }
+
+        // Waits up to two minutes for the output to hold text.
+        public void WaitFor(string text) {
+            for (int i = 0; i < 1200 && !Output.Contains(text) && !process.HasExited; i++) Thread.Sleep(100);
+            Assert.True(Output.Contains(text), "no \"" + text + "\" in:\n" + Output);
+        }
+
+        // Ends the input and waits for the program to quit, or stops it.
+        public string End(bool stop = false) {
+            if (stop) process.Kill(); else process.StandardInput.Close();
+            if (!process.WaitForExit(120000)) process.Kill();
+            process.WaitForExit();
+            return Output;
+        }
+
+        public void Dispose() {
+            if (!process.HasExited) process.Kill();
+            process.Dispose();
+        }
     }
 }
