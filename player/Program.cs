@@ -99,10 +99,19 @@ public static class Player {
             Frame();
         } else if (line.StartsWith("joystick ")) {
             // "joystick connect" plugs a pad in; "joystick N Action" presses the action on pad N (1, 2, ...), with " -"
-            // after it the action's negative pole.
+            // after it the action's negative pole; "joystick N hold Action [-] F" holds the pad's stick toward that pole
+            // over F frames, released in the frame after.
             string[] w = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (w[1] == "connect") {
                 Rewired.ReInput.HostConnectJoystick("Gamepad");
+            } else if (w[2].StartsWith("hold ")) {
+                int cut = w[2].LastIndexOf(' ');
+                string action = w[2].Substring(5, cut - 5).Trim();
+                bool negative = action.EndsWith(" -");
+                Rewired.ReInput.HostHoldJoystickAction(Rewired.ReInput.controllers.Joysticks[int.Parse(w[1]) - 1],
+                    negative ? action.Substring(0, action.Length - 2).Trim() : action, negative ? Rewired.Pole.Negative : Rewired.Pole.Positive,
+                    int.Parse(w[2].Substring(cut + 1)));
+                Run("wait " + w[2].Substring(cut + 1));
             } else {
                 bool negative = w[2].EndsWith(" -");
                 Rewired.ReInput.HostPressJoystickAction(Rewired.ReInput.controllers.Joysticks[int.Parse(w[1]) - 1],

@@ -10,11 +10,21 @@ public class CampaignTests {
 
     static string Run(string folder, params string[] lines) => PlayerRun.Run(folder, toCharacterSelect.Concat(lines).ToArray());
 
+    public static void PrintPositions() {
+        foreach (PlayerController player in UnityEngine.Object.FindObjectsOfType<PlayerController>().OrderBy(p => p.connector.gameUnit.gameUnitName)) {
+            UnityEngine.Vector3 at = player.transform.position;
+            System.Console.WriteLine("player " + player.connector.gameUnit.gameUnitName + " at " + at.x.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + " " + at.z.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture));
+        }
+    }
+
     [Fact]
     public void TwoPlayersJoinWithTheKeyboardAndAPadPickTheirCharactersAndTheCountdownStartsTheLevel() {
+        // Then the pad's stick walks its player left, down, right and up.
+        const string print = "call Game.Tests CampaignTests.PrintPositions";
         string output = Run(PlayerRun.NewPersistentFolder(),
             "Confirm", "wait 5", "joystick connect", "joystick 1 Confirm", "wait 5", "show",
-            "Confirm", "wait 5", "joystick 1 Confirm", "wait 500", "show");
+            "Confirm", "wait 5", "joystick 1 Confirm", "wait 500", "show", print, "joystick 1 hold Move Horizontal - 20", print,
+            "joystick 1 hold Move Vertical - 20", print, "joystick 1 hold Move Horizontal 20", print, "joystick 1 hold Move Vertical 20", print);
         Assert.Contains("[state SelectCharacter]", output);
         Assert.Contains("Linked player with ID 0 to keyboard", output);
         Assert.Contains("Linked player with ID 1 to joystick", output);
@@ -22,6 +32,13 @@ public class CampaignTests {
         // Both chosen characters play: the HUD shows two health and two mana bars.
         string level = output.Substring(output.IndexOf("[state Game]"));
         Assert.Equal(4, level.Split('\n').Count(l => l == "| 110/110"));
+        // Each hold moves Cosa, the pad's player, to a new place, and the opposite poles bring her back;
+        // Coso, on the keyboard, stays.
+        string[] cosa = PlayerRun.Printed(output, "player Cosa at");
+        Assert.Equal(5, cosa.Length);
+        Assert.Equal(4, cosa.Distinct().Count());
+        Assert.Equal(cosa[0], cosa[4]);
+        Assert.Single(PlayerRun.Printed(output, "player Coso at").Distinct());
     }
 
     [Fact]

@@ -32,10 +32,10 @@ namespace Rewired {
         }
 
         // What a binding on this controller adds to its action: ±1 for a pressed button by pole, the axis value for a
-        // stick axis (joystick axes stay at rest in the stand-in).
+        // stick axis (see Joystick.Axis).
         internal float Value(ActionElementMap map, bool prev) {
             if (map.isAxis)
-                return 0f;
+                return ((Joystick)this).Axis(map.elementIdentifierId, prev);
             if (!Button(map.elementIdentifierId, prev))
                 return 0f;
             return map.axisContribution == Pole.Positive ? 1f : -1f;
@@ -94,6 +94,9 @@ namespace Rewired {
         internal const int firstAxis = 16;
 
         internal readonly int slot;
+        // The stick axes the host pushes (ReInput.HostHoldJoystickAction): value from frame `from` up to, not including,
+        // frame `to`; at rest otherwise.
+        internal readonly (float value, int from, int to)[] axes = new (float, int, int)[elementNames.Length - firstAxis];
 
         public Guid hardwareTypeGuid { get; }
         public bool supportsVibration => true;
@@ -106,6 +109,13 @@ namespace Rewired {
 
         internal override KeyCode Key(int element) =>
             slot >= 0 && slot < 8 && element >= 0 && element < firstAxis ? KeyCode.Joystick1Button0 + 20 * slot + element : KeyCode.None;
+
+        // A stick axis's value in this frame or, with prev, in the frame before.
+        internal float Axis(int element, bool prev) {
+            var axis = axes[element - firstAxis];
+            int frame = Time.frameCount - (prev ? 1 : 0);
+            return axis.from <= frame && frame < axis.to ? axis.value : 0f;
+        }
 
         internal override bool active {
             get {

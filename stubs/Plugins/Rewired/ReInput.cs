@@ -139,6 +139,20 @@ namespace Rewired {
             throw new ArgumentException("No joystick button for " + actionName);
         }
 
+        // Pushes the stick axis that the default bindings give the action to the end of the pole, from the next frame
+        // over the given frames, as a person would on that pad, whoever holds the pad.
+        public static void HostHoldJoystickAction(Joystick joystick, string actionName, Pole pole, int frames) {
+            InputAction action = HostAction(actionName);
+            foreach (ControllerMap map in NewMaps(joystick))
+                foreach (ActionElementMap element in map.elementMaps)
+                    if (element.actionId == action.id && element.isAxis) {
+                        joystick.axes[element.elementIdentifierId - Joystick.firstAxis] =
+                            (pole == Pole.Positive ? 1f : -1f, Time.frameCount + 1, Time.frameCount + 1 + frames);
+                        return;
+                    }
+            throw new ArgumentException("No joystick stick for " + actionName);
+        }
+
         // Plugs a joystick in now (ControllerConnectedEvent); no player has it until the game assigns it. Its buttons
         // are the engine's joystick keys of its slot (see Joystick). An empty hardwareTypeGuid is an unrecognised pad.
         public static Joystick HostConnectJoystick(string name, Guid hardwareTypeGuid = default(Guid)) {
