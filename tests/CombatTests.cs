@@ -203,13 +203,13 @@ public class CombatTests {
         string output = RunInTheCave(ConsoleKey.Concat(new[] { "type spawn apple1 1", "key Return", "wait 2", "key BackQuote" })
             .Concat(Repeat(12, "wait 10", "call Game.Tests CombatTests.PrintApples")).ToArray());
         // The cave's apple lies still; the spawned one flies out with the pop-out velocity (LootSystem), lands, slides
-        // and stops (friction), then sleeps where it is.
+        // and stops (friction), then sleeps where it is, on any face of its box (0.4 high, its pivot at the bottom).
         string[] apples = PlayerRun.Printed(output, "apple at").Where(l => !Regex.IsMatch(l, @"^apple at \(4\.0, -?0\.0, 0\.0\)")).ToArray();
         Assert.Equal(12, apples.Length);
         Assert.Matches(@"\(-?[\d.]+, (0\.[5-9]|[1-9])", apples[0]);
         Assert.DoesNotContain(", speed 0.00", apples[0]);
         Assert.EndsWith(", asleep", apples.Last());
-        Assert.Matches(@"\(-?[\d.]+, -?0\.[0-2], ", apples.Last());
+        Assert.Matches(@"\(-?[\d.]+, -?0\.[0-4], ", apples.Last());
         int still = Array.FindIndex(apples, l => l.Contains(", speed 0.00"));
         Assert.InRange(still, 1, 8);
         Assert.All(apples.Skip(still), l => Assert.StartsWith(apples.Last().Substring(0, apples.Last().IndexOf(", speed")), l));
