@@ -294,12 +294,12 @@ public class CombatTests {
                 .Concat(Repeat(30, "wait 9", "call Game.Tests CombatTests.PrintShield")).ToArray());
         string[] player = PlayerRun.Printed(output, "player health");
         int[] health = player.Select(l => int.Parse(Regex.Match(l, @"\d+").Value)).ToArray();
-        // The slime has hit the player before the super. The shield lasts 3 s, two cycles of the slime's attack: they are
-        // absorbed whole; once it has ended, its script gone, the next hit hurts.
+        // The slime has hit the player before the super (a hit may still land while the super starts). The shield lasts
+        // 3 s, two cycles of the slime's attack: they are absorbed whole; once it has ended, its script gone, the next hit hurts.
         Assert.True(health[0] < 110);
         int shieldEnd = Array.FindIndex(player, 1, l => !l.EndsWith(", shielded"));
         Assert.InRange(shieldEnd, 17, 20);
-        Assert.All(health.Take(shieldEnd), h => Assert.Equal(health[0], h));
-        Assert.True(health.Skip(shieldEnd).Take(10).Min() < health[0]);
+        Assert.All(health.Skip(1).Take(shieldEnd - 1), h => Assert.Equal(health[1], h));
+        Assert.True(health.Skip(shieldEnd).Take(10).Min() < health[1]);
     }
 }
