@@ -64,6 +64,16 @@ public static class Player {
         }
     }
 
+    // "Menu Vertical -": the negative pole of the axis (down, left), for a player without keys for it; the action's name
+    // alone is its positive pole. Leaves the action's name in action.
+    static Rewired.Pole SplitPole(ref string action) {
+        if (!action.EndsWith(" -")) {
+            return Rewired.Pole.Positive;
+        }
+        action = action.Substring(0, action.Length - 2).Trim();
+        return Rewired.Pole.Negative;
+    }
+
     /// <summary>Runs one input line: actions and keys pressed in one frame, typed text, waits, show.</summary>
     public static void Run(string line) {
         line = line.Trim();
@@ -104,18 +114,20 @@ public static class Player {
             string[] w = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (w[1] == "connect") {
                 Rewired.ReInput.HostConnectJoystick("Gamepad");
-            } else if (w[2].StartsWith("hold ")) {
-                int cut = w[2].LastIndexOf(' ');
-                string action = w[2].Substring(5, cut - 5).Trim();
-                bool negative = action.EndsWith(" -");
-                Rewired.ReInput.HostHoldJoystickAction(Rewired.ReInput.controllers.Joysticks[int.Parse(w[1]) - 1],
-                    negative ? action.Substring(0, action.Length - 2).Trim() : action, negative ? Rewired.Pole.Negative : Rewired.Pole.Positive,
-                    int.Parse(w[2].Substring(cut + 1)));
-                Run("wait " + w[2].Substring(cut + 1));
             } else {
-                bool negative = w[2].EndsWith(" -");
-                Rewired.ReInput.HostPressJoystickAction(Rewired.ReInput.controllers.Joysticks[int.Parse(w[1]) - 1],
-                    negative ? w[2].Substring(0, w[2].Length - 2).Trim() : w[2], negative ? Rewired.Pole.Negative : Rewired.Pole.Positive);
+                Rewired.Joystick pad = Rewired.ReInput.controllers.Joysticks[int.Parse(w[1]) - 1];
+                string action = w[2];
+                if (action.StartsWith("hold ")) {
+                    int cut = action.LastIndexOf(' ');
+                    string frames = action.Substring(cut + 1);
+                    action = action.Substring(5, cut - 5).Trim();
+                    Rewired.Pole pole = SplitPole(ref action);
+                    Rewired.ReInput.HostHoldJoystickAction(pad, action, pole, int.Parse(frames));
+                    Run("wait " + frames);
+                } else {
+                    Rewired.Pole pole = SplitPole(ref action);
+                    Rewired.ReInput.HostPressJoystickAction(pad, action, pole);
+                }
             }
             Frame();
         } else if (line == "gui") {
@@ -163,11 +175,9 @@ public static class Player {
                 string what = item.Trim();
                 if (what.StartsWith("key ")) {
                     EngineHost.TapKey((KeyCode)Enum.Parse(typeof(KeyCode), what.Substring(4).Trim(), true));
-                } else if (what.EndsWith(" -")) {
-                    // "Menu Vertical -": the negative pole of the axis (down, left), for a player without keys for it.
-                    Rewired.ReInput.HostPressAction(0, what.Substring(0, what.Length - 2).Trim(), Rewired.Pole.Negative);
                 } else if (what.Length > 0) {
-                    Rewired.ReInput.HostPressAction(0, what);
+                    Rewired.Pole pole = SplitPole(ref what);
+                    Rewired.ReInput.HostPressAction(0, what, pole);
                 }
             }
             Frame();
