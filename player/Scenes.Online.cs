@@ -1,5 +1,3 @@
-using System.IO;
-using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes {
@@ -16,7 +14,7 @@ public static partial class Scenes {
 
         // Errors are posted to the host RemoteLogger names; the scene holds it only where this machine
         // answers for that host, so that no report leaves the machine.
-        if (PointsHere("logs.example")) {
+        if (Hosts.PointsHere("logs.example")) {
             Make("RemoteLogger", typeof(RemoteLogger));
         }
 
@@ -26,7 +24,7 @@ public static partial class Scenes {
         GameObject menu = Make("MainMenu", typeof(UIPanel), typeof(MainMenuPanel));
         GameObject news = Child(menu, "News", typeof(UILabel), typeof(UIButton), typeof(NewsFader));
         news.GetComponent<UIButton>().onClick.Add(new EventDelegate { target = news.GetComponent<NewsFader>(), methodName = "onButton" });
-        if (PointsHere("news.example")) {
+        if (Hosts.PointsHere("news.example")) {
             GetBelsaloroNews getNews = news.AddComponent<GetBelsaloroNews>();
             getNews.container = "mainmenu";
             getNews.fallbackCatalogId = "MAINMENU_NEWS_FALLBACK";
@@ -50,16 +48,5 @@ public static partial class Scenes {
                 child.gameObject.SetActive(StateManager.currentStateName == "MainMenu");
             }
         }
-    }
-
-    /// <summary>Whether the first line of /etc/hosts that names host points it at 127.0.0.1.</summary>
-    public static bool PointsHere(string host) {
-        if (!File.Exists("/etc/hosts")) {
-            return false;
-        }
-        string[] entry = File.ReadLines("/etc/hosts")
-            .Select(line => line.Split('#')[0].Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries))
-            .FirstOrDefault(words => words.Skip(1).Contains(host));
-        return entry != null && entry[0] == "127.0.0.1";
     }
 }

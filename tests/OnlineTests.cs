@@ -86,10 +86,10 @@ public class OnlineTests {
         readonly string before = File.ReadAllText("/etc/hosts");
 
         public HostsEntries(params string[] hosts) {
-            foreach (string host in hosts.Where(h => !Scenes.PointsHere(h))) {
+            foreach (string host in hosts.Where(h => !Hosts.PointsHere(h))) {
                 File.AppendAllText("/etc/hosts", "\n127.0.0.1 " + host + "\n");
             }
-            Assert.All(hosts, host => Assert.True(Scenes.PointsHere(host), host + " is not pointed at 127.0.0.1"));
+            Assert.All(hosts, host => Assert.True(Hosts.PointsHere(host), host + " is not pointed at 127.0.0.1"));
         }
 
         public void Dispose() {

@@ -14,7 +14,7 @@ using System.Threading;
 public static class Program {
     public static int Main(string[] args) {
         string newsFolder = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "news");
-        foreach (string host in new[] { "logs.example", "news.example" }.Where(h => !PointsHere(h))) {
+        foreach (string host in new[] { "logs.example", "news.example" }.Where(h => !Hosts.PointsHere(h))) {
             Console.Error.WriteLine(host + " is not pointed at 127.0.0.1 in /etc/hosts");
             return 1;
         }
@@ -37,16 +37,5 @@ public static class Program {
         AppDomain.CurrentDomain.ProcessExit += (sender, e) => stop.Set();
         stop.Wait();
         return 0;
-    }
-
-    /// <summary>Whether the first line of /etc/hosts that names host points it at 127.0.0.1.</summary>
-    public static bool PointsHere(string host) {
-        if (!File.Exists("/etc/hosts")) {
-            return false;
-        }
-        string[] entry = File.ReadLines("/etc/hosts")
-            .Select(line => line.Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
-            .FirstOrDefault(words => words.Skip(1).Contains(host));
-        return entry != null && entry[0] == "127.0.0.1";
     }
 }
