@@ -120,6 +120,7 @@ public class AnimationUvSlider : MonoBehaviour {
         set {
             if (! value) {
                 setManualPosition(0, 0);
+                lastTextureOffset = Vector2.zero;
             }
 
             _manualMode = value;
