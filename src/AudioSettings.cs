@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class AudioSettings
 {
@@ -74,17 +75,17 @@ public class AudioSettings
             return false;
         }
 
-        if (!float.TryParse(values[0], out masterVol))
+        if (!float.TryParse(values[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out masterVol))
         {
             return false;
         }
 
-        if (!float.TryParse(values[1], out musicVol))
+        if (!float.TryParse(values[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out musicVol))
         {
             return false;
         }
 
-        if (!float.TryParse(values[2], out sfxVol))
+        if (!float.TryParse(values[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out sfxVol))
         {
             return false;
         }
@@ -110,9 +111,9 @@ public class AudioSettings
     public static void saveCurrentAudioSettings()
     {
         string settingsToSave = 
-            EvilAudioManager.Self.masterAudioVolume+","+
-            EvilAudioManager.Self.getLinearMusicMaxVolume()+","+
-            EvilAudioManager.Self.SFXS[0].GetLinearGroupMaxVolume()+","+
+            EvilAudioManager.Self.masterAudioVolume.ToString(CultureInfo.InvariantCulture)+","+
+            EvilAudioManager.Self.getLinearMusicMaxVolume().ToString(CultureInfo.InvariantCulture)+","+
+            EvilAudioManager.Self.SFXS[0].GetLinearGroupMaxVolume().ToString(CultureInfo.InvariantCulture)+","+
             EvilAudioManager.Self.mutedMusic+","+
             EvilAudioManager.Self.mutedAllSfx;
 
