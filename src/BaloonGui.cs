@@ -211,7 +211,7 @@ public class BaloonGui : ProgressiveDepthGui{
 	}
 
 	/// <summary>
-	/// Destroys pooled and live balloons alike. Balloons stay listed in baloonsDictionary.
+	/// Destroys pooled and live balloons alike. baloonsDictionary is emptied as well.
 	/// </summary>
 	public static void clearAllBalloonGuis()
 	{
@@ -230,6 +230,7 @@ public class BaloonGui : ProgressiveDepthGui{
 		foreach (BaloonGui baloongui in usedBalloonGuis)
 			DestroyImmediate(baloongui.gameObject);
 		usedBalloonGuis.Clear();
+		baloonsDictionary.Clear();
 
 		GameGui.Self.infoBaloonsPanel.enabled = false;
 	}
