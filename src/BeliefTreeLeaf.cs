@@ -257,9 +257,17 @@ public class BeliefTreeLeaf : MonoBehaviour
 			switch (newState)
 			{
 			case LeafState.Locked:
+				if (_currentState == LeafState.WaitingAcquisitionConfirm || _currentState == LeafState.Acquired)
+				{
+					unblockChildren(sender);
+				}
 				lockChildren(sender);
 				break;
 			case LeafState.Unlocked:
+				if (_currentState == LeafState.WaitingAcquisitionConfirm || _currentState == LeafState.Acquired)
+				{
+					unblockChildren(sender);
+				}
 				lockChildren(sender);
 				break;
 			case LeafState.WaitingAcquisitionConfirm:
@@ -294,7 +302,7 @@ public class BeliefTreeLeaf : MonoBehaviour
 	{
 		for (int i = 0; i < blockedByMe.Length; i++)
 		{
-			if (blockedByMe[i] != sender)
+			if (blockedByMe[i] != sender && blockedByMe[i].currentState == BeliefTreeLeaf.LeafState.Blocked)
 			{
 				blockedByMe[i].changeLeafState(BeliefTreeLeaf.LeafState.Unlocked, true, sender);
 			}
