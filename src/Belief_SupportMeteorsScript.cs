@@ -16,12 +16,14 @@ public class Belief_SupportMeteorsScript : PerkScript {
 	float maxDelay = 7*60;
 	string bullet = "FallingMagicMeteorBullet";
 	string payload = "supercharger";
+	bool ownsRain;
 
 	void Start () {
 		if(_isRainActive)
 			return;
 
 		_isRainActive = true;
+		ownsRain = true;
 
 		if(BelsalorGameplay.Self != null){
 			BelsalorGameplay.Self.addMeteorSystem("SupportMeteors",new MeteorRainSystem(minDelay,maxDelay,bullet,payload,"foe"));
@@ -30,9 +32,10 @@ public class Belief_SupportMeteorsScript : PerkScript {
 
 	void OnDestroy () {
 		// Only the instance state that set the flag removes the system.
-		if(!_isRainActive)
+		if(!ownsRain)
 			return;
 		
+		ownsRain = false;
 		_isRainActive = false;
 
 		if(BelsalorGameplay.Self != null){
