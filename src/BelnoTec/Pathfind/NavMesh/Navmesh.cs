@@ -675,8 +675,8 @@ namespace BelnoTec.Pathfind.NavMesh
             // identical parameters on fill and clear.
             for (float i = 0; i <= size.x; i += halfCellSize) {
                 for (float k = 0; k <= size.z; k += halfCellSize) {
-                    // Size y is not used; size.z is placed on the local y axis before rotation.
-                    Vector3 currentPos = pos + rot * (new Vector3(i, k) - halfSize);
+                    // Size y is not used; size.z is placed on the local z axis before rotation.
+                    Vector3 currentPos = pos + rot * (new Vector3(i, 0, k) - halfSize);
                     Key key = getKey(currentPos);
                     // Samples off the grid are ignored.
                     if (key.x - minX >= 0
@@ -713,7 +713,7 @@ namespace BelnoTec.Pathfind.NavMesh
             Vector3 halfSize = size * 0.5f;
             for (float i = 0; i <= size.x; i += halfCellSize) {
                 for (float k = 0; k <= size.z; k += halfCellSize) {
-                    Vector3 currentPos = pos + rot * (new Vector3(i, k) - halfSize);
+                    Vector3 currentPos = pos + rot * (new Vector3(i, 0, k) - halfSize);
                     Key key = getKey(currentPos);
                     if (key.x - minX >= 0
                         && key.x - minX < dynamicLayer.GetLength(0)
