@@ -264,8 +264,8 @@ namespace BelnoTec.Pathfind.NavMesh
                         node.count = currNode.count + distX + distZ;
                         node.weight = nodeWeight(node);
 
-                        // pendingNodes is never cleared, so indices keep growing across requests
-                        // on the same instance.
+                        // pendingNodes is cleared when a search finishes, so indices restart on
+                        // the next request.
                         pendingNodesIndex.Add(node.key, pendingNodes.Count);
                         pendingNodesOrder.Add(node, pendingNodes.Count);
 
@@ -301,9 +301,12 @@ namespace BelnoTec.Pathfind.NavMesh
                 }
             }
 
-            // Only parsed nodes are reset here. Pending entries remain for the next search.
+            // Parsed and pending nodes are reset here, ready for the next search.
             parsedNodesIndex.Clear();
             parsedNodes.Clear();
+            pendingNodes.Clear();
+            pendingNodesIndex.Clear();
+            pendingNodesOrder.Clear();
 
 
             return new Path(navMesh, retVal);
@@ -457,7 +460,7 @@ namespace BelnoTec.Pathfind.NavMesh
                 PathScript pScript = pathGameObject.AddComponent<PathScript>();
                 pScript.path = new List<Transform>();
 
-                foreach (Vector3 v in pathVect)
+                foreach (Vector3 v in pathVect ?? new Vector3[0])
                 {
                     GameObject node = new GameObject();
                     node.name = "node";
