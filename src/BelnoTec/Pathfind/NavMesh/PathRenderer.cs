@@ -21,7 +21,8 @@ namespace BelnoTec.Pathfind.NavMesh
             
 
             // getPoints returns null for an empty path, and the List constructor throws on null.
-            points = new System.Collections.Generic.List<Vector3>(path.getPoints(true));
+            var sourcePoints = path.getPoints(true);
+            points = sourcePoints != null ? new System.Collections.Generic.List<Vector3>(sourcePoints) : new System.Collections.Generic.List<Vector3>();
             line.drawSpline(points.ToArray(), points.Count * 20, new Color(1.0f, 0.0f, 0.0f, 1.0f));
             
             line.meshRenderer.material = lineMaterial;
