@@ -2,17 +2,17 @@ using UnityEngine;
 
 /// <summary>
 /// Forwards each State hook to a callback set through the chained setters. The callbacks are
-/// static, so every CBGenericState shares them, and the last setter call wins for all instances.
+/// held per instance, so each CBGenericState runs its own.
 /// </summary>
 public class CBGenericState : State
 {
 	public delegate void CBGenericStateCallback(State myself);
-//---ATTRIBUTI STATICI---//   
-	protected static CBGenericState.CBGenericStateCallback _CBOnEnter;
-	protected static CBGenericState.CBGenericStateCallback _CBOnExit;
-	protected static CBGenericState.CBGenericStateCallback _CBOnUpdate;
-	protected static CBGenericState.CBGenericStateCallback _CBOnAdd;
-	protected static CBGenericState.CBGenericStateCallback _CBReset;
+//---ATTRIBUTI---//   
+	protected CBGenericState.CBGenericStateCallback _CBOnEnter;
+	protected CBGenericState.CBGenericStateCallback _CBOnExit;
+	protected CBGenericState.CBGenericStateCallback _CBOnUpdate;
+	protected CBGenericState.CBGenericStateCallback _CBOnAdd;
+	protected CBGenericState.CBGenericStateCallback _CBReset;
 
 //---COSTRUTTORE---//
 	public CBGenericState ()
