@@ -46,6 +46,6 @@ public class CallAmbulanceScript : PerkScript
         if (characterController == null) {
             return;
         }
-        playerController.onCharacterDeath -= callAmbulance;
+        characterController.onCharacterDeath -= callAmbulance;
     }
 }
