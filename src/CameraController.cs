@@ -304,16 +304,16 @@ public class CameraController : MonoBehaviour {
 
         float minX = 10000f;
         float maxX = -10000f;
-        float minZ = -10000f;
-        float maxZ = 10000f;
+        float minZ = 10000f;
+        float maxZ = -10000f;
 
 
         float minWorldX = 10000f;
         float maxWorldX = -10000f;
-        float minWorldZ = -10000f;
-        float maxWorldZ = 10000f;
-        float minWorldY = -10000f;
-        float maxWorldY = 10000f;
+        float minWorldZ = 10000f;
+        float maxWorldZ = -10000f;
+        float minWorldY = 10000f;
+        float maxWorldY = -10000f;
 
 		// Ghosts flagged for recycling are collected here and removed only after the loop, because
 		// removing during the indexed loop would shift the list under it.
