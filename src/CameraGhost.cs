@@ -96,13 +96,14 @@ public class CameraGhost : MonoBehaviour {
 
 				transform.position = Vector3.Lerp (travelStartPosition, (Vector3)currentWorldTarget + offsetWhileTraveling, progression);
 
-				// The callbacks run once and are then cleared, so each move's handlers never fire
+				// The callbacks are cleared and then run once, so each move's handlers never fire
 				// again on a later move.
 				if (progression >= 1.0f) {
 					resetTravelStats();
 					if (onMoveEnd != null) {
-						onMoveEnd(this);
+						OnMoveEnd endCallbacks = onMoveEnd;
 						onMoveEnd = null;
+						endCallbacks(this);
 					}
 				}
 			}
@@ -141,14 +142,15 @@ public class CameraGhost : MonoBehaviour {
 	/// <param name="target">Target.</param>
 	/// <param name="timeOfFlight">Time of flight.</param>
 	public void moveToDynamicPosition (Vector3 target, float timeOfFlight, bool warpEffect = false, OnMoveEnd _onMoveEnd = null) {
-		// Takes effect because moveToWorldPosition leaves isTargetDynamic untouched.
+		moveToWorldPosition(target, timeOfFlight, warpEffect, _onMoveEnd);
+		// Set after moveToWorldPosition, which clears isTargetDynamic.
 		this.isTargetDynamic = true;
 		cameraGroundStartPosition = CameraController.Self.groundWatchedPoint;
-		moveToWorldPosition(target, timeOfFlight, warpEffect, _onMoveEnd);
 	}
 
 	public void moveToTransformPosition (Transform target, float timeOfFlight, bool warpEffect = false, OnMoveEnd _onMoveEnd = null) {
 		this.currentTransformTarget = target;
+		this.isTargetDynamic = false;
 		this.linkStatus = CameraGhostLink.Unlinked;
 		this.travelStartPosition = this.transform.position;
 		this.travelElapsedTime = 0;
@@ -168,6 +170,8 @@ public class CameraGhost : MonoBehaviour {
 
 	public void moveToWorldPosition (Vector3 target, float timeOfFlight, bool warpEffect = false, OnMoveEnd _onMoveEnd = null) {
 		this.currentWorldTarget = target;
+		this.currentTransformTarget = null;
+		this.isTargetDynamic = false;
 		this.linkStatus = CameraGhostLink.Unlinked;
 		this.travelStartPosition = this.transform.position;
 		this.travelElapsedTime = 0;
