@@ -49,9 +49,8 @@ public class CameraManager : MonoBehaviour {
 				mainCamera.transform.tag = "Untagged";
 			}
 
-			// The new camera's activation callback is skipped when there was no previous main
-			// camera.
-			if(mainCamera!=null && cameras[name].onActivation!=null)
+			// The new camera's activation callback runs whenever it has one.
+			if(cameras[name].onActivation!=null)
 			{
 				cameras[name].onActivation();
 			}
@@ -125,6 +124,10 @@ public class CameraManager : MonoBehaviour {
 			
 			if(!cameras[name].managed)
 			{
+				if(mainCamera == cameras[name])
+				{
+					mainCamera = null;
+				}
 				Destroy(cameras[name].transform.gameObject);
 			}
 			
