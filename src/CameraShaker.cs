@@ -36,6 +36,7 @@ public class CameraShaker : MonoBehaviour
         shaker s = new shaker();
         s.shaking = true;
         s.shakeElapsed = 0.0f;
+        if (shakers.Count == 0) originalPos = camTransform.localPosition;
         shakers.Add(s);
     }
 
@@ -63,13 +64,14 @@ public class CameraShaker : MonoBehaviour
 
         if (shakers.Count > 0)
         {
-            // The offset is added onto the current local position, while the rotation is replaced
+            // The offset is added onto the local position held before shaking began, while the rotation is replaced
             // by this frame's summed roll.
-            camTransform.localPosition += posOffset;
+            camTransform.localPosition = originalPos + posOffset;
             camTransform.localRotation = Quaternion.Euler(0, 0, rotOffset);
         }
 
         foreach (shaker s in toRemove) { shakers.Remove(s); }
+        if (toRemove.Count > 0 && shakers.Count == 0) camTransform.localPosition = originalPos;
         toRemove.Clear();
     }
 }
