@@ -238,7 +238,7 @@ public class CatalogManager
 
     // The name must be in the scanned list and the file must also exist at the exact spelling
     // given. The list check ignores case but the file check goes through the file system.
-    if( isAvailableLanguage( language ) && File.Exists( Application.streamingAssetsPath + "/Languages/" + language + ".lang" ) )
+    if( isAvailableLanguage( language ) && File.Exists( ( Application.streamingAssetsPath + "/Languages/" + language + ".lang" ).Replace( "rom:/", string.Empty ) ) )
     {
       _currentLanguage = language;
     }
