@@ -23,12 +23,11 @@ public class CharacterActionDeployItem : CharacterActionAnimated
 		{
 			itemToDeployTier = controller.tier;
 		}
-		// Adds the tier to the stored name itself, so a second activation adds it again, e.g. "x1"
-		// becomes "x11".
-		itemName += itemToDeployTier.ToString();
+		// Adds the tier to a local copy of the name, e.g. "x" becomes "x1".
+		string lootName = itemName + itemToDeployTier.ToString();
 		for (int i = 0; i < spawnCount; i++)
 		{
-			List<GameUnit> list = LootSystem.rollAndDropLoot(itemName, controller.myTransform.position, controller, BelsalorGameplay.Self.activeLevel.levelConfiguration.signatureTagset);
+			List<GameUnit> list = LootSystem.rollAndDropLoot(lootName, controller.myTransform.position, controller, BelsalorGameplay.Self.activeLevel.levelConfiguration.signatureTagset);
 			// Relies on npcController and its target, so a player character can't use this action.
 			Vector2 direction = npcController.target.getDirection();
 			// Takes the first dropped unit only, placed one direction step from the caster; an
