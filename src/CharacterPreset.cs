@@ -259,7 +259,7 @@ public class CharacterPreset : MonoBehaviour {
             {
                 if (m != null)
                 {
-                    m.SetColor(colorPropertyId, opaqueWhite);
+                    m.SetColor(colorPropertyId, transparentWhite);
                 }
             }
         }
