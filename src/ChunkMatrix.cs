@@ -37,7 +37,7 @@ public class ChunkMatrix<T>
                 chunk.data = new T[chunkSize, chunkSize];
 				// A new array already holds default(T), so it is filled only when defaultValue
 				// differs from that.
-				if (!defaultValue.Equals(default(T)))
+				if (!object.Equals(defaultValue, default(T)))
 				{
 					for (int i = 0; i < chunkSize; i++)
 					{
