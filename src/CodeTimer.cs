@@ -31,6 +31,7 @@ public static class CodeTimer
                     if (timerNames[x] == null || timerNames[x] == "")
                     {
                         i = x;
+                        timerNames[x] = timerName;
                         break;
                     }
                 }
@@ -80,9 +81,8 @@ public static class CodeTimer
         {
             for (var i = 0; i < timerNames.Length; i++)
             {
-                // Matches by substring, so looking up "Timer" also finds "Nested Timer2" or
-                // "Thread Total" if that slot comes first.
-                if (timerNames[i] != null && timerNames[i].Contains(n))
+                // Matches the whole name exactly.
+                if (timerNames[i] != null && timerNames[i] == n)
                     return i;
             }
         }
@@ -133,16 +133,18 @@ public static class CodeTimer
             string[] timeStrArray;
             lock (timerWatches)
             {
-                // TimeSpan text is "hh:mm:ss.fffffff", so element 2 holds seconds; hours and
-                // minutes are ignored, e.g. 00:01:02.5 gives 2500, not 62500.
+                // TimeSpan text is "hh:mm:ss.fffffff", so element 2 holds seconds; elements 0
+                // and 1 hold hours and minutes.
                 timeStrArray = timerWatches[i].Elapsed.ToString().Split(':');
             }
 
             var secondsArray = timeStrArray[2].Split('.');
             var timestamp = float.Parse(secondsArray[0], CultureInfo.InvariantCulture) * 1000;
+            timestamp += (float)System.TimeSpan.Parse(timeStrArray[0] + ":" + timeStrArray[1], CultureInfo.InvariantCulture).TotalMilliseconds;
             // A whole-second elapsed time prints without a fraction part, leaving no
             // secondsArray[1].
-            timestamp += float.Parse("0." + secondsArray[1], CultureInfo.InvariantCulture) * 1000;
+            if (secondsArray.Length > 1)
+                timestamp += float.Parse("0." + secondsArray[1], CultureInfo.InvariantCulture) * 1000;
             return timestamp;
         }
 
