@@ -46,6 +46,7 @@ public static class DaldaDexObjectExtensions {
 
         if (identityRotation) {
             go.transform.rotation = Quaternion.identity;
+            Physics.SyncTransforms();
         }
 
         var bounds = new Bounds(go.transform.position, Vector3.zero);

@@ -14,6 +14,9 @@ namespace UnityEngine {
 
         private const float Inf = float.PositiveInfinity;
 
+        // Collider bounds and queries read the transforms as they are, so there is nothing to sync.
+        public static void SyncTransforms() { }
+
         // ---- Raycast ----
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) {
