@@ -60,6 +60,9 @@ public class DamageDealer : MonoBehaviour {
 
     public DamageOutcome dealDamage(DamageReceiver target, Vector3 hitPosition, HitFlags flags = HitFlags.None) {
         DamageOutcome outcome;
+        if (myType == DamageDealerTypes.Explosion) {
+            flags |= HitFlags.CanDamageStunned;
+        }
         // Stunned targets are skipped unless CanDamageStunned is set; the hit is then reported as
         // Avoided, and the dealer's targetHittingEvent still runs for it.
         if (target.characterController.isStunned() && ((flags & HitFlags.CanDamageStunned) != HitFlags.CanDamageStunned)) {
@@ -148,12 +151,13 @@ public class DamageDealer : MonoBehaviour {
         // by its length and colliders past that are silently dropped. The buffer is overwritten by
         // the next query, including one made by a callback during this loop.
         int count = Physics.OverlapSphereNonAlloc(origin, radius, GameOptions.detectedColliders, (1 << GameOptions.characterLayer) | (1 << GameOptions.pickableLayer), QueryTriggerInteraction.Collide);
+        System.Collections.Generic.HashSet<DamageReceiver> hitReceivers = new System.Collections.Generic.HashSet<DamageReceiver>();
         for (int i = 0; i < count; i++) {
             // This lookup does not depend on i; it runs once per collider but always yields the
             // same receiver.
             DamageReceiver generatorReceiver = generator.GetComponent<DamageReceiver>();
-            // Several colliders of one character resolve to the same root receiver, so a character
-            // with more than one collider in range is hit once per collider.
+            // Several colliders of one character resolve to the same root receiver, so each
+            // receiver is hit at most once per call.
             DamageReceiver targetReceiver = SceneManager.GetRootGameObject(GameOptions.detectedColliders[i].transform).GetComponent<DamageReceiver>();
             if (targetReceiver != null && targetReceiver.hasCharConnected) {
                 if (targetReceiver == generatorReceiver && !includeSelf) {
@@ -174,7 +178,7 @@ public class DamageDealer : MonoBehaviour {
                         }
                     }
                 }
-                if (shouldHit) {
+                if (shouldHit && hitReceivers.Add(targetReceiver)) {
                     dealGenericDamage(targetReceiver, impactPower, stunPower, perksToApply, damageType, generator, generatorGameUnit, DamageDealerTypes.AreaEffect, flags);
                 }
             }
