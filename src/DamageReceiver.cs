@@ -180,12 +180,17 @@ public class DamageReceiver : MonoBehaviour
 
 	public bool isElementContactHarmful(int element)
 	{
+		if (this.wouldElementBeAbsorbed(element))
+		{
+			return false;
+		}
+		int elementStat = DamageReceiver.elementIntFromElementType[element];
 		TorletraStatGroup group = characterController.g_contact;
 		foreach (int stat in group.stats.Keys)
 		{
 			// For an int, GetHashCode returns the value itself, so this compares the stat key with
-			// the element directly.
-			if (stat.GetHashCode() == element && !group.stats[stat].asBool)
+			// the element's mapped stat directly.
+			if (stat.GetHashCode() == elementStat && !group.stats[stat].asBool)
 			{
 				return true;
 			}
