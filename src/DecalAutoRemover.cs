@@ -29,7 +29,7 @@ public class DecalAutoRemover : MonoBehaviour
     private bool sizeSet = false;
     public AreaTrap[] areaTraps;
 
-    private float lastDecalDrop;
+    private static float lastDecalDrop;
     private bool decalEnabled;
     private Color baseColor;
     private int colorPropertyId;
