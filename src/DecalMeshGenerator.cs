@@ -71,6 +71,8 @@ public class DecalMeshGenerator : MonoBehaviour
 
         myMeshFilter.mesh = new Mesh();
         myMeshFilter.mesh.CombineMeshes( combine.ToArray(), true, true );
+        for ( var k = 0; k < combine.Count; k++ )
+            Object.DestroyImmediate( combine[k].mesh );
         combine.Clear();
         visitedTransforms.Clear();
     }
