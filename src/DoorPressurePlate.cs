@@ -53,15 +53,14 @@ public class DoorPressurePlate : DoorMechanism
 
         for (int i = 0; i < detectedLength; i++)
         {
-            // Several colliders of one object can overlap, so the same root may be added more than
-            // once here.
+            // Several colliders of one object can overlap, so each root is added only once here.
             Transform root = SceneManager.GetRootGameObject(GameOptions.detectedColliders[i].transform);
             if (root != null)
             {
                 ObjectController objCont = root.GetComponent<ObjectController>();
                 if (objCont != null)
                 {
-                    if (checkObjectCompatibility(objCont))
+                    if (checkObjectCompatibility(objCont) && !acquiredObjs.Contains(objCont))
                     {
                         acquiredObjs.Add(objCont);
                     }
@@ -266,8 +265,8 @@ public class DoorPressurePlate : DoorMechanism
     {
         if (pressureWeightType == PressureWeightType.AllPlayers && BelsalorGameplay.Self != null)
         {
-            // At least one object is always required, even when no player is alive. Since the list
-            // can hold duplicate roots, one player touching with two colliders can count twice.
+            // At least one object is always required, even when no player is alive. Each root is
+            // held in the list at most once.
             return objects.Count >= Mathf.Max(1, BelsalorGameplay.Self.getAlivePlayersNumber());
         }
         else
