@@ -938,8 +938,10 @@ public class EditorGui : MonoBehaviour {
 
                         // Only top-level files are copied. Existing files in the destination are
                         // overwritten.
-                        foreach (string newPath in Directory.GetFiles(sourcePath, "*.*", SearchOption.TopDirectoryOnly))
-                            File.Copy(newPath, newPath.Replace(sourcePath, destPath), true);
+                        if (Directory.Exists(sourcePath)) {
+                            foreach (string newPath in Directory.GetFiles(sourcePath, "*.*", SearchOption.TopDirectoryOnly))
+                                File.Copy(newPath, newPath.Replace(sourcePath, destPath), true);
+                        }
 
                         foreach (var gu in SceneManager.Self.gameUnits) {
                             if (gu.gameObject.name == "LogicEngineDummy") {
@@ -2062,6 +2064,7 @@ public class EditorGui : MonoBehaviour {
             obj.SendMessage("OnEditorDeselection", SendMessageOptions.DontRequireReceiver);
             Destroy(obj.GetComponent<ObjectOverlay>());
             selectedObjects.Remove(obj);
+            activeGizmo();
             return;
         }
 
