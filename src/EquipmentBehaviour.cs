@@ -173,6 +173,7 @@ public class EquipmentBehaviour : MonoBehaviour
         if (rpgu == null)
         {
             rpgu = GameUnitFactory.getRPGUnit(rpgUnitName);
+            gameUnit.rpgUnit = rpgu;
         }
 
         gameUnit.gameUnitLogicID = logicId;
