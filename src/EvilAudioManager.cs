@@ -365,12 +365,12 @@ public class EvilAudioManager : MonoBehaviour {
         channelsAS[_ass].fadeIN = _fadeIN;
         channelsAS[_ass].fadingOUT = false;
 
-        // currentVolume keeps the group target for the fade-in ramp in LateUpdate, while the
-        // source itself starts at zero whenever a fade-in is given.
+        // currentVolume keeps the target volume (group times clip) for the fade-in ramp in
+        // LateUpdate, while the source itself starts at zero whenever a fade-in is given.
         float _maxVol = _cat.GroupMaxVolume;
-        channelsAS[_ass].currentVolume = _maxVol;
+        channelsAS[_ass].currentVolume = Mathf.Lerp(0, _maxVol, _clip.vol);
 
-        if(_fadeIN >= 0) {
+        if(_fadeIN > 0) {
             _maxVol = 0;
         }
 
@@ -506,9 +506,14 @@ public class EvilAudioManager : MonoBehaviour {
             channelsAS[_id].fadingOUT = true;
             Easing.easeFloat(channelsAS[_id].audioSource.volume, 0, _fadeOUT, EasingType.Linear, RenderTimerType.UnityUpdate)
             .setOnEasingProgressFloat((Easing es, float val) => {
-                channelsAS[_id].audioSource.volume = val;
+                if(channelsAS[_id].fadingOUT) {
+                    channelsAS[_id].audioSource.volume = val;
+                }
             })
             .setOnEasingComplete((Easing es) => {
+                if(!channelsAS[_id].fadingOUT) {
+                    return;
+                }
                 channelsAS[_id].audioSource.loop = false;
                 if(_immediateStop) {
                     channelsAS[_id].audioSource.Stop();
@@ -677,9 +682,9 @@ public class EvilAudioManager : MonoBehaviour {
 
             if(!_aa.fadingOUT) {
                 if(_aa.fadeIN > 0) {
-                    // Linear fade-in from 0 to the group volume over fadeIN seconds. Example:
+                    // Linear fade-in from 0 to the target volume over fadeIN seconds. Example:
                     // fadeIN 0.5, target 0.8, 0.25 s elapsed give 0.4.
-                    _aa.audioSource.volume = Mathf.Clamp(channelsTimers[i] / _aa.fadeIN * _aa.currentVolume, 0, 1);
+                    _aa.audioSource.volume = Mathf.Clamp01(channelsTimers[i] / _aa.fadeIN) * _aa.currentVolume;
                 }
             }
 
@@ -698,7 +703,7 @@ public class EvilAudioManager : MonoBehaviour {
 
         //Controlla gli AudioSource terminati e li rilascia nell'array disponibile
         for(int i = 0; i < usedSFX.Count; i++) {
-            if(!channelsAS[usedSFX[i]].audioSource.isPlaying) {
+            if(!channelsAS[usedSFX[i]].audioSource.isPlaying && !loopingSoundEffects.ContainsKey(usedSFX[i])) {
                 MyReleaseAudioSource(usedSFX[i]);
             }
         }
@@ -782,6 +787,9 @@ public class EvilAudioManager : MonoBehaviour {
             loopMusicAudioSource = _audioSource;
             _audioSource.outputAudioMixerGroup = musicMixerGroup;
         }
+
+        defaultMusicAudioSource = _go.GetComponent<AudioSource>();
+        loopMusicAudioSource = _go2.GetComponent<AudioSource>();
 
         defaultMusicAudioSource.clip = null;
         defaultMusicAudioSource.enabled = true;
@@ -926,6 +934,7 @@ public class EvilAudioManager : MonoBehaviour {
                 // The new track starts only when the fade completes; the lambda reads _forceLoop
                 // and newMusic as they are at that moment.
                 dirtyMusicClip = true;
+                musicEnded = true;
                 Easing.easeFloat(musicAudioSource.volume, 0f, musicFadeTime, EasingType.OutCubic, RenderTimerType.UnityUpdate)
                 .setOnEasingProgressFloat((Easing es, float val) => {
                     musicAudioSource.volume = val;
@@ -940,6 +949,7 @@ public class EvilAudioManager : MonoBehaviour {
                     }
 
                     dirtyMusicClip = false;
+                    musicEnded = false;
                     loopMusicAudioSource.Stop();
                     usingLoopMusicAudioSource = false;
                     MyCustomPlayMusic(newMusic.music, _forceLoop, newMusic.loopMusic);
@@ -988,9 +998,14 @@ public class EvilAudioManager : MonoBehaviour {
 
         Easing.easeFloat(musicAudioSource.volume, 0f, musicFadeTime, EasingType.OutCubic, RenderTimerType.UnityUpdate)
         .setOnEasingProgressFloat((Easing es, float val) => {
-            musicAudioSource.volume = val;
+            if(!isMusicPlaying) {
+                musicAudioSource.volume = val;
+            }
         })
         .setOnEasingComplete((Easing es) => {
+            if(isMusicPlaying) {
+                return;
+            }
             dirtyMusicClip = true;
             musicAudioSource.Stop();
             musicAudioSource.clip = null;
