@@ -221,6 +221,11 @@ public class EvilColorReduction : MonoBehaviour {
 		protected void OnDisable () {
 			if (m_Material)
 				DestroyImmediate (m_Material);
+			if (pixelatedTexture != null) {
+				RenderTexture.ReleaseTemporary(pixelatedTexture);
+				pixelatedTexture = null;
+				changedWidHei = true;
+			}
 		}
 		
 		reductionPreset currentPreset;
@@ -241,7 +246,9 @@ public class EvilColorReduction : MonoBehaviour {
 			hei						= currentPreset.height;
 			useMonoRamp				= (float)currentPreset.useRamp;
 
-			if (useMonoRamp == 1) {
+			if (string.IsNullOrEmpty(currentPreset.textureName)) {
+				// A preset without a texture keeps both ramps as they are.
+			} else if (useMonoRamp == 1) {
 				// Only one of the two ramps is replaced; the other keeps whatever texture it last
 				// held.
 				monoRampTex = Resources.Load (currentPreset.textureName) as Texture2D;	
@@ -317,7 +324,7 @@ public class EvilColorReduction : MonoBehaviour {
 			// Rebuilds the target when the screen size or the preset resolution changes.
 			if (w != ow || h != oh || changedWidHei) {				
 				
-				if (pixelatedTexture != null) {pixelatedTexture.Release();}
+				if (pixelatedTexture != null) {RenderTexture.ReleaseTemporary(pixelatedTexture);}
 
 				pixelatedTexture = new RenderTexture(wid, hei, 0);
 				pixelatedTexture.isPowerOfTwo = false;
