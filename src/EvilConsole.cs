@@ -211,21 +211,24 @@ public class EvilConsole : MonoBehaviour
 	public void lastPage()
 	{
 		offsetY = 0;
+		changed = true;
 	}
 	
 	public void upOnePage()
 	{
-		// offsetY counts lines scrolled back from the newest; it is capped at the total line
-		// count.
+		// offsetY counts lines scrolled back from the newest; it is capped so that a full page
+		// still shows.
 		offsetY += showLines;
 
-		if (offsetY > lines.Count)
-			offsetY = lines.Count;
+		if (offsetY > Mathf.Max(0, lines.Count - showLines))
+			offsetY = Mathf.Max(0, lines.Count - showLines);
+		changed = true;
 	}
 	
 	public void downOnePage()
 	{
 		offsetY -= showLines;
+		changed = true;
 		
 		if (offsetY < 0)
 			offsetY = 0;
@@ -520,7 +523,7 @@ public class EvilConsole : MonoBehaviour
 		// Shows showLines lines ending offsetY lines before the newest; first is clamped at 0 when
 		// there are fewer lines.
 		int first = Mathf.Max(0, lines.Count - showLines - offsetY);
-		for (int i = first; i < lines.Count; ++i)
+		for (int i = first; i < lines.Count - offsetY; ++i)
 		{
 			string line = lines[i];
 			
