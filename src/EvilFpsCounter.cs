@@ -67,7 +67,7 @@ public class EvilFpsCounter : MonoBehaviour
         {
             playerCamera = Camera.main.transform;
         }
-        else
+        else if (playerCamera == null)
         {
             Destroy(this);
             return;
