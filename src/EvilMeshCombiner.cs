@@ -164,9 +164,9 @@ public class EvilMeshCombiner : MonoBehaviour {
             for (; index1 < combines1.Length; index1++) {
                 // Same 65535 cap, now across materials: consecutive per-material meshes are packed
                 // into one renderer until the next would cross it. A mesh that alone exceeds the
-                // cap makes the inner loop stop without adding it, so the outer loop would repeat
-                // with an empty list.
-                if (totalVertexCount1 + combines1[index1].mesh.vertexCount >= (1 << 16) - 1) // 65535
+                // cap is placed alone in a renderer of its own.
+                if (lastCombineInstances.Count > 0 &&
+                    totalVertexCount1 + combines1[index1].mesh.vertexCount >= (1 << 16) - 1) // 65535
                     break;
                 //Add submesh to the list of instances to combine together
                 lastCombineInstances.Add(combines1[index1]);
@@ -227,6 +227,7 @@ public class EvilMeshCombiner : MonoBehaviour {
         List<MeshRenderer> meshRenderers, List<Collider> colliders, List<GameObject> standaloneObjects, LayerMask mask, CheckGameObject checkGameObject) {
         MeshFilter filter = obj.GetComponent<MeshFilter>();
         MeshRenderer renderer = obj.GetComponent<MeshRenderer>();
+        bool isStandalone = false;
 
         // The mask only decides whether this object's mesh is merged or copied; colliders and
         // children are collected regardless of layer.
@@ -238,11 +239,16 @@ public class EvilMeshCombiner : MonoBehaviour {
                 meshRenderers.Add(renderer);
             } else {
                 standaloneObjects.Add(obj);
+                isStandalone = true;
             }
         }
 
         Collider[] collider = obj.GetComponents<Collider>();
         colliders.AddRange(collider);
+
+        // A copied object already brings its children along.
+        if (isStandalone)
+            return;
 
         foreach (Transform child in obj.transform) {
             Parse(child.gameObject, meshFilters, meshRenderers, colliders, standaloneObjects, mask, checkGameObject);
