@@ -168,7 +168,7 @@ public class ExplosionBehaviour : MonoBehaviour
         else
         {
             // A null tag list leaves the avoid list untouched.
-            setupExplosionParameters(_impactPower, _stunPower, _onHitPerks, aoE, type, element, owner, ownerGameUnit, null);
+            setupExplosionParameters(_impactPower, _stunPower, _onHitPerks, aoE, type, element, owner, ownerGameUnit, (string[])null);
         }
     }
 
