@@ -110,7 +110,7 @@ public class FloatingMineBulletBehaviour : ForwardBulletBehaviour
 				float single2 = myRigidbody.velocity.magnitude;
 				// Drag fraction is speed squared times 0.01, at least 0.01, so at a speed of 5 the
 				// velocity loses a quarter each step.
-				float single3 = Mathf.Min(Mathf.Max(single2 * single2 * 0.01f, 0.01f), single2);
+				float single3 = Mathf.Clamp01(Mathf.Min(Mathf.Max(single2 * single2 * 0.01f, 0.01f), single2));
 				myRigidbody.velocity = myRigidbody.velocity - (myRigidbody.velocity * single3);
 				return;
 			}
