@@ -160,7 +160,7 @@ public class FogOfWarRenderer : MonoBehaviour
         }
         else
         {
-            // The renderer is switched only once the fade is over.
+            // The renderer is switched off only once the fade-out is over.
             if (visible && !rend.enabled)
             {
                 rend.enabled = true;
@@ -194,6 +194,7 @@ public class FogOfWarRenderer : MonoBehaviour
         }
 
         visible = true;
+        rend.enabled = true;
         lastChange = EvilTimer.gameplayTimer.time;
     }
 }
