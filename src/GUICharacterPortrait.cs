@@ -112,9 +112,8 @@ public class GUICharacterPortrait : MonoBehaviour
         portraitCamera.allowHDR = false;
         portraitCamera.useOcclusionCulling = false;
         portraitCamera.allowMSAA = false;
-        // This is integer division when the widget sizes are ints, so a 300x200 widget gives an
-        // aspect of 1, not 1.5.
-        float aspect = uiTexture.width / uiTexture.height;
+        // The widget sizes are divided as floats, so a 300x200 widget gives an aspect of 1.5.
+        float aspect = (float)uiTexture.width / uiTexture.height;
 
         portraitCamera.farClipPlane = 2f;
         portraitCamera.rect = new Rect(0, 0, 1f, 1 / aspect);
@@ -126,7 +125,8 @@ public class GUICharacterPortrait : MonoBehaviour
 
     public void SetTextureSize(int width, int height)
     {
-        // The earlier texture is replaced here without being destroyed.
+        // The earlier texture is destroyed before being replaced.
+        if (rTexture != null) Destroy(rTexture);
         rTexture = new RenderTexture(width, height, 16);
         this.uiTexture.mainTexture = rTexture;
         this.portraitCamera.targetTexture = rTexture;
