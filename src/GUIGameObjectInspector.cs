@@ -63,14 +63,14 @@ public class GUIGameObjectInspector {
         // that axis to 0 rather than keeping the old value.
         Vector3 pos = Vector3.zero;
         GUILayout.Label("X", GUILayout.Width(10));
-        tmpValue = GUILayout.TextField(target.transform.localPosition.x.ToString("0.00##"), GUILayout.Width(60));
+        tmpValue = GUILayout.TextField(target.transform.localPosition.x.ToString("0.00##", System.Globalization.CultureInfo.InvariantCulture), GUILayout.Width(60));
         
         try {
             pos.x = float.Parse(tmpValue, System.Globalization.CultureInfo.InvariantCulture);
         } catch { }
 
         GUILayout.Label("Y", GUILayout.Width(10));
-        tmpValue = GUILayout.TextField(target.transform.localPosition.y.ToString("0.00##"), GUILayout.Width(60));
+        tmpValue = GUILayout.TextField(target.transform.localPosition.y.ToString("0.00##", System.Globalization.CultureInfo.InvariantCulture), GUILayout.Width(60));
         
         try {
             pos.y = float.Parse(tmpValue, System.Globalization.CultureInfo.InvariantCulture);
@@ -78,7 +78,7 @@ public class GUIGameObjectInspector {
 
 
         GUILayout.Label("Z", GUILayout.Width(10));
-        tmpValue = GUILayout.TextField(target.transform.localPosition.z.ToString("0.00##"), GUILayout.Width(60));
+        tmpValue = GUILayout.TextField(target.transform.localPosition.z.ToString("0.00##", System.Globalization.CultureInfo.InvariantCulture), GUILayout.Width(60));
         try {
             pos.z = float.Parse(tmpValue, System.Globalization.CultureInfo.InvariantCulture);
         } catch { }
@@ -97,19 +97,19 @@ public class GUIGameObjectInspector {
         GUILayout.Label("X", GUILayout.Width(10));
         // Fields show euler angles in 0 to 360 as Unity reports them, so a typed -90 is shown back
         // as 270.
-        tmpValue = GUILayout.TextField(target.transform.localRotation.eulerAngles.x.ToString("0.00##"), GUILayout.Width(60));
+        tmpValue = GUILayout.TextField(target.transform.localRotation.eulerAngles.x.ToString("0.00##", System.Globalization.CultureInfo.InvariantCulture), GUILayout.Width(60));
         try {
             rot.x = float.Parse(tmpValue, System.Globalization.CultureInfo.InvariantCulture);
         } catch { }
 
         GUILayout.Label("Y", GUILayout.Width(10));
-        tmpValue = GUILayout.TextField(target.transform.localRotation.eulerAngles.y.ToString("0.00##"), GUILayout.Width(60));
+        tmpValue = GUILayout.TextField(target.transform.localRotation.eulerAngles.y.ToString("0.00##", System.Globalization.CultureInfo.InvariantCulture), GUILayout.Width(60));
         try {
             rot.y = float.Parse(tmpValue, System.Globalization.CultureInfo.InvariantCulture);
         } catch { }
 
         GUILayout.Label("Z", GUILayout.Width(10));
-        tmpValue = GUILayout.TextField(target.transform.localRotation.eulerAngles.z.ToString("0.00##"), GUILayout.Width(60));
+        tmpValue = GUILayout.TextField(target.transform.localRotation.eulerAngles.z.ToString("0.00##", System.Globalization.CultureInfo.InvariantCulture), GUILayout.Width(60));
         try {
             rot.z = float.Parse(tmpValue, System.Globalization.CultureInfo.InvariantCulture);
         } catch { }
