@@ -642,7 +642,7 @@ public class GUIGameObjectSelector
             for (int i = slidingIndex; i < gameUnitsFiltered.Length; ++i)
             {
                 string name = gameUnitsFiltered[i].idPath;
-                drawElement(gameUnitsFiltered[i], name, currentButtonPosition, i, selectedGameUnitI, selectGameUnit);
+                drawElement(gameUnitsFiltered[i], name, currentButtonPosition, gameUnitsFiltered[i].i, selectedGameUnitI, selectGameUnit);
             
                 currentButtonPosition++;
                 if (currentButtonPosition >= maxIndex)
@@ -659,7 +659,7 @@ public class GUIGameObjectSelector
             for (int i = slidingIndex; i < gamePrefabsFiltered.Length; ++i)
             {
                 string name = gamePrefabsFiltered[i].obj.name;
-                drawElement(gamePrefabsFiltered[i], name, currentButtonPosition, i, selectedGamePrefabI, selectGamePrefab);
+                drawElement(gamePrefabsFiltered[i], name, currentButtonPosition, gamePrefabsFiltered[i].i, selectedGamePrefabI, selectGamePrefab);
 
                 currentButtonPosition++;
                 if (currentButtonPosition >= maxIndex)
@@ -674,7 +674,7 @@ public class GUIGameObjectSelector
             for (int i = slidingIndex; i < scenePrefabsFiltered.Length; ++i)
             {
                 string name = scenePrefabsFiltered[i].idPath;
-                drawElement(scenePrefabsFiltered[i], name, currentButtonPosition, i, selectedScenePrefabI, selectScenePrefab);
+                drawElement(scenePrefabsFiltered[i], name, currentButtonPosition, scenePrefabsFiltered[i].i, selectedScenePrefabI, selectScenePrefab);
 
                 currentButtonPosition++;
                 if (currentButtonPosition >= maxIndex)
