@@ -141,6 +141,7 @@ public class GUIGlobalVariablesManager
 			if(selectedGroup == group)GUI.color = Color.green;
 			if(GUI.Button(rect,group,buttonStyle))
 			{
+				if(selectedGroup != group)selectedVariable = string.Empty;
 				selectedGroup = group;
 			}
             GUI.color = Color.white;
