@@ -177,8 +177,8 @@ public class GUISceneLoader : MonoBehaviour
             // Hidden files starting with a dot are skipped.
             if (scene.info.Name[0] == '.')
                 continue;
-            // The name up to the first dot, e.g. a.b.scene shows as a.
-            string sceneName = scene.info.Name.Split(new char[] { '.' })[0];
+            // The name without the extension, e.g. a.b.scene shows as a.b.
+            string sceneName = Path.GetFileNameWithoutExtension(scene.info.Name);
             GUILayout.BeginHorizontal();
             if (GUILayout.Button(scene.preview, style, GUILayout.Width(64), GUILayout.Height(64)))
             {
@@ -195,10 +195,12 @@ public class GUISceneLoader : MonoBehaviour
                 {
                     if (name == "yes")
                     {
-                        EditorGui.deleteScene(sceneName, mode);
-                        // Rerunning Start reloads both lists, but the cached filtered list keeps
-                        // showing until the search text or tab changes.
+                        EditorGui.deleteScene(sceneName + ".scene", mode);
+                        // Rerunning Start reloads both lists, and the cached filtered list is
+                        // rebuilt from them.
                         Start();
+                        oldSearchString = string.Empty;
+                        listToShow = null;
                     }
                 }, new string[] { "yes" });
             }
