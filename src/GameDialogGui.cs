@@ -179,6 +179,7 @@ public class GameDialogGui : MonoBehaviour {
   /// </summary>
   public void setCaption(string caption, bool isplayerTalking) {
     if (caption != string.Empty) {
+      this.caption.gameObject.SetActive(true);
       currentCaptionWriteStartTime = EvilTimer.interfaceTimer.time;
       currentCaption = caption.ToCharArray();
 
