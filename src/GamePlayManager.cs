@@ -1249,7 +1249,7 @@ public class GamePlayManager : MonoBehaviour
         /// </summary>
         private Rigidbody rigidbody;
 
-        private bool kinematic;
+        private bool kinematic = true;
         private Vector3 velocity;
         private Vector3 angularVelocity;
 
