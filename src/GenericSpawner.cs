@@ -28,6 +28,8 @@ public class GenericSpawner : MonoBehaviour {
 		isActive = false;
 		toggleObjectsList(objectsToEnable, false);
 		toggleObjectsList(objectsToDisable, true);
+		if(anim != null)
+			anim.SetBool("enabled", false);
 		controller.deathEffects(false);
         callback("onComplete", null);
     }
