@@ -139,7 +139,7 @@ public class GroundTrap : GenericTrap
 
 	private void setupTrap()
 	{
-		if (this.trapAnimator != null)
+		if (this.trapAnimator == null)
 		{
 			this.trapAnimator = base.GetComponentInChildren<Animator>();
 		}
