@@ -202,7 +202,7 @@ public class HandlesBehaviour : MonoBehaviour
 			}
 
 			delta = dragPos[dragAxis] - clickOffset.Value[dragAxis];
-			dragPos = transform.TransformPoint ( dragPos + dragOffset + clickOffset.Value );
+			dragPos = transform.TransformPoint ( dragPos + dragOffset - clickOffset.Value );
 			draggedHandle.transform.position = dragPos;
 			
 			Vector3 so = Vector3.zero;
