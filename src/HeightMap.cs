@@ -200,8 +200,8 @@ public class HeightMap
 	}
 
 	/// <summary>
-	/// Zeroes the object's cells even when other objects still cover them there; the smoothed map
-	/// is then redone for that area only.
+	/// Zeroes the object's cells, then writes overlapping objects again; the smoothed map is
+	/// redone for each affected area.
 	/// </summary>
 	public void ClearDynamicMap(DynamicObject obj)
 	{
@@ -214,6 +214,11 @@ public class HeightMap
 			{
 				dynamicObjectsMap[x, z] = 0f;
 			}
+		}
+		foreach (var overlapObj in dynamicObjects)
+		{
+			if (Overlaps(obj.rect, overlapObj.rect))
+				RefreshDynamicHeight(overlapObj);
 		}
 		UpdateSmoothedHeightMap(obj.rect, false);
 	}
@@ -809,8 +814,7 @@ public class HeightMap
 		public float height { get; private set; }
 		public void Destroy()
 		{
-			// This clears only the area below this object, so heights from objects overlapping it
-			// are lost there until they refresh.
+			// This clears the area below this object and writes objects overlapping it again.
 			heightMap.ClearDynamicMap(this);
 			this.heightMap = null;
 		}
