@@ -623,9 +623,11 @@ public class IngameMenuGui : MonoBehaviour
 		// yes, later changes apply at once. Each change also resets the current challenge lives.
 		if (!difficultyResetAsked)
 		{
-			// The yes path leaves changingState untouched; only the no path clears it.
+			// changingState stays true while the box is open; both paths clear it.
+			changingState = true;
 			AreYouSureBoxGui.create(delegate
 			{
+				changingState = false;
 				difficultyResetAsked = true;
 				TorletraProfileSavegame.riseDifficulty();
 				TorletraProfileSavegame.resetCurrentChallengeLives(true);
@@ -655,8 +657,10 @@ public class IngameMenuGui : MonoBehaviour
 		}
 		if (!difficultyResetAsked)
 		{
+			changingState = true;
 			AreYouSureBoxGui.create(delegate
 			{
+				changingState = false;
 				difficultyResetAsked = true;
 				TorletraProfileSavegame.lowerDifficulty();
 				TorletraProfileSavegame.resetCurrentChallengeLives(true);
