@@ -26,8 +26,13 @@ public class IntroGui : MonoBehaviour
         GameObject gameObject = NGUITools.AddChild(GameOptions.Self.GuiRoot, (GameObject)Resources.Load("Gui/IntroGui"));
         IntroGui component = gameObject.GetComponent<IntroGui>();
         // Replaces whatever Awake saw; AddChild runs Awake before this line, so frame 0's event
-        // comes from the default dictionary, not _frameEvents.
+        // from _frameEvents is fired here.
         component.frameEvents = _frameEvents;
+        IntroGui.OnSequenceFrame onSequenceFrame;
+        if (_frameEvents != null && _frameEvents.TryGetValue(0, out onSequenceFrame))
+        {
+            onSequenceFrame();
+        }
         return component;
     }
 
