@@ -256,10 +256,10 @@ public class InventorySlotContainer {
 					parentInventory.parentRPGUnit.equipItem(this, slotPos, element, onEquipConfirm,  onEquipAnimEnd, onOtherSlotEquipAnimEnd);
 				}
 
+				// The count only goes up when an empty slot is filled.
+				if (this.slots [slotPos] == null)
+					this.occupiedSlotsCount++;
 				this.slots [slotPos] = element;
-				// The count goes up even when an occupied slot is replaced, so isFull() can drift
-				// from the real contents.
-				this.occupiedSlotsCount++;
 	
 				sendRefresh ();
 			};
@@ -275,8 +275,9 @@ public class InventorySlotContainer {
 			}
 
 			onEquipConfirm = delegate{};
+			if (this.slots [slotPos] == null)
+				this.occupiedSlotsCount++;
 			this.slots [slotPos] = element;
-			this.occupiedSlotsCount++;
 			
 			sendRefresh ();
 		}
@@ -526,7 +527,7 @@ public class InventorySlotContainer {
 	}
 
 	/// <summary>
-	/// Depends on occupiedSlotsCount, which replacements and clear() change apart from the slots.
+	/// Depends on occupiedSlotsCount, which clear() changes apart from the slots.
 	/// </summary>
 	public bool isFull() {
 		return this.capacity==this.occupiedSlotsCount;
