@@ -76,6 +76,8 @@ public class LEBGameDialogChoice : LEBlockGameUnitOwned
 		else
 		{
 			UnityEngine.Debug.LogError("Speaker Tag Not Found in Dialog "+getPropertyCatalog("Text")+", define [G] or [N]!");
+			if (getPropertyBool("ManageDialogPause"))
+				GamePlayManager.dialogPause(false);
 			return false;
 		}
 		
