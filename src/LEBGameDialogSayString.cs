@@ -55,10 +55,9 @@ public class LEBGameDialogSayString : LEBlockGameUnitOwned
         string _text = getPropertyString("Text");
         GameUnit npcTalkerGU = ((GameUnitConnector)this.parentState.parentGraph.myEngine).gameUnit;
 
-        // The first three characters are read as a tag, so Text must be at least three characters
-        // long or Substring throws. A leading [W] warps all players to the talker and is stripped
-        // before the speaker tag is read.
-        if (_text.Substring(0, 3) == "[W]")
+        // The first three characters are read as a tag; a shorter Text has none. A leading [W]
+        // warps all players to the talker and is stripped before the speaker tag is read.
+        if (_text.StartsWith("[W]", StringComparison.Ordinal))
         {
             PlayerController.warpAllPlayersToTarget(npcTalkerGU);
             _text = _text.Remove(0, 3);
@@ -70,7 +69,7 @@ public class LEBGameDialogSayString : LEBlockGameUnitOwned
         // The speaker tag decides who speaks first and which tag marks the other side. Without [G]
         // or [N] the text is treated as a sign: the player is the speaker, and [NT] is prepended
         // so the first line gets the Talking expression.
-        switch ((speakerTag = _text.Substring(0, 3)))
+        switch ((speakerTag = (_text.Length >= 3 ? _text.Substring(0, 3) : string.Empty)))
         {
             case "[G]":
                 otherTag = "[N]";
@@ -312,8 +311,9 @@ public class LEBGameDialogSayString : LEBlockGameUnitOwned
 
     private void dialogClosure()
     {
-        // This clears the listener stored on LEBGameDialogSay, not the one stored on this class.
+        // This clears the listener stored on LEBGameDialogSay and the one stored on this class.
         LEBGameDialogSay.lastListenerGu = null;
+        lastListenerGu = null;
 
         if (GameDialog.currentDialog != null)
         {
