@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using UnityEngine;
 
@@ -12,7 +13,7 @@ public class LEBGenericDamage : LEBlock
 {
     /// <summary>
     /// Shared across activations and cleared after each use. A receiver picked up by two sources,
-    /// for example self and HitSpecific, is in the list twice and is hit twice.
+    /// for example self and HitSpecific, is in the list twice but is hit once.
     /// </summary>
     List<DamageReceiver> targets = new List<DamageReceiver>();
 
@@ -53,7 +54,7 @@ public class LEBGenericDamage : LEBlock
             addSpecificToTargets();
         }
 
-        foreach (DamageReceiver receiver in targets)
+        foreach (DamageReceiver receiver in targets.Distinct())
         {
             // Property values are read again for every target. The flags keep the hit animation
             // off and mark the hit as a scripted dialog hit.
