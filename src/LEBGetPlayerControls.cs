@@ -42,9 +42,12 @@ public class LEBGetPlayerControls : LEBlockGameUnitOwned
                 gu = (GamePlayManager.Self.getGameplay() as BelsalorGameplay).getLeaderPlayerGU();
             }
 
-            // A unit without a PlayerController leaves controlled null, and the check below then
-            // fails.
-            controlled = gu.gameObject.GetComponent<PlayerController>();
+            // A unit without a PlayerController keeps the leader player's controller.
+            var pc = gu.gameObject.GetComponent<PlayerController>();
+            if (pc != null)
+            {
+                controlled = pc;
+            }
         }
 
         if (controlled.isUsingKeyboard)
