@@ -58,5 +58,10 @@ public class LEBKeyPressed : LEBlock
 
 	public override void reset(bool reinitialize)
 	{
+		if (this.e != null)
+		{
+			EasingManager.removeEasing(this.e);
+			this.e = null;
+		}
 	}
 }
