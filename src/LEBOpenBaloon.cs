@@ -41,8 +41,8 @@ public class LEBOpenBaloon : LEBlock
 	{
 		BaloonGui bg = null;
 
-		// Any other prefab name leaves bg null, so the completion callback would be working with a
-		// null balloon.
+		// Any other prefab name leaves bg null, so the completion callback only propagates and has
+		// no balloon to close.
 		switch(this.getPropertyString("prefab"))
 		{
 			case "BaloonEmpty":
@@ -60,7 +60,8 @@ public class LEBOpenBaloon : LEBlock
 		easing = Easing.easeFloat(0.0f, 1.0f, this.getPropertyFloat("time"), EasingType.Linear, RenderTimerType.UnityUpdate)
 		.setOnEasingComplete(delegate(Easing es)
 		{
-			bg.closeAndRecycle();
+			if (bg != null)
+				bg.closeAndRecycle();
 			this.propagate("Propagate");
 		});
 
