@@ -68,7 +68,7 @@ public class LEBRandomSequencer : LEBlockGameUnitOwned
 		}
 		
 		//unique property that detrmines length of sequence
-		if(iteration >= numSlots || iteration >= getPropertyInt("EndSlot"))
+		if(iteration >= numSlots || iteration >= sequence.Length || iteration >= getPropertyInt("EndSlot"))
 		{
 			propagate("EndSocket");
 			iteration = 0;
