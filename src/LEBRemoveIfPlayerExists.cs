@@ -27,15 +27,12 @@ public class LEBRemoveIfPlayerExists : LEBlock
                 SceneManager.Self.removeGameUnit(
                     parentState.parentGraph.myEngine.gameObject.GetComponent<GameUnitConnector>().gameUnit,
                     false);
-            }
-            else
-            {
-                // Fires once for every player whose name does not match. With several players,
-                // Continue can fire more than once, and it can fire even when the unit is also
-                // removed.
-                propagate("Continue", true);
+                return false;
             }
         }
+
+        // Fires once, only when no playing player's name matches.
+        propagate("Continue", true);
 
         return false;
     }
