@@ -62,7 +62,7 @@ public class LEBSequencerExt : LEBlock
         // Moving forward happens here, not in onActivate, so activating the block again re-fires
         // the same slot. With Count 3, pos goes 0, 1, 2 and then back to 0.
         this.pos++;
-        if (this.pos == this.numSlots)
+        if (this.pos >= this.numSlots)
         {
             this.pos = 0;
         }
