@@ -71,7 +71,10 @@ public class LEBSetLocalVar : LEBlock
             return false;
         }
         LEBProperty property = this.getProperty();
-        property.readFrom(this.properties["Value"]);
+        if (property != null)
+        {
+            property.readFrom(this.properties["Value"]);
+        }
         return false;
     }
 
@@ -82,7 +85,10 @@ public class LEBSetLocalVar : LEBlock
             return;
         }
         LEBProperty property = this.getProperty();
-        property.setValue(value);
+        if (property != null)
+        {
+            property.setValue(value);
+        }
     }
 
     public override void onPropertyValueChange(string name)
