@@ -79,6 +79,10 @@ public class LEBSetLocalVarByDiff : LEBlock
     {
         int currentCompositeDifficultyLevel = BelsalorGameplay.getCurrentCompositeDifficultyLevel();
         LEBProperty diffProperty = this.getDiffProperty();
+        if (diffProperty == null)
+        {
+            return false;
+        }
         // The difficulty level picks the slot. For example, level 2 copies Value2 into the local
         // variable.
         diffProperty.readFrom(this.properties["Value" + currentCompositeDifficultyLevel]);
