@@ -53,7 +53,7 @@ public class LEBVariableDemux : LEBlockGameUnitOwned
 
     public override void onPropertyValueChange(string name)
     {
-        if (name == "Count" || name == "Value0")
+        if (name == "Count" || (name == "MasterValue" && (!properties.ContainsKey("CheckValue_1") || properties["CheckValue_1"].propertyType != properties["MasterValue"].propertyType)))
         {
             // Count is held at 1 or more, so at least one output and one check value always exist.
             if (getPropertyInt("Count") < 1)
