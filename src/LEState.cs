@@ -169,8 +169,13 @@ public class LEState : LEGraphElement {
 
 	public override void unload() {
 		// disconnetti eventuali connettori
-		if(inSocket.activeConnectors.Count > 0)
-			inSocket.activeConnectors[0].disconnect();
+		if(inSocket.activeConnectors.Count > 0) {
+			List<LEConnector> cnCopy = new List<LEConnector>(inSocket.activeConnectors);
+			inSocket.activeConnectors.Clear();
+			foreach(LEConnector cn in cnCopy) {
+				cn.disconnect();
+			}
+		}
 		removeAllBlocks();
 	}
 
