@@ -118,6 +118,19 @@ public class LaserRenderer : MonoBehaviour
 		meshFilter.sharedMesh = mesh;
 	}
 
+	private void OnDestroy()
+	{
+		if (Application.isPlaying)
+		{
+			Destroy(mesh);
+			Destroy(material);
+		}
+		else
+		{
+			DestroyImmediate(mesh);
+		}
+	}
+
 	private void OnValidate()
 	{
 		if (!Application.isPlaying)
