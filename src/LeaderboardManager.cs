@@ -86,11 +86,11 @@ public class LeaderboardManager : MonoBehaviour
         if (File.Exists(Application.streamingAssetsPath + "/" + file))
         {
             string text = EvilFileSystem.Self.ReadAllText(Application.streamingAssetsPath + "/" + file, false);
-            // Lines are split on '\n' only, so with CRLF endings the name keeps a trailing '\r'.
+            // Lines are split on both '\r' and '\n', so LF and CRLF endings read the same.
             // Blank lines, including the one after the final newline, are skipped below.
             string[] array = text.Split(new char[]
             {
-            '\n'
+            '\r', '\n'
             });
             foreach (string line in array)
             {
