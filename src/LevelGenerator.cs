@@ -70,6 +70,10 @@ public abstract class LevelGenerator {
             if(reader == null)
             {
                 Debug.LogError("Cannot find room "+roomsFiles[i]);
+                roomsFiles.RemoveAt(i);
+                System.Array.Resize(ref roomsMetadata, roomsFiles.Count);
+                i--;
+                continue;
             }
             roomsMetadata[i] = new RoomMetadata();
             roomsMetadata[i].name = Path.GetFileNameWithoutExtension(roomsFiles[i]);
