@@ -150,11 +150,12 @@ public class LifeBarGui : ProgressiveDepthGui {
 
 	private void onHeal(int heal, CharacterController trueDealer){
 
-        // Subtracting a heal lowers the red bar too, because the same operation as damage is used.
-        redBar.fillAmount -= (float)heal / (float)controller.maxHealthPoints;
+        // A heal raises the red bar by the healed share of maximum health. Hits that heal send
+        // a negative amount and eating a positive one, so only its size is used.
+        redBar.fillAmount += Mathf.Abs(heal) / (float)controller.maxHealthPoints;
 
-        // Integer division: this is 0 unless heal is at least maxHealthPoints.
-        yellowBar.fillAmount -= heal / controller.maxHealthPoints;
+        // The yellow bar rises by the same share, so any trailing gap is kept.
+        yellowBar.fillAmount += Mathf.Abs(heal) / (float)controller.maxHealthPoints;
 	}
 
 
