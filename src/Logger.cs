@@ -11,26 +11,24 @@ public static class Logger
     private static StringBuilder timeBuilder;
     private static string[][] logData = new string[20][];
     private static int logCount = 0;
+    private static readonly object logLock = new object();
 
     public static void Log(object msg)
     {
         // Grows before writing so logData[logCount] is always in range, e.g. the 21st call
         // enlarges 20 to 40.
-        if (logCount >= logData.Length)
+        if (timeBuilder == null)
+            timeBuilder = new StringBuilder();
+
+        lock (logLock)
         {
-            lock (logData)
+            if (logCount >= logData.Length)
             {
                 var newLog = new string[logData.Length + 20][];
                 logData.CopyTo(newLog, 0);
                 logData = newLog;
             }
-        }
 
-        if (timeBuilder == null)
-            timeBuilder = new StringBuilder();
-
-        lock (logData)
-        {
             // One shared builder is reset and filled under the lock, so concurrent callers cannot
             // interleave text.
             timeBuilder.Length = 0;
@@ -59,18 +57,18 @@ public static class Logger
 
     public static void Clear()
     {
-        lock (logData)
+        lock (logLock)
         {
             logData = new string[20][];
-        }
 
-        // Count is reset outside the lock, after the array has been replaced.
-        logCount = 0;
+            // Count is reset under the lock, together with the array.
+            logCount = 0;
+        }
     }
 
     public static int GetLogCount()
     {
-        lock (logData)
+        lock (logLock)
         {
             return logCount;
         }
@@ -78,7 +76,7 @@ public static class Logger
 
     public static int GetLogSize()
     {
-        lock (logData)
+        lock (logLock)
         {
             return logData.Length;
         }
@@ -89,7 +87,7 @@ public static class Logger
     /// </summary>
     public static string[][] GetLog()
     {
-        lock (logData)
+        lock (logLock)
         {
             return logData;
         }
@@ -97,7 +95,7 @@ public static class Logger
 
     public static string[] GetLog(int i)
     {
-        lock (logData)
+        lock (logLock)
         {
             return logData[i];
         }
@@ -105,7 +103,7 @@ public static class Logger
 
     public static string GetLog(int i, int j)
     {
-        lock (logData)
+        lock (logLock)
         {
             return logData[i][j];
         }
