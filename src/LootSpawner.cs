@@ -65,7 +65,7 @@ public class LootSpawner
 
 	private static void worldsupercharger(DropPreset dropPreset)
 	{
-		dropPreset.addToPreset_Replace("specialPowerUp", "0,99|1,1", DropPreset.DropCutoffTypes.world);
+		dropPreset.addToPreset_Replace("supercharger", "0,99|1,1", DropPreset.DropCutoffTypes.world);
 
 	}
 	
