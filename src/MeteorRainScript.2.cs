@@ -69,7 +69,9 @@ public class MeteorRainScript : GenericTickingScript {
 			}
 			return bullet;
 		}
+		bool passBeganEmpty;
 		do {
+			passBeganEmpty = targetsToAvoid.Count == 0;
 			int numberOfHits = Physics.OverlapSphereNonAlloc(rainCenter, targetingRadius, GameOptions.detectedColliders, 1 << GameOptions.characterLayer | 1 << GameOptions.pickableLayer,
 				QueryTriggerInteraction.Ignore);
 			for (int i = 0; i < numberOfHits; i++) {
@@ -106,7 +108,7 @@ public class MeteorRainScript : GenericTickingScript {
 			if (bullet == null && targetsToAvoid.Count != 0) {
 				targetsToAvoid.Clear();
 			}
-		} while (bullet == null && targetsToAvoid.Count != 0);
+		} while (bullet == null && !passBeganEmpty);
 
 		if (bullet == null) {
 			int cnt = 1;
