@@ -26,7 +26,7 @@ public class MinimapDoor : MonoBehaviour
 		Object.Destroy(gameObject.GetComponent<Collider>());
 		gameObject.transform.localScale = Vector3.one * Minimap.doorWidth * Minimap.scale;
 		Quaternion localRotation = Quaternion.LookRotation(door.metadata.direction);
-		gameObject.transform.localRotation = Quaternion.Euler(90f, 0f, 0f) * Quaternion.Euler(-90f, 0f, 0f);
+		gameObject.transform.localRotation = Quaternion.Euler(90f, 0f, 0f) * localRotation * Quaternion.Euler(-90f, 0f, 0f);
 		MinimapDoor minimapDoor = gameObject.AddComponent<MinimapDoor>();
 		minimapDoor.texturePropertyId = GameOptions.shaderPropertyId_MainTex;
 		minimapDoor.colorPropertyId = GameOptions.shaderPropertyId_Color;
