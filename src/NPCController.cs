@@ -622,7 +622,7 @@ public class NPCController : CharacterController{
         destroyAllOwnedBullets();
         foreach (var child in ownedNpcChildren) {
             if (child == null) {
-                return;
+                continue;
             }
             CharacterController cc = child.characterController;
             if (!cc.isDead()) {
@@ -1847,12 +1847,12 @@ public class NPCController : CharacterController{
 
     [LogicEngineMethod(null, new string[] { "onComplete"})]
     public void shootThrowable(LEBCallMethod.MessageCallback callback) {
-        throwObject();
-        // The completion handler is set after throwObject has run. startThrow already fired and
-        // cleared onThrowStarted, so this callback waits for the next throw.
+        // The completion handler is set before throwObject runs, because startThrow fires and
+        // clears onThrowStarted during that call.
         onThrowStarted = () => {
             callback("onComplete");
         };
+        throwObject();
     }
 
     private delegate void OnThrowStarted();
