@@ -60,11 +60,7 @@ public class NanaGangstaScript : PerkScript
 		}
 		else
 		{
-			for (int j = 0; j < playerController.playerCircleGangPuffs.Count; j++)
-			{
-				playerController.playerCircleGangPuffs.RemoveAt(0);
-			}
-			playerController.characterPrefab.playerCircleGang.gameObject.SetActive(false);
+			characterController.characterPrefab.playerCircleGang.gameObject.SetActive(false);
 		}
 		// Removes the perk, which is why this method also works as the end of the circle's death.
 		Destroy(this);
