@@ -136,6 +136,12 @@ public class NetworkGame : NetworkManager
         {
             SendMessageStr sm = messageQeueue.Peek();
 
+            if (sm.connection == null || !sm.connection.isConnected)
+            {
+                messageQeueue.Dequeue();
+                continue;
+            }
+
             int bufferSize;
             int numMsg;
             int numBufferedMsgPerSecond;
