@@ -41,6 +41,14 @@ public class NewsFader : MonoBehaviour
 
   void setupLabel()
   {
+    if (lines.Length == 0)
+    {
+      lines = null;
+      link = string.Empty;
+      button.enabled = false;
+      return;
+    }
+
     lineChanged = true;
 
     // esaminiamo label se ha una linea secondaria per un sito web
