@@ -81,7 +81,7 @@ public class NpcActionGoto : CharacterController.Action
             // does not start.
             if( (startingPoint - destination.Value).magnitude <= distance)
             {
-                pathEndPoint = null;
+                pathEndPoint = currentDestiny;
                 return false;
             }
 
@@ -212,7 +212,12 @@ public class NpcActionGoto : CharacterController.Action
         // completes.
         if(_pathfindDelay <= 0)
         {
-            startPathfind();
+            if(!startPathfind() && pathEndPoint != null)
+            {
+                walkPoints.Clear();
+                finishAction();
+                return;
+            }
         }
 
         Vector3 current = controller.myTransform.position;
