@@ -507,7 +507,10 @@ public class ObjectController : GenericController
 
         // Clear any liquid effect we might have had
         clearLiquidContactEffect();
-        perspectiveScaleFixer.mySpriteTransform.hasChanged = true;
+        if (hasScaleFixer)
+        {
+            perspectiveScaleFixer.mySpriteTransform.hasChanged = true;
+        }
         
         if (hasCharacterController)
         {
@@ -846,7 +849,8 @@ public class ObjectController : GenericController
             if (rigidbody.isKinematic)
                 rigidbody.isKinematic = false;
 
-            Vector2 diff = (myTransform.position - ((BoxCollider)otherChar.damageReceiver.characterController.characterPrefab.characterCollider).center).normalized;
+            Vector3 diff3 = myTransform.position - otherChar.damageReceiver.characterController.characterPrefab.characterCollider.bounds.center;
+            Vector2 diff = new Vector2(diff3.x, diff3.z).normalized;
             rigidbody.velocity = new Vector3(diff.x * GameOptions.Self.wallBounceMultipliers.x, rigidbody.velocity.y + GameOptions.Self.wallBounceMultipliers.y, diff.y * GameOptions.Self.wallBounceMultipliers.z) * selfWallBounceMultiplier;
 
             if (hasCharacterController)
