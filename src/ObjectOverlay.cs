@@ -1,26 +1,30 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public class ObjectOverlay : MonoBehaviour
 {
     public Material material;
 
     Mesh m;
+    List<Mesh> baked = new List<Mesh>();
+    int bakedCount;
 
     void Awake()
     {
         m = new Mesh();
+        baked.Add(m);
         material = (Material)Resources.Load("ObjectOverlayMaterial");
     }
 
     void Update()
     {
+        m.Clear();
+        bakedCount = 0;
         render(transform);
     }
 
     void render(Transform t)
     {
-        m.Clear();
-
         if(t.name.Contains("Gizmo") || !t.gameObject.activeInHierarchy)
         {
             return;
@@ -41,10 +45,21 @@ public class ObjectOverlay : MonoBehaviour
         SkinnedMeshRenderer smr = t.GetComponent<SkinnedMeshRenderer>();
         if (smr != null)
         {
-            smr.BakeMesh(m);
-            for (int i = 0; i < m.subMeshCount; i++)
+            Mesh bm;
+            if (bakedCount < baked.Count)
             {
-                Graphics.DrawMesh(m, matrix, material, GameOptions.defaultLayer, EditorCamera.SelfCam, i);
+                bm = baked[bakedCount];
+            }
+            else
+            {
+                bm = new Mesh();
+                baked.Add(bm);
+            }
+            bakedCount++;
+            smr.BakeMesh(bm);
+            for (int i = 0; i < bm.subMeshCount; i++)
+            {
+                Graphics.DrawMesh(bm, matrix, material, GameOptions.defaultLayer, EditorCamera.SelfCam, i);
             }
         }
 
@@ -56,6 +71,9 @@ public class ObjectOverlay : MonoBehaviour
 
     void OnDestroy()
     {
-        m.Clear();
+        foreach (Mesh bm in baked)
+        {
+            bm.Clear();
+        }
     }
 }
