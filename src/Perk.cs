@@ -108,26 +108,31 @@ public class Perk
     }
 
     /// <summary>
-    /// Shallow copy: perkStats, statsByType and the arrays are shared with the source, so hijacking
-    /// a clone also changes the catalogue perk and every other clone of it.
+    /// Stats are copied per clone (the tag group 12 and the arrays stay shared), so hijacking a
+    /// clone leaves the catalogue perk and other clones untouched.
     /// </summary>
     public Perk clonePerk()
     {
-        return new Perk(perkType)
+        Perk copy = new Perk(perkType)
         {
-            perkStats = perkStats,
             mode = mode,
             perkUnique = perkUnique,
             perkNotified = perkNotified,
             perkIcons = perkIcons,
             perkDuration = perkDuration,
             perkPhase = perkPhase,
-            statsByType = statsByType,
             tags = tags,
             linkedPerkScripts = linkedPerkScripts,
             linkedTraitPerks = linkedTraitPerks,
             hasIcons = hasIcons
         };
+        foreach (KeyValuePair<int, TorletraStatGroup> pair in perkStats.statGroups)
+        {
+            //tag group is kept shared
+            copy.perkStats.statGroups.Add(pair.Key, pair.Key == 12 ? pair.Value : pair.Value.clone(copy.perkStats));
+        }
+        copy.setupPerk(null);
+        return copy;
     }
 
     public List<TorletraStat>[] statsByType;
@@ -146,9 +151,10 @@ public class Perk
                 bool statFound = false;
                 for (int sumperkStatId = 0; sumperkStatId < statsByType[typeId].Count; sumperkStatId++)
                 {
-                    // Matching is by id only, not group, so every stat with that id in the type
-                    // list receives the value.
-                    if (statsByType[typeId][sumperkStatId].id == perkToAdd.statsByType[typeId][statId].id)
+                    // Matching needs both group and id, so only the stat in the same group receives
+                    // the value.
+                    if (statsByType[typeId][sumperkStatId].id == perkToAdd.statsByType[typeId][statId].id
+                        && statsByType[typeId][sumperkStatId].idGroup == perkToAdd.statsByType[typeId][statId].idGroup)
                     {
                         statFound = true;
                         //we're adding value idea
