@@ -147,7 +147,7 @@ public class InventorySavedata
                 string tempId = slotsId[i];
                 if (prefix != null) tempId = prefix + "." + tempId;
                 GameUnit gu = null;
-                if (slotsGameUnits != null)
+                if (slotsGameUnits != null && slotsGameUnits[i] != null)
                 {
                     if (slotsGameUnits[i] != null)
                     {
