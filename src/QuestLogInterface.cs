@@ -94,7 +94,7 @@ public class QuestLogInterface : GameInterface {
 		
 		self.lastSelectionChange = Time.time;
 		
-		self.UpdateMarker();
+		self.UpdateLines();
 		
 		return self;
 	}
