@@ -297,6 +297,10 @@ public class RPGUnit
         {
             unit.objectStats = val.statsContainer.clone();
             unit.inventory = val.inventory.clone(unit);
+
+            GameUnitInformation cachedInfo;
+            if (GameUnitsManager.tryGetGameUnitInfo(objectType, out cachedInfo) && cachedInfo.createGameUnit == null)
+                unit.rpgUnitType = cachedInfo.rpgUnitType;
         }
         else
         {
@@ -573,6 +577,8 @@ public class RPGUnit
         switch (prk.mode)
         {
             case PerkMode.oneshot:
+                if (prk.perkUnique)
+                    myUniquePerks.Remove(prk.perkType);
                 break;
             case PerkMode.permanent:
                 // Unique enforce
@@ -829,10 +835,11 @@ public class RPGUnit
         // One-shot perks are removed only after every phase has been iterated, because removePerk
         // changes perksByPhase and would break the enumeration. Each one therefore applies exactly
         // once.
-        foreach (Perk prk in zeroShotPerks)
-        {
-            removePerk(prk);
-        }
+        if (recalcTier == RuleManager.ruleTiers)
+            foreach (Perk prk in zeroShotPerks)
+            {
+                removePerk(prk);
+            }
     }
 
     /// <summary>
