@@ -202,7 +202,12 @@ public class ResourceManager
 		}
 
 		if (controller == null) {
+			int oldCount = pool.Count;
 			populateFreeGameObjectPool (name, 1, activateGameObject);
+			if (pool.Count == oldCount)
+				return null;
+			for (int i = 0; i < oldCount; i++)
+				pool.Enqueue (pool.Dequeue ());
 			controller = pool.Dequeue ();
 		}
 
