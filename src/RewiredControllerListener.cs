@@ -34,8 +34,9 @@ public class RewiredControllerListener : MonoBehaviour
                 {
                     Rewired.Controller controller = checkActionPressedInAnySystemPlayerControllers(actionStringToListen[i]);
                     // Only joystick and keyboard sources reach the handler.
-                    if (controller.type == ControllerType.Joystick ||
-                        controller.type == ControllerType.Keyboard)
+                    if (controller != null &&
+                        (controller.type == ControllerType.Joystick ||
+                        controller.type == ControllerType.Keyboard))
                     {
                         if (onActionListened != null)
                         {
