@@ -51,7 +51,7 @@ public class RigidbodyFPSController : MonoBehaviour {
 			velocityChange.x = Mathf.Clamp(velocityChange.x, -maxVelocityChange, maxVelocityChange);
 			velocityChange.z = Mathf.Clamp(velocityChange.z, -maxVelocityChange, maxVelocityChange);
 			velocityChange.y = 0;
-			GetComponent<Rigidbody>().AddForce(targetVelocity, ForceMode.Acceleration);
+			GetComponent<Rigidbody>().AddForce(velocityChange, ForceMode.VelocityChange);
 
 			// Jump
 			if (canJump && Input.GetButton("Jump")) {
