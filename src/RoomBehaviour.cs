@@ -152,11 +152,14 @@ public class RoomBehaviour : MonoBehaviour {
 			foreach(DoorMechanism dm in doorMechanisms) {
 				// doorI is the mean of all mechanism states, each clamped to 0..1, e.g. states 1
 				// and 0.5 give 0.75; with no mechanisms it stays 0.
-				doorI += Mathf.Clamp01(dm.stateI)*(1f/doorMechanisms.Count);
+				doorI += Mathf.Clamp01(dm.stateI);
+			}
+			if(doorMechanisms.Count > 0) {
+				doorI /= doorMechanisms.Count;
 			}
 			
-			// Doors unlock only when every mechanism is fully done; floating-point error in the
-			// sum can keep this from being exactly 1.
+			// Doors unlock only when every mechanism is fully done; the sum of full states is a
+			// whole number, so dividing it by the count gives exactly 1.
 			if(doorI == 1) {
 				foreach(DoorMechanism dm in doorMechanisms) {
 					dm.doorIsOpen();
