@@ -95,9 +95,9 @@ public class RoomTreeNode
         }
 
         public RoomTypeGeneratorMetainfo clone(){
-            // repetitionCount is not copied, so a clone gets 0 and a later resetCount on it leaves
-            // the type immediately spawnable again.
-            return new RoomTypeGeneratorMetainfo { _repCounter = this._repCounter, startCount = this.startCount, spawnRating = this.spawnRating};
+            // repetitionCount is copied so that a later resetCount on the clone keeps the type's
+            // repeat limit.
+            return new RoomTypeGeneratorMetainfo { _repCounter = this._repCounter, startCount = this.startCount, repetitionCount = this.repetitionCount, spawnRating = this.spawnRating};
         }
     }
 
