@@ -1084,8 +1084,10 @@ public class SCMInventory : GameInterface {
 		// Each panel is activated before its OnDestroy runs, so tabs hidden by onSelectTab get the
 		// same cleanup.
 		foreach(SCMInventoryPanel panel in backpackPanels) {
+			bool wasActive = panel.gameObject.activeSelf;
 			panel.gameObject.SetActive(true);
 			panel.OnDestroy();
+			panel.gameObject.SetActive(wasActive);
 		}
 
 		equipPanel.OnDestroy();
