@@ -128,6 +128,8 @@ public class SCMMarkerPanel : MonoBehaviour {
 		// Keeps the coordinates in range even if the step back landed outside again.
 		selectedX = Mathf.Clamp(selectedX, 0, columns-1);
 		selectedY = Mathf.Clamp(selectedY, 0, rows-1);
+		
+		this.updateSelection();
 	}
 	
 	
