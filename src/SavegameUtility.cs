@@ -292,6 +292,8 @@ public class SavegameUtility : MonoBehaviour
         if (belsalorGMTemp != null)
             belsalorGMTemp.saveGameStatus();
 
+        if (savingThread != null && savingThread.IsAlive)
+            savingThread.Join();
         stream = new MemoryStream();
         formatter.Serialize(stream, savegame); //SERIALIZZAZIONE
 
@@ -363,6 +365,8 @@ public class SavegameUtility : MonoBehaviour
                         savingState = SavingState.SaveError;
                         saveErrorCode = 3;
                     }
+                    else
+                        savingState = SavingState.SavedCorrectly;
                 }
             });
             savingState = SavingState.Saving;
