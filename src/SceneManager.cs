@@ -6,6 +6,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System;
 using System.IO;
 using System.Threading;
+using UnityEngine.Events;
 
 
 public class SceneManager : MonoBehaviour
@@ -287,15 +288,20 @@ public class SceneManager : MonoBehaviour
 					o.objectI = kvp.Value;
 					o.objectType = SceneObjectType.GameUnit;
 					var parent = gameObjectsParents[gu.connector];
+					int parentI;
 					switch (parent.parentType)
 					{
 						case SceneObjectType.GameUnit:
 							o.parentType = SceneObjectType.GameUnit;
-							o.parentI = savedObjects[parent.gameUnit];
+							if (!savedObjects.TryGetValue(parent.gameUnit, out parentI))
+								continue;
+							o.parentI = parentI;
 							break;
 						case SceneObjectType.GamePrefab:
 							o.parentType = SceneObjectType.GamePrefab;
-							o.parentI = savedObjects[parent.gamePrefab];
+							if (!savedObjects.TryGetValue(parent.gamePrefab, out parentI))
+								continue;
+							o.parentI = parentI;
 							break;
 					}
 					gameParentsList.Add(o);
@@ -310,15 +316,20 @@ public class SceneManager : MonoBehaviour
 					o.objectI = kvp.Value;
 					o.objectType = SceneObjectType.GamePrefab;
 					var parent = gameObjectsParents[gp];
+					int parentI;
 					switch (parent.parentType)
 					{
 						case SceneObjectType.GameUnit:
 							o.parentType = SceneObjectType.GameUnit;
-							o.parentI = savedObjects[parent.gameUnit];
+							if (!savedObjects.TryGetValue(parent.gameUnit, out parentI))
+								continue;
+							o.parentI = parentI;
 							break;
 						case SceneObjectType.GamePrefab:
 							o.parentType = SceneObjectType.GamePrefab;
-							o.parentI = savedObjects[parent.gamePrefab];
+							if (!savedObjects.TryGetValue(parent.gamePrefab, out parentI))
+								continue;
+							o.parentI = parentI;
 							break;
 					}
 					gameParentsList.Add(o);
@@ -756,13 +767,19 @@ public class SceneManager : MonoBehaviour
 
 	public void _loadSceneSync(string name, string masterObject, Vector3 pos)
 	{
-		UnityEngine.SceneManagement.SceneManager.LoadScene(name, LoadSceneMode.Additive);
-		GameObject myObj = GameObject.Find(masterObject);
-		if (myObj != null)
+		UnityAction<Scene, LoadSceneMode> onLoaded = null;
+		onLoaded = (loadedScene, loadMode) =>
 		{
-			addUnityEditorcomponent(myObj, name);
-			myObj.transform.position = pos;
-		}
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= onLoaded;
+			GameObject myObj = GameObject.Find(masterObject);
+			if (myObj != null)
+			{
+				addUnityEditorcomponent(myObj, name);
+				myObj.transform.position = pos;
+			}
+		};
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += onLoaded;
+		UnityEngine.SceneManagement.SceneManager.LoadScene(name, LoadSceneMode.Additive);
 	}
 
 	private AsyncOperation async;

@@ -49,6 +49,9 @@ namespace UnityEngine.SceneManagement {
         static readonly List<SceneRecord> records = new List<SceneRecord>();
         static int active;
 
+        // Raised once a scene's objects are built.
+        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
         public static int sceneCount => records.Count(r => r.loaded);
         public static int sceneCountInBuildSettings => builders.Count;
 
@@ -180,6 +183,7 @@ namespace UnityEngine.SceneManagement {
             foreach (GameObject go in SceneRoots())
                 if (!before.Contains(go))
                     record.roots.Add(go);
+            sceneLoaded?.Invoke(new Scene(records.Count), mode);
         }
 
         // Root objects of the running scene, inactive ones included (CORE's list of scene objects).

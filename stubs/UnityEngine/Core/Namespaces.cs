@@ -5,4 +5,5 @@ namespace UnityEngine.Assertions {
 
 namespace UnityEngine.Events {
     public delegate void UnityAction();
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 }
