@@ -30,7 +30,7 @@ public class Sequencer : MonoBehaviour
 	public void  Update ()
 	{
 		if (sequences != null) {
-			foreach (SequenceManager sequence in sequences) {
+			foreach (SequenceManager sequence in sequences.ToArray ()) {
 				if (!sequence.isPaused ()) {
 					sequence.update ();
 				}
