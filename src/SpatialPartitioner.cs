@@ -216,8 +216,8 @@ public partial class SpatialPartitioner:MonoBehaviour {
         gridOrigin = origin;
 
         foreach (Savedata save in loadedSavedata){
-            int xOffset = Mathf.CeilToInt((save.originX - gridOrigin.x) / gridSpacing);
-			int yOffset = Mathf.CeilToInt((save.originZ - gridOrigin.z) / gridSpacing);
+            int xOffset = Mathf.RoundToInt((save.originX - gridOrigin.x) / gridSpacing);
+			int yOffset = Mathf.RoundToInt((save.originZ - gridOrigin.z) / gridSpacing);
             int width = save.width;
 			int height = save.height;
 
