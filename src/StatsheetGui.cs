@@ -196,8 +196,8 @@ public class StatsheetGui : MonoBehaviour
             lblRightSecond = lblRightSecond + setCase(CatalogManager.Self[statMapper.statName], place) + " ";
         }
 
-        // Percent has no case here, so with a split layout a percent stat leaves both the name and
-        // the value empty.
+        // Percent shows the whole-number value followed by a percent sign, as in the single-label
+        // layout.
         switch(statMapper.format)
         {
             case StatSheet.StatDisplayType.Int:
@@ -221,6 +221,12 @@ public class StatsheetGui : MonoBehaviour
             case StatSheet.StatDisplayType.String:
                 {
                     value = gu[statMapper.statGroup][statMapper.stat].asString;
+                    key = statMapper.label + lblRightSecond;
+                }
+                break;
+            case StatSheet.StatDisplayType.Percent:
+                {
+                    value = gu[statMapper.statGroup][statMapper.stat].asInt.ToString() + "%";
                     key = statMapper.label + lblRightSecond;
                 }
                 break;
