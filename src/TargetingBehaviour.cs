@@ -163,6 +163,8 @@ public class TargetingBehaviour : MonoBehaviour
 		currentLocalizedArea = null;
 		currentDynamicLocalizedArea = null;
 		suddenWaitTimeElapsed = null;
+		if (pointedTarget != null)
+			pointedTarget.currentAggroHeat -= aggroTargetHeat;
 		pointedTarget = null;
 		aggroList.Clear();
 		instantHealthChecks.Clear();
@@ -630,7 +632,7 @@ public class TargetingBehaviour : MonoBehaviour
         string standardArea,
         float minDist, float maxDist, string csvAngles, float angleHalfSize, LEBCallMethod.MessageCallback callback)
     {
-        if (targetByItem)
+        if (targetByItem && myNpcController.getCombatItemActionHandler() != null)
         {
             currentLocalizedArea = myNpcController.getCombatItemActionHandler().getUsageLocalizedArea();
         }
@@ -936,7 +938,9 @@ public class TargetingBehaviour : MonoBehaviour
                 float anglePlusMinus1 = allowedAngles[i] - angleHalfSize;
                 float anglePlusMinus2 = allowedAngles[i] + angleHalfSize;
 
-                if (angleOnY >= anglePlusMinus1 && angleOnY <= anglePlusMinus2)
+                if ((angleOnY >= anglePlusMinus1 && angleOnY <= anglePlusMinus2)
+                    || (angleOnY - 360 >= anglePlusMinus1 && angleOnY - 360 <= anglePlusMinus2)
+                    || (angleOnY + 360 >= anglePlusMinus1 && angleOnY + 360 <= anglePlusMinus2))
                 {
                     // Once any wait has been set, targetWaitSet stays true until initialize or
                     // deinitialize. After that this method never exits early and always goes on to
