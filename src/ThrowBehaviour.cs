@@ -337,6 +337,7 @@ public class ThrowBehaviour : MonoBehaviour
         resetNumberOfHits();
         boomerangSwitch = false;
         parabolicSwitch = false;
+        hasBoomerangEffect = false;
         hitReceivers.Clear();
         flying = true;
     }
