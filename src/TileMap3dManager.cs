@@ -1332,10 +1332,10 @@ public class TileMap3dManager : MonoBehaviour, EditorGui.EditorExtension {
 				
 				if (deleteFill && sTiles != null) {
 					foreach (var sTile in sTiles.ToArray()) {
-						DeleteTile (sTile.tileBehaviour.x, sTile.tileBehaviour.y, sTile.tileBehaviour.layer, sTile.tileBehaviour.type, "Default");
+						DeleteTile (sTile.tileBehaviour.x, sTile.tileBehaviour.y, sTile.tileBehaviour.layer, sTile.tileBehaviour.type, currentMap);
 					}
 				}
-				AddTile (new Tile (tile, (short)(grnLayer + grnLayerOffset), rotation, tC), "Default");
+				AddTile (new Tile (tile, (short)(grnLayer + grnLayerOffset), rotation, tC), currentMap);
 			}
 		}
 		
@@ -1380,7 +1380,7 @@ public class TileMap3dManager : MonoBehaviour, EditorGui.EditorExtension {
 			var j = UnityEngine.Random.Range (0, multiselectTilesWindow.selectedTiles [type].Count);
 			string tile = multiselectTilesWindow.selectedTiles [type] [j].name;
 			
-			AddTile (new Tile (tile, grnLayer, rotation, tC), "Default");
+			AddTile (new Tile (tile, grnLayer, rotation, tC), currentMap);
 			
 		}
 	}
@@ -1574,7 +1574,7 @@ public class TileMap3dManager : MonoBehaviour, EditorGui.EditorExtension {
 
 					foreach (var pasted in newTiles)
 					{
-						AddTile(pasted, "Default");
+						AddTile(pasted, currentMap);
 					
 					}
 
