@@ -82,15 +82,16 @@ public class Tileable3dObject : CustomObjectPlacer {
             }
 
             if (Input.GetMouseButtonUp( 0 )) {
-                for (int x = 0; x < Mathf.Abs( diff.x ) / tileSize; x++) {
-                    for (int y = 0; y < Mathf.Abs( diff.y ) / tileSize; y++) {
+                for (int x = 0; x < Mathf.Abs( diff.x ); x++) {
+                    for (int y = 0; y < Mathf.Abs( diff.y ); y++) {
 
-                        float xfix = tileSize * x;
+                        float xfix = x;
                         if (diff.x > 0) xfix = -xfix;
-                        float yfix = tileSize * y;
+                        float yfix = y;
                         if (diff.y > 0) yfix = -yfix;
 
-                        EditorGui.Self.getMarker().transform.position = fixPointCoordinate( ( Vector3 )( ( Vector2 )clickPoint + new Vector2( xfix, yfix ) ) );
+                        var tile = ( Vector2 )clickPoint + new Vector2( xfix, yfix );
+                        EditorGui.Self.getMarker().transform.position = new Vector3( tile.x, 0, tile.y ) * tileSize;
                         EditorGui.Self.placeMarker();
                     }
                 }
