@@ -417,6 +417,10 @@ public class Tilemap3dNavmesh : Navmesh
 				portals = new List<byte>[cells.GetLength(0), cells.GetLength(1)];
 			}
 		}
+		else
+		{
+			portals = new List<byte>[cells.GetLength(0), cells.GetLength(1)];
+		}
 	}
 	
 	public override void OnLoadComplete(Navmesh.OnComplete onComplete = null)
