@@ -21,6 +21,8 @@ public class TorletraProfileSavegame : ISerializable {
 	}
 
 	private static TorletraProfileSavegame savegame = new TorletraProfileSavegame();
+	// The version read by the deserialization constructor, for applyMigrations.
+	private int loadedVersion;
 
 	[NonSerialized]
 	public bool treeVersionUpdated = false;
@@ -177,6 +179,33 @@ public class TorletraProfileSavegame : ISerializable {
 			this.savedCharactersNames = (Dictionary<string, string>)info.GetValue("savedCharactersNames", typeof(Dictionary<string, string>));
 		}
 
+		loadedVersion = version;
+
+		if (version >= 17) {
+			if (savegame != null) {
+				object savedCharColor = info.GetValue("savedCharactersColor", typeof(Dictionary<string, int>));
+				if (savedCharColor != null) {
+					savedCharactersColor = (Dictionary<string, int>)savedCharColor;
+				}
+			}
+		}
+
+		if (sharedStashInventories == null) {
+			sharedStashInventories = new GameUnitEditorSavedata[5];
+		}
+
+		if (savedBeliefTrees == null) {
+			savedBeliefTrees = BeliefTreeManager.initBeliefs(beliefUnlockStatuses); // FAILSAFE
+		}
+	}
+
+	// Upgrades a profile read from an older version. It runs once Deserialize has returned, as the
+	// data dictionary is filled only then, with this profile as the savegame the migrations write to.
+	private void applyMigrations() {
+		int version = loadedVersion;
+		TorletraProfileSavegame previousSavegame = savegame;
+		savegame = this;
+		try {
 		if (version == 15 && savegame != null) {
 			if (savegame.data.ContainsKey("WizCandyPopFound")) {
 				bool candyPopBeliefFound = Convert.ToBoolean(savegame.data["WizCandyPopFound"]);
@@ -191,15 +220,6 @@ public class TorletraProfileSavegame : ISerializable {
 			}
 		}
 		
-		if (version >= 17) {
-			if (savegame != null) {
-				object savedCharColor = info.GetValue("savedCharactersColor", typeof(Dictionary<string, int>));
-				if (savedCharColor != null) {
-					savedCharactersColor = (Dictionary<string, int>)savedCharColor;
-				}
-			}
-		}
-
 		if (version == 17 && savegame != null) {
 			SetSavedBool("DonutBeliefDialog", false);
 			SetSavedBool("PJBsandwichBeliefDialog", false);
@@ -279,14 +299,8 @@ public class TorletraProfileSavegame : ISerializable {
 			SetSavedBool("SopheyeHillsC", false);
 			SetSavedBool("SopheyeHillsC", false);
 		}
-
-
-		if (sharedStashInventories == null) {
-			sharedStashInventories = new GameUnitEditorSavedata[5];
-		}
-
-		if (savedBeliefTrees == null) {
-			savedBeliefTrees = BeliefTreeManager.initBeliefs(beliefUnlockStatuses); // FAILSAFE
+		} finally {
+			savegame = previousSavegame;
 		}
 	}
 	//----------------
@@ -375,6 +389,7 @@ public class TorletraProfileSavegame : ISerializable {
 			bf.Binder = new VersionDeserializationBinder();
 
 			savegameToFill = (TorletraProfileSavegame)bf.Deserialize(stream);
+			savegameToFill.applyMigrations();
 
 			stream.Close();
 		}
