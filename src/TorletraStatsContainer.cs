@@ -279,11 +279,12 @@ public class TorletraStatGroup : IXmlDeserializationCallback
         if (stats.TryGetValue (id, out stat)) {
             return stat;
         } else {
-            // Unlike createStat, this sets no group link, so the new stat raises no change events
-            // until the group is reattached after a load.
+            // Like createStat, this sets the group link, so the new stat raises change events
+            // once the group has a container.
             stat = new TorletraStat (id, 0, string.Empty);
             stat.overwriteDefault = true;
             stat.idGroup = this.idGroup;
+            stat.group = this;
             stats [id] = stat;
             return stat;
         }
