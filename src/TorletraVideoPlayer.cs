@@ -89,14 +89,15 @@ public class TorletraVideoPlayer : MonoBehaviour {
         {
             EvilAudioManager.Self.PlayMusic(stoppedMusic);
         }
-        if (onCurrentVideoEnd != null)
-        {
-            onCurrentVideoEnd();
-        }
+        OnVideoEnd endCallback = onCurrentVideoEnd;
         onCurrentVideoEnd = null;
         videoPlaying = false;
         enableChildren(false);
         clearRenderTexture();
+        if (endCallback != null)
+        {
+            endCallback();
+        }
     }
 
     /// <summary>
