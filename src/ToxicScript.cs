@@ -26,6 +26,6 @@ public class ToxicScript : PerkScript
 		{
 			return;
 		}
-		this.playerController.onHittingTarget -= this.applyVenom;
+		this.characterController.onHittingTarget -= this.applyVenom;
 	}
 }
