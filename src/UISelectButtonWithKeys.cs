@@ -352,7 +352,7 @@ public class UISelectButtonWithKeys : MonoBehaviour
 			mouseAllowed = false;
 		}
 
-        if (!keepSelectorActive && buttons.Length > 0)
+        if (!keepSelectorActive && buttons.Length > 0 && selectedX >= 0 && selectedY >= 0)
         {
             UnityEngine.Transform selector = buttons[selectedX + selectedY * columns].transform.Find("SELECTOR");
             selector.GetComponent<UIWidget>().enabled = false;
@@ -377,7 +377,7 @@ public class UISelectButtonWithKeys : MonoBehaviour
 		
 		enableCore();
 		
-		if(resetPosition)
+		if(resetPosition || selectedX < 0 || selectedY < 0)
 		{
 			select(startX, startY, true, false);
 		}
@@ -428,7 +428,7 @@ public class UISelectButtonWithKeys : MonoBehaviour
 	{
 		reEnableMouse();
 
-		if(buttons.Length>0)
+		if(buttons.Length>0 && selectedX >= 0 && selectedY >= 0)
 		{
 			UnityEngine.Transform selector = buttons[selectedX + selectedY * columns].transform.Find("SELECTOR");
 			selector.GetComponent<UIWidget>().enabled = false;
