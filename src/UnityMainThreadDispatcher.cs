@@ -76,8 +76,10 @@ public class UnityMainThreadDispatcher : MonoBehaviour
 	}
 
 	void OnDestroy() {
-		// Any destroyed instance clears the reference, even a second one that never registered.
-		_instance = null;
+		// Only the registered instance clears the reference.
+		if (_instance == this) {
+			_instance = null;
+		}
 	}
 
 
