@@ -164,7 +164,7 @@ public class UtilityMethods {
     public static string[] newLineSplitter(string text) {
         // Both separators are listed so that files with either line-ending style split the same
         // way. Blank lines are dropped.
-        return text.Split(new string[] { Environment.NewLine, "\n"},  StringSplitOptions.RemoveEmptyEntries);        
+        return text.Split(new string[] { "\r\n", Environment.NewLine, "\n"},  StringSplitOptions.RemoveEmptyEntries);        
     }
 
     /// <summary>
