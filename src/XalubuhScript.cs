@@ -37,7 +37,7 @@ public class XalubuhScript : PerkScript
 			Vector3 vector = characterController.dirVector;
 			// Signed angle from up to the move direction. The cross product's Z sign picks the
 			// side.
-			float num = Vector3.Angle(Vector3.up, vector) * Mathf.Sign(Vector3.Cross(Vector3.up, vector).z);
+			float num = Vector3.Angle(Vector3.up, vector) * -Mathf.Sign(Vector3.Cross(Vector3.up, vector).z);
 			if (pantano == null)
 			{
 				Vector3 portalAngleTemp = new Vector3(Mathf.Sin((num - 20f) * ((float)Math.PI / 180f)), Mathf.Cos((num - 20f) * ((float)Math.PI / 180f)), 0f);
@@ -45,7 +45,7 @@ public class XalubuhScript : PerkScript
 				pantano = PortalManager.Self.newPortal(characterController.myTransform.position + portalAngleTemp * portalDistance, PortalPrefab.PortalType.Random, "stargate-big-open", null, "Xalubuh");
 				pantano.portalViolator = this;
 				// The first portal may pair with a null partner. The second, created after it,
-				// links back to it.
+				// links both portals to each other.
 				pantano.pairedPortal = antonio;
 			}
 			if (antonio == null)
@@ -55,6 +55,7 @@ public class XalubuhScript : PerkScript
 				antonio = PortalManager.Self.newPortal(characterController2.myTransform.position + portalAngleTemp2 * portalDistance, PortalPrefab.PortalType.Random, "stargate-big-open", null, "Xalubuh");
 				antonio.portalViolator = this;
 				antonio.pairedPortal = pantano;
+				pantano.pairedPortal = antonio;
 			}
 		}
 	}
