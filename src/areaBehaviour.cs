@@ -90,7 +90,7 @@ public class AreaBehaviour : MonoBehaviour
 
         GUILayout.BeginHorizontal();
 
-        Vector3 scale = Vector3.zero;
+        Vector3 scale = transform.localScale;
         GUILayout.Label("X", GUILayout.Width(10));
         string vString = GUILayout.TextField(transform.localScale.x.ToString("0.00##"), GUILayout.Width(60));
         try { scale.x = float.Parse(vString, System.Globalization.CultureInfo.InvariantCulture); }
