@@ -226,7 +226,7 @@ public class EditorGrid  {
 			if (GUILayout.Button("+")) {
 				fixedCoordinate += cellWidth;
 			}
-			string s = GUILayout.TextField(fixedCoordinate.ToString("0.0###"),GUILayout.Width(30));
+			string s = GUILayout.TextField(fixedCoordinate.ToString("0.0###", CultureInfo.InvariantCulture),GUILayout.Width(30));
 			try{
 				// Text that does not parse while typing is ignored and the previous value kept.
 				float val = float.Parse(s, CultureInfo.InvariantCulture);
@@ -239,7 +239,7 @@ public class EditorGrid  {
 			}
 			
 			GUILayout.Label("Rotation");
-			string s2 = GUILayout.TextField(angle.ToString("0.0###"),GUILayout.Width(30));
+			string s2 = GUILayout.TextField(angle.ToString("0.0###", CultureInfo.InvariantCulture),GUILayout.Width(30));
 			try{
 				float val = float.Parse(s2, CultureInfo.InvariantCulture);
 				if (val != angle) {
@@ -254,7 +254,7 @@ public class EditorGrid  {
 				fixedCoordinate = EditorGui.Self.selectedObject.transform.position[currentMode];
 			}
 			GUILayout.Label("              Cell size");
-			string s3 = GUILayout.TextField(grid.cellWidth.ToString("0.0###"),GUILayout.Width(30));
+			string s3 = GUILayout.TextField(grid.cellWidth.ToString("0.0###", CultureInfo.InvariantCulture),GUILayout.Width(30));
 			try{
 				float val = float.Parse(s3, CultureInfo.InvariantCulture);
 				// Zero is rejected, since a width of 0 would collapse the snap; negative values go

@@ -203,15 +203,15 @@ public class NavmeshBehaviour : MonoBehaviour {
                     GUILayout.BeginHorizontal();
                     Vector3 scale = Vector3.zero;
                     string s = "";
-                    GUILayout.Label("X", GUILayout.Width(10));  s = GUILayout.TextField(selectedOccluder.transform.localScale.x.ToString("0.00##"), GUILayout.Width(40));
+                    GUILayout.Label("X", GUILayout.Width(10));  s = GUILayout.TextField(selectedOccluder.transform.localScale.x.ToString("0.00##", CultureInfo.InvariantCulture), GUILayout.Width(40));
                         try  {
                         scale.x = float.Parse(s, CultureInfo.InvariantCulture);
                         }  catch  {  }
-                        GUILayout.Label("Y", GUILayout.Width(10));  s = GUILayout.TextField(selectedOccluder.transform.localScale.y.ToString("0.00##"), GUILayout.Width(40));
+                        GUILayout.Label("Y", GUILayout.Width(10));  s = GUILayout.TextField(selectedOccluder.transform.localScale.y.ToString("0.00##", CultureInfo.InvariantCulture), GUILayout.Width(40));
                         try  {
                         scale.y = float.Parse(s, CultureInfo.InvariantCulture);
                         }  catch  {  }
-                        GUILayout.Label("Z", GUILayout.Width(10));  s = GUILayout.TextField(selectedOccluder.transform.localScale.z.ToString("0.00##"), GUILayout.Width(40));
+                        GUILayout.Label("Z", GUILayout.Width(10));  s = GUILayout.TextField(selectedOccluder.transform.localScale.z.ToString("0.00##", CultureInfo.InvariantCulture), GUILayout.Width(40));
                         try  {
                         scale.z = float.Parse(s, CultureInfo.InvariantCulture);
                         }  catch  {  }

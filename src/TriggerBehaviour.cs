@@ -105,7 +105,7 @@ public class TriggerBehaviour : MonoBehaviour
 
 		string temp;
 		GUILayout.Label ( "X", GUILayout.Width ( 10 ) );
-		temp = GUILayout.TextField( transform.localScale.x.ToString( "0.00##"), GUILayout.Width ( 60 ) );
+		temp = GUILayout.TextField( transform.localScale.x.ToString( "0.00##", CultureInfo.InvariantCulture), GUILayout.Width ( 60 ) );
 		try
 		{
 			scale.x = float.Parse ( temp, NumberFormatInfo.InvariantInfo );
@@ -120,7 +120,7 @@ public class TriggerBehaviour : MonoBehaviour
 		else
 		{
 			GUILayout.Label ( "Y", GUILayout.Width ( 10 ) );
-			temp = GUILayout.TextField( transform.localScale.y.ToString( "0.00##"), GUILayout.Width ( 60 ) );
+			temp = GUILayout.TextField( transform.localScale.y.ToString( "0.00##", CultureInfo.InvariantCulture), GUILayout.Width ( 60 ) );
 			try
 			{
 				scale.y = float.Parse ( temp, NumberFormatInfo.InvariantInfo );
@@ -128,7 +128,7 @@ public class TriggerBehaviour : MonoBehaviour
 			catch {}
 
 			GUILayout.Label ( "Z", GUILayout.Width ( 10 ) );
-			temp = GUILayout.TextField( transform.localScale.z.ToString( "0.00##"), GUILayout.Width ( 60 ) );
+			temp = GUILayout.TextField( transform.localScale.z.ToString( "0.00##", CultureInfo.InvariantCulture), GUILayout.Width ( 60 ) );
 			try
 			{
 				scale.z = float.Parse ( temp, NumberFormatInfo.InvariantInfo );

@@ -92,7 +92,7 @@ public class AreaBehaviour : MonoBehaviour
 
         Vector3 scale = transform.localScale;
         GUILayout.Label("X", GUILayout.Width(10));
-        string vString = GUILayout.TextField(transform.localScale.x.ToString("0.00##"), GUILayout.Width(60));
+        string vString = GUILayout.TextField(transform.localScale.x.ToString("0.00##", System.Globalization.CultureInfo.InvariantCulture), GUILayout.Width(60));
         try { scale.x = float.Parse(vString, System.Globalization.CultureInfo.InvariantCulture); }
         catch { }
 
@@ -104,12 +104,12 @@ public class AreaBehaviour : MonoBehaviour
         else
         {
             GUILayout.Label("Y", GUILayout.Width(10));
-            vString = GUILayout.TextField(transform.localScale.y.ToString("0.00##"), GUILayout.Width(60));
+            vString = GUILayout.TextField(transform.localScale.y.ToString("0.00##", System.Globalization.CultureInfo.InvariantCulture), GUILayout.Width(60));
             try { scale.y = float.Parse(vString, System.Globalization.CultureInfo.InvariantCulture); }
             catch { }
 
             GUILayout.Label("Z", GUILayout.Width(10));
-            vString = GUILayout.TextField(transform.localScale.z.ToString("0.00##"), GUILayout.Width(60));
+            vString = GUILayout.TextField(transform.localScale.z.ToString("0.00##", System.Globalization.CultureInfo.InvariantCulture), GUILayout.Width(60));
             try { scale.z = float.Parse(vString, System.Globalization.CultureInfo.InvariantCulture); }
             catch { }
         }
