@@ -59,9 +59,9 @@ public class GUIGameObjectInspector {
         GUILayout.Label("Position");
 
         GUILayout.BeginHorizontal();
-        // Each axis starts at zero, so a field that fails to parse (e.g. while typing "-") sets
-        // that axis to 0 rather than keeping the old value.
-        Vector3 pos = Vector3.zero;
+        // Each axis starts at its current value, so a field that fails to parse (e.g. while typing
+        // "-") keeps it.
+        Vector3 pos = target.transform.localPosition;
         GUILayout.Label("X", GUILayout.Width(10));
         tmpValue = GUILayout.TextField(target.transform.localPosition.x.ToString("0.00##", System.Globalization.CultureInfo.InvariantCulture), GUILayout.Width(60));
         
@@ -93,7 +93,7 @@ public class GUIGameObjectInspector {
 
         GUILayout.BeginHorizontal();
 
-        Vector3 rot = Vector3.zero;
+        Vector3 rot = target.transform.localRotation.eulerAngles;
         GUILayout.Label("X", GUILayout.Width(10));
         // Fields show euler angles in 0 to 360 as Unity reports them, so a typed -90 is shown back
         // as 270.

@@ -201,7 +201,7 @@ public class NavmeshBehaviour : MonoBehaviour {
                 if (selectedOccluder != null)  {
                     GUILayout.Label("size:");
                     GUILayout.BeginHorizontal();
-                    Vector3 scale = Vector3.zero;
+                    Vector3 scale = selectedOccluder.transform.localScale;
                     string s = "";
                     GUILayout.Label("X", GUILayout.Width(10));  s = GUILayout.TextField(selectedOccluder.transform.localScale.x.ToString("0.00##", CultureInfo.InvariantCulture), GUILayout.Width(40));
                         try  {

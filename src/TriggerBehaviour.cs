@@ -100,8 +100,8 @@ public class TriggerBehaviour : MonoBehaviour
 
 		GUILayout.Label ( "Scale" );
 		GUILayout.BeginHorizontal();
-		// A field that fails to parse leaves its axis at 0 in the applied scale.
-		Vector3 scale = Vector3.zero;
+		// A field that fails to parse keeps its axis as it was.
+		Vector3 scale = transform.localScale;
 
 		string temp;
 		GUILayout.Label ( "X", GUILayout.Width ( 10 ) );
