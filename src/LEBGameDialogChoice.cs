@@ -49,9 +49,7 @@ public class LEBGameDialogChoice : LEBlockGameUnitOwned
 		// The block's engine must be a GameUnitConnector; the talking NPC comes from it.
 		GameUnit npcTalkerGU = (parentState.parentGraph.myEngine as GameUnitConnector).gameUnit;
 		
-		// Text shorter than 3 characters throws here, unlike the Say block, which checks the
-		// length first.
-		if(text.Substring(0,3)=="[W]")
+		if(text.StartsWith("[W]", StringComparison.Ordinal))
 		{
 			PlayerController.warpAllPlayersToTarget(npcTalkerGU);
 			
@@ -60,7 +58,7 @@ public class LEBGameDialogChoice : LEBlockGameUnitOwned
 
 		// A question must name its first speaker: "[G]" marks the player and "[N]" the NPC, and
 		// each makes the other the listener.
-		string talkerTag = text.Substring(0,3);
+		string talkerTag = text.Length >= 3 ? text.Substring(0,3) : string.Empty;
 		string listenerTag = string.Empty;//setted in next if
 		bool playerTalking;
 		if(talkerTag=="[G]")
@@ -275,9 +273,10 @@ public class LEBGameDialogChoice : LEBlockGameUnitOwned
 	
 	void dialogClosure(string propagation)
 	{
-		// Clears the Say block's listener so the next Say cannot inherit this conversation's
-		// listener.
+		// Clears the Say block's listener and this block's, so the next dialogue cannot inherit
+		// this conversation's listener.
 		LEBGameDialogSay.lastListenerGu = null;
+		lastListenerGu = null;
 		if(GameDialog.currentDialog!=null)
 		{
 			if(getPropertyBool("ImmediateClose"))
