@@ -58,7 +58,7 @@ public class LEBSequencer : LEBlockGameUnitOwned
         this.pos++;
         // Also checks EndSlot itself, in case the property changed without refreshSockets being
         // run. With EndSlot 3, pos goes 0, 1, 2 and then back to 0.
-        if (this.pos == this.numSlots || this.pos == getPropertyInt("EndSlot"))
+        if (this.pos >= this.numSlots || this.pos >= getPropertyInt("EndSlot"))
         {
             this.pos = 0;
         }
