@@ -50,9 +50,7 @@ public class RoomTreeNode
         }
 
         public RoomGeneratorMetainfo clone(){
-            // repetitionCount is not copied, so a clone falls back to the field default of 2 when
-            // resetCount is called on it.
-            return new RoomGeneratorMetainfo { _repCounter = this._repCounter, startCount = this.startCount, spawnRating = this.spawnRating};
+            return new RoomGeneratorMetainfo { _repCounter = this._repCounter, startCount = this.startCount, repetitionCount = this.repetitionCount, spawnRating = this.spawnRating};
         }        
     }
 
