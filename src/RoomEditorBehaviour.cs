@@ -417,14 +417,14 @@ public class RoomEditorBehaviour : MonoBehaviour, EditorGui.EditorExtension {
 					if(!needOccluders(x,y-1)) {
 						if(needOccluders(x,y+1) && needOccluders(x-1,y+1) && needOccluders(x+1,y+1)) {
 							if(!needOccluders(x,y+2) || noTiles(x,y+2)) {
-								TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("Occluder",0,0,new Tile3dBehaviour.Coord(x,y)),"Default");
+								TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("Occluder",0,0,new Tile3dBehaviour.Coord(x,y)),TileMap3dManager.Self.currentMap);
 							}
 						}
 						if(needOccluders(x,y+1) && needOccluders(x-1,y+1) && !needOccluders(x+1,y+1) && !noTiles(x,y-1)) {
-							TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("LeftOccluder",0,0,new Tile3dBehaviour.Coord(x,y)),"Default");
+							TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("LeftOccluder",0,0,new Tile3dBehaviour.Coord(x,y)),TileMap3dManager.Self.currentMap);
 						}
 						if(needOccluders(x,y+1) && !needOccluders(x-1,y+1) && needOccluders(x+1,y+1) && !noTiles(x,y-1)) {
-							TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("RightOccluder",0,0,new Tile3dBehaviour.Coord(x,y)),"Default");
+							TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("RightOccluder",0,0,new Tile3dBehaviour.Coord(x,y)),TileMap3dManager.Self.currentMap);
 						}
 					}
 				}
