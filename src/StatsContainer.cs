@@ -321,6 +321,7 @@ public class StatGroup : IXmlDeserializationCallback
             Stat stat = new Stat (id, 0);
             stat.overwriteDefault = true;
             stat.idGroup = this.idGroup;
+            stat.group = this;
             stats [id] = stat;
             return stat;
         }
