@@ -22,7 +22,7 @@ public class VampireLifeScript : PerkScript
 
 	private void OnDestroy()
 	{
-		this.playerController.onHittingTarget -= this.recHp;
+		this.characterController.onHittingTarget -= this.recHp;
 	}
 
 	private float regenAmount = 0.005f;

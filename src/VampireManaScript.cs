@@ -22,7 +22,7 @@ public class VampireManaScript : PerkScript
 
 	private void OnDestroy()
 	{
-		this.playerController.onHittingTarget -= this.recMana;
+		this.characterController.onHittingTarget -= this.recMana;
 	}
 
 	private float regenAmount = 0.01f;
