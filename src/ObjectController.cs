@@ -1062,7 +1062,8 @@ public class ObjectController : GenericController
 
             if (normalizedBounceDirection.sqrMagnitude < 0.1f)
             {
-                normalizedBounceDirection = (myTransform.position - averageCollisionPosition).normalized;
+                Vector3 away = myTransform.position - averageCollisionPosition;
+                normalizedBounceDirection = new Vector2(away.x, away.z).normalized;
             }
             rigidbody.velocity = new Vector3(normalizedBounceDirection.x * GameOptions.Self.wallBounceMultipliers.x,
                 rigidbody.velocity.y + GameOptions.Self.wallBounceMultipliers.y,
