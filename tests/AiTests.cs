@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 11: spawning and a boss (J35), in the level St_HillsDungeonBossRoom: the player's start, a room spawn
+// Spawning and a boss, in the level St_HillsDungeonBossRoom: the player's start, a room spawn
 // point (RoomSingleSpawnPoint) set to spawn a boss of the "boss" category, which is the giant mole (GiantMole1),
 // and a baked navmesh. The mole's graph (Defaults/GiantMole.logic) checks its health (TargetingBehaviour.checkHealthValue):
 // above half it walks up and strikes, below it burrows (MoleBehaviour.burrow: out of reach of direct damage),

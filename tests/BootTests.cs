@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// Job 1: boot to the main menu, in this test process, as the player does.
+// Boot to the main menu, in this test process, as the player does.
 public class BootTests {
     [Fact]
     public void BootsThroughIntroAndSavingInfoToTheMainMenuWithItsDataLoaded() {

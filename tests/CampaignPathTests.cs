@@ -1,8 +1,8 @@
 using System.Linq;
 using Xunit;
 
-// Issue 18: a new slot's campaign played with the keyboard alone, from the first level to the world map and on into the
-// levels of the other jobs. The crater's exit (a scene logic at it) leads to the jail; the jail's scene logic starts the quest
+// A new slot's campaign played with the keyboard alone, from the first level to the world map and on into the
+// levels of the other tests. The crater's exit (a scene logic at it) leads to the jail; the jail's scene logic starts the quest
 // ExitJail and moves it on at the three triggers on the way to the jail's horse portal (left of the start); Pickup at
 // the portal travels to the map. The hills node opens St_HillsOverworld: its horse portal above the start, its exits to
 // the cave (right), the dungeon (left) and the boss room (below). The hills portal opens the lake node; the lake's horse

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
-// Jobs 6, 7 (campaign, pause menu, HUD, camera) and the level flow, through the player program.
+// The campaign, pause menu, HUD, camera and the level flow, through the player program.
 public class CampaignTests {
     static readonly string[] toCharacterSelect = ["wait 60", "Confirm", "wait 3000", .. PlayerRun.ToCampaign, "wait 10"];
 

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue 11: combat (J34, J26), the slime's AI (J35) and pathfinding on the navmesh (J36), in the level
+// Combat, the slime's AI and pathfinding on the navmesh, in the level
 // St_HillsCave: ground, a wall between the player's start and the slime, a spike trap, an apple beside the start,
 // a baked navmesh. The runs reach the cave as a player with the console does: on the play menu the console sets
 // the jail's travel flag, so the campaign opens on the world map, where the console's openLevel opens the cave.

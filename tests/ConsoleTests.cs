@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Jobs 20, 21 and 26: the developer console with its cheat and secret codes, the cutscene gallery with video
+// The developer console with its cheat and secret codes, the cutscene gallery with video
 // playback, the states only a state change enters (disclaimer, attract mode, attract video) and demo mode.
 public class ConsoleTests {
     static readonly string[] ToMainMenu = { "wait 60", "Confirm", "wait 600" };

@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Text;
 using Xunit;
 
-// Issue 13: the logic engine (J40), procedural dungeons (J16) and the level and scene editor (J39).
+// The logic engine, procedural dungeons and the level and scene editor.
 public class LogicTests {
     static readonly string[] ToMainMenu = { "wait 60", "Confirm", "wait 600" };
 

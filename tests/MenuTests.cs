@@ -6,7 +6,7 @@ using Xunit;
 
 #pragma warning disable SYSLIB0011, SYSLIB0050   // the profile file is a BinaryFormatter stream
 
-// Jobs 2, 5, 11 (main menu, play menu, credits) and 3, 4 (save slots, the profile file), from the start.
+// The main menu, play menu, credits, save slots and the profile file, from the start.
 public class MenuTests {
     static readonly string[] ToMainMenu = { "wait 60", "Confirm", "wait 600" };
     // Main menu -> Play -> Confirm on slot 1; an empty slot opens the difficulty picker on Normal.

@@ -6,8 +6,8 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Issues 14 and 22: the network game (J17), the arcade leaderboard and name entry (J18), logging, remote error
-// reports, the news feed and social links (J42). The network game and the main menu's news and social buttons
+// The network game, the arcade leaderboard and name entry, logging, remote error reports, the news feed and
+// social links. The network game and the main menu's news and social buttons
 // run from the start; nothing in the game starts the name entry: the player runs it with "call Game.Tests
 // OnlineTests.StartNameEntry" at the main menu.
 public class OnlineTests {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Jobs 4 and 5 of the plan (options and language; controls remapping), from the start as a player
+// Options and language, and controls remapping, from the start as a player
 // goes: main menu -> Options (the second entry) -> Video / Controls / Audio / Language.
 static class OptionsRun {
     public static readonly string[] ToOptions = { "wait 60", "Confirm", "wait 600", "key DownArrow", "Confirm", "wait 5" };
@@ -59,7 +59,7 @@ public class OptionsTests {
     }
 }
 
-// Job 7's gameplay settings: the pause menu's Gameplay screen in the first level (Resume, Audio,
+// The gameplay settings: the pause menu's Gameplay screen in the first level (Resume, Audio,
 // Gameplay, Quit); its zoom "+" is the second button down from Controls.
 public class GameplaySettingsTests {
     static readonly string[] toGameplay = { "Confirm", "wait 5", "Confirm", "wait 400", "Open Menu", "wait 5",

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// Jobs 28 and 29 (issue 12): achievements and their stats on the PC build (its wrapper, AchievementTestWrapper, keeps
+// Achievements and their stats on the PC build (its wrapper, AchievementTestWrapper, keeps
 // nothing), collectibles kept in the profile and what they unlock. The campaign's first level, the crater, leads by its
 // exit (right of the start) to the jail St_WpdJail, whose horse portal is left of the player's start; the hills' portal
 // is above the start of St_HillsOverworld, the map's first node.
@@ -29,7 +29,7 @@ public class ProgressionTests {
 
     static string[] Stats(string output) => PlayerRun.Printed(output, "horseDoorUnlocks");
 
-    // J28: a portal reached raises its stat through the PC wrapper (to 2: the jail's way out, before its portal, has also
+    // A portal reached raises its stat through the PC wrapper (to 2: the jail's way out, before its portal, has also
     // opened the academy's travel), the console's unlockAchievement runs; after a save and a restart the stat starts
     // again from 0 (the wrapper keeps none), the profile keeps the portals it counts, and the next portal sets the stat
     // from the profile's count.
@@ -46,7 +46,7 @@ public class ProgressionTests {
         Assert.Equal(new[] { "horseDoorUnlocks 0, portals 2", "horseDoorUnlocks 3, portals 3" }, Stats(second));
     }
 
-    // J29: the jail's horse portal, reached, sets its travel flag; saved and loaded, the flag is there and the campaign
+    // The jail's horse portal, reached, sets its travel flag; saved and loaded, the flag is there and the campaign
     // now opens the world map instead of the first level.
     [Fact]
     public void TheJailPortalReachedUnlocksTravelSoTheLoadedCampaignOpensTheWorldMap() {

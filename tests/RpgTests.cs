@@ -8,8 +8,8 @@ using Xunit;
 
 #pragma warning disable SYSLIB0011, SYSLIB0050   // the profile file is a BinaryFormatter stream
 
-// Jobs 12 to 15 (inventory and equipment, shared inventory and stashes, loot, shops, experience, belief trees,
-// quests, dialogs). The level of these jobs is St_LavaBakeryDungeonShop (StreamingAssets/Scenes): the player who
+// Inventory and equipment, shared inventory and stashes, loot, shops, experience, belief trees, quests and
+// dialogs. Their level is St_LavaBakeryDungeonShop (StreamingAssets/Scenes): the player who
 // joins with a pad spawns beside an apron, three top hats and the shared stash (or at the stash alone, from the
 // door "Stash", or at a paid item stand, from the door "Shop"); the pad marks inventory slots as the game's own
 // interfaces do. The level's merchant, its respec shrine, its bell (on the player's interaction) and its naming
@@ -48,7 +48,7 @@ public class RpgTests {
                 System.Console.WriteLine("DROP " + gu.gameUnitName + " #" + gu.magicLevel + " " + LootSystem.getCompositeItemName(gu.connector));
     }
 
-    // J22: a shop's drop preset rolled from the console gives the level's armour, each with a rarity (magic level) and a
+    // A shop's drop preset rolled from the console gives the level's armour, each with a rarity (magic level) and a
     // name made of its affixes, one affix at most for each level of rarity.
     [Fact]
     public void ADropPresetRolledFromTheConsoleGivesArmourWithRarityAndAffixes() {
@@ -63,7 +63,7 @@ public class RpgTests {
         });
     }
 
-    // J23: the paid stand's magic apron costs 58 salami (its cost 40 times 1.45 for two affixes): refused to a
+    // The paid stand's magic apron costs 58 salami (its cost 40 times 1.45 for two affixes): refused to a
     // player without salami, sold to one with 100. Worn, its two affixes add to the apron's health, and they are
     // still there after a save and a load.
     [Fact]
@@ -86,7 +86,7 @@ public class RpgTests {
         Assert.Contains("| Coso\n| 42\n", second);
     }
 
-    // J25: with a tree known and a knowledge point, the pad marks the tree's first leaf, spends the point on it and
+    // With a tree known and a knowledge point, the pad marks the tree's first leaf, spends the point on it and
     // applies it from the bar below: the health belief raises the maximum health. The respec shrine of the level (its
     // logic graph, on the player's interaction) refuses the respec while the salami is short of its cost (10 at
     // level 1), then takes it and gives the point back.
@@ -108,7 +108,7 @@ public class RpgTests {
         Assert.Contains("/ 1 / 30\n| 2\n", shows[2]);
     }
 
-    // J27: a started quest is in the log; its paid hint is refused while the salami is short of its cost (200) and,
+    // A started quest is in the log; its paid hint is refused while the salami is short of its cost (200) and,
     // once paid after a confirmation, shows the solution and takes the salami.
     [Fact]
     public void TheQuestLogListsAStartedQuestAndSellsItsHintOnlyToWhoCanPay() {
@@ -126,7 +126,7 @@ public class RpgTests {
         Assert.Contains("| 4\n| 50\n", output.Substring(paid));
     }
 
-    // J30: the level's trigger opens the name reader; a name made on its keyboard (its first syllable, then OK below
+    // The level's trigger opens the name reader; a name made on its keyboard (its first syllable, then OK below
     // the keys) is the character's name, and after a save and a load too.
     [Fact]
     public void ANameGivenOnTheNameReaderIsKeptInTheSave() {
@@ -147,7 +147,7 @@ public class RpgTests {
         Assert.StartsWith(names[1], title.Match(second).Groups[1].Value);  // (until the catalog has the syllables, "KEY_FUR" shows as "KEY")
     }
 
-    // J30: the player rings the level's bell (its logic graph tells the scene logic, whose question block asks): the
+    // The player rings the level's bell (its logic graph tells the scene logic, whose question block asks): the
     // question types its caption, then offers its answers; the pad moves to the second answer and confirms it: the
     // dialog closes into that answer's branch, whose state logs.
     [Fact]
@@ -172,7 +172,7 @@ public class RpgTests {
 
     static string[] Drops(string output) => output.Split('\n').Where(l => l.StartsWith("DROP ")).ToArray();
 
-    // J20: an apron and a hat picked up go to their equipment slots (the apron raises the maximum health), the
+    // An apron and a hat picked up go to their equipment slots (the apron raises the maximum health), the
     // other hats to the shared inventory, whose marked item the inventory screen inspects with its sell price;
     // dropped, a hat lies on the ground to be picked up again; sold at the merchant, it pays 12% of its cost (50).
     [Fact]
@@ -191,7 +191,7 @@ public class RpgTests {
         Assert.DoesNotContain("[salame]", shows[2]);
     }
 
-    // J21: a hat left in the shared inventory and one put in the stash are there, after a save and a load, for
+    // A hat left in the shared inventory and one put in the stash are there, after a save and a load, for
     // another character coming in by the stash's door.
     [Fact]
     public void TheSharedInventoryAndTheStashKeepItemsAcrossASaveAndAnotherCharacter() {
@@ -211,7 +211,7 @@ public class RpgTests {
         Assert.Contains("[salame] 6\n", shows[2]);                       // the stash's first slot
     }
 
-    // J24, J28: experience counts once the story allows it and raises the level along the curve of
+    // Experience counts once the story allows it and raises the level along the curve of
     // GameOptions; a new tier shows the story popup until a button.
     [Fact]
     public void ExperienceRaisesTheLevelAndANewTierShowsTheStoryPopup() {
@@ -234,7 +234,7 @@ public class RpgTests {
         Assert.DoesNotContain(popup[0], shows[1]);
     }
 
-    // J27: a quest's progress lives in the loaded profile; the quest log lists what is started.
+    // A quest's progress lives in the loaded profile; the quest log lists what is started.
     [Fact]
     public void QuestStartsAdvancesOnlyForwardCompletesAndTheLogListsItByPriority() {
         TorletraProfileSavegame.createAndSetNewSavegame("quests");
@@ -263,7 +263,7 @@ public class RpgTests {
         Assert.Equal("4", TorletraProfileSavegame.GetSavedString("QST_ExitJail_step"));
     }
 
-    // J25: a profile saved with other belief trees (StreamingAssets/version_b) loads with its trees
+    // A profile saved with other belief trees (StreamingAssets/version_b) loads with its trees
     // reset and tells the player so; its level stays.
     [Fact]
     public void ASaveOfAnOlderBeliefVersionLoadsWithItsTreesResetAndThePlayerTold() {

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 14, 15 and 32: world map travel (and the demo time limit on it), the arena, the minimap with its fog of war.
+// World map travel (and the demo time limit on it), the arena, the minimap with its fog of war.
 public class WorldTests {
     internal static readonly string[] ToPlayMenu = { "wait 60", "Confirm", "wait 600", "Confirm", "wait 3", "Confirm", "wait 3",
         "key DownArrow", "wait 2", "key DownArrow", "wait 2", "key DownArrow", "wait 2", "Confirm", "wait 5" };
