@@ -44,6 +44,15 @@ public class OptionsTests {
         Assert.Contains("| Disattiva musica ON\n", next);
     }
 
+    // Under a locale that writes decimals with a comma, the lowered master volume is saved and read back at the next start.
+    [Fact]
+    public void AudioSettingsSavedUnderACommaLocaleAreKept() {
+        string folder = PlayerRun.NewPersistentFolder();
+        string[] toAudio = OptionsRun.Lines(OptionsRun.ToOptions, OptionsRun.Down(2), "Confirm", "wait 5");
+        PlayerRun.RunIn("de_DE.UTF-8", folder, OptionsRun.Lines(toAudio, "Confirm", "", "Cancel", "wait 5"));
+        Assert.Contains("[state AudioOptions]\n| Master volume / 65\n", PlayerRun.RunIn("de_DE.UTF-8", folder, OptionsRun.Lines(toAudio, "show")));
+    }
+
     // The new resolution and quality hold only while the confirm box counts down: unanswered for
     // its 10 s, the box reverts them and nothing is saved.
     [Fact]

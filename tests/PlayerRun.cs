@@ -30,11 +30,17 @@ public static class PlayerRun {
     public static string Run(string persistent, params string[] lines) => RunWith("", persistent, lines);
 
     // As Run, with the player's further arguments after the persistent folder (such as Scenes.AllowCheatCodesArgument).
-    public static string RunWith(string arguments, string persistent, params string[] lines) {
+    public static string RunWith(string arguments, string persistent, params string[] lines) => Play(arguments, persistent, null, lines);
+
+    // As Run, in the culture that the system's locale (here "de_DE.UTF-8") gives the player.
+    public static string RunIn(string locale, string persistent, params string[] lines) => Play("", persistent, locale, lines);
+
+    static string Play(string arguments, string persistent, string locale, string[] lines) {
         var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "player.dll")}\" \"{persistent}\" {arguments}") {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
             WorkingDirectory = AppContext.BaseDirectory,
         };
+        if (locale != null) psi.Environment["LC_ALL"] = locale;
         using Process p = Process.Start(psi);
         var stderr = p.StandardError.ReadToEndAsync();
         p.StandardInput.Write(string.Join("\n", lines) + "\n");
