@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// What MAIN holds for playing a level (start.md §1.2, §2.4): the gameplay constants of GameOptions, the loading
+/// What MAIN holds for playing a level: the gameplay constants of GameOptions, the loading
 /// screen, the camera registry, the ambience, the message panel, the flash curves, the spatial grid and the quests.
 /// </summary>
 public static partial class Scenes {

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// The objects that the game's two Unity scenes hold, created in code as the scene files would:
 /// each object is built inactive with its inspector fields set, then activated in scene order, so
-/// Awake sees the fields (start.md: GameOptions first, ActiveGameManager before
+/// Awake sees the fields (GameOptions first, ActiveGameManager before
 /// SCMAchievementsManager, EvilConsole before the start of the application).
 /// </summary>
 public static partial class Scenes {
@@ -86,24 +86,24 @@ public static partial class Scenes {
         GameObject curtain = Child(guiRoot, "BlackCurtain", typeof(UITexture), typeof(BlackCurtainManager));
         curtain.GetComponent<BlackCurtainManager>().curtainLabel = Child(curtain, "Label", typeof(UILabel)).GetComponent<UILabel>();
 
-        GameObject options = Make("GameOptions", typeof(GameOptions));
-        GameOptions go = options.GetComponent<GameOptions>();
-        go.GuiRoot = guiRoot;
-        go.GuiRootCamera = guiCamera.GetComponent<Camera>();
-        go.FlyingNumbersPanel = flying;
-        go.InfoBalloonsPanel = balloons;
-        go.LifeBarsPanel = lifeBars;
-        go.TalkBalloonsPanel = talk;
-        go.audioListener = camera.GetComponent<AudioListener>();
-        go.newGameUnitsListAsset = Resources.Load<TextAsset>("NewGameUnitListAsset");
-        go.newPerksListAsset = Resources.Load<TextAsset>("NewPerkslistAsset");
-        go.fallbackLanguage = SystemLanguage.English;
+        GameObject optionsObject = Make("GameOptions", typeof(GameOptions));
+        GameOptions options = optionsObject.GetComponent<GameOptions>();
+        options.GuiRoot = guiRoot;
+        options.GuiRootCamera = guiCamera.GetComponent<Camera>();
+        options.FlyingNumbersPanel = flying;
+        options.InfoBalloonsPanel = balloons;
+        options.LifeBarsPanel = lifeBars;
+        options.TalkBalloonsPanel = talk;
+        options.audioListener = camera.GetComponent<AudioListener>();
+        options.newGameUnitsListAsset = Resources.Load<TextAsset>("NewGameUnitListAsset");
+        options.newPerksListAsset = Resources.Load<TextAsset>("NewPerkslistAsset");
+        options.fallbackLanguage = SystemLanguage.English;
 
         GameObject input = Make("Rewired Input Manager", typeof(Rewired.InputManager), typeof(Rewired.Data.UserDataStore_PlayerPrefs));
-        go.rewiredSaveData = input.GetComponent<Rewired.Data.UserDataStore_PlayerPrefs>();
+        options.rewiredSaveData = input.GetComponent<Rewired.Data.UserDataStore_PlayerPrefs>();
 
         GameObject prepool = Make("PrepoolManager", typeof(PrepoolManager));
-        go.prePoolManager = prepool.GetComponent<PrepoolManager>();
+        options.prePoolManager = prepool.GetComponent<PrepoolManager>();
 
         GameObject console = Make("EvilConsole", typeof(EvilConsole), typeof(CheatCode), typeof(ConsoleGenericCommands));
         EvilConsole ec = console.GetComponent<EvilConsole>();
@@ -125,16 +125,16 @@ public static partial class Scenes {
                 timerType = (TimerSystem.StepTimer.TimerTypes)i, timeStep = steps[i], stepsNumber = i == 3 || i == 4 ? 1 : 2 });
         }
 
-        AddMenus(guiRoot, go);
-        AddOptionsAndControls(guiRoot, go);
-        AddCharacterSelect(guiRoot, go);
-        AddConsoleVideoAndDemo(guiRoot, go);
-        AddGameplay(guiRoot, go);
-        AddOnline(guiRoot, go);
-        AddRpg(guiRoot, go);
-        AddCombat(guiRoot, go);
-        AddLogicAndEditor(guiRoot, go);
-        AddWorld(guiRoot, go);
+        AddMenus(guiRoot, options);
+        AddOptionsAndControls(guiRoot, options);
+        AddCharacterSelect(guiRoot, options);
+        AddConsoleVideoAndDemo(guiRoot, options);
+        AddGameplay(guiRoot, options);
+        AddOnline(guiRoot, options);
+        AddRpg(guiRoot, options);
+        AddCombat(guiRoot, options);
+        AddLogicAndEditor(guiRoot, options);
+        AddWorld(guiRoot, options);
 
         Make("SCMAchievementsManager", typeof(SCMAchievementsManager));
         Activate();
