@@ -17,7 +17,7 @@ namespace UnityEngine {
         Vector3[] verts = new Vector3[0];
         Vector3[] norms = new Vector3[0];
         Vector4[] tangs = new Vector4[0];
-        Vector2[] uv0 = new Vector2[0], uv1 = new Vector2[0], uv2_ = new Vector2[0], uv3_ = new Vector2[0];
+        Vector2[] uvs = new Vector2[0], uvs2 = new Vector2[0], uvs3 = new Vector2[0], uvs4 = new Vector2[0];
         Color[] cols = new Color[0];
         int[][] subIndices = { new int[0] };
         MeshTopology[] subTopology = { MeshTopology.Triangles };
@@ -37,10 +37,10 @@ namespace UnityEngine {
         public Vector3[] vertices { get { return Copy(verts); } set { verts = Copy(value); RecalculateBounds(); } }
         public Vector3[] normals { get { return Copy(norms); } set { norms = Copy(value); } }
         public Vector4[] tangents { get { return Copy(tangs); } set { tangs = Copy(value); } }
-        public Vector2[] uv { get { return Copy(uv0); } set { uv0 = Copy(value); } }
-        public Vector2[] uv2 { get { return Copy(uv1); } set { uv1 = Copy(value); } }
-        public Vector2[] uv3 { get { return Copy(uv2_); } set { uv2_ = Copy(value); } }
-        public Vector2[] uv4 { get { return Copy(uv3_); } set { uv3_ = Copy(value); } }
+        public Vector2[] uv { get { return Copy(uvs); } set { uvs = Copy(value); } }
+        public Vector2[] uv2 { get { return Copy(uvs2); } set { uvs2 = Copy(value); } }
+        public Vector2[] uv3 { get { return Copy(uvs3); } set { uvs3 = Copy(value); } }
+        public Vector2[] uv4 { get { return Copy(uvs4); } set { uvs4 = Copy(value); } }
         public Color[] colors { get { return Copy(cols); } set { cols = Copy(value); } }
 
         public Color32[] colors32 {
@@ -83,7 +83,7 @@ namespace UnityEngine {
             verts = new Vector3[0];
             norms = new Vector3[0];
             tangs = new Vector4[0];
-            uv0 = new Vector2[0]; uv1 = new Vector2[0]; uv2_ = new Vector2[0]; uv3_ = new Vector2[0];
+            uvs = new Vector2[0]; uvs2 = new Vector2[0]; uvs3 = new Vector2[0]; uvs4 = new Vector2[0];
             cols = new Color[0];
             subIndices = new[] { new int[0] };
             subTopology = new[] { MeshTopology.Triangles };
@@ -186,11 +186,11 @@ namespace UnityEngine {
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices, bool hasLightmapData) {
             List<CombineInstance> parts = new List<CombineInstance>();
             foreach (CombineInstance ci in combine) if (ci.mesh != null) parts.Add(ci);
-            bool hasN = false, hasT = false, hasC = false, h0 = false, h1 = false, h2 = false, h3 = false;
+            bool hasN = false, hasT = false, hasC = false, hasUv = false, hasUv2 = false, hasUv3 = false, hasUv4 = false;
             foreach (CombineInstance ci in parts) {
                 Mesh m = ci.mesh;
                 hasN |= m.norms.Length > 0; hasT |= m.tangs.Length > 0; hasC |= m.cols.Length > 0;
-                h0 |= m.uv0.Length > 0; h1 |= m.uv1.Length > 0; h2 |= m.uv2_.Length > 0; h3 |= m.uv3_.Length > 0;
+                hasUv |= m.uvs.Length > 0; hasUv2 |= m.uvs2.Length > 0; hasUv3 |= m.uvs3.Length > 0; hasUv4 |= m.uvs4.Length > 0;
             }
             List<Vector3> v = new List<Vector3>(), n = new List<Vector3>();
             List<Vector4> t = new List<Vector4>();
@@ -216,10 +216,10 @@ namespace UnityEngine {
                         t.Add(tg);
                     }
                     if (hasC) c.Add(i < m.cols.Length ? m.cols[i] : Color.white);
-                    if (h0) u0.Add(i < m.uv0.Length ? m.uv0[i] : Vector2.zero);
-                    if (h1) u1.Add(i < m.uv1.Length ? m.uv1[i] : Vector2.zero);
-                    if (h2) u2.Add(i < m.uv2_.Length ? m.uv2_[i] : Vector2.zero);
-                    if (h3) u3.Add(i < m.uv3_.Length ? m.uv3_[i] : Vector2.zero);
+                    if (hasUv) u0.Add(i < m.uvs.Length ? m.uvs[i] : Vector2.zero);
+                    if (hasUv2) u1.Add(i < m.uvs2.Length ? m.uvs2[i] : Vector2.zero);
+                    if (hasUv3) u2.Add(i < m.uvs3.Length ? m.uvs3[i] : Vector2.zero);
+                    if (hasUv4) u3.Add(i < m.uvs4.Length ? m.uvs4[i] : Vector2.zero);
                 }
                 int s = Math.Clamp(ci.subMeshIndex, 0, m.subIndices.Length - 1);
                 int[] src = m.subIndices[s];
@@ -243,7 +243,7 @@ namespace UnityEngine {
             norms = n.ToArray();
             tangs = t.ToArray();
             cols = c.ToArray();
-            uv0 = u0.ToArray(); uv1 = u1.ToArray(); uv2_ = u2.ToArray(); uv3_ = u3.ToArray();
+            uvs = u0.ToArray(); uvs2 = u1.ToArray(); uvs3 = u2.ToArray(); uvs4 = u3.ToArray();
             subIndices = subs.ToArray();
             subTopology = tops.ToArray();
             RecalculateBounds();
