@@ -107,11 +107,11 @@ public class FloatingMineBulletBehaviour : ForwardBulletBehaviour
 		{
 			if (closestTargetDamageReceiver == null)
 			{
-				float single2 = myRigidbody.velocity.magnitude;
+				float speed = myRigidbody.velocity.magnitude;
 				// Drag fraction is speed squared times 0.01, at least 0.01, so at a speed of 5 the
 				// velocity loses a quarter each step.
-				float single3 = Mathf.Clamp01(Mathf.Min(Mathf.Max(single2 * single2 * 0.01f, 0.01f), single2));
-				myRigidbody.velocity = myRigidbody.velocity - (myRigidbody.velocity * single3);
+				float dragFraction = Mathf.Clamp01(Mathf.Min(Mathf.Max(speed * speed * 0.01f, 0.01f), speed));
+				myRigidbody.velocity = myRigidbody.velocity - (myRigidbody.velocity * dragFraction);
 				return;
 			}
 			Vector3 vector31 = closestTargetDamageReceiver.transform.position - base.transform.position;

@@ -849,8 +849,8 @@ public class ObjectController : GenericController
             if (rigidbody.isKinematic)
                 rigidbody.isKinematic = false;
 
-            Vector3 diff3 = myTransform.position - otherChar.damageReceiver.characterController.characterPrefab.characterCollider.bounds.center;
-            Vector2 diff = new Vector2(diff3.x, diff3.z).normalized;
+            Vector3 away = myTransform.position - otherChar.damageReceiver.characterController.characterPrefab.characterCollider.bounds.center;
+            Vector2 diff = new Vector2(away.x, away.z).normalized;
             rigidbody.velocity = new Vector3(diff.x * GameOptions.Self.wallBounceMultipliers.x, rigidbody.velocity.y + GameOptions.Self.wallBounceMultipliers.y, diff.y * GameOptions.Self.wallBounceMultipliers.z) * selfWallBounceMultiplier;
 
             if (hasCharacterController)

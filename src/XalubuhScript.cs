@@ -37,10 +37,10 @@ public class XalubuhScript : PerkScript
 			Vector3 vector = characterController.dirVector;
 			// Signed angle from up to the move direction. The cross product's Z sign picks the
 			// side.
-			float num = Vector3.Angle(Vector3.up, vector) * -Mathf.Sign(Vector3.Cross(Vector3.up, vector).z);
+			float moveAngle = Vector3.Angle(Vector3.up, vector) * -Mathf.Sign(Vector3.Cross(Vector3.up, vector).z);
 			if (pantano == null)
 			{
-				Vector3 portalAngleTemp = new Vector3(Mathf.Sin((num - 20f) * ((float)Math.PI / 180f)), Mathf.Cos((num - 20f) * ((float)Math.PI / 180f)), 0f);
+				Vector3 portalAngleTemp = new Vector3(Mathf.Sin((moveAngle - 20f) * ((float)Math.PI / 180f)), Mathf.Cos((moveAngle - 20f) * ((float)Math.PI / 180f)), 0f);
 				CharacterController characterController = this.characterController;
 				pantano = PortalManager.Self.newPortal(characterController.myTransform.position + portalAngleTemp * portalDistance, PortalPrefab.PortalType.Random, "stargate-big-open", null, "Xalubuh");
 				pantano.portalViolator = this;
@@ -50,7 +50,7 @@ public class XalubuhScript : PerkScript
 			}
 			if (antonio == null)
 			{
-				Vector3 portalAngleTemp2 = new Vector3(Mathf.Sin((num + 20f) * ((float)Math.PI / 180f)), Mathf.Cos((num + 20f) * ((float)Math.PI / 180f)), 0f);
+				Vector3 portalAngleTemp2 = new Vector3(Mathf.Sin((moveAngle + 20f) * ((float)Math.PI / 180f)), Mathf.Cos((moveAngle + 20f) * ((float)Math.PI / 180f)), 0f);
 				CharacterController characterController2 = this.characterController;
 				antonio = PortalManager.Self.newPortal(characterController2.myTransform.position + portalAngleTemp2 * portalDistance, PortalPrefab.PortalType.Random, "stargate-big-open", null, "Xalubuh");
 				antonio.portalViolator = this;
