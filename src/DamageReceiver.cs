@@ -188,9 +188,7 @@ public class DamageReceiver : MonoBehaviour
 		TorletraStatGroup group = characterController.g_contact;
 		foreach (int stat in group.stats.Keys)
 		{
-			// For an int, GetHashCode returns the value itself, so this compares the stat key with
-			// the element's mapped stat directly.
-			if (stat.GetHashCode() == elementStat && !group.stats[stat].asBool)
+			if (stat == elementStat && !group.stats[stat].asBool)
 			{
 				return true;
 			}
