@@ -97,11 +97,11 @@ namespace UnityEngine {
                 foreach (KeyCode k in Enum.GetValues(typeof(KeyCode))) {
                     int v = (int)k;
                     if (v > 32 && v < 127) names[((char)v).ToString()] = k;
-                    else if (k >= KeyCode.Keypad0 && k <= KeyCode.Keypad9) names["[" + (v - 256) + "]"] = k;
-                    else if (k >= KeyCode.F1 && k <= KeyCode.F15) names["f" + (v - 281)] = k;
-                    else if (k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6) names["mouse " + (v - 323)] = k;
-                    else if (k >= KeyCode.JoystickButton0 && k <= KeyCode.JoystickButton19) names["joystick button " + (v - 330)] = k;
-                    else if (k >= KeyCode.Joystick1Button0) names["joystick " + ((v - 350) / 20 + 1) + " button " + ((v - 350) % 20)] = k;
+                    else if (k >= KeyCode.Keypad0 && k <= KeyCode.Keypad9) names["[" + (k - KeyCode.Keypad0) + "]"] = k;
+                    else if (k >= KeyCode.F1 && k <= KeyCode.F15) names["f" + (k - KeyCode.F1 + 1)] = k;
+                    else if (k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6) names["mouse " + (k - KeyCode.Mouse0)] = k;
+                    else if (k >= KeyCode.JoystickButton0 && k <= KeyCode.JoystickButton19) names["joystick button " + (k - KeyCode.JoystickButton0)] = k;
+                    else if (k >= KeyCode.Joystick1Button0) names["joystick " + ((k - KeyCode.Joystick1Button0) / 20 + 1) + " button " + ((k - KeyCode.Joystick1Button0) % 20)] = k;
                 }
                 string[] named = {
                     "backspace", "Backspace", "tab", "Tab", "clear", "Clear", "return", "Return", "pause", "Pause",

@@ -50,8 +50,7 @@ namespace UnityEngine {
 
         // Both ends included.
         public static float Range(float minInclusive, float maxInclusive) {
-            float t = value;
-            return minInclusive + (maxInclusive - minInclusive) * t;
+            return minInclusive + (maxInclusive - minInclusive) * value;
         }
 
         // max is excluded (unless it equals min); with min > max the result lies in (max, min].
