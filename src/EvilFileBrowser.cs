@@ -161,7 +161,7 @@ public class EvilFileBrowser
     {
         Event e = Event.current;
 
-        // Check doubleclick. Mouse button doesnt work with on EventType.MouseDown happens before EsventType.MouseUp
+        // Check doubleclick. Mouse button doesnt work with on EventType.MouseDown happens before EventType.MouseUp
         if (e.clickCount == 2)
         {
             doubleClick = true;

@@ -129,8 +129,8 @@ public class CampaignTests {
 
     // Reads the profile into SavedProfile; everything else as the game reads it.
     class SaveBinder : System.Runtime.Serialization.SerializationBinder {
-        readonly VersionDeserializationBinder game = new VersionDeserializationBinder();
+        readonly VersionDeserializationBinder gameBinder = new VersionDeserializationBinder();
         public override System.Type BindToType(string assemblyName, string typeName) =>
-            typeName == typeof(TorletraProfileSavegame).FullName ? typeof(SavedProfile) : game.BindToType(assemblyName, typeName);
+            typeName == typeof(TorletraProfileSavegame).FullName ? typeof(SavedProfile) : gameBinder.BindToType(assemblyName, typeName);
     }
 }
