@@ -279,6 +279,23 @@ public class RpgTests {
         Assert.Contains("| The beliefs have been updated.\n", output);
     }
 
+    // A profile of the early-access version (24) is upgraded as it loads: the next version closes the crypt's doors again.
+    [Fact]
+    public void AnEarlyAccessProfileIsUpgradedAsItLoads() {
+        string persistent = PlayerRun.NewPersistentFolder();
+        PlayerRun.Run(persistent, ToMainMenu.Concat(NewSlot1).ToArray());
+        RewriteProfile(Path.Combine(persistent, "SavesDir", "1.savegame"), new Dictionary<string, object> {
+            { "version", 24 }, { "data", new Dictionary<string, string> { { "CryptYellowDoor", "True" } } } });
+
+        string output = PlayerRun.Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(new[] { "call Game.Tests RpgTests.PrintCryptDoor" }).ToArray());
+
+        Assert.Contains("[state PlayMenu]", output);
+        Assert.Contains("CryptYellowDoor open: False\n", output);
+    }
+
+    public static void PrintCryptDoor() =>
+        System.Console.WriteLine("CryptYellowDoor open: " + TorletraProfileSavegame.GetSavedBool("CryptYellowDoor"));
+
     // Rewrites some values of a profile file, without running the profile's own code here.
     static void RewriteProfile(string file, Dictionary<string, object> values) {
         var fields = new ProfileFields { values = values };
