@@ -2,6 +2,7 @@ using System.Reflection;
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -318,7 +319,7 @@ public class NetworkGame : NetworkManager
             MemoryStream ms = new MemoryStream(data);
             var formatter = new BinaryFormatter();
 
-            formatter.Binder = new VersionDeserializationBinder();
+            formatter.Binder = new MessageBinder();
 
             if (GameOptions.Self.debugFileSystem)
             {
@@ -346,6 +347,35 @@ public class NetworkGame : NetworkManager
                 Debug.Log("NETWORKGAME (MESSAGE) -> toBytesArray (end)");
             }
             return ms.ToArray();
+        }
+
+        /// <summary>
+        /// The bytes come from another machine, so only the types a message is made of are bound: the
+        /// game's and the engine's, the primitive ones, and arrays and generic collections of those.
+        /// A stream that names any other type is refused.
+        /// </summary>
+        sealed class MessageBinder : SerializationBinder
+        {
+            readonly VersionDeserializationBinder binder = new VersionDeserializationBinder();
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = binder.BindToType(assemblyName, typeName);
+                if (type == null || !allowed(type))
+                    throw new SerializationException("NETWORKGAME: refused type " + typeName);
+                return type;
+            }
+
+            static bool allowed(Type type)
+            {
+                if (type.IsArray)
+                    return allowed(type.GetElementType());
+                if (type.IsGenericType && !Array.TrueForAll(type.GetGenericArguments(), allowed))
+                    return false;
+                return type.Assembly == typeof(Message).Assembly || type.Assembly == typeof(Vector3).Assembly
+                    || type.IsGenericType && type.Namespace == "System.Collections.Generic"
+                    || type.IsPrimitive || type == typeof(string) || type == typeof(decimal);
+            }
         }
     }
 }
