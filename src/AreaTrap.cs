@@ -121,18 +121,18 @@ public class AreaTrap : GenericTrap {
 			case 0:
 				// The offset is the distance from the capsule center to each end-sphere center.
 				// Example: height 4 and radius 1 give an offset of 1 along the axis. The offset is
-				// not rotated by cachedRot.
+				// rotated by cachedRot, as the center is.
 				offset = Vector3.right*((myCapsuleTriggerCollider.height*0.5f)-myCapsuleTriggerCollider.radius);
 				break;
 			case 1:
-				offset = Vector3.forward*((myCapsuleTriggerCollider.height*0.5f)-myCapsuleTriggerCollider.radius);
+				offset = Vector3.up*((myCapsuleTriggerCollider.height*0.5f)-myCapsuleTriggerCollider.radius);
 				break;
 			case 2:
-				offset = Vector3.up*((myCapsuleTriggerCollider.height*0.5f)-myCapsuleTriggerCollider.radius);
+				offset = Vector3.forward*((myCapsuleTriggerCollider.height*0.5f)-myCapsuleTriggerCollider.radius);
 				break;
 			}
 			Vector3 center = cachedPos+cachedRot*myCapsuleTriggerCollider.center;
-			nFound = Physics.OverlapCapsuleNonAlloc(center+offset,center-offset,myCapsuleTriggerCollider.radius,GameOptions.detectedColliders,(1<<GameOptions.characterLayer) | (1<<GameOptions.pickableLayer),QueryTriggerInteraction.Collide);
+			nFound = Physics.OverlapCapsuleNonAlloc(center+cachedRot*offset,center-cachedRot*offset,myCapsuleTriggerCollider.radius,GameOptions.detectedColliders,(1<<GameOptions.characterLayer) | (1<<GameOptions.pickableLayer),QueryTriggerInteraction.Collide);
 			break;
 		case TriggerColliderType.Box:
 			// OverlapBox takes half extents, hence size*0.5.
