@@ -591,7 +591,6 @@ public class DropPreset
                 }
                 rarity = "#" + rarityUnit.ToString();
             }
-            // t holds the adjusted tier, but the set lookups below use tier.
             t += rd.tierModifier;
         }
 
@@ -602,7 +601,7 @@ public class DropPreset
             case MergeMode.REPLACE:
                 //di fatto, ignorare completamente roomTags
                 //e usare solo e soltanto rd.taglist
-                GUSet replaceSet = GameUnitCategorizer.getSetByTierAndTags(tier, taglists, setsExtractMode.AND);
+                GUSet replaceSet = GameUnitCategorizer.getSetByTierAndTags(t, taglists, setsExtractMode.AND);
                 for (int i = 0; i < roll; i++)
                 {
                     try
@@ -613,15 +612,15 @@ public class DropPreset
                     }
                     catch
                     {
-                        Debug.LogError("Failed to roll REPLACE at TIER " + tier + " with TAGS " + taglists);
+                        Debug.LogError("Failed to roll REPLACE at TIER " + t + " with TAGS " + taglists);
                     }
                 }
                 break;
             case MergeMode.OR:
                 //fare una roll (word)set, poi fare la union con roomTags,
                 //poi estrarre, gestire il magic level come sopra
-                GUSet orSet = GameUnitCategorizer.getSetByTierAndTags(tier, taglists, setsExtractMode.AND);
-                GUSet orSetAux = GameUnitCategorizer.getSetByTierAndTags(tier, roomTags, setsExtractMode.OR);
+                GUSet orSet = GameUnitCategorizer.getSetByTierAndTags(t, taglists, setsExtractMode.AND);
+                GUSet orSetAux = GameUnitCategorizer.getSetByTierAndTags(t, roomTags, setsExtractMode.OR);
                 // OR picks each item from one of the two sets, with chance proportional to the
                 // total weight of each set. For example, with sums 30 and 70, the tag set is
                 // chosen 30% of the time.
@@ -639,7 +638,7 @@ public class DropPreset
                         }
                         catch
                         {
-                            Debug.LogError("Failed to roll UNION(result) at TIER " + tier + " with TAGS " + taglists);
+                            Debug.LogError("Failed to roll UNION(result) at TIER " + t + " with TAGS " + taglists);
                         }
                     }
                     else
@@ -652,7 +651,7 @@ public class DropPreset
                         }
                         catch
                         {
-                            Debug.LogError("Failed to roll UNION(room) at TIER " + tier + " with TAGS " + roomTags);
+                            Debug.LogError("Failed to roll UNION(room) at TIER " + t + " with TAGS " + roomTags);
                         }
                     }
                         
@@ -661,7 +660,7 @@ public class DropPreset
             case MergeMode.AND:
                 //di fatto, tagliare tutto il set con room tags
                 //poi rolle normali, gestendo magic level come sopra
-                GUSet room = GameUnitCategorizer.getSetByTierAndTags(tier, roomTags, setsExtractMode.OR);
+                GUSet room = GameUnitCategorizer.getSetByTierAndTags(t, roomTags, setsExtractMode.OR);
                 // AND narrows the room-tag set to items that also match the preset tags.
                 GUSet relevantSet = room.getByTags(taglists, setsExtractMode.AND);
                 for (int i = 0; i < roll; i++)
@@ -675,7 +674,7 @@ public class DropPreset
                     }
                     catch
                     {
-                        Debug.LogError("Failed to roll INTERSECT at TIER " + tier + " with MERGED TAGS " + taglists + " (+) " + roomTags);
+                        Debug.LogError("Failed to roll INTERSECT at TIER " + t + " with MERGED TAGS " + taglists + " (+) " + roomTags);
                     }
                 }
                 break;
