@@ -121,11 +121,9 @@ public class FrameUvSlider : MonoBehaviour
                 {
                     frame++;
                 }
-            }
 
-            // This runs every frame while the cycle is active, which pushes lastFrame forward each
-            // time.
-            setFrame(frame);
+                setFrame(frame);
+            }
 
             return;
         }
