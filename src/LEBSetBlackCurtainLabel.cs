@@ -19,6 +19,7 @@ public class LEBSetBlackCurtainLabel : LEBlockGameUnitOwned {
 			getPropertyBool("Enable"),
 			getPropertyCatalog("Line")
 		);
+		propagate("OnComplete");
 		return false;
 	}
 
