@@ -159,11 +159,12 @@ public class NameReaderGui : MonoBehaviour
 
     public bool addTextPart(string text)
     {
-        // While the saved or default name is shown, the first added part replaces it rather than
-        // appending to it.
+        // While the saved or default name is shown, the first added part replaces it and its key
+        // code rather than appending to them.
         if (originalNameIsUp)
         {
             clearName(false);
+            NameReaderPanel.nameKeyboardCode = string.Empty;
         }
         originalNameIsUp = false;
         isNameEmpty = false;

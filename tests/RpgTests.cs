@@ -127,16 +127,19 @@ public class RpgTests {
     }
 
     // The level's trigger opens the name reader; a name made on its keyboard (its first syllable, then OK below
-    // the keys) is the character's name, and after a save and a load too.
+    // the keys) is the character's name, and after a save and a load too; a name made again replaces it.
     [Fact]
     public void ANameGivenOnTheNameReaderIsKeptInTheSave() {
         string persistent = PlayerRun.NewPersistentFolder();
         string[] inventory = { "Open Interface", "wait 5", "show", "Open Interface", "wait 10" };
-        string first = Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop("Shop"))
-            .Concat(inventory).Concat(new[] { "hold Move Horizontal 20", "wait 60", "Confirm", "wait 5" })
+        string[] name = new[] { "hold Move Horizontal 20", "wait 60", "Confirm", "wait 5" }
             .Concat(Enumerable.Repeat(new[] { "Menu Vertical -", "wait 15" }, 7).SelectMany(x => x))
-            .Concat(new[] { "Confirm", "wait 5" }).Concat(inventory).Concat(QuitToPlayMenu));
-        string second = Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("Shop")).Concat(inventory));
+            .Concat(new[] { "Confirm", "wait 5" }).ToArray();
+        string first = Run(persistent, ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop("Shop"))
+            .Concat(inventory).Concat(name).Concat(inventory).Concat(QuitToPlayMenu));
+        string second = Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("Shop")).Concat(inventory)
+            .Concat(name).Concat(QuitToPlayMenu));
+        string third = Run(persistent, ToMainMenu.Concat(LoadSlot1).Concat(CampaignToShop("Shop")).Concat(inventory));
 
         // The inventory's title is the character's name: after the health and mana, before the salami, the biscuits
         // and the attacks.
@@ -145,6 +148,8 @@ public class RpgTests {
         Assert.Equal(2, names.Length);
         Assert.NotEqual(names[0], names[1]);
         Assert.StartsWith(names[1], title.Match(second).Groups[1].Value);  // (until the catalog has the syllables, "KEY_FUR" shows as "KEY")
+        // Named again with the same syllable: the new name replaces the saved one rather than following it.
+        Assert.Equal(title.Match(second).Groups[1].Value, title.Match(third).Groups[1].Value);
     }
 
     // The player rings the level's bell (its logic graph tells the scene logic, whose question block asks): the
