@@ -5,7 +5,7 @@ public class QuestLogButton : MonoBehaviour {
 	private int i;
 	
 	/// <summary>
-	/// i is the line's position in questLines and is passed to SetSelection unchanged.
+	/// i is the index in the quest list of the quest the line shows; UpdateLines sets it for each page.
 	/// </summary>
 	public void Init(QuestLogInterface guiInterface, int i) {
 		this.guiInterface = guiInterface;

@@ -157,6 +157,7 @@ public class QuestLogInterface : GameInterface {
 		
 		for (int i = 0; i < questLines.Length; i++) {
 			int questIndex = page * questLines.Length + i;
+			questLines[i].GetComponent<QuestLogButton>().Init(this, questIndex);
 			UILabel questLabel = questLines[i].GetComponentInChildren<UILabel>();
 			// Slots past the end of the list are blanked.
 			if (questIndex >= quests.Count) {

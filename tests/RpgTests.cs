@@ -170,6 +170,20 @@ public class RpgTests {
         Assert.DoesNotContain("| Buy the apron?", output.Substring(answered));
     }
 
+    // Seven started quests fill the log's five lines and two of the second page; there, a click on a quest's line
+    // selects that quest and keeps the page.
+    [Fact]
+    public void AQuestLineClickedOnTheLogsSecondPageSelectsItsQuest() {
+        string[] started = { "ExitJail", "FindBiscuit", "FindWizPJB", "FindWitchDonut", "FindWitchCandy", "Avalanche", "FindWizScare" };
+        string output = Run(PlayerRun.NewPersistentFolder(), ToMainMenu.Concat(NewSlot1).Concat(CampaignToShop("Shop"))
+            .Concat(Console(started.Select(q => "setVar QST_" + q + "_step 1").ToArray()))
+            .Concat(new[] { "Open Interface", "wait 5", "Menu Interfaces Left", "wait 10" })
+            .Concat(Enumerable.Repeat(new[] { "Menu Vertical -", "wait 10" }, 5).SelectMany(l => l))
+            .Concat(new[] { "press Out of jail", "wait 10", "show" }).ToArray());
+
+        Assert.Contains("| The scarecrow wizard\n| Out of jail\n| 2/2\n| Find a way out of the cell.\n| Out of jail\n", output);
+    }
+
     // Console lines: the console opens, the commands run, the console closes.
     static string[] Console(params string[] commands) =>
         new[] { "key BackQuote", "wait 30" }.Concat(commands.SelectMany(c => new[] { "type " + c, "key Return", "wait 2" }))
