@@ -410,22 +410,22 @@ public class RoomEditorBehaviour : MonoBehaviour, EditorGui.EditorExtension {
 					if(tile.type == "occluder") {
 						TileMap3dManager.Self.DeleteTile(x,y,tile.layer,tile.type,TileMap3dManager.Self.currentMap);
 					}
-					
-					// An occluder is placed only where the tile below needs none but the row above
-					// does, and the left or right variant is used where one of the upper
-					// neighbours lacks them.
-					if(!needOccluders(x,y-1)) {
-						if(needOccluders(x,y+1) && needOccluders(x-1,y+1) && needOccluders(x+1,y+1)) {
-							if(!needOccluders(x,y+2) || noTiles(x,y+2)) {
-								TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("Occluder",0,0,new Tile3dBehaviour.Coord(x,y)),TileMap3dManager.Self.currentMap);
-							}
+				}
+				
+				// An occluder is placed only where the tile below needs none but the row above
+				// does, and the left or right variant is used where one of the upper
+				// neighbours lacks them.
+				if(!needOccluders(x,y-1)) {
+					if(needOccluders(x,y+1) && needOccluders(x-1,y+1) && needOccluders(x+1,y+1)) {
+						if(!needOccluders(x,y+2) || noTiles(x,y+2)) {
+							TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("Occluder",0,0,new Tile3dBehaviour.Coord(x,y)),TileMap3dManager.Self.currentMap);
 						}
-						if(needOccluders(x,y+1) && needOccluders(x-1,y+1) && !needOccluders(x+1,y+1) && !noTiles(x,y-1)) {
-							TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("LeftOccluder",0,0,new Tile3dBehaviour.Coord(x,y)),TileMap3dManager.Self.currentMap);
-						}
-						if(needOccluders(x,y+1) && !needOccluders(x-1,y+1) && needOccluders(x+1,y+1) && !noTiles(x,y-1)) {
-							TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("RightOccluder",0,0,new Tile3dBehaviour.Coord(x,y)),TileMap3dManager.Self.currentMap);
-						}
+					}
+					if(needOccluders(x,y+1) && needOccluders(x-1,y+1) && !needOccluders(x+1,y+1) && !noTiles(x,y-1)) {
+						TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("LeftOccluder",0,0,new Tile3dBehaviour.Coord(x,y)),TileMap3dManager.Self.currentMap);
+					}
+					if(needOccluders(x,y+1) && !needOccluders(x-1,y+1) && needOccluders(x+1,y+1) && !noTiles(x,y-1)) {
+						TileMap3dManager.Self.AddTile(new TileMap3dManager.Tile("RightOccluder",0,0,new Tile3dBehaviour.Coord(x,y)),TileMap3dManager.Self.currentMap);
 					}
 				}
 			}
