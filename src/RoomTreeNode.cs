@@ -200,11 +200,11 @@ public class RoomTreeNode
 
     public DoorMetadataList availableDoors = null;
     public Dictionary<DoorDirection, DoorMetadataList> availableDoorByDirection = null;
-    public List<EnemySpawnMetadata> availableEnemySpawns = null;
+    public List<EnemySpawnMetadata> availableEnemySpawns = new List<EnemySpawnMetadata>();
 
     public List<EnemySpawnMetadata> availableEnemySpawns_forced = null;
 
-    public List<TreasureSpawnMetadata> availableTreasureSpawns = null;
+    public List<TreasureSpawnMetadata> availableTreasureSpawns = new List<TreasureSpawnMetadata>();
 
     public List<TreasureSpawnMetadata> availableTreasureSpawns_forced = null;
 
