@@ -3,6 +3,7 @@ using System;
 
 public class ScenePrefab : MonoBehaviour {
     public string filename;
+    string prefix;
 
     /// <summary>
     /// Round-trips filename under the "filename" key; loading without the key leaves null.
@@ -25,7 +26,7 @@ public class ScenePrefab : MonoBehaviour {
             return;
         }
         // Needs a GameUnitConnector on this object.
-        string prefix = this.GetComponent<GameUnitConnector>().gameUnit.gameUnitLogicID;
+        prefix = this.GetComponent<GameUnitConnector>().gameUnit.gameUnitLogicID;
 
         // The callback runs after the load, so the walk sees the loaded hierarchy.
         SceneManager.Self.LoadImmediate("Prefabs/"+this.filename, this.gameObject, prefix, (SceneManager.OnLoadProgress onLoadProgress) => {
@@ -92,21 +93,22 @@ public class ScenePrefab : MonoBehaviour {
     }
 
     /// <summary>
-    /// Keeps the segment after the first dot: "door1.lever" gives "lever", "a.b.c" gives "b", and
-    /// an id with no dot throws.
+    /// Strips the prefix that parseChild added: with the prefix "door1", "door1.lever" gives "lever"
+    /// and "door1.a.b" gives "a.b".
     /// </summary>
     void resetGraph(LogicEngineGraph logicGraph) {
+        int prefixLength = prefix.Length + 1;
         foreach (LEGraphElement element in logicGraph.graphElements.Values) {
             if (element.GetType() == typeof(LELinkGraph)) {
                 LELinkGraph link = (LELinkGraph)element;
-                link.rpgUnitId = link.rpgUnitId.Split('.')[1];
+                link.rpgUnitId = link.rpgUnitId.Substring(prefixLength);
             }
             if (element.GetType() == typeof(LEState)) {
                 LEState state = (LEState)element;
                 foreach (LEBlock block in state.blocks) {
                     foreach (LEBProperty property in block.properties.Values) {
                         if (property.propertyType == LEBlockPropertyType.PTGameUnit) {
-                            property.stringValue = property.stringValue.Split('.')[1];
+                            property.stringValue = property.stringValue.Substring(prefixLength);
                         }
                     }
                 }
@@ -115,7 +117,7 @@ public class ScenePrefab : MonoBehaviour {
                 LEVariable variable = (LEVariable)element;
                 foreach (LEBProperty property in variable.properties.Values) {
                     if (property.propertyType == LEBlockPropertyType.PTGameUnit) {
-                        property.stringValue = property.stringValue.Split('.')[1];
+                        property.stringValue = property.stringValue.Substring(prefixLength);
                     }
                 }
             }
@@ -123,7 +125,7 @@ public class ScenePrefab : MonoBehaviour {
                 LESubGraph subGraph = (LESubGraph)element;
                 foreach (LEBProperty property in subGraph.loadedExposedProperties) {
                     if (property.propertyType == LEBlockPropertyType.PTGameUnit) {
-                        property.stringValue = property.stringValue.Split('.')[1];
+                        property.stringValue = property.stringValue.Substring(prefixLength);
                     }
                 }
             }
