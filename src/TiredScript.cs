@@ -24,8 +24,9 @@ public class TiredScript : PerkScript
 			// Integer Range(20,30) gives 20 to 29, so each drain is 0.20 to 0.29.
 			effectChance -= (float)UnityEngine.Random.Range(20, 30) * 0.01f;
 		}
-		// The rest of this runs only while effectChance is between 0.30 and 0.31.
-		if (!(effectChance >= 0.3f) || !(effectChance <= 0.31f))
+		// The rest of this runs only while effectChance is between 0.30 and 0.31, or once it is 0
+		// or below.
+		if ((!(effectChance >= 0.3f) || !(effectChance <= 0.31f)) && effectChance > 0f)
 		{
 			return;
 		}
