@@ -368,7 +368,8 @@ public class UtilityMethods {
     }
 
     /// <summary>
-    /// The disable flag is written as is: true sets isKinematic and enabled to true.
+    /// With disable true, rigidbodies become kinematic and renderers and colliders are disabled;
+    /// false undoes both.
     /// </summary>
     public static void DisableComponentsRecursively(Transform root, bool rigidbody, bool renderer, bool collider, bool disable = true) {
         if(rigidbody && root.gameObject.GetComponent<Rigidbody>() != null) {
@@ -376,11 +377,11 @@ public class UtilityMethods {
         }
 
         if(renderer && root.gameObject.GetComponent<Renderer>() != null) {
-            root.gameObject.GetComponent<Renderer>().enabled = disable;
+            root.gameObject.GetComponent<Renderer>().enabled = !disable;
         }
 
         if(collider && root.gameObject.GetComponent<Collider>() != null) {
-            root.gameObject.GetComponent<Collider>().enabled = disable;
+            root.gameObject.GetComponent<Collider>().enabled = !disable;
         }
 
         if(root.childCount == 0) {
