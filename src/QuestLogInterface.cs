@@ -122,9 +122,6 @@ public class QuestLogInterface : GameInterface {
 		
 		topArrow.Init(this, -1);
 		bottomArrow.Init(this, 1);
-		for (int i = 0; i < questLines.Length; i++) {
-			questLines[i].GetComponent<QuestLogButton>().Init(this, i);
-		}
 	}
 	
 	void UpdateLines() {
